@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class LoginButton : MonoBehaviour
+{
+	public UILabel m_uiLoginInfo;
+
+	public GameObject m_objProgress;
+
+	public bool m_bGuest;
+
+	public GameObject m_objButtons;
+
+	private static bool isClick;
+
+	private void Start()
+	{
+		if (!this.m_bGuest && Application.internetReachability == NetworkReachability.NotReachable)
+		{
+			UIButton component = base.GetComponent<UIButton>();
+			if (component != null)
+			{
+				component.isEnabled = false;
+				component.UpdateColor(false, true);
+			}
+			UITweener component2 = base.GetComponent<UITweener>();
+			if (component2 != null)
+			{
+				component2.enabled = false;
+			}
+		}
+	}
+
+	private void OnClick()
+	{
+		if (!this.m_bGuest)
+		{
+			if (!LoginManager.Instance.CheckGuest())
+			{
+				this.Login();
+			}
+			else
+			{
+				LoginManager.Instance.ShowErrorMessage("OFFLINE_DELETE", delegate
+				{
+					LoginManager.Instance.DeleteGuest();
+					this.Login();
+				}, null, null);
+			}
+		}
+		else
+		{
+			LoginButton.isClick = true;
+			LoginManager.Instance.GuestLogin();
+		}
+	}
+
+	private void Login()
+	{
+		LoginButton.isClick = true;
+		LoginManager.Instance.SNSLogin();
+	}
+}

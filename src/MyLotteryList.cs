@@ -1,0 +1,78 @@
+using UnityEngine;
+
+public class MyLotteryList : MonoBehaviour
+{
+	public MyLottery[] m_Lottery;
+	public GameObject m_Parent;
+	public bool m_bFirstGame;
+
+	private int m_LotteryIndex;
+	void Start()
+	{
+		// A first-game list opened after the first game removes itself right away, while still
+		// reporting to StartManager.
+		if( m_bFirstGame && LoginManager.isFirst == false )
+		{
+			if( StartManager.Instance != null )
+				StartManager.Instance.CheckPopup( "Lottery" );
+			
+			Destroy( gameObject );
+		}
+		else
+		{
+			CreateLottery();
+		}
+	}
+
+	/// <summary>
+	/// m_LotteryIndex always advances, including when nothing is created, so Complete closes the
+	/// list after the last entry.
+	/// </summary>
+	public void CreateLottery()
+	{
+		if( m_Lottery.Length > 0 && m_LotteryIndex < m_Lottery.Length )
+		{
+			if( m_bFirstGame == true )
+			{
+				// On a first game, the current entry is skipped when the inventory slot with the
+				// same index already holds equipment, so that slot must exist for every index.
+				if( DataManager.Instance.MyEquipInventory[m_LotteryIndex].Equipments.Count > 0 )
+				{
+					++m_LotteryIndex;
+				}
+				if( m_LotteryIndex >= m_Lottery.Length )
+					return;
+			}
+			
+			GameObject newLottery = NGUITools.AddChild( m_Parent, m_Lottery[m_LotteryIndex].gameObject );
+			MyLottery lotteryCompo = newLottery.GetComponent<MyLottery>();
+			if( lotteryCompo != null )
+			{
+				// The list passes itself in so the created lottery can call back through Complete.
+				lotteryCompo.Init( -2, -1, null, this );
+			}
+		}
+		
+		++m_LotteryIndex;
+	}
+	
+	public void Complete()
+	{
+		if( m_Lottery.Length > 0 && m_LotteryIndex < m_Lottery.Length )
+		{
+			CreateLottery();	
+		}
+		else
+		{
+			Close();
+		}
+	}
+	
+	public void Close()
+	{
+		if( m_bFirstGame == true && StartManager.Instance != null )
+			StartManager.Instance.CheckPopup( "Lottery" );
+		
+		Destroy( gameObject );
+	}
+}
