@@ -1,0 +1,2 @@
+global using Protocol;
+global using ProtocolBufferData;

@@ -1,0 +1,8 @@
+namespace ProtocolBufferData
+{
+	public class _INVEN_INFO
+	{
+		public ushort m_sIDSize;
+		public string m_strPartsID;
+	}
+}

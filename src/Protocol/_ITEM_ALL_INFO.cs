@@ -1,0 +1,9 @@
+namespace ProtocolBufferData
+{
+	public class _ITEM_ALL_INFO
+	{
+		public ushort m_sRubyCount;
+		public uint m_nGoldCount;
+		public ushort m_sWingCount;
+	}
+}

@@ -1,0 +1,7 @@
+namespace ProtocolBufferData
+{
+	public class _MAP_INFO
+	{
+		public ushort m_sOpenStatus;
+	}
+}

@@ -1,0 +1,7 @@
+namespace ProtocolBufferData
+{
+	public class _SHMUP_MAP_INFO
+	{
+		public ushort m_sCount;
+	}
+}
