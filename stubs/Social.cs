@@ -1,0 +1,91 @@
+// Stand-in for Unity's social platform API (UnityEngine.Social, Play Games / Game Center behind it).
+// A device with no game service: Authenticate fails and reports answer false, unless a test names a
+// signed-in player (Social.TestPlayerName). Every request is recorded in static lists for a test to read.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public class LocalUser
+	{
+		public bool authenticated { get; internal set; }
+		public string userName { get; internal set; } = string.Empty;
+		public string id { get; internal set; } = "0";
+		public bool underage { get; internal set; }
+
+		public void Authenticate(Action<bool> callback)
+		{
+			Social.AuthenticateCount++;
+			authenticated = Social.TestPlayerName != null;
+			if (authenticated)
+			{
+				userName = Social.TestPlayerName;
+				id = Social.TestPlayerId;
+			}
+			if (callback != null)
+				callback(authenticated);
+		}
+	}
+
+	public class Leaderboard
+	{
+		public string id;
+	}
+}
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		public static LocalUser localUser { get; private set; } = new LocalUser();
+
+		/// <summary>The game-service player a test puts on the device; null: no service, sign-in fails.</summary>
+		public static string TestPlayerName;
+		public static string TestPlayerId = "0";
+		public static int AuthenticateCount;
+		public static int LeaderboardUIShown;
+		public static int AchievementsUIShown;
+		public static readonly List<Leaderboard> Leaderboards = new List<Leaderboard>();
+		/// <summary>Scores asked to be reported: (leaderboard id, score).</summary>
+		public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
+		/// <summary>Achievement progress asked to be reported: (achievement id, percent).</summary>
+		public static readonly List<KeyValuePair<string, double>> ReportedProgress = new List<KeyValuePair<string, double>>();
+
+		public static void ShowLeaderboardUI() { LeaderboardUIShown++; }
+
+		public static void ShowAchievementsUI() { AchievementsUIShown++; }
+
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			ReportedScores.Add(new KeyValuePair<string, long>(board, score));
+			if (callback != null)
+				callback(localUser.authenticated);
+		}
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			ReportedProgress.Add(new KeyValuePair<string, double>(achievementID, progress));
+			if (callback != null)
+				callback(localUser.authenticated);
+		}
+
+		public static Leaderboard CreateLeaderboard()
+		{
+			Leaderboard board = new Leaderboard();
+			Leaderboards.Add(board);
+			return board;
+		}
+
+		public static void TestReset()
+		{
+			localUser = new LocalUser();
+			TestPlayerName = null;
+			TestPlayerId = "0";
+			AuthenticateCount = LeaderboardUIShown = AchievementsUIShown = 0;
+			Leaderboards.Clear();
+			ReportedScores.Clear();
+			ReportedProgress.Clear();
+		}
+	}
+}
