@@ -1,0 +1,357 @@
+// Stand-in of the Unity engine's player loop: the frame loop that tests and the start program drive
+// (Awake/OnEnable/Start/Update/LateUpdate messages, coroutines, Invoke, deferred Destroy, level loads),
+// and Instantiate's copy of an object tree.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+
+namespace UnityEngine
+{
+	public class YieldInstruction { }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour m_Owner;
+		internal IEnumerator m_Routine;
+		internal string m_Name;
+		internal bool m_Done;
+		internal object m_Wait;
+		internal float m_WaitUntil;
+		internal int m_LastFrame = -1;
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float m_Seconds;
+		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public bool allowSceneActivation = true;
+	}
+
+	public static partial class FrameLoop
+	{
+		static readonly List<GameObject> s_Objects = new List<GameObject>();
+		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+		class InvokeEntry { public MonoBehaviour mb; public string name; public float due, rate; }
+		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+		static readonly List<Object> s_DestroyQueue = new List<Object>();
+		static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
+		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
+		static string s_PendingLevel; static int s_PendingIndex; static AsyncOperation s_PendingOp;
+		static bool s_QuitSent;
+		static string s_AutoDataPath;
+
+		/// <summary>Simulated seconds per frame.</summary>
+		public static float FrameTime = 1f / 30f;
+		/// <summary>Fires after a LoadLevel/LoadLevelAsync takes effect, with the level's name.</summary>
+		public static event Action<string> LevelLoaded;
+		/// <summary>Scene names by build index, for LoadLevel(int); an index without a name is given as its number.</summary>
+		public static string[] LevelNames = new string[0];
+		/// <summary>Exceptions thrown by scripts during messages, coroutines and invokes (logged, as the engine does).</summary>
+		public static readonly List<Exception> Exceptions = new List<Exception>();
+
+		public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
+
+		public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (done()) return true;
+				Step();
+				Thread.Sleep(1);
+			}
+			return done();
+		}
+
+		public static void Step()
+		{
+			Time.Advance(FrameTime);
+			Input.BeginFrame();
+			for (int i = s_TimedDestroys.Count - 1; i >= 0; i--)
+				if (s_TimedDestroys[i].Value <= Time.time) { QueueDestroy(s_TimedDestroys[i].Key); s_TimedDestroys.RemoveAt(i); }
+			List<MonoBehaviour> live = LiveBehaviours();
+			foreach (MonoBehaviour mb in live)
+				if (!mb.m_Started && mb.isActiveAndEnabled) { mb.m_Started = true; Call(mb, "Start", null, false); }
+			foreach (MonoBehaviour mb in live) if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "Update", null, false);
+			RunInvokes();
+			RunCoroutines();
+			foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null, false);
+			EndOfFrame();
+			Input.EndFrame();
+		}
+
+		public static void Reset()
+		{
+			foreach (GameObject go in s_Objects.ToArray()) MarkDestroyed(go);
+			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear();
+			s_PendingLevel = null; s_PendingOp = null; s_QuitSent = false;
+			LevelLoaded = null; LevelNames = new string[0]; FrameTime = 1f / 30f; Exceptions.Clear();
+			Time.ResetState(); Input.ResetState(); Application.ResetState(); Screen.ResetState(); GUIUtility.ResetState();
+			if (s_AutoDataPath != null) try { Directory.Delete(s_AutoDataPath, true); } catch (IOException) { }
+			s_AutoDataPath = Path.Combine(Path.GetTempPath(), "engine-standin", Guid.NewGuid().ToString("N"));
+			SetDataPath(s_AutoDataPath);
+		}
+
+		/// <summary>Points Application.persistentDataPath at dir and reloads PlayerPrefs from it.</summary>
+		public static void SetDataPath(string dir)
+		{
+			Directory.CreateDirectory(dir);
+			Application.s_DataPath = dir;
+			PlayerPrefs.Load();
+		}
+
+		/// <summary>Sends OnApplicationPause(paused) to every live script, as the engine does when the app is sent away or back.</summary>
+		public static void Pause(bool paused) { foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnApplicationPause", paused, true); }
+
+		// ---- objects ----
+		internal static void Register(GameObject go) { s_Objects.Add(go); }
+		internal static IEnumerable<GameObject> AllObjects() { return s_Objects.ToArray(); }
+
+		static List<MonoBehaviour> LiveBehaviours()
+		{
+			var r = new List<MonoBehaviour>();
+			foreach (GameObject go in s_Objects.ToArray())
+				if (go.activeInHierarchy) foreach (Component c in go.m_Components) if (c is MonoBehaviour mb && mb.m_Awoken) r.Add(mb);
+			return r;
+		}
+
+		internal static void Wake(Component c)
+		{
+			if (!(c is MonoBehaviour mb) || mb.m_Awoken) return;
+			mb.m_Awoken = true;
+			Call(mb, "Awake", null, false);
+			if (mb.isActiveAndEnabled) Call(mb, "OnEnable", null, false);
+		}
+
+		static void Subtree(Transform t, List<GameObject> r) { r.Add(t.gameObject); foreach (Transform c in t.m_Children.ToArray()) Subtree(c, r); }
+
+		internal static void Activate(GameObject go)
+		{
+			var all = new List<GameObject>(); Subtree(go.transform, all);
+			foreach (GameObject g in all)
+			{
+				if (!g.activeInHierarchy) continue;
+				foreach (Component c in g.m_Components.ToArray())
+				{
+					if (!(c is MonoBehaviour mb) || !c.IsAlive) continue;
+					if (!mb.m_Awoken) Wake(mb);
+					else if (mb.isActiveAndEnabled) Call(mb, "OnEnable", null, false);
+				}
+			}
+		}
+
+		/// <summary>Called before go leaves the active hierarchy: its scripts get OnDisable and lose their coroutines.</summary>
+		internal static void Deactivate(GameObject go)
+		{
+			var all = new List<GameObject>(); Subtree(go.transform, all);
+			foreach (GameObject g in all)
+			{
+				if (!g.activeInHierarchy) continue;
+				foreach (Component c in g.m_Components.ToArray())
+				{
+					if (!(c is MonoBehaviour mb) || !mb.m_Awoken) continue;
+					StopCoroutines(mb, x => true);
+					if (mb.isActiveAndEnabled) Call(mb, "OnDisable", null, false);
+				}
+			}
+		}
+
+		internal static void QueueDestroy(Object obj)
+		{
+			if (ReferenceEquals(obj, null) || obj.m_Destroyed || obj.m_DestroyQueued) return;
+			obj.m_DestroyQueued = true;
+			s_DestroyQueue.Add(obj);
+		}
+		internal static void QueueDestroyAt(Object obj, float time) { s_TimedDestroys.Add(new KeyValuePair<Object, float>(obj, time)); }
+
+		internal static void DestroyNow(Object obj)
+		{
+			if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
+			if (obj is GameObject go)
+			{
+				if (go.activeInHierarchy) Deactivate(go);
+				var all = new List<GameObject>(); Subtree(go.transform, all);
+				foreach (GameObject g in all)
+					foreach (Component c in g.m_Components.ToArray())
+						if (c is MonoBehaviour mb && mb.m_Awoken) Call(mb, "OnDestroy", null, false);
+				if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
+				foreach (GameObject g in all) MarkDestroyed(g);
+			}
+			else if (obj is Component c && !(c is Transform))
+			{
+				if (c is MonoBehaviour mb && mb.m_Awoken)
+				{
+					StopCoroutines(mb, x => true);
+					if (mb.isActiveAndEnabled) Call(mb, "OnDisable", null, false);
+					Call(mb, "OnDestroy", null, false);
+				}
+				c.m_Destroyed = true;
+				c.gameObject?.m_Components.Remove(c);
+			}
+			else obj.m_Destroyed = true;
+		}
+
+		static void MarkDestroyed(GameObject g)
+		{
+			g.m_Destroyed = true;
+			foreach (Component c in g.m_Components) c.m_Destroyed = true;
+			s_Objects.Remove(g);
+		}
+
+		static void EndOfFrame()
+		{
+			while (s_DestroyQueue.Count > 0)
+			{
+				Object o = s_DestroyQueue[0]; s_DestroyQueue.RemoveAt(0);
+				DestroyNow(o);
+			}
+			if (Application.s_QuitRequested && !s_QuitSent)
+			{
+				s_QuitSent = true;
+				foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnApplicationQuit", null, false);
+				PlayerPrefs.Save();
+			}
+			if (s_PendingLevel != null)
+			{
+				string level = s_PendingLevel; AsyncOperation op = s_PendingOp;
+				s_PendingLevel = null; s_PendingOp = null;
+				foreach (GameObject go in s_Objects.ToArray())
+					if (go.transform.m_Parent == null && !go.m_KeepOnLoad) DestroyNow(go);
+				Application.s_LevelName = level; Application.s_LevelIndex = s_PendingIndex;
+				if (op != null) op.isDone = true;
+				LevelLoaded?.Invoke(level);
+			}
+		}
+
+		internal static AsyncOperation LoadLevel(string name, int index)
+		{
+			if (name == null) name = index >= 0 && index < LevelNames.Length ? LevelNames[index] : index.ToString();
+			if (index < 0) index = Array.IndexOf(LevelNames, name);
+			s_PendingLevel = name; s_PendingIndex = index;
+			s_PendingOp = new AsyncOperation();
+			return s_PendingOp;
+		}
+
+		// ---- messages ----
+		static MethodInfo Find(Type t, string name)
+		{
+			if (s_Methods.TryGetValue((t, name), out MethodInfo m)) return m;
+			for (Type x = t; x != null && m == null; x = x.BaseType)
+				foreach (MethodInfo mi in x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; break; }
+			s_Methods[(t, name)] = m;
+			return m;
+		}
+
+		/// <summary>Calls a method by name (public or private, none or one argument); a method returning IEnumerator runs as a coroutine.</summary>
+		internal static bool Call(MonoBehaviour mb, string name, object arg, bool withArg)
+		{
+			MethodInfo m = Find(mb.GetType(), name);
+			if (m == null) return false;
+			object[] args = m.GetParameters().Length == 0 ? null : new object[] { withArg ? arg : null };
+			object result = Invoke(mb, m, args);
+			if (result is IEnumerator e) StartCoroutine(mb, e, name);
+			return true;
+		}
+
+		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
+		{
+			try { return m.Invoke(mb, args); }
+			catch (TargetInvocationException ex) { Report(ex.InnerException); }
+			catch (ArgumentException ex) { Report(ex); }
+			return null;
+		}
+
+		static void Report(Exception ex)
+		{
+			Exceptions.Add(ex);
+			Debug.LogError(ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace);
+		}
+
+		// ---- coroutines ----
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, string name, object arg)
+		{
+			MethodInfo m = Find(mb.GetType(), name);
+			if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started: no such method on " + mb.GetType().Name); return null; }
+			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
+			object result = Invoke(mb, m, args);
+			if (result is IEnumerator e) return StartCoroutine(mb, e, name);
+			return new Coroutine { m_Owner = mb, m_Done = true, m_Name = name };
+		}
+
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
+		{
+			if (routine == null) return null;
+			var c = new Coroutine { m_Owner = mb, m_Routine = routine, m_Name = name };
+			s_Coroutines.Add(c);
+			Advance(c);
+			return c;
+		}
+
+		internal static void StopCoroutines(MonoBehaviour mb, Predicate<Coroutine> match)
+		{
+			foreach (Coroutine c in s_Coroutines.ToArray())
+				if (c.m_Owner == (object)mb && match(c)) { c.m_Done = true; s_Coroutines.Remove(c); }
+		}
+
+		static void Advance(Coroutine c)
+		{
+			c.m_LastFrame = Time.frameCount;
+			bool more;
+			try { more = c.m_Routine.MoveNext(); }
+			catch (Exception ex) { Report(ex); more = false; }
+			if (!more) { c.m_Done = true; s_Coroutines.Remove(c); return; }
+			object y = c.m_Routine.Current;
+			if (y is WaitForSeconds w) c.m_WaitUntil = Time.time + w.m_Seconds;
+			else if (y is IEnumerator e) y = StartCoroutine(c.m_Owner, e, null);
+			c.m_Wait = y;
+		}
+
+		static bool Ready(Coroutine c)
+		{
+			object y = c.m_Wait;
+			if (y is WaitForSeconds) return Time.time >= c.m_WaitUntil;
+			if (y is Coroutine inner) return inner.m_Done;
+			if (y is WWW www) return www.isDone;
+			if (y is AsyncOperation op) return op.isDone;
+			return true;
+		}
+
+		static void RunCoroutines()
+		{
+			foreach (Coroutine c in s_Coroutines.ToArray())
+			{
+				if (c.m_Done || c.m_LastFrame == Time.frameCount) continue;
+				if (!c.m_Owner.IsAlive) { c.m_Done = true; s_Coroutines.Remove(c); continue; }
+				if (Ready(c)) Advance(c);
+			}
+		}
+
+		// ---- Invoke ----
+		internal static void AddInvoke(MonoBehaviour mb, string name, float delay, float rate)
+		{
+			s_Invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + delay, rate = rate });
+		}
+		internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name)); }
+		internal static bool IsInvoking(MonoBehaviour mb, string name) { return s_Invokes.Exists(i => i.mb == (object)mb && (name == null || i.name == name)); }
+
+		static void RunInvokes()
+		{
+			foreach (InvokeEntry i in s_Invokes.ToArray())
+			{
+				if (!s_Invokes.Contains(i) || i.due > Time.time) continue;
+				if (!i.mb.IsAlive) { s_Invokes.Remove(i); continue; }
+				if (i.rate > 0f) i.due += i.rate; else s_Invokes.Remove(i);
+				Call(i.mb, i.name, null, false);
+			}
+		}
+	}
+}
