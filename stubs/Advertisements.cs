@@ -51,7 +51,7 @@ namespace UnityEngine.Advertisements
 				options.resultCallback(result);
 		}
 
-		public static void TestReset()
+		internal static void ResetState()
 		{
 			TestAdReady = false;
 			TestAdResult = ShowResult.Failed;

@@ -101,7 +101,7 @@ public static class FB
 	}
 
 	/// <summary>Back to a fresh device: not initialised, logged out, no test user, no calls recorded.</summary>
-	public static void TestReset()
+	internal static void ResetState()
 	{
 		Logout();
 		IsInitialized = false;

@@ -77,7 +77,7 @@ namespace UnityEngine
 			return board;
 		}
 
-		public static void TestReset()
+		internal static void ResetState()
 		{
 			localUser = new LocalUser();
 			TestPlayerName = null;

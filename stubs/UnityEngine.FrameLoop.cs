@@ -95,6 +95,7 @@ namespace UnityEngine
 			s_PendingLevel = null; s_PendingOp = null; s_QuitSent = false;
 			LevelLoaded = null; LevelNames = new string[0]; FrameTime = 1f / 30f; Exceptions.Clear();
 			Time.ResetState(); Input.ResetState(); Application.ResetState(); Screen.ResetState(); GUIUtility.ResetState();
+			ResetPlugIns();
 			if (s_AutoDataPath != null) try { Directory.Delete(s_AutoDataPath, true); } catch (IOException) { }
 			s_AutoDataPath = Path.Combine(Path.GetTempPath(), "engine-standin", Guid.NewGuid().ToString("N"));
 			SetDataPath(s_AutoDataPath);
