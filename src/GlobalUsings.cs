@@ -1,2 +1,3 @@
 global using Protocol;
 global using ProtocolBufferData;
+global using Network;
