@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Jboy;
 using System.Collections.Generic;
-using EnhancedUI.EnhancedScroller;
 
 public class CardButton : MonoBehaviour
 {

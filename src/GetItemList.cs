@@ -39,9 +39,7 @@ public class GetItemList : MonoBehaviour {
 	public void AddList(GameObject _objListItem) {
 		// 중복 리스트는 추가 할 수 없다.
 		foreach(GameObject temp in m_ListOrder) {
-			// Any object that carries GetTimeItemInfo is rejected here, but only while the list is
-			// non-empty; an empty list skips the loop and always adds.
-			if(temp.Equals(_objListItem) || _objListItem.GetComponent<GetTimeItemInfo>() != null) {
+			if(temp.Equals(_objListItem)) {
 				Debug.Log("This object is already. -> " + _objListItem.name);
 				return;
 			}
