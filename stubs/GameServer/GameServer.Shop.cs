@@ -1,0 +1,74 @@
+// Stand-in of the game's server: purchases and receipts, banner, coupons, option data (card
+// prices, free-gift and ad limits), reward ads and the promotion. It verifies nothing it cannot:
+// a purchase counts as paid only when the client sent a receipt (checked first, or in the request).
+using System.Text;
+using Protocol;
+
+namespace GameServerStandIn
+{
+	public sealed partial class GameServer
+	{
+		void MapShop()
+		{
+			On((s, q, w) => { s.Receipt = q.I16() > 0; w.Bool(true).I16(s.Receipt ? 1 : 0); }, (ushort)eProtocol.ePROTOCOL_VERFY_RECEIPT);
+			On(Purchase, (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_REQ);
+			On((s, q, w) => w.Bool(true), (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_GUEST_REQ);
+			On(ReceiptPurchase, (ushort)eProtocol.ePROTOCOL_GIFT_BOX_PURCHASE_REQ, (ushort)eProtocol.ePROTOCOL_PACKAGE_PURCHASE_REQ);
+			On((s, q, w) => { User(s); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_PAY_LEGENDGIFT);
+
+			On((s, q, w) => w.Bool(true).Bool(User(s).ShowBanner), (ushort)PGAMEPRO.PRO_BANNERINFO_REQ);
+			On((s, q, w) => { User(s).ShowBanner = q.Bool(); w.Bool(true); }, (ushort)PGAMEPRO.PRO_BANNERINFO_SET);
+			On((s, q, w) => w.Bool(true).Bool(Settings.CouponEvent), (ushort)PGAMEPRO.PRO_PENALTY_GETCOUPON);
+			On(Coupon, (ushort)PGAMEPRO.PRO_EQUIP_SENDCOUPON);
+			On(Options, (ushort)PGAMEPRO.PRO_OPTIONDATA_GET, (ushort)PGAMEPRO.PRO_OPTIONDATA_GET1);
+			On((s, q, w) => { UserRecord u = User(s); bool ok = u.AdsToday < Settings.AdMaxCount; if (ok) u.AdsToday++; w.Bool(ok); }, (ushort)PGAMEPRO.PRO_OPTIONDATA_SEND);
+			On((s, q, w) => { UserRecord u = User(s); u.Ruby = Wire.RubyFrom(q.U16()); w.Bool(true).Bool(u.Promotion); u.Promotion = true; },
+				(ushort)PROTOCOL_DEFINE.PROTOCOL_UPDATE_PROMOTION_STATE);
+		}
+
+		/// <summary>type, count, ruby, gold, wing (the client's totals). Paid only after a receipt check on this connection.</summary>
+		void Purchase(Session s, Req q, Reply w)
+		{
+			ushort type = q.U16();
+			q.U16();
+			bool paid = s.Receipt;
+			s.Receipt = false;
+			Set(s, w, q.U16(), q.U32(), q.U16(), null);
+			w.U16(type).Bool(paid);
+		}
+
+		/// <summary>receipt, type, then ruby (gift box) or count (package), ruby, gold, wing. Paid when a receipt came with it.</summary>
+		void ReceiptPurchase(Session s, Req q, Reply w)
+		{
+			bool paid = q.Str().Length > 0;
+			ushort type = q.U16();
+			q.U16();
+			Set(s, w, q.U16(), q.U32(), q.U16(), null);
+			w.U16(type).Bool(paid);
+			if (w.Id == 2637) w.I16(0).I16(0).I16(0).I16(0);   // no package contents are known here: no cards
+		}
+
+		/// <summary>1 with the coupon's items, 2 when this user used it already, 0 for an unknown code.</summary>
+		void Coupon(Session s, Req q, Reply w)
+		{
+			UserRecord u = User(s);
+			string code = Encoding.UTF8.GetString(q.Bytes(q.I16()));
+			short[] items;
+			if (!Settings.Coupons.TryGetValue(code, out items)) { w.Bool(true).I16(0); return; }
+			if (!u.UsedCoupons.Add(code)) { w.Bool(true).I16(2); return; }
+			w.Bool(true).I16(1).I16(items.Length / 2);
+			foreach (short v in items) w.I16(v);
+		}
+
+		/// <summary>Card prices and free-gift values; 3727 adds the ad interval and count, 3729 also the WAD/RAD limits (ruby-coded).</summary>
+		void Options(Session s, Req q, Reply w)
+		{
+			Settings o = Settings;
+			w.Bool(true);
+			foreach (short p in o.CardPrices) w.I16(p);
+			if (w.Id == 3721 || w.Id == 3723) { w.U16(Wire.RubyTo(o.RepeatTime)).I16(o.RewardValue); return; }
+			w.U16(Wire.RubyTo(o.RepeatType)).U16(Wire.RubyTo(o.AdInterval)).U16(Wire.RubyTo(o.AdMaxCount));
+			if (w.Id == 3729) w.U16(Wire.RubyTo(o.MaxForWAD)).U16(Wire.RubyTo(o.MaxForRAD));
+		}
+	}
+}
