@@ -16,10 +16,10 @@ public class MyHangarPreview : MonoBehaviour
 	
 	public void Preview( GameObject _prefab )
 	{
-		// Each pass destroys child 0, but Destroy is deferred until the end of the frame, so every
-		// existing child is queued before the new robot is parented.
+		// Destroy is deferred until the end of the frame, so every existing child is queued before
+		// the new robot is parented.
 		for( int i = 0; i < transform.childCount; ++i )
-			Destroy( transform.GetChild(0).gameObject );
+			Destroy( transform.GetChild(i).gameObject );
 		
 		// The prefab's own rotation is kept and only the position follows this holder.
 		GameObject newRobot = Instantiate( _prefab, transform.position, _prefab.transform.rotation ) as GameObject;

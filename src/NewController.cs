@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Shooting-mode player controller; UseSkill puts the special skill (m_objSkill) at the player.
+/// </summary>
+public class NewController : MonoBehaviour
+{
+	public static NewController Instance;
+
+	public bool isTest;
+	public GameObject m_objSkill;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if(Instance == this)
+			Instance = null;
+	}
+
+	public void UseSkill()
+	{
+		if(m_objSkill != null)
+			Instantiate(m_objSkill, transform.position, Quaternion.identity);
+	}
+}
