@@ -109,6 +109,15 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 		}
 
+		/// <summary>Makes go an asset (a prefab): out of the scene (no messages, not found, kept across level
+		/// loads) while keeping its own active flag, so Instantiate and NGUITools.AddChild make live copies.</summary>
+		public static GameObject Prefab(GameObject go)
+		{
+			if (go.activeInHierarchy) Deactivate(go);
+			go.m_IsAsset = true;
+			return go;
+		}
+
 		/// <summary>Sends OnApplicationPause(paused) to every live script, as the engine does when the app is sent away or back.</summary>
 		public static void Pause(bool paused) { foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnApplicationPause", paused, true); }
 
@@ -225,7 +234,7 @@ namespace UnityEngine
 				string level = s_PendingLevel; AsyncOperation op = s_PendingOp;
 				s_PendingLevel = null; s_PendingOp = null;
 				foreach (GameObject go in s_Objects.ToArray())
-					if (go.transform.m_Parent == null && !go.m_KeepOnLoad) DestroyNow(go);
+					if (go.transform.m_Parent == null && !go.m_KeepOnLoad && !go.m_IsAsset) DestroyNow(go);
 				Application.s_LevelName = level; Application.s_LevelIndex = s_PendingIndex;
 				if (op != null) op.isDone = true;
 				LevelLoaded?.Invoke(level);
@@ -280,6 +289,7 @@ namespace UnityEngine
 		// ---- coroutines ----
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, string name, object arg)
 		{
+			if (!CanRun(mb, name)) return null;
 			MethodInfo m = Find(mb.GetType(), name);
 			if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started: no such method on " + mb.GetType().Name); return null; }
 			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
@@ -290,11 +300,18 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
 		{
-			if (routine == null) return null;
+			if (routine == null || !CanRun(mb, name)) return null;
 			var c = new Coroutine { m_Owner = mb, m_Routine = routine, m_Name = name };
 			s_Coroutines.Add(c);
 			Advance(c);
 			return c;
+		}
+
+		static bool CanRun(MonoBehaviour mb, string name)
+		{
+			if (mb.IsAlive && mb.gameObject.activeInHierarchy) return true;
+			Debug.LogError("Coroutine " + name + " couldn't be started: " + mb.name + " is inactive or destroyed");
+			return false;
 		}
 
 		internal static void StopCoroutines(MonoBehaviour mb, Predicate<Coroutine> match)

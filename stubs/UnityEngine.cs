@@ -61,7 +61,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true;
-		internal bool m_KeepOnLoad;
+		internal bool m_KeepOnLoad, m_IsAsset;
 		public string tag = "Untagged";
 		public int layer;
 		readonly Transform m_Transform;
@@ -88,7 +88,7 @@ namespace UnityEngine
 			get
 			{
 				for (Transform t = m_Transform; t != null; t = t.m_Parent)
-					if (!t.m_GameObject.m_ActiveSelf) return false;
+					if (!t.m_GameObject.m_ActiveSelf || t.m_GameObject.m_IsAsset) return false;
 				return !m_Destroyed;
 			}
 		}
@@ -135,6 +135,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			if (!activeInHierarchy) return;
 			bool got = false;
 			foreach (Component c in m_Components.ToArray())
 				if (c is MonoBehaviour mb && c.IsAlive) got |= FrameLoop.Call(mb, methodName, value, true);
