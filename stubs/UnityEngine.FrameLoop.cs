@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine's player loop: the frame loop that tests and the start program drive
-// (Awake/OnEnable/Start/Update/LateUpdate messages, coroutines, Invoke, deferred Destroy, level loads),
+// (Awake/OnEnable/Start/Update messages, coroutines, Invoke, deferred Destroy, level loads),
 // and Instantiate's copy of an object tree.
 using System;
 using System.Collections;
@@ -83,7 +83,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in live) if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "Update", null, false);
 			RunInvokes();
 			RunCoroutines();
-			foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null, false);
 			EndOfFrame();
 			Input.EndFrame();
 		}

@@ -43,16 +43,6 @@ namespace UnityEngine
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.m_KeepOnLoad = true;
 		}
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (GameObject go in FrameLoop.AllObjects())
-			{
-				if (go is T g && go.activeInHierarchy) return g;
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.m_Components) if (c is T t && c.IsAlive) return t;
-			}
-			return null;
-		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -148,18 +138,6 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(false)) FrameLoop.Call(mb, methodName, value, true);
 		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in FrameLoop.AllObjects())
-				if (go.activeInHierarchy && (go.name == name || go.transform.Path() == name.TrimStart('/'))) return go;
-			return null;
-		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in FrameLoop.AllObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
-			return null;
-		}
 	}
 
 	public class Component : Object
@@ -226,7 +204,7 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName) { return FrameLoop.IsInvoking(this, methodName); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_Parent;
 		internal readonly List<Transform> m_Children = new List<Transform>();
@@ -262,20 +240,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (string part in path.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform c in t.m_Children) if (c.name == part) { next = c; break; }
-				if (next == null) return null;
-				t = next;
-			}
-			return t;
-		}
-		internal string Path() { return m_Parent == null ? name : m_Parent.Path() + "/" + name; }
 
 		public Vector3 lossyScale
 		{
@@ -291,11 +255,6 @@ namespace UnityEngine
 			get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
 			set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
