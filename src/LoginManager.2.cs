@@ -497,7 +497,7 @@ public partial class LoginManager : MonoBehaviour
 	#endregion // End Unregist User
 	
 	#region Error
-	public void ShowErrorMessage(string _code, MyPopupDialog.delegateDialogResult _ok = null, MyPopupDialog.delegateDialogResult _cancel = null, string[] _strContents = null)
+	public void ShowErrorMessage(string _code, MyPopupDialog.delegateDialogResult _ok = null, MyPopupDialog.delegateDialogResult _cancel = null, params string[] _strContents)
 	{
 		// With no error table loaded, no pop-up is shown for any code.
 		if( (m_Errors != null) && (m_Errors.Count > 0) )

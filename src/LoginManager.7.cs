@@ -490,20 +490,6 @@ public partial class LoginManager : MonoBehaviour
 	#region Protocol - Attend
 
 	/// <summary>
-	/// 출석 체크 요청 Callback
-	/// </summary>
-	/// <param name="_result">Result.</param>
-	/// <param name="_remainSecond">Remain second.</param>
-	/// <param name="_nTotalAttendCount">N total attend count.</param>
-	/// <param name="_nTotalRubyCount">N total ruby count.</param>
-	/// <param name="_nLoginContinueCount">N login continue count.</param>
-	/// <param name="_nYesterdayState">N yesterday state.</param>
-	/// <param name="_nTodayState">N today state.</param>
-	/// <param name="_nTomorrowState">N tomorrow state.</param>
-	/// <param name="_nTodayRubyCount">N today ruby count.</param>
-	/// <param name="_nPaybackRubyCount">N payback ruby count.</param>
-	public delegate void AttendResult(eProtocolResult _result, int _remainSecond, ushort _nTotalAttendCount, ushort _nTotalRubyCount, ushort _nLoginContinueCount, short _nYesterdayState, short _nTodayState, short _nTomorrowState, ushort _nYesRubyCount, ushort _nTodayRubyCount, ushort _nTomorRubyCount, ushort _nPaybackRubyCount);
-	/// <summary>
 	/// 받은 출석체크 데이터를 이용하여 request에 대응되는 callback 함수를 호출하는 함수.
 	/// </summary>
 	/// <returns>The daily check.</returns>
@@ -526,19 +512,6 @@ public partial class LoginManager : MonoBehaviour
 		
 		Send(byteBuffer);
 	}
-	/// <summary>
-	/// 출석 체크 요청 Callback
-	/// </summary>
-	/// <param name="_result">Result.</param>
-	/// <param name="_nTotalAttendCount">N total attend count.</param>
-	/// <param name="_nTotalRubyCount">N total ruby count.</param>
-	/// <param name="_nLoginContinueCount">N login continue count.</param>
-	/// <param name="_nYesterdayState">N yesterday state.</param>
-	/// <param name="_nTodayState">N today state.</param>
-	/// <param name="_nTomorrowState">N tomorrow state.</param>
-	/// <param name="_nTodayRubyCount">N today ruby count.</param>
-	/// <param name="_nPaybackRubyCount">N payback ruby count.</param>
-	public delegate void AttendDayCallback(eProtocolResult _result, ushort _nTotalAttendCount, ushort _nTotalRubyCount, ushort _nLoginContinueCount, short _nYesterdayState, short _nTodayState, short _nTomorrowState, ushort _nYesRubyCount, ushort _nTodayRubyCount, ushort _nTomorRubyCount, ushort _nPaybackRubyCount);
 	/// <summary>
 	/// 받은 출석체크 데이터를 이용하여 request에 대응되는 callback 함수를 호출하는 함수.
 	/// </summary>
@@ -1055,7 +1028,7 @@ public partial class LoginManager : MonoBehaviour
 		
 		_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
 		ushort nReceiptsize = (ushort)_receipt.Length;
-		ph.size = sizeof(ushort) + nReceiptsize + sizeof(ushort) + sizeof(ushort) + sizeof(ushort) + sizeof(uint) + sizeof(ushort);
+		ph.size = (uint)(sizeof(ushort) + nReceiptsize + sizeof(ushort) + sizeof(ushort) + sizeof(ushort) + sizeof(uint) + sizeof(ushort));
 		if(m_sType >= 2000)
 			ph.protocol = (ushort)eProtocol.ePROTOCOL_GIFT_BOX_PURCHASE_REQ;
 		else

@@ -1,0 +1,67 @@
+using UnityEngine;
+using System;
+using UnityEngine.Advertisements;
+
+/// <summary>
+/// Shows the full-screen ads and keeps the banner's state, over the ads service.
+/// </summary>
+public class AdManager : MonoBehaviour
+{
+	private static AdManager instance;
+
+	public const string AD_ZONE = "video";
+	public bool m_bShowBanner;
+
+	public static AdManager GetInstance()
+	{
+		if (instance == null)
+			new GameObject("AdManager").AddComponent<AdManager>();
+		return instance;
+	}
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	/// <summary>
+	/// Shows an ad and calls hideCallback once it is closed, or at once when none is ready.
+	/// </summary>
+	public void ShowAD(int nType, Action hideCallback)
+	{
+		if (!Advertisement.IsReady(AD_ZONE))
+		{
+			if (hideCallback != null)
+				hideCallback();
+			return;
+		}
+		ShowOptions options = new ShowOptions();
+		options.resultCallback = result => { if (hideCallback != null) hideCallback(); };
+		Advertisement.Show(AD_ZONE, options);
+	}
+
+	/// <summary>
+	/// Shows an ad; the callback gets 0 when it was watched to the end, -1 otherwise.
+	/// </summary>
+	public void ShowAD_Vungle(int _nPlacement, Action<int> _callback)
+	{
+		if (!Advertisement.IsReady(AD_ZONE))
+		{
+			_callback(-1);
+			return;
+		}
+		ShowOptions options = new ShowOptions();
+		options.resultCallback = result => _callback(result == ShowResult.Finished ? 0 : -1);
+		Advertisement.Show(AD_ZONE, options);
+	}
+
+	public void ShowBannerAD()
+	{
+		m_bShowBanner = true;
+	}
+
+	public void HideBannerAD()
+	{
+		m_bShowBanner = false;
+	}
+}

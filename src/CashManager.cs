@@ -1,0 +1,147 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Holds the player's currencies and cards, keeps their labels up to date and shows the shop's
+/// confirmation popups.
+/// </summary>
+public class CashManager : MonoBehaviour
+{
+	private static CashManager instance;
+	public static CashManager Instance { get { return instance; } }
+
+	public static int GameDiamond { get; set; }
+	public static int GameCoin { get; set; }
+	public static int GameEnchant { get; set; }
+
+	// Card counts by card type: 0 random, 1 body, 2 wing, 3 option, 4-7 the same for the A cards.
+	private static int[] s_Cards = new int[8];
+	public static int RandomCard { get { return s_Cards[0]; } set { s_Cards[0] = value; } }
+	public static int BodyCard { get { return s_Cards[1]; } set { s_Cards[1] = value; } }
+	public static int WingCard { get { return s_Cards[2]; } set { s_Cards[2] = value; } }
+	public static int OptionCard { get { return s_Cards[3]; } set { s_Cards[3] = value; } }
+	public static int RandomCardA { get { return s_Cards[4]; } set { s_Cards[4] = value; } }
+	public static int BodyCardA { get { return s_Cards[5]; } set { s_Cards[5] = value; } }
+	public static int WingCardA { get { return s_Cards[6]; } set { s_Cards[6] = value; } }
+	public static int OptionCardA { get { return s_Cards[7]; } set { s_Cards[7] = value; } }
+
+	public UILabel m_uiDiamondLabel;
+	public UILabel m_uiCoinLabel;
+	public UILabel m_uiEnchantLabel;
+
+	// The open cash shop; it is told when the no-ads button must change.
+	public GameObject m_objCashPopup;
+
+	// Popups open under this object. Each code takes its title and text from CODE_TITLE and CODE_TEXT.
+	public GameObject m_objPopupRoot;
+	static readonly string[] POPUP_CODES = { "INAPP_EVENT" };
+	public List<MyErrorPopupInfo> m_Popups = new List<string>(POPUP_CODES).ConvertAll(code =>
+		new MyErrorPopupInfo { ErrorCode = code, TitleKey = code + "_TITLE", TextKey = code + "_TEXT" });
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void Start()
+	{
+		UpdateDiamondLabel(true);
+		UpdateCoinLabel(true);
+		UpdateEnchantLabel(true);
+	}
+
+	public void UpdateDiamondLabel(bool _bUpdate)
+	{
+		if (m_uiDiamondLabel != null)
+			m_uiDiamondLabel.text = GameDiamond.ToString();
+	}
+
+	public void UpdateCoinLabel(bool _bUpdate)
+	{
+		if (m_uiCoinLabel != null)
+			m_uiCoinLabel.text = GameCoin.ToString();
+	}
+
+	public void UpdateEnchantLabel(bool _bUpdate)
+	{
+		if (m_uiEnchantLabel != null)
+			m_uiEnchantLabel.text = GameEnchant.ToString();
+	}
+
+	public void UpdateNoADButton()
+	{
+		if (m_objCashPopup != null)
+			m_objCashPopup.BroadcastMessage("UpdateNoADButton", SendMessageOptions.DontRequireReceiver);
+	}
+
+	public bool CheckDiamond(int _nCount)
+	{
+		return GameDiamond >= _nCount;
+	}
+
+	public bool CheckCoin(int _nCount)
+	{
+		return GameCoin >= _nCount;
+	}
+
+	public void EarnDiamond(int _nCount)
+	{
+		GameDiamond += _nCount;
+		UpdateDiamondLabel(true);
+	}
+
+	public bool SpendDiamond(int _nCount)
+	{
+		if (!CheckDiamond(_nCount))
+			return false;
+		GameDiamond -= _nCount;
+		UpdateDiamondLabel(true);
+		return true;
+	}
+
+	public void EarnCoin(int _nCount)
+	{
+		GameCoin += _nCount;
+		UpdateCoinLabel(true);
+	}
+
+	public bool SpendCoin(int _nCount)
+	{
+		if (!CheckCoin(_nCount))
+			return false;
+		GameCoin -= _nCount;
+		UpdateCoinLabel(true);
+		return true;
+	}
+
+	public void EarnEnchant(int _nCount)
+	{
+		GameEnchant += _nCount;
+		UpdateEnchantLabel(true);
+	}
+
+	public void EarnCard(int _nType, int _nCount)
+	{
+		s_Cards[_nType] += _nCount;
+	}
+
+	public int GetCardCount(int _nType)
+	{
+		return s_Cards[_nType];
+	}
+
+	public ushort[] GetAllCardCount()
+	{
+		return System.Array.ConvertAll(s_Cards, count => (ushort)count);
+	}
+
+	public void ShowPopup(string _code, string[] _strContents, MyPopupDialog.delegateDialogResult _ok, MyPopupDialog.delegateDialogResult _cancel)
+	{
+		MyErrorPopupInfo _find = m_Popups.Find(pop => pop.ErrorCode.Equals(_code));
+		if (_find == null)
+			return;
+		MyPopupDialog _pop = _find.SetInfo(m_objPopupRoot, _ok, _cancel);
+		if (_strContents != null)
+			_pop.SetPrefixes(_strContents);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Where an item came from, as the packets number it (the same numbers as REWARD_ITEM).
+/// </summary>
+public enum IPACKET_ITEM_ORGIN_TYPE
+{
+	WING = 1,
+	RUBY = 2,
+	GOLD = 3,
+}

@@ -1,0 +1,322 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Mono.Data.Sqlite;
+
+/// <summary>
+/// LoginManager's own state (the other parts only read and write it): the singleton, the server
+/// connection, the login flags, the scene-set objects, the callbacks each request stores for its
+/// reply, the offline saves into the local database, and applying the connect reply's user data.
+/// </summary>
+public partial class LoginManager : MonoBehaviour
+{
+	static LoginManager instance;
+	public static LoginManager Instance { get { return instance; } }
+
+	// Wire sizes: a header is a 4-byte size and a 2-byte protocol id; ids and dates are zero padded.
+	public const int HEADER_SIZE = 4;
+	public const int HEADER_LENGTH = 2;
+	public const int USER_ID_SIZE = 20;
+	public const int DATE_SIZE = 14;
+	// The number of map entries in the connect reply.
+	public const int USER_ID_SIZE_FACEBOOK = 30;
+
+	// Gold and score amounts travel XOR-ed with these keys (the server stand-in uses the same).
+	public const uint m_nGoldKey = 0x5A3C9E17;
+	public const uint m_nScoreKey = 0x2B7D41C3;
+
+	// Server address: a setting (runs and tests point it at the server stand-in).
+	public string m_strServerHost = "127.0.0.1";
+	public int m_nServerPort = 7000;
+	Network.ClientSocket ClientSocket;
+	bool isConnect { get { return ClientSocket != null && ClientSocket.isConnected; } }
+
+	public static bool isLogin, isSingle, isAccount, isDaily, isFirst;
+	public bool isTest;
+	public bool isIndoVersion;
+	public ushort m_sVersion = 100;
+	public string m_strBuildVersion = "1.0.0";
+
+	public string m_strMyId;
+	string m_strMyNickName, m_strMyProfileURL;
+	string tokenNotify;
+	public string[] gcmSenderIDs;
+
+	bool isServerData, isGetData, isLocalUser, isLoadFriends, _bError;
+	bool isTryInApp, isCrossPromotion, isInitInApp, isNotSupportIAB, isQueryInventory, isShowBanner, isPurchasing;
+	bool _isInapp, _isPurchaseOK, isRootDevice, isHackApp, isPassRoot, _isSendParts, _isGetInvite, isCouponEvent;
+	bool isReceiveState, isReceiveCheck, isReceiveStateResult, isSocialLogin, isReviewPopupShow;
+	int nPackageRuby, _reportCount, nFreeRubyCount;
+	long _pauseTime;
+	string _result, freeRubyTime;
+
+	// Option reply values (card prices, free gift and ad settings), still encoded as received.
+	short normalRandom, normalBody, normalWing, normalOption, advanceRandom, advanceBody, advanceWing, advanceOption;
+	short repeatTime, repeatType, repeatCount, rewardValue;
+	ushort AdInterval, AdMaxCnt, MaxForWAD, MaxForRAD;
+
+	_CONNECT_MULTIV_ACK _connectACK;
+	List<string> m_InviteList;
+	List<GoogleSkuInfo> mySkus;
+	public List<PromotionInfo> m_Promotions = new List<PromotionInfo>();
+
+	// Set by the scene.
+	public GameObject m_objLoading, m_objCenter, m_objDebug, m_objError, objLoginButtons;
+	public MyPopupDialog m_MessagePop;
+	public UILabel m_uiLoginInfo;
+	public List<InAppInfo> m_InAppList = new List<InAppInfo>();
+	public string m_strFBIABkey, m_strFBIndoIABkey;
+	public VoxelBusters.NativePlugins.NativePlugins nativePlugins;
+	public GoogleAnalytics googleAnalytics;
+	AdManager adManager;
+	string m_strDebug;
+
+	// Localization keys of the login messages (src/Localization/login.txt).
+	public string[] m_strLoginMessage = { "LOGIN_MSG_SNS", "LOGIN_MSG_CONNECT", "LOGIN_MSG_FRIENDS", "LOGIN_MSG_DATA", "LOGIN_MSG_OPTION" };
+	public string m_strLocalLoginMsg = "LOGIN_MSG_LOCAL";
+	public string m_strEtcErrorTitle = "ETC_ERROR_TITLE", m_strEtcError = "ETC_ERROR_TEXT";
+
+	// The error table: each popup code takes its title and text from the keys CODE_TITLE and CODE_TEXT.
+	static readonly string[] ERROR_CODES = {
+		"BLACK_USER", "VERSION_ERROR", "SET_BLOCK_MESSAGE", "SERVER_ERROR", "DB_ERROR", "ID_ERROR",
+		"NETWORK_ERROR", "NETWORK_ERROR2", "SESSION_REVOKE", "REVIEW_EVENT", "BAND_ERROR_1001", "BAND_ERROR_1002",
+		"INAPP_VERIFY_ERROR", "INAPP_FAILED", "ROOT_USER", "HACK_USER", "SNS_LOGIN_TRY_FAILED", "RECONNECT_ERROR",
+		"LAUNCH_ERROR", "CROSS_PROMOTION_REWARD", "GAMECENTER_LOGIN_ERR" };
+	public List<MyErrorPopupInfo> m_Errors = new List<string>(ERROR_CODES).ConvertAll(code =>
+		new MyErrorPopupInfo { ErrorCode = code, TitleKey = code + "_TITLE", TextKey = code + "_TEXT" });
+
+	ReceiveCallback ReconnectCallback, SetProfileCallback, SetAllRankCallback, SetPartRankCallback, GetMyRankCallback,
+		SendFriendReqCallback, SetGoldCallback, SetCoinCallback, SetRGWCallback, SetEnchantCallback, SetRGCallback,
+		SetRWCallback, SetRBCallback, SetGBCallback, SetRGWBCallback, SetRGWCCallback, BuyCardCallback, AttendCardCallback,
+		SaveDiceCallback, SaveDiceCardCallback, SaveDayDiceCallback, DayMissionRewardCallback, ExpandInvenCallback,
+		StartShmupGameCallback, GiveupCallback, GiveupShmupGameCallback, EndShmupGameCallback, PayGiftCallback,
+		GiftListCallback, ReceiveItemCallback, ReceiveAllCallback, VisitCountCallback, SetVisitCallback, ChangeCharCallback,
+		BuyCharCallback, BuyItemCallback, InviteFriendCallback, InviteListCallback, SetEquipEnchantCallback,
+		SetEquipColorCallback, SetPartsInfoCallback, SetInvenCallback, BuyCargoCallback, SetPromotionCallback;
+	ReceiveShortCallback RegisterFacebookCallback, AcceptFriendCallback, DeleteFriendCallback, CheckReceiveStateCallback,
+		_receiptCallback, RootCheckCallback;
+	ReceiveString FindFacebookCallback, FindUIDCallback, FindNewUIDCallback;
+	ReceiveIntCallback FindChinaIDCallback, RegChinaIDCallback, PackageItemCallback;
+	ReceiveBoolean BannerInfoCallback, GetOptionCallback, RewardADsCallback;
+	ReceiveCouponItems CouponCallback;
+	ReceiveFriendReqCallback GetFriendReqCallback;
+	ReceiveFriendReqCallback2 GetFriendReqCallback2;
+	ReceiveGameFriendCallback GetGameFriendCallback;
+	ReceiveGTCallback GetGameRecomentCallback;
+	ReceiveUserCallback GetVisitCallback;
+	PayCallback _payCallback;
+	PayPackageCallback _payPackageCallback;
+	AttendResult attendResult;
+	AttendDayCallback attendCountCallback;
+
+	// The local database (offline play); its tables and default rows.
+	public const string DB_ITEM_INFO_TABLE = "_itemInfo", DB_MAP_INFO_TABLE = "_mapInfo", DB_SHMUP_INFO_TABLE = "_mapShmupInfo";
+	DBManager DBManager = new DBManager();
+	static readonly string[] itemTable = TableColumns("_item_", 5), mapTable = TableColumns("_map_", USER_ID_SIZE_FACEBOOK);
+	static readonly string[] mapShmupTable = TableColumns("_shmup_", 60);
+	static readonly object[] itemTableData = DefaultRow(5), mapTableData = DefaultRow(USER_ID_SIZE_FACEBOOK), mapShmupTableData = DefaultRow(60);
+
+	static string[] TableColumns(string _prefix, int _count)
+	{
+		string[] columns = new string[_count + 1];
+		columns[0] = "_id";
+		for (int i = 1; i <= _count; i++)
+			columns[i] = string.Format("{0}{1:00}", _prefix, i);
+		return columns;
+	}
+
+	static object[] DefaultRow(int _count)
+	{
+		object[] row = new object[_count + 1];
+		row[0] = "localUser";
+		for (int i = 1; i <= _count; i++)
+			row[i] = 0;
+		return row;
+	}
+
+	void Awake()
+	{
+		// The first manager stays across scene loads; one a reloaded scene brings is dropped.
+		if (instance != null && instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	// The localization key of the SNS name shown in the login messages.
+	public string GetSNS { get { return "SNS_NAME"; } }
+
+	#region Server connection
+	public void Connect()
+	{
+		if (ClientSocket == null)
+			ClientSocket = new Network.ClientSocket();
+		ClientSocket.Connect(m_strServerHost, m_nServerPort);
+	}
+
+	// The extra bytes, when given, go out right after the packet.
+	public void Send(byte[] _packet, byte[] _extra = null)
+	{
+		if (!isConnect)
+			Connect();
+		if (!isConnect)
+		{
+			ShowErrorMessage("NETWORK_ERROR", null, null);
+			return;
+		}
+		ClientSocket.Send(_packet);
+		if (_extra != null)
+			ClientSocket.Send(_extra);
+	}
+
+	public void Close()
+	{
+		if (ClientSocket != null)
+			ClientSocket.Close();
+		ClientSocket = null;
+	}
+
+	// Replies are handled on the frame loop's thread, in the order they arrived.
+	void Update()
+	{
+		byte[] reply;
+		while (ClientSocket != null && ClientSocket.TryReceive(out reply))
+			PacketACK(reply);
+	}
+	#endregion
+
+	#region Login data
+	// The device's user id: made once and kept in the MyUID pref.
+	public string GetMyUID()
+	{
+		if (!PlayerPrefs.HasKey("MyUID"))
+		{
+			PlayerPrefs.SetString("MyUID", Guid.NewGuid().ToString("N").Substring(0, USER_ID_SIZE));
+			PlayerPrefs.Save();
+		}
+		return PlayerPrefs.GetString("MyUID");
+	}
+
+	// Loads the SNS app friends that ConnectDataSend reads next, each with its game UID from the server.
+	IEnumerator GetFriendsInfo()
+	{
+		bool isDone = false;
+		FacebookManager.Instance.CallAPI_Friends((isSuccess) => { isDone = true; });
+		while (!isDone)
+			yield return null;
+		foreach (FacebookManager.Friend friend in FacebookManager.Instance.appFriends)
+		{
+			isDone = false;
+			FindUID(friend.userid, (uid) => { friend.uID = uid; isDone = true; });
+			while (!isDone)
+				yield return null;
+		}
+		isLoadFriends = true;
+	}
+
+	// The connect reply's items and friends go into the managers.
+	void ReqMyInfo()
+	{
+		if (_connectACK == null || !_connectACK.m_bSuc)
+			return;
+		if (ItemManager.Instance != null)
+		{
+			for (int i = 0; i < ItemManager.Instance.items.Length && i < _connectACK.m_sItemCount.Length; i++)
+				ItemManager.Instance.items[i].value = _connectACK.m_sItemCount[i];
+		}
+		LoadFriendInfo(_connectACK.m_arrFriendInfo);
+	}
+
+	// The connect reply's ruby, gold and wing (decoded) and the wing charge time.
+	void ReqMyRuby()
+	{
+		if (_connectACK == null || !_connectACK.m_bSuc)
+			return;
+		ReceiveRGW(_connectACK.m_sRubyCount, _connectACK.m_nGoldCount, _connectACK.m_sWingCount);
+		TicketCheck.g_nSecond = _connectACK.m_sChargingTime;
+	}
+
+	void GetFriendResult(List<FriendInfo> _info)
+	{
+		if (FriendManager.Instance == null || _info == null)
+			return;
+		FriendManager.Instance.m_listGameFriends.Clear();
+		FriendManager.Instance.m_listGameFriends.AddRange(_info);
+	}
+	#endregion
+
+	#region Offline saves (local database)
+	// Writes the 'localUser' row of a table: the columns, then their values.
+	void SaveLocal(string _table, string _columns, params object[] _values)
+	{
+		string names = "'localUser'";
+		for (int i = 0; i < _values.Length; i++)
+			names += ", @p" + i;
+		SqliteCommand cmd = new SqliteCommand(string.Format("INSERT OR REPLACE INTO {0} (_id, {1}) VALUES ({2})", _table, _columns, names), DBManager.getConnection);
+		for (int i = 0; i < _values.Length; i++)
+			cmd.Parameters.AddWithValue("@p" + i, _values[i]);
+		cmd.ExecuteNonQuery();
+		cmd.Dispose();
+	}
+
+	public void SetLocalUserInfo()
+	{
+		SaveLocal("_userInfo", "_ruby, _gold, _wing, _enchant", CashManager.GameDiamond, CashManager.GameCoin, TicketCheck.getTicket, CashManager.GameEnchant);
+	}
+
+	public void SetLocalCardInfo()
+	{
+		SaveLocal("_cardInfo", "_card_01, _card_02, _card_03, _card_04, _card_05, _card_06, _card_07, _card_08",
+			CashManager.RandomCard, CashManager.BodyCard, CashManager.WingCard, CashManager.OptionCard,
+			CashManager.RandomCardA, CashManager.BodyCardA, CashManager.WingCardA, CashManager.OptionCardA);
+	}
+
+	public void SetLocalAllItemInfo(ushort[] _items)
+	{
+		object[] values = new object[_items.Length];
+		for (int i = 0; i < _items.Length; i++)
+			values[i] = (int)_items[i];
+		SaveLocal(DB_ITEM_INFO_TABLE, string.Join(", ", itemTable, 1, _items.Length), values);
+	}
+
+	public void SetLocalCharacterInfo(int _id, int _exp)
+	{
+		SaveLocal("_characterInfo", "_char, _exp", _id, _exp);
+	}
+
+	public void SetLocalCurCharInfo(int _id)
+	{
+		SaveLocal("_curCharInfo", "_char", _id);
+	}
+
+	public void SetLocalRecordInfo()
+	{
+		for (int i = 0; i < MapManager.Instance.m_Maps.Count; i++)
+		{
+			MapInfo map = MapManager.Instance.m_Maps[i];
+			SaveLocal("_recordInfo", "_map, _distance, _score, _total", i, map._nDistanceRecord, map._nScoreRecord, map._nTotalRecord);
+		}
+	}
+
+	public void SetLocalEquipInfo()
+	{
+		int category = 0;
+		foreach (BaseEquipCategory _cate in DataManager.Instance.MyEquipInventory)
+		{
+			List<string> ids = _cate.Equipments.ConvertAll(equip => equip._ID);
+			SaveLocal("_equipInfo", "_category, _parts", category++, string.Join(";", ids.ToArray()));
+		}
+	}
+
+	public void SetLocalHangarInfo()
+	{
+		ushort[] hangar = DataManager.Instance.m_Hangar;
+		for (int i = 0; hangar != null && i < hangar.Length; i++)
+			SaveLocal("_hangarInfo", "_slot, _value", i, (int)hangar[i]);
+	}
+	#endregion
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The maps (open, boss cleared, records) and the special maps with their play counts.
+/// </summary>
+public class MapManager : MonoBehaviour
+{
+	private static MapManager instance;
+	public static MapManager Instance { get { return instance; } }
+
+	public List<MapInfo> m_Maps = new List<MapInfo>();
+	public List<SpecialMapInfo> m_SpecialMaps = new List<SpecialMapInfo>();
+	public bool[] m_bBossState = new bool[0];
+	public int m_nLimitTanMap;
+
+	void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	/// <summary>
+	/// The special map at the index, or null when there is none.
+	/// </summary>
+	public SpecialMapInfo GetSpecialMap(int _nIndex)
+	{
+		if (_nIndex < 0 || _nIndex >= m_SpecialMaps.Count)
+			return null;
+		return m_SpecialMaps[_nIndex];
+	}
+}

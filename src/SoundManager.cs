@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// The sound settings: background music and effect sounds can each be muted.
+/// </summary>
+public class SoundManager : MonoBehaviour
+{
+	private static SoundManager instance;
+	public static SoundManager Instance { get { return instance; } }
+
+	public bool m_bBGSoundMute;
+	public bool m_bEffectSoundMute;
+
+	void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	public void MuteBGSound(bool _bMute)
+	{
+		m_bBGSoundMute = _bMute;
+	}
+
+	public void MuteEffectSound(bool _bMute)
+	{
+		m_bEffectSoundMute = _bMute;
+	}
+}

@@ -1,0 +1,164 @@
+using System.IO;
+using GameServerStandIn;
+using ProtocolBufferData;
+using UnityEngine;
+using Xunit;
+
+// The game's managers and popups as LoginManager's own code drives them.
+public class ManagersTests
+{
+	static LoginManager MakeLoginManager()
+	{
+		GameObject go = new GameObject("LoginManager");
+		LoginManager login = go.AddComponent<LoginManager>();
+		login.m_objCenter = new GameObject("Center");
+		login.m_objLoading = new GameObject("Loading");
+		login.nativePlugins = go.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
+		login.googleAnalytics = go.AddComponent<GoogleAnalytics>();
+		return login;
+	}
+
+	static string DataFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "managers-tests-" + System.Guid.NewGuid().ToString("N"));
+		FrameLoop.SetDataPath(dir);
+		return dir;
+	}
+
+	[Fact]
+	public void AnErrorPopupShowsItsTextsWithTheValuesAndEachButtonRunsOnlyItsCallbackThenCloses()
+	{
+		FrameLoop.Reset();
+		LoginManager login = MakeLoginManager();
+		int ok = 0, cancel = 0;
+		login.ShowErrorMessage("INAPP_VERIFY_ERROR", () => ok++, () => cancel++, "7");
+		MyPopupDialog popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
+		Assert.Equal(Localization.instance.Get("INAPP_VERIFY_ERROR_TITLE"), popup.m_uiTitle.text);
+		Assert.Equal(string.Format(Localization.instance.Get("INAPP_VERIFY_ERROR_TEXT"), "7"), popup.m_uiText.text);
+		Assert.True(UICamera.Click(popup.m_objCancel));
+		FrameLoop.Step();
+		Assert.Equal((0, 1), (ok, cancel));
+		Assert.True(popup == null);
+
+		// No values: the text stays as the table has it; OK runs the OK callback.
+		login.ShowErrorMessage("INAPP_VERIFY_ERROR", () => ok++, () => cancel++);
+		popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
+		Assert.Equal(Localization.instance.Get("INAPP_VERIFY_ERROR_TEXT"), popup.m_uiText.text);
+		UICamera.Click(popup.m_objOK);
+		FrameLoop.Step();
+		Assert.Equal((1, 1), (ok, cancel));
+
+		// A code the table does not hold shows nothing.
+		login.ShowErrorMessage("NO_SUCH_CODE", () => ok++, null);
+		Assert.Null(login.m_objCenter.GetComponentInChildren<MyPopupDialog>());
+	}
+
+	[Fact]
+	public void RewardsGoToTheirBalancesWithTheRubyOfThePacketsOriginTypeAndTheLabelsFollow()
+	{
+		FrameLoop.Reset();
+		CashManager cash = new GameObject("CashManager").AddComponent<CashManager>();
+		cash.m_uiDiamondLabel = new GameObject("Diamond").AddComponent<UILabel>();
+		cash.m_uiCoinLabel = new GameObject("Coin").AddComponent<UILabel>();
+		CashManager.GameDiamond = 5;
+		CashManager.GameCoin = 0;
+		CashManager.RandomCardA = 0;
+		TicketCheck.getTicket = 1;
+
+		LoginManager.AddItem((ushort)IPACKET_ITEM_ORGIN_TYPE.RUBY, (ushort)10);
+		LoginManager.AddItem((int)REWARD_ITEM.RIT_GOLD, 500);
+		LoginManager.AddItem((int)REWARD_ITEM.RIT_RANDOMCARD, 3);
+		LoginManager.AddItem((int)CARDITEM.ICT_RANDOMCARD_A, 2);
+
+		Assert.Equal((15, "15"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
+		Assert.Equal((500, "500"), (CashManager.GameCoin, cash.m_uiCoinLabel.text));
+		Assert.Equal(4, TicketCheck.getTicket);
+		Assert.Equal(2, cash.GetCardCount(4));
+	}
+
+	[Fact]
+	public void TheFriendListKeepsThePlayerAndTheFriendsWhoPlayOrderedByScore()
+	{
+		FrameLoop.Reset();
+		LoginManager login = MakeLoginManager();
+		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
+		FacebookManager facebook = new GameObject("FacebookManager").AddComponent<FacebookManager>();
+		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u2", userid = "fb2", nickname = "Two" });
+		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u3", userid = "fb3", nickname = "Three" });
+		facebook._userName = "Player";
+		LoginManager.isSingle = false;
+		login.m_strMyId = "me";
+		RankList.refreshFriend = false;
+
+		login.LoadFriendInfo(new[] {
+			new _FRIEND_INFO { m_strFriendID = "me\0\0", m_nScore = login.setMyScore(50), recvGiftOn = true },
+			new _FRIEND_INFO { m_strFriendID = "u2\0\0", m_nScore = login.setMyScore(90), recvGiftOn = false },
+			new _FRIEND_INFO { m_strFriendID = "u3\0\0", m_nScore = login.setMyScore(10), recvGiftOn = true },
+			new _FRIEND_INFO { m_strFriendID = "u4\0\0", m_nScore = login.setMyScore(70) } });
+
+		Assert.Equal(new[] { "Two", "Player", "Three" }, friends.m_listFriends.ConvertAll(f => f._strName));
+		Assert.Equal(new[] { 90, 50, 10 }, friends.m_listFriends.ConvertAll(f => f.score));
+		Assert.True(friends.m_listFriends[1]._isPlayer);
+		Assert.True(friends.m_listFriends[0]._bBlockedMessage);
+		Assert.True(RankList.refreshFriend);
+	}
+
+	[Fact]
+	public void TheSavedRankAndProfileComeBackAsTheyWere()
+	{
+		FrameLoop.Reset();
+		DataFolder();
+		LoginManager login = MakeLoginManager();
+		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
+		new GameObject("FacebookManager").AddComponent<FacebookManager>()._userId = "fb1";
+		friends.m_nTotalRankMainNum = 12;
+		friends.m_sTotalRankSubNum = 3;
+		friends.m_listTopRank.Add(new TopRankInfo { _strID = "u1\0\0", _nScore = 4000000000, _strNickName = "One", _strImageURL = "http://img/1", _sShow = 1 });
+		login.SaveRank();
+		ProfileData profile = new ProfileData { _strNickName = "Nick", _strThumbnail = "http://img/me", _bShow = true };
+		login.SaveProfile(profile);
+
+		friends.m_listTopRank.Clear();
+		friends.m_nTotalRankMainNum = 0;
+		Assert.Equal(12, login.LoadRank());
+		TopRankInfo rank = Assert.Single(friends.m_listTopRank);
+		Assert.Equal(("u1\0\0", 4000000000u, "One", "http://img/1", (short)1), (rank._strID, rank._nScore, rank._strNickName, rank._strImageURL, rank._sShow));
+		Assert.Equal(3, friends.m_sTotalRankSubNum);
+		ProfileData loaded = login.LoadProfile();
+		Assert.Equal(("Nick", "http://img/me", true), (loaded._strNickName, loaded._strThumbnail, loaded._bShow));
+		Assert.Null(loaded.GetChangeData(profile));
+	}
+
+	[Fact]
+	public void TheTotalMissionsSavedOnTheServerComeBackAfterALoad()
+	{
+		FrameLoop.Reset();
+		DataFolder();
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			LoginManager login = MakeLoginManager();
+			login.m_strServerHost = "127.0.0.1";
+			login.m_nServerPort = server.Port;
+			new GameObject("FacebookManager").AddComponent<FacebookManager>();
+			new GameObject("GiftManager").AddComponent<GiftManager>();
+			MissionManager missions = new GameObject("MissionManager").AddComponent<MissionManager>();
+			login.GuestLogin();
+			Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
+			for (int i = 0; i < 16; i++)
+				missions.m_listTotal.Add(new Mission { _bComplete = i % 2 == 0, _bGetReward = i % 4 == 0 });
+
+			login.SetMissionInfo();
+			missions.m_listTotal.ForEach(m => { m._bComplete = false; m._bGetReward = false; });
+			login.GetMissionInfo();
+			Assert.True(FrameLoop.RunUntil(() => missions.m_listTotal[14]._bComplete));
+			for (int i = 0; i < 15; i++)
+				Assert.Equal((i % 2 == 0, i % 4 == 0), (missions.m_listTotal[i]._bComplete, missions.m_listTotal[i]._bGetReward));
+			Assert.False(missions.m_listTotal[15]._bComplete);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+}
