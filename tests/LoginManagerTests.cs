@@ -8,21 +8,6 @@ using Xunit;
 
 public class LoginManagerTests
 {
-	// The title scene's LoginManager with what it is given there, pointed at a server on loopback.
-	static LoginManager MakeLoginManager(int port)
-	{
-		GameObject go = new GameObject("LoginManager");
-		LoginManager login = go.AddComponent<LoginManager>();
-		login.m_strServerHost = "127.0.0.1";
-		login.m_nServerPort = port;
-		login.m_objCenter = new GameObject("Center");
-		login.m_objLoading = new GameObject("Loading");
-		login.nativePlugins = go.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
-		login.googleAnalytics = go.AddComponent<GoogleAnalytics>();
-		new GameObject("FacebookManager").AddComponent<FacebookManager>();
-		return login;
-	}
-
 	[Fact]
 	public void GuestLoginBringsTheServersCurrencyAndSetRGKeepsTheNewValues()
 	{
@@ -30,13 +15,9 @@ public class LoginManagerTests
 		GameServer server = GameServer.Start(0);
 		try
 		{
-			PlayerPrefs.SetString("MyUID", "guest0001");
 			server.Record("guest0001").Ruby = 55;
 			server.Record("guest0001").Gold = 777;
-			LoginManager login = MakeLoginManager(server.Port);
-			login.GuestLogin();
-			Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
-			Assert.Empty(FrameLoop.Exceptions);
+			LoginManager login = TestScene.GuestLogin(server, "guest0001");
 			Assert.Equal(55, CashManager.GameDiamond);
 			Assert.Equal(777, CashManager.GameCoin);
 
@@ -63,7 +44,8 @@ public class LoginManagerTests
 		try
 		{
 			server.Settings.MinVersion = 101;
-			LoginManager login = MakeLoginManager(server.Port);
+			LoginManager login = TestScene.MakeLoginManager(server.Port);
+			new GameObject("FacebookManager").AddComponent<FacebookManager>();
 			login.GuestLogin();
 			Assert.True(FrameLoop.RunUntil(() => login.m_objCenter.GetComponentInChildren<MyPopupDialog>() != null));
 			MyPopupDialog popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
@@ -93,7 +75,7 @@ public class LoginManagerTests
 			stream.Write(new byte[] { 0, 0, 0, 0, 0x0F, 0x27 });
 			Thread.Sleep(1000);
 		}) { IsBackground = true }.Start();
-		LoginManager login = MakeLoginManager(((IPEndPoint)listener.LocalEndpoint).Port);
+		LoginManager login = TestScene.MakeLoginManager(((IPEndPoint)listener.LocalEndpoint).Port);
 		login.m_strMyId = "tester";
 		login.ReconnectREQ(null);
 		Assert.True(login.m_objLoading.activeSelf);

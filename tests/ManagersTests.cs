@@ -7,29 +7,11 @@ using Xunit;
 // The game's managers and popups as LoginManager's own code drives them.
 public class ManagersTests
 {
-	static LoginManager MakeLoginManager()
-	{
-		GameObject go = new GameObject("LoginManager");
-		LoginManager login = go.AddComponent<LoginManager>();
-		login.m_objCenter = new GameObject("Center");
-		login.m_objLoading = new GameObject("Loading");
-		login.nativePlugins = go.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
-		login.googleAnalytics = go.AddComponent<GoogleAnalytics>();
-		return login;
-	}
-
-	static string DataFolder()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "managers-tests-" + System.Guid.NewGuid().ToString("N"));
-		FrameLoop.SetDataPath(dir);
-		return dir;
-	}
-
 	[Fact]
 	public void AnErrorPopupShowsItsTextsWithTheValuesAndEachButtonRunsOnlyItsCallbackThenCloses()
 	{
 		FrameLoop.Reset();
-		LoginManager login = MakeLoginManager();
+		LoginManager login = TestScene.MakeLoginManager();
 		int ok = 0, cancel = 0;
 		login.ShowErrorMessage("INAPP_VERIFY_ERROR", () => ok++, () => cancel++, "7");
 		MyPopupDialog popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
@@ -80,7 +62,7 @@ public class ManagersTests
 	public void TheFriendListKeepsThePlayerAndTheFriendsWhoPlayOrderedByScore()
 	{
 		FrameLoop.Reset();
-		LoginManager login = MakeLoginManager();
+		LoginManager login = TestScene.MakeLoginManager();
 		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
 		FacebookManager facebook = new GameObject("FacebookManager").AddComponent<FacebookManager>();
 		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u2", userid = "fb2", nickname = "Two" });
@@ -107,8 +89,7 @@ public class ManagersTests
 	public void TheSavedRankAndProfileComeBackAsTheyWere()
 	{
 		FrameLoop.Reset();
-		DataFolder();
-		LoginManager login = MakeLoginManager();
+		LoginManager login = TestScene.MakeLoginManager();
 		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
 		new GameObject("FacebookManager").AddComponent<FacebookManager>()._userId = "fb1";
 		friends.m_nTotalRankMainNum = 12;
@@ -133,18 +114,12 @@ public class ManagersTests
 	public void TheTotalMissionsSavedOnTheServerComeBackAfterALoad()
 	{
 		FrameLoop.Reset();
-		DataFolder();
 		GameServer server = GameServer.Start(0);
 		try
 		{
-			LoginManager login = MakeLoginManager();
-			login.m_strServerHost = "127.0.0.1";
-			login.m_nServerPort = server.Port;
-			new GameObject("FacebookManager").AddComponent<FacebookManager>();
 			new GameObject("GiftManager").AddComponent<GiftManager>();
 			MissionManager missions = new GameObject("MissionManager").AddComponent<MissionManager>();
-			login.GuestLogin();
-			Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
+			LoginManager login = TestScene.GuestLogin(server, "guest0002");
 			for (int i = 0; i < 16; i++)
 				missions.m_listTotal.Add(new Mission { _bComplete = i % 2 == 0, _bGetReward = i % 4 == 0 });
 

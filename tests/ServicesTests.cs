@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using GameServerStandIn;
+using Mono.Data.Sqlite;
+using ProtocolBufferData;
+using UnityEngine;
+using Xunit;
+
+// LoginManager's server and service calls, each group through LoginManager against the stand-ins:
+// the request is built, the server stand-in answers from its record, PacketACK applies the reply.
+public class ServicesTests : IDisposable
+{
+	readonly GameServer server = GameServer.Start(0);
+
+	public void Dispose()
+	{
+		server.Stop();
+	}
+
+	// Runs the frame loop until the callback the call was given has run.
+	static void Done(Action<LoginManager.ReceiveCallback> call)
+	{
+		bool done = false;
+		call(() => done = true);
+		Assert.True(FrameLoop.RunUntil(() => done));
+	}
+
+	// The value the call's callback was given, once it has run.
+	static T Reply<T>(Action<Action<T>> call)
+	{
+		bool done = false;
+		T value = default(T);
+		call(v => { value = v; done = true; });
+		Assert.True(FrameLoop.RunUntil(() => done));
+		return value;
+	}
+
+	// An id as the server sends it: NUL-padded to its field size.
+	static string Padded(string id)
+	{
+		return id.PadRight(LoginManager.USER_ID_SIZE, '\0');
+	}
+
+	// One row of the local database, as the offline saves left it.
+	static object[] LocalRow(string table)
+	{
+		using (SqliteConnection db = new SqliteConnection("URI=file:" + Path.Combine(Application.persistentDataPath, "LocalDB.db")))
+		{
+			db.Open();
+			using (SqliteCommand cmd = new SqliteCommand("SELECT * FROM " + table + " WHERE _id='localUser'", db))
+			using (SqliteDataReader r = cmd.ExecuteReader())
+			{
+				Assert.True(r.Read());
+				object[] row = new object[r.FieldCount - 1];
+				for (int i = 1; i < r.FieldCount; i++)
+					row[i - 1] = r.GetValue(i);
+				return row;
+			}
+		}
+	}
+
+	[Fact]
+	public void CurrencyChangesReachTheServersRecordAndOfflineTheyAreSavedLocally()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "currency01");
+		UserRecord u = server.Record("currency01");
+
+		// setR, setG and setW send one new total; the others go at the game's current totals.
+		CashManager.GameDiamond = 40;
+		CashManager.GameCoin = 900;
+		Done(cb => login.setR(login.setRubyCount(40), cb));
+		Done(cb => login.setG(login.setGoldCount(900), cb));
+		Done(cb => login.setW(login.setWingCount(7), cb));
+		Assert.Equal((40, 900u, 7), (u.Ruby, u.Gold, u.Wing));
+		Done(cb => login.setRGW(login.setRubyCount(41), login.setGoldCount(901), login.setWingCount(8), cb));
+		Done(cb => login.SetRG(login.setRubyCount(42), login.setGoldCount(902), cb));
+		Done(cb => login.SetRW(login.setRubyCount(43), login.setWingCount(9), cb));
+		Assert.Equal((43, 902u, 9), (u.Ruby, u.Gold, u.Wing));
+		Done(cb => login.SetEnchant(5, cb));
+		Done(cb => login.SetRB(login.setRubyCount(44), 6, cb));
+		Done(cb => login.SetGB(login.setGoldCount(903), 7, cb));
+		Assert.Equal((44, 903u, 7), (u.Ruby, u.Gold, u.Enchant));
+		Done(cb => login.SetRGWB(login.setRubyCount(45), login.setGoldCount(904), login.setWingCount(10), 8, cb));
+		Assert.Equal((45, 904u, 10, 8), (u.Ruby, u.Gold, u.Wing, u.Enchant));
+		Done(cb => login.setC(3, 12, cb));
+		Assert.Equal(12, u.Cards[3]);
+
+		// Exchanges: a u32 or a u16 count, with or without a callback.
+		login.SetRGWC(1, 70000u);
+		login.SetRGWC(2, (ushort)9);
+		Done(cb => login.SetRGWC((ushort)3, 70001u, cb));
+		Done(cb => login.SetRGWC((ushort)4, (ushort)11, cb));
+		Assert.Equal(new uint[] { 70000, 9, 70001, 11 }, new[] { u.Counts[1], u.Counts[2], u.Counts[3], u.Counts[4] });
+
+		// getRGW brings the server's totals back (ReceiveRGW).
+		CashManager.GameDiamond = CashManager.GameCoin = TicketCheck.getTicket = 0;
+		login.getRGW();
+		Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 45));
+		Assert.Equal((904, 10), (CashManager.GameCoin, TicketCheck.getTicket));
+
+		// Offline nothing is sent: the totals are saved locally and the callback runs at once.
+		LoginManager.isLogin = false;
+		CashManager.GameDiamond = 12;
+		CashManager.GameCoin = 34;
+		TicketCheck.getTicket = 5;
+		CashManager.GameEnchant = 6;
+		bool saved = false;
+		login.setRGW(0, 0, 0, () => saved = true);
+		Assert.True(saved);
+		Assert.Equal(new object[] { 12L, 34L, 5L, 6L }, LocalRow("_userInfo"));
+		Assert.Equal(45, u.Ruby);
+	}
+
+	[Fact]
+	public void FriendRequestsInvitesAndVisitsGoThroughTheServer()
+	{
+		FrameLoop.Reset();
+		server.Record("friendbb").MaxScore = 700;
+		server.Record("friendcc");
+		server.Record("friendee").Nick = "Ee";
+		server.Record("friends01").Requests.Add(new FriendRequest { From = "friendbb", Nick = "Bee", Character = 2, Level = 9 });
+		LoginManager login = TestScene.GuestLogin(server, "friends01");
+		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
+		MyCharacterManager characters = new GameObject("Characters").AddComponent<MyCharacterManager>();
+		characters.m_Characters = new[] { new CharacterInfo { _exp = 5 } };
+
+		// Asking: by the padded id, and by the id with the player's character and nickname.
+		Done(cb => login.SendFriendRequest(Padded("friendcc"), cb));
+		Assert.Equal("friends01", server.Record("friendcc").Requests[0].From);
+		server.Record("friendcc").Requests.Clear();
+		Done(cb => login.SendFriendRequest2("friendcc", cb));
+		FriendRequest asked = server.Record("friendcc").Requests[0];
+		Assert.Equal(("GamePlayer", (short)0, (ushort)5), (asked.Nick, asked.Character, asked.Level));
+
+		// The requests the player got, both forms; accepting one makes a game friend.
+		_FRIENDSHIP_INFO got = Assert.Single(Reply<System.Collections.Generic.List<_FRIENDSHIP_INFO>>(cb => login.GetMyFriendshipList(l => cb(l))));
+		Assert.Equal((Padded("friendbb"), "Bee"), (got.strFriendID, got.strNick));
+		_FRIENDSHIP_INFO_2 got2 = Assert.Single(Reply<System.Collections.Generic.List<_FRIENDSHIP_INFO_2>>(cb => login.GetMyFriendshipList2(l => cb(l))));
+		Assert.Equal(((short)2, (ushort)9), (got2.sCurChar, got2.sCharLevel));
+		Assert.Equal((short)1, friends.m_sRequestFriendCount);
+		Assert.Equal(1, Reply<short>(cb => login.AcceptFriend(got.strFriendID, 1, v => cb(v))));
+		FriendInfo friend = Assert.Single(Reply<System.Collections.Generic.List<FriendInfo>>(cb => login.GetGameFriends(l => cb(l))));
+		Assert.Equal((Padded("friendbb"), 700), (friend._strID, friend.score));
+		Assert.Equal(1, friends.m_sGameFriendCount);
+
+		// Recommended: players neither friends nor asked.
+		_GAME_GT_INFO pick = Assert.Single(Reply<System.Collections.Generic.List<_GAME_GT_INFO>>(cb => login.GetRecommentFriends(l => cb(l))));
+		Assert.Equal((Padded("friendee"), "Ee"), (pick.strFriendID, pick.strNick));
+
+		// Gifts on or off, and a hangar visit: the flag, the count, then the friends scene.
+		Assert.Equal(1, Reply<short>(cb => login.CheckUserReceiveState("friendbb", v => cb(v))));
+		Done(cb => login.SetFriendVisitFlag("friendbb", true, cb));
+		Assert.Contains("friendbb", server.Record("friends01").Visited);
+		Done(cb => login.SetFriendVisitFlag("friendbb", false, cb));
+		Assert.Empty(server.Record("friends01").Visited);
+		Done(cb => login.VisitFriendCount(cb));
+		Assert.Equal(1, server.Record("friends01").DayCargoVisits);
+		FriendHangarInfo hangar = new GameObject("FriendHangarInfo").AddComponent<FriendHangarInfo>();
+		login.VisitFriendREQ("friendbb");
+		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_Friends"));
+		Assert.Equal(("friendbb", 700u), (hangar.m_strUserID, hangar.m_UserInfo.m_nMaxScore));
+
+		// Deleting the game friend.
+		Assert.Equal(1, Reply<short>(cb => login.DeleteGameFriend(8, "friendbb", v => cb(v))));
+		Assert.Equal(0, friends.m_sGameFriendCount);
+
+		// Invites: sent, listed back, saved and loaded from the device.
+		Done(cb => login.SetInviteFriend("fbinvite1", cb));
+		Done(cb => login.GetInviteListREQ(cb));
+		Assert.Equal(1, InviteManager.m_nInviteCount);
+		InviteManager.m_nInviteCount = 0;
+		Assert.Equal(new[] { Padded("fbinvite1") }, login.LoadInviteList());
+		Assert.Equal(1, InviteManager.m_nInviteCount);
+	}
+}
