@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The home scene's start-up flags: g_bCouponEvent (the server runs a coupon event) and g_bReady
@@ -15,6 +16,14 @@ public class StartManager : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+	}
+
+	// The start-up popups that have closed, by name ("Daily", "Lottery", ...), in order.
+	public List<string> m_ClosedPopups = new List<string>();
+
+	public void CheckPopup(string _strName)
+	{
+		m_ClosedPopups.Add(_strName);
 	}
 
 	public static void InitFlag()
