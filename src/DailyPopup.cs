@@ -318,7 +318,7 @@ public class DailyPopup : MonoBehaviour
 		}
 		if (_sRewardType != 1014)
 		{
-			LoginManager.AddItem((uint)_sRewardType, (int)_nCount);
+			LoginManager.AddItem((int)_sRewardType, (int)_nCount);
 			text = this.RewardOK_Normal;
 			this._isMail = false;
 		}

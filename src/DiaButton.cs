@@ -106,7 +106,6 @@ public class DiaButton : MonoBehaviour
 	{
 		if (LoginManager.Instance != null)
 		{
-			LoginManager.Instance.PurchaseItem(this._Code, null);
 		}
 	}
 }

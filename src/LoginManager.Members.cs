@@ -37,6 +37,8 @@ public partial class LoginManager : MonoBehaviour
 	public bool isIndoVersion;
 	public ushort m_sVersion = 100;
 	public string m_strBuildVersion = "1.0.0";
+	// The protocol version the client speaks with the server (as sent in the connect request).
+	public ushort getServerVersion { get { return m_sVersion; } }
 
 	public string m_strMyId;
 	string m_strMyNickName, m_strMyProfileURL;
@@ -64,6 +66,7 @@ public partial class LoginManager : MonoBehaviour
 	// Set by the scene.
 	public GameObject m_objLoading, m_objCenter, m_objDebug, m_objError, objLoginButtons;
 	public MyPopupDialog m_MessagePop;
+	public MyWebView m_MyNoticeWebview;
 	public UILabel m_uiLoginInfo;
 	public List<InAppInfo> m_InAppList = new List<InAppInfo>();
 	public string m_strFBIABkey, m_strFBIndoIABkey;
@@ -82,7 +85,9 @@ public partial class LoginManager : MonoBehaviour
 		"BLACK_USER", "VERSION_ERROR", "SET_BLOCK_MESSAGE", "SERVER_ERROR", "DB_ERROR", "ID_ERROR",
 		"NETWORK_ERROR", "NETWORK_ERROR2", "SESSION_REVOKE", "REVIEW_EVENT", "BAND_ERROR_1001", "BAND_ERROR_1002",
 		"INAPP_VERIFY_ERROR", "INAPP_FAILED", "ROOT_USER", "HACK_USER", "SNS_LOGIN_TRY_FAILED", "RECONNECT_ERROR",
-		"LAUNCH_ERROR", "CROSS_PROMOTION_REWARD", "GAMECENTER_LOGIN_ERR" };
+		"LAUNCH_ERROR", "CROSS_PROMOTION_REWARD", "GAMECENTER_LOGIN_ERR",
+		"KAKAO_BLOCKED", "SET_PUSH_OFF", "LINK_SNS_COMPLETE", "LINK_SNS_ERR", "LOGIN_SNS_ERR", "LINK_SNS_LOGOUT",
+		"CN_LOGIN_0", "CN_LOGIN_2", "CN_REGISTER_2" };
 	public List<MyErrorPopupInfo> m_Errors = new List<string>(ERROR_CODES).ConvertAll(code =>
 		new MyErrorPopupInfo { ErrorCode = code, TitleKey = code + "_TITLE", TextKey = code + "_TEXT" });
 
@@ -218,7 +223,7 @@ public partial class LoginManager : MonoBehaviour
 		isLoadFriends = true;
 	}
 
-	// The connect reply's items and friends go into the managers.
+	// The connect reply's items and friends go into the managers, its events and notice into their popups.
 	void ReqMyInfo()
 	{
 		if (_connectACK == null || !_connectACK.m_bSuc)
@@ -229,6 +234,9 @@ public partial class LoginManager : MonoBehaviour
 				ItemManager.Instance.items[i].value = _connectACK.m_sItemCount[i];
 		}
 		LoadFriendInfo(_connectACK.m_arrFriendInfo);
+		MyEvent.g_EventInfo = _connectACK.m_arrEvent;
+		MyNotice.g_strContents = _connectACK.m_strLogContents;
+		MyNotice.g_nNumber = _connectACK.m_sLogNum;
 	}
 
 	// The connect reply's ruby, gold and wing (decoded) and the wing charge time.

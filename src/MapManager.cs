@@ -21,6 +21,14 @@ public class MapManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The special maps open once the map m_nLimitTanMap is open (a negative value sets no limit).
+	/// </summary>
+	public bool CheckLimitTan()
+	{
+		return m_nLimitTanMap < 0 || (m_nLimitTanMap < m_Maps.Count && m_Maps[m_nLimitTanMap]._bOpen);
+	}
+
+	/// <summary>
 	/// The special map at the index, or null when there is none.
 	/// </summary>
 	public SpecialMapInfo GetSpecialMap(int _nIndex)

@@ -510,7 +510,7 @@ public class OptionManager : MonoBehaviour
 			}
 			else
 			{
-				m_objCoupon.SetActive(false);
+				m_objCoupon.SetActive(true);
 				Debug.LogError("쿠폰을 보여준다.");
 			}
 		}

@@ -48,7 +48,9 @@ namespace GameServerStandIn
 			u.Friends.RemoveAll(gone.Contains);
 			u.Rollover();
 
-			w.Bool(true).U16(0).I16(0).U16(0);   // no log text, no events
+			byte[] notice = System.Text.Encoding.UTF8.GetBytes(Settings.Notice);
+			w.Bool(true).U16(notice.Length).I16(Settings.NoticeNumber).Bytes(notice).U16(Settings.Events.Count);
+			foreach (KeyValuePair<ushort, string> e in Settings.Events) w.U16(e.Key).Str(e.Value);
 			FriendRows(w, u);
 			GiftRows(w, u);
 			w.U16(Wire.RubyTo(u.Ruby)).U32(Wire.GoldTo(u.Gold)).U16(Wire.WingTo(u.Wing)).Date(u.LastGameTime);

@@ -1,5 +1,5 @@
 // Stand-in of the game's server: what it keeps per user id, with the values a new player starts
-// with, and the server-wide settings (card prices, ad limits, coupons, version gate).
+// with, and the server-wide settings (card prices, ad limits, coupons, version gate, notice, events).
 using System;
 using System.Collections.Generic;
 
@@ -99,5 +99,9 @@ namespace GameServerStandIn
 		/// <summary>Coupon code → (item code, count) pairs.</summary>
 		public Dictionary<string, short[]> Coupons = new Dictionary<string, short[]>();
 		public int MinVersion;
+		/// <summary>The notice ("text;url") with its number, and the events (number, "text;url"), sent with the connect reply.</summary>
+		public string Notice = "";
+		public short NoticeNumber;
+		public List<KeyValuePair<ushort, string>> Events = new List<KeyValuePair<ushort, string>>();
 	}
 }

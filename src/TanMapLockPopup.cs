@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Tells why a special map cannot be played: 0 its map is not open yet, 1 the special-map limit is
+/// not reached yet, 2 the map is not there yet. The text is m_strReasonFormat with the reason.
+/// </summary>
+public class TanMapLockPopup : MonoBehaviour
+{
+	public UILabel m_uiText;
+	public string m_strReasonFormat = "TanMap_Lock_{0}";
+
+	public void ShowWithInit(int _nReason, int _nIndex)
+	{
+		if (m_uiText != null)
+			m_uiText.text = Localization.instance.Get(string.Format(m_strReasonFormat, _nReason));
+		gameObject.SetActive(true);
+	}
+
+	public void Close()
+	{
+		gameObject.SetActive(false);
+	}
+}
