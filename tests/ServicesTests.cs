@@ -173,4 +173,71 @@ public class ServicesTests : IDisposable
 		Assert.Equal(new[] { Padded("fbinvite1") }, login.LoadInviteList());
 		Assert.Equal(1, InviteManager.m_nInviteCount);
 	}
+
+	[Fact]
+	public void RanksFillFriendManagerAndComeBackFromTheDevice()
+	{
+		FrameLoop.Reset();
+		server.Record("rankaa").MaxScore = 900;
+		server.Record("rankaa").Nick = "Aa";
+		server.Record("rank01").MaxScore = 500;
+		LoginManager login = TestScene.GuestLogin(server, "rank01");
+		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
+
+		Done(cb => login.GetTotalRankAll(cb));
+		Assert.Equal(new[] { Padded("rankaa"), Padded("rank01") }, friends.m_listTopRank.ConvertAll(r => r._strID));
+		Assert.Equal(("Aa", 900u), (friends.m_listTopRank[0]._strNickName, friends.m_listTopRank[0]._nScore));
+		Assert.NotEqual(0, friends.m_nTotalRankMainNum);
+
+		// Within the same season a part refresh updates the listed players in place.
+		server.Record("rankaa").MaxScore = 950;
+		Done(cb => login.GetTotalRankPart(friends.m_nTotalRankMainNum, friends.m_sTotalRankSubNum, cb));
+		Assert.Equal(950u, friends.m_listTopRank[0]._nScore);
+		Done(cb => login.GetMyTotalRank(cb));
+		Assert.Equal((2, 500), (friends.m_nMyTotalRank, friends.m_nMyScore));
+
+		login.SaveRank();
+		friends.m_listTopRank.Clear();
+		Assert.Equal(friends.m_nTotalRankMainNum, login.LoadRank());
+		Assert.Equal(new[] { 950u, 500u }, friends.m_listTopRank.ConvertAll(r => r._nScore));
+	}
+
+	[Fact]
+	public void CharactersAndItemsAreBoughtOnTheServerAndOfflineSavedLocally()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "items01");
+		UserRecord u = server.Record("items01");
+
+		// A character not owned cannot be chosen: no callback; bought, it can.
+		bool changed = false;
+		login.ChangeCharacter(1, () => changed = true);
+		FrameLoop.Run(30);
+		Assert.False(changed);
+		CashManager.GameDiamond = 20;
+		CashManager.GameCoin = 300;
+		Done(cb => login.BuyCharacter(0, 1, cb));
+		Assert.Equal(((ushort)1, 20, 300u), (u.CharacterExp[1], u.Ruby, u.Gold));
+		Done(cb => login.ChangeCharacter(1, cb));
+		Assert.Equal(1, u.CurCharacter);
+
+		Done(cb => login.BuyItem(new ushort[] { 1, 2, 3, 4, 5 }, 15, 250, cb));
+		Assert.Equal(new ushort[] { 1, 2, 3, 4, 5 }, u.Items);
+		Assert.Equal((15, 250u), (u.Ruby, u.Gold));
+		Done(cb => login.ExpandInventory(2, 5, login.setRubyCount(10), cb));
+		Assert.Equal((15, 10), (u.InvenSlots[2], u.Ruby));
+
+		// A reward with no CashManager or BonusManager in the scene goes to the totals.
+		BonusManager.BonusCount = CashManager.GameEnchant = 0;
+		LoginManager.AddItem((int)REWARD_ITEM.RIT_BONUS, 3);
+		LoginManager.AddItem((int)CARDITEM.ICT_ENCHANT, 4);
+		Assert.Equal((3, 4), (BonusManager.BonusCount, CashManager.GameEnchant));
+
+		LoginManager.isLogin = false;
+		bool bought = false;
+		login.BuyCharacter(2, 3, () => bought = true);
+		Assert.True(bought);
+		Assert.Equal(new object[] { 2L }, LocalRow("_curCharInfo"));
+		Assert.Equal(new object[] { 3L, 1L }, LocalRow("_characterInfo"));
+	}
 }
