@@ -55,6 +55,14 @@ public class AdManager : MonoBehaviour
 		Advertisement.Show(AD_ZONE, options);
 	}
 
+	/// <summary>
+	/// Shows a rewarded ad; the callback gets 1 when it was watched to the end (the reward is due), 0 otherwise.
+	/// </summary>
+	public void ShowAD_Reward(int _nType, Action<int> _callback)
+	{
+		ShowAD_Vungle(_nType, nRet => _callback(nRet == 0 ? 1 : 0));
+	}
+
 	public void ShowBannerAD()
 	{
 		m_bShowBanner = true;

@@ -39,7 +39,7 @@ public class CardButton : MonoBehaviour
 		if( LoginManager.Instance != null )
 		{
 			short serverPrice = LoginManager.Instance.GetCardPrice( (int)m_eType );
-			if( serverPrice > 0 )
+			if( serverPrice != 0 )
 			{
 				int nPrice = LoginManager.Instance.getRubyCount( (ushort)serverPrice );
 				if( nPrice > 0 && nPrice <= 30) // 많이 와도 로비에서는 30을 보관 못함
@@ -240,6 +240,7 @@ public class CardButton : MonoBehaviour
 					LoginManager.Instance.BuyCard ((ushort)m_eType, rubycount, new LoginManager.ReceiveCallback (Result));
 				} else {
 					Debug.LogError ("AdError Return:" + resultCode);
+					CashPopup.isPurchasing = false;
 				}
 			});
 		}

@@ -31,10 +31,13 @@ public class CashManager : MonoBehaviour
 
 	// The open cash shop; it is told when the no-ads button must change.
 	public GameObject m_objCashPopup;
+	// What the shop tabs open when no cash shop is open (a CashPopup window), under m_objPopupRoot.
+	public GameObject m_CashPopupPrefab;
 
 	// Popups open under this object. Each code takes its title and text from CODE_TITLE and CODE_TEXT.
 	public GameObject m_objPopupRoot;
-	static readonly string[] POPUP_CODES = { "INAPP_EVENT" };
+	static readonly string[] POPUP_CODES = { "INAPP_EVENT", "MAX_COUNT", "LIMIT_COUNT", "PURCHASE_COIN", "PURCHASE_ENCHANT",
+		"PURCHASE_CARD", "PURCHASE_CARD_OK", "PURCHASE_DIA", "NOT_ENOUGH_DIAMOND", "NOT_ENOUGH_COIN" };
 	public List<MyErrorPopupInfo> m_Popups = new List<string>(POPUP_CODES).ConvertAll(code =>
 		new MyErrorPopupInfo { ErrorCode = code, TitleKey = code + "_TITLE", TextKey = code + "_TEXT" });
 
@@ -74,14 +77,41 @@ public class CashManager : MonoBehaviour
 			m_objCashPopup.BroadcastMessage("UpdateNoADButton", SendMessageOptions.DontRequireReceiver);
 	}
 
+	// A shortfall is told in a popup; closing it ends the purchase the shop started.
 	public bool CheckDiamond(int _nCount)
 	{
-		return GameDiamond >= _nCount;
+		if (GameDiamond >= _nCount)
+			return true;
+		ShowPopup("NOT_ENOUGH_DIAMOND", null, PurchaseEnd, PurchaseEnd);
+		return false;
 	}
 
 	public bool CheckCoin(int _nCount)
 	{
-		return GameCoin >= _nCount;
+		if (GameCoin >= _nCount)
+			return true;
+		ShowPopup("NOT_ENOUGH_COIN", null, PurchaseEnd, PurchaseEnd);
+		return false;
+	}
+
+	void PurchaseEnd()
+	{
+		CashPopup.isPurchasing = false;
+	}
+
+	public void ShowTicketShop(float _x) { ShowShop(_x); }
+	public void ShowCoinShop(float _x) { ShowShop(_x); }
+	public void ShowDiamondShop(float _x) { ShowShop(_x); }
+	public void ShowEnchantShop(float _x) { ShowShop(_x); }
+	public void ShowCardShop(float _x) { ShowShop(_x); }
+
+	// Opens the cash shop (made from the prefab if none is open) with its panel moved to the tab at _x.
+	void ShowShop(float _x)
+	{
+		if (m_objCashPopup == null)
+			m_objCashPopup = NGUITools.AddChild(m_objPopupRoot, m_CashPopupPrefab);
+		m_objCashPopup.SetActive(true);
+		m_objCashPopup.GetComponentInChildren<CashPopup>().MovePanel(_x);
 	}
 
 	public void EarnDiamond(int _nCount)
@@ -92,7 +122,7 @@ public class CashManager : MonoBehaviour
 
 	public bool SpendDiamond(int _nCount)
 	{
-		if (!CheckDiamond(_nCount))
+		if (GameDiamond < _nCount)
 			return false;
 		GameDiamond -= _nCount;
 		UpdateDiamondLabel(true);
@@ -107,7 +137,7 @@ public class CashManager : MonoBehaviour
 
 	public bool SpendCoin(int _nCount)
 	{
-		if (!CheckCoin(_nCount))
+		if (GameCoin < _nCount)
 			return false;
 		GameCoin -= _nCount;
 		UpdateCoinLabel(true);

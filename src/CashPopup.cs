@@ -217,6 +217,7 @@ public class CashPopup : MonoBehaviour
 				}
 			} else {
 				Debug.LogError("before time is up. couning restart");
+				PlayerPrefs.DeleteKey("checkTime");
 				saveCurrentTime();
 				Debug.LogError ("StartAdCheck:nokey:"+"광고타이머작동:"+nNum); 
 				StopCoroutine (ADSTimer ()); 

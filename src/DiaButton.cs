@@ -106,6 +106,7 @@ public class DiaButton : MonoBehaviour
 	{
 		if (LoginManager.Instance != null)
 		{
+			LoginManager.Instance.PurchaseItem(this._Code, null);
 		}
 	}
 }

@@ -35,7 +35,7 @@ public class EnchantPurchase : MonoBehaviour
 						CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 						{
 							text
-						}, new MyPopupDialog.delegateDialogResult(this.OnPurchaseOk), null);
+						}, new MyPopupDialog.delegateDialogResult(this.OnPurchaseOk), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 					}
 					else
 					{
@@ -43,7 +43,7 @@ public class EnchantPurchase : MonoBehaviour
 						{
 							this.m_nPrice.ToString(),
 							this.m_nEnchants.ToString()
-						}, new MyPopupDialog.delegateDialogResult(this.OnPurchaseOk), null);
+						}, new MyPopupDialog.delegateDialogResult(this.OnPurchaseOk), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 					}
 				}
 			}

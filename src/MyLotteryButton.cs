@@ -146,7 +146,7 @@ public class MyLotteryButton : MonoBehaviour
 				if( LoginManager.Instance != null )
 				{
 					short nPrice = LoginManager.Instance.GetCardPrice( (int)eType );
-					if( nPrice > 0 )
+					if( nPrice != 0 )
 					{
 						// 추첨 가격
 						int temp_nPrice = LoginManager.Instance.getRubyCount((ushort)nPrice);

@@ -36,12 +36,15 @@ public class MyLotteryList : MonoBehaviour
 			{
 				// On a first game, the current entry is skipped when the inventory slot with the
 				// same index already holds equipment, so that slot must exist for every index.
-				if( DataManager.Instance.MyEquipInventory[m_LotteryIndex].Equipments.Count > 0 )
+				while( m_LotteryIndex < m_Lottery.Length && DataManager.Instance.MyEquipInventory[m_LotteryIndex].Equipments.Count > 0 )
 				{
 					++m_LotteryIndex;
 				}
 				if( m_LotteryIndex >= m_Lottery.Length )
+				{
+					Close();
 					return;
+				}
 			}
 			
 			GameObject newLottery = NGUITools.AddChild( m_Parent, m_Lottery[m_LotteryIndex].gameObject );

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The home scene's start: it sets up the dungeon buttons and, once per login (g_bReady, cleared by
@@ -22,6 +23,9 @@ public class StartManager : MonoBehaviour
 		instance = this;
 	}
 
+	// The start-up popups that have closed, by name ("Daily", "Lottery", ...), in order.
+	public List<string> m_ClosedPopups = new List<string>();
+
 	void Start()
 	{
 		for (int i = 0; i < m_DungeonButtons.Length; i++)
@@ -38,6 +42,7 @@ public class StartManager : MonoBehaviour
 	/// </summary>
 	public void CheckPopup(string _name)
 	{
+		m_ClosedPopups.Add(_name);
 		int index = System.Array.IndexOf(POPUPS, _name);
 		if (Popup(index) != null)
 			Popup(index).SetActive(false);

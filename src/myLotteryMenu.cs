@@ -1,25 +1,66 @@
-using UnityEngine;
 using System;
+using System.Collections;
+using UnityEngine;
 
 /// <summary>
-/// The card lottery menu: a dimmed overlay while one of its popups is open, and the start of a card's
-/// ad cool-down after a free (ad) card, kept in the same prefs the cash shop reads (CardAdOnN, checkTime).
+/// The lottery menu: a cover shown while a purchase popup is open, and the 3-hour cooldown of its
+/// free (rewarded-ad) card buttons, kept in the same keys as CashPopup ("checkTime", "CardAdOn5".."8").
 /// </summary>
 public class myLotteryMenu : MonoBehaviour
 {
-	public GameObject m_objPopup;
+	public GameObject m_objPopupCover;
+	public CardButton[] m_FreeCards;
+
+	private const int TargetTime = 10800;
+	private bool m_bIsTimerRunning = false;
+
+	void OnEnable()
+	{
+		m_bIsTimerRunning = false;
+		if (PlayerPrefs.HasKey("checkTime") && LeftSeconds() > 0)
+		{
+			foreach (CardButton card in m_FreeCards)
+				if (PlayerPrefs.HasKey("CardAdOn" + card.m_nFreeAD))
+					card.DrawCardAdMode(false);
+			StartCoroutine(ADSTimer());
+		}
+	}
 
 	public void Popup(bool _bShow)
 	{
-		if (m_objPopup != null)
-			m_objPopup.SetActive(_bShow);
+		if (m_objPopupCover != null)
+			m_objPopupCover.SetActive(_bShow);
 	}
 
-	public void StartAdCheck(int _nNum)
+	public void StartAdCheck(int nNum)
 	{
-		PlayerPrefs.SetString("CardAdOn" + _nNum, "1");
-		if (!PlayerPrefs.HasKey("checkTime"))
+		PlayerPrefs.SetString("CardAdOn" + nNum, "1");
+		if (!PlayerPrefs.HasKey("checkTime") || LeftSeconds() <= 0)
 			PlayerPrefs.SetString("checkTime", DateTime.Now.ToString());
 		PlayerPrefs.Save();
+		if (!m_bIsTimerRunning)
+			StartCoroutine(ADSTimer());
+	}
+
+	private double LeftSeconds()
+	{
+		return TargetTime - (DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("checkTime"))).TotalSeconds;
+	}
+
+	private IEnumerator ADSTimer()
+	{
+		m_bIsTimerRunning = true;
+		double left;
+		while ((left = Math.Round(LeftSeconds())) > 0)
+		{
+			TimeSpan ts = TimeSpan.FromSeconds(left);
+			foreach (CardButton card in m_FreeCards)
+				card.DrawCardAdTime(String.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds));
+			yield return new WaitForSeconds(1f);
+		}
+		PlayerPrefs.DeleteKey("checkTime");
+		foreach (CardButton card in m_FreeCards)
+			card.DrawCardAdMode(true);
+		m_bIsTimerRunning = false;
 	}
 }

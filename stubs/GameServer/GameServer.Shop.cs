@@ -60,12 +60,12 @@ namespace GameServerStandIn
 			foreach (short v in items) w.I16(v);
 		}
 
-		/// <summary>Card prices and free-gift values; 3727 adds the ad interval and count, 3729 also the WAD/RAD limits (ruby-coded).</summary>
+		/// <summary>Card prices (ruby-coded) and free-gift values; 3727 adds the ad interval and count, 3729 also the WAD/RAD limits (ruby-coded).</summary>
 		void Options(Session s, Req q, Reply w)
 		{
 			Settings o = Settings;
 			w.Bool(true);
-			foreach (short p in o.CardPrices) w.I16(p);
+			foreach (short p in o.CardPrices) w.U16(Wire.RubyTo(p));   // ruby-coded, as the card buttons read them
 			if (w.Id == 3721 || w.Id == 3723) { w.U16(Wire.RubyTo(o.RepeatTime)).I16(o.RewardValue); return; }
 			w.U16(Wire.RubyTo(o.RepeatType)).U16(Wire.RubyTo(o.AdInterval)).U16(Wire.RubyTo(o.AdMaxCount));
 			if (w.Id == 3729) w.U16(Wire.RubyTo(o.MaxForWAD)).U16(Wire.RubyTo(o.MaxForRAD));
