@@ -11,6 +11,14 @@ public class BaseEquipment
 	public int _ITEMCODE;
 	public int _SpecialFlag;
 
+	/// <summary>
+	/// The inventory string of the part: its item code.
+	/// </summary>
+	public string GetItemCode()
+	{
+		return _ITEMCODE.ToString();
+	}
+
 	public BaseEquipment Clone()
 	{
 		return (BaseEquipment)MemberwiseClone();

@@ -14,6 +14,10 @@ public class DataManager : MonoBehaviour
 	public List<BaseEquipCategory> MyEquipInventory = new List<BaseEquipCategory>();
 	public ushort[] m_Hangar;
 
+	// The player's ability values by BaseAbility.eBaseAbilityType; SpecialPower multiplies the
+	// power of the player's shots.
+	public float[] m_Abilities = { 1f };
+
 	// Told the result of a hangar purchase made with cash, then cleared.
 	public System.Action<bool> HangarCashCallback;
 
@@ -21,6 +25,11 @@ public class DataManager : MonoBehaviour
 	{
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+	}
+
+	public float getAbility(BaseAbility.eBaseAbilityType _type)
+	{
+		return m_Abilities[(int)_type];
 	}
 
 	public void GetHangar(ushort[] _cargo)

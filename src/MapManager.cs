@@ -29,6 +29,18 @@ public class MapManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Keeps every map's best score on the device.
+	/// </summary>
+	public static void SaveMapInfo()
+	{
+		if (instance == null)
+			return;
+		for (int i = 0; i < instance.m_Maps.Count; i++)
+			PlayerPrefs.SetInt("MapHighScore_" + i, instance.m_Maps[i].HighScore);
+		PlayerPrefs.Save();
+	}
+
+	/// <summary>
 	/// The special map at the index, or null when there is none.
 	/// </summary>
 	public SpecialMapInfo GetSpecialMap(int _nIndex)

@@ -13,10 +13,50 @@ public class MyCharacterManager : MonoBehaviour
 	public int m_nID;
 	public RecordInfo m_recordInfo = new RecordInfo();
 
+	[System.Serializable]
+	public class LevelReward
+	{
+		public Reward[] _rewards = new Reward[0];
+	}
+
+	[System.Serializable]
+	public class Reward
+	{
+		public RewardType _type;
+		public int _value;
+	}
+
+	// The rewards of each level; levels past the end use the last entry.
+	public LevelReward[] m_LevelReward = new LevelReward[0];
+
 	void Awake()
 	{
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+	}
+
+	public int GetThisLevel()
+	{
+		return m_CharacterInfo != null ? m_CharacterInfo._level : 1;
+	}
+
+	/// <summary>
+	/// Pays out the rewards of the level just reached.
+	/// </summary>
+	public void SubmitLevelUp()
+	{
+		if (m_LevelReward.Length == 0 || CashManager.Instance == null)
+			return;
+		LevelReward _reward = m_LevelReward[Mathf.Min(GetThisLevel(), m_LevelReward.Length - 1)];
+		foreach (Reward _item in _reward._rewards)
+		{
+			if (_item._type == RewardType.Coin)
+				CashManager.Instance.EarnCoin(_item._value);
+			else if (_item._type == RewardType.Enchant)
+				CashManager.Instance.EarnEnchant(_item._value);
+			else
+				CashManager.Instance.EarnDiamond(_item._value);
+		}
 	}
 
 	/// <summary>

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Drops a boss's items from a table of item indices that was shuffled ahead of time. Each spawned
-/// item uses up one entry.
+/// Drops a boss's items from a table of item indices that was shuffled ahead of time. Each drop
+/// uses up one entry.
 /// </summary>
 public class NewBossItem : MonoBehaviour {
 
@@ -84,8 +84,8 @@ public class NewBossItem : MonoBehaviour {
                         }
                         _objItem = null;
                     }
-                    ItemIndex++;
                 }
+                ItemIndex++;
             }
         }
     }

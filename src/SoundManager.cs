@@ -17,6 +17,15 @@ public class SoundManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
+	// The effect sounds played, in order.
+	public System.Collections.Generic.List<AudioClip> m_PlayedEffects = new System.Collections.Generic.List<AudioClip>();
+
+	public void PlayEffectSound(AudioClip _clip, bool _bOneShot)
+	{
+		if (!m_bEffectSoundMute && _clip != null)
+			m_PlayedEffects.Add(_clip);
+	}
+
 	public void MuteBGSound(bool _bMute)
 	{
 		m_bBGSoundMute = _bMute;

@@ -6,6 +6,15 @@ using Xunit;
 // hangar), each run from its message or button through the engine's frame loop.
 public class InGameTests
 {
+	// Keeps every object it wakes on, so a test can see the copies a job made.
+	class Spawned : MonoBehaviour
+	{
+		public static readonly List<GameObject> All = new List<GameObject>();
+		void Awake() { All.Add(gameObject); }
+		public static GameObject Prefab(string name) { All.Clear(); return new GameObject(name).AddComponent<Spawned>().gameObject; }
+		public static int Count(string name) { return All.FindAll(go => go != null && go.name == name).Count; }
+	}
+
 	static T Make<T>(string name, GameObject parent = null) where T : Component
 	{
 		var go = new GameObject(name);
@@ -69,5 +78,235 @@ public class InGameTests
 		holder.HangarPreviewOFF();
 		Assert.True(airplane.activeSelf);
 		Assert.False(holder.gameObject.activeSelf);
+	}
+
+	// A top-down orthographic camera: world x and z within ±8.9 and ±5 are on the 1280×720 screen.
+	static void TopDownCamera()
+	{
+		var cam = Make<Camera>("Main Camera");
+		cam.tag = "MainCamera";
+		cam.orthographic = true;
+		cam.transform.position = new Vector3(0, 10, 0);
+		cam.transform.rotation = Quaternion.Euler(new Vector3(90, 0, 0));
+	}
+
+	static NewBullet Bullet(string name)
+	{
+		var bullet = Make<NewBullet>(name);
+		bullet.tag = "Bullet";
+		bullet.gameObject.AddComponent<Collider>();
+		return bullet;
+	}
+
+	[Fact]
+	public void NewBullet_FliesStraightOrCurving_UntilOffScreen_ThenIsDestroyed()
+	{
+		FrameLoop.Reset();
+		TopDownCamera();
+		Make<DataManager>("DataManager").m_Abilities = new[] { 1.5f };
+		NewBullet straight = Bullet("Straight"), curving = Bullet("Curving"), enemy = Bullet("Enemy");
+		straight.SetBullet(false, Vector3.zero, new Vector3(30, 0, 40), 0f, 1f, 0f, 10f);
+		curving.SetBullet(false, Vector3.zero, Vector3.zero, 0.05f, 0.5f, 0.05f, 10f);
+		enemy.SetBullet(true, Vector3.zero, new Vector3(0, 180, 0), 0f, 1f, 0f, 10f);
+		Assert.Equal(15f, straight.m_dwPower);
+		Assert.Equal(10f, enemy.m_dwPower);
+		Assert.True(straight.transform.localRotation == Quaternion.identity);
+
+		var straightPath = new List<Vector3>(); var curvingPath = new List<Vector3>();
+		Assert.True(FrameLoop.RunUntil(() =>
+		{
+			if (straight != null) straightPath.Add(straight.transform.localPosition);
+			if (curving != null) curvingPath.Add(curving.transform.localPosition);
+			return straight == null && curving == null && enemy == null;
+		}, 300));
+		// The straight one keeps to +z at 1 a step and is gone once past the top of the screen.
+		Assert.All(straightPath, p => Assert.True(p.x == 0f && p.y == 0f));
+		Assert.InRange(straightPath[straightPath.Count - 1].z, 5f, 6f);
+		// The curving one turns 18° a step to the right, speeding up, and spirals out.
+		Assert.Contains(curvingPath, p => p.x > 1f);
+		Assert.Contains(curvingPath, p => p.z < -0.5f);
+		Assert.Empty(FrameLoop.Exceptions);
+	}
+
+	[Fact]
+	public void NewBullet_StopsWhenShootingStops_AndLeavesItsHitParticle()
+	{
+		FrameLoop.Reset();
+		TopDownCamera();
+		var manager = Make<NewGameManager>("NewGameManager");
+		NewBullet bullet = Bullet("Bullet");
+		bullet.m_objParticle = Spawned.Prefab("Hit");
+		bullet.SetBullet(true, Vector3.zero, Vector3.zero, 0f, 0.1f, 0f, 1f);
+		FrameLoop.Run(5);
+		Assert.True(bullet != null);
+		manager.isShootBullet = false;
+		Assert.True(FrameLoop.RunUntil(() => bullet == null, 10));
+		Assert.Equal(1, Spawned.Count("Hit(Clone)"));
+	}
+
+	[Fact]
+	public void NewBullet_ScaleBullet_GrowsHoldsAndShrinks_ThenIsDestroyed()
+	{
+		FrameLoop.Reset();
+		var parent = new GameObject("Boss");
+		NewBullet bullet = Bullet("Laser");
+		bullet.objBullets = new GameObject("Beam");
+		bullet.objBullets.transform.parent = bullet.transform;
+		bullet.SetScaleBullet(true, parent.transform, new Vector3(2, 2, 2), 0.2f, 4, 5f);
+		Assert.Same(parent.transform, bullet.transform.parent);
+		Assert.Equal(5f, bullet.m_dwPower);
+
+		var scales = new List<float>();
+		Transform beam = bullet.objBullets.transform;
+		Assert.True(FrameLoop.RunUntil(() =>
+		{
+			if (bullet == null) return true;
+			if (scales.Count == 0 || scales[scales.Count - 1] != beam.localScale.x) scales.Add(beam.localScale.x);
+			return false;
+		}, 100));
+		Assert.Equal(new[] { 1f, 0f, 0.5f, 1f, 1.5f, 2f, 1.5f, 1f, 0.5f, 0f }, scales);
+		Assert.True(parent != null);
+		Assert.Equal(0, parent.transform.childCount);
+	}
+
+	[Fact]
+	public void NewBulletSheild_RemovesEnemyBulletsItTouches_AndGoesAfterItsDelay()
+	{
+		FrameLoop.Reset();
+		TopDownCamera();
+		var shield = Make<NewBulletSheild>("Shield");
+		shield.gameObject.AddComponent<Collider>();
+		shield.DestroyDelay = 0.5f;
+		NewBullet enemy = Bullet("Enemy"), mine = Bullet("Mine");
+		enemy.m_objParticle = Spawned.Prefab("Spark");
+		enemy.SetBullet(true, Vector3.zero, Vector3.zero, 0f, 0f, 0f, 1f);
+		mine.SetBullet(false, Vector3.zero, Vector3.zero, 0f, 0f, 0f, 1f);
+		FrameLoop.Step();
+		Assert.NotNull(shield.GetComponent<Rigidbody>());
+
+		FrameLoop.Collide(shield.gameObject, enemy.gameObject, Vector3.zero);
+		FrameLoop.Collide(shield.gameObject, mine.gameObject, Vector3.zero);
+		FrameLoop.Step();
+		Assert.True(enemy == null);
+		Assert.True(mine != null);
+		Assert.Equal(1, Spawned.Count("Spark(Clone)"));
+
+		Assert.True(FrameLoop.RunUntil(() => shield == null, 30));
+		Assert.InRange(Time.time, 0.5f, 0.6f);
+	}
+
+	static NewBossItem Boss(params (GameObject prefab, int rate)[] items)
+	{
+		typeof(NewBossItem).GetField("DropItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		var boss = Make<NewBossItem>("Boss");
+		boss.transform.position = new Vector3(3, 0, 4);
+		boss.Items = new List<NewBossItem.DropItemInfo>();
+		foreach (var item in items) boss.Items.Add(new NewBossItem.DropItemInfo { _objPrefab = item.prefab, DropRate = item.rate });
+		return boss;
+	}
+
+	static GameObject ItemPrefab(string name)
+	{
+		var prefab = new GameObject(name);
+		new GameObject("Icon").AddComponent<ItemInfo>().transform.parent = prefab.transform;
+		return prefab;
+	}
+
+	[Fact]
+	public void NewBossItem_DropsMinToMaxLessOneItems_ByDropRate_IntoTheManagersItems()
+	{
+		FrameLoop.Reset();
+		Random.InitState(7);
+		var manager = Make<NewGameManager>("NewGameManager");
+		GameObject coin = ItemPrefab("Coin"), heart = ItemPrefab("Heart"), never = ItemPrefab("Never");
+		NewBossItem boss = Boss((coin, 100), (heart, 50), (never, 0));
+		var counts = new HashSet<int>();
+		for (int i = 0; i < 60; i++)
+		{
+			int before = manager.Items == null ? 0 : manager.Items.Count;
+			boss.SendMessage("DropStart");
+			counts.Add(manager.Items.Count - before);
+		}
+		Assert.Equal(new HashSet<int> { 1, 2 }, counts);
+		int coins = manager.Items.FindAll(i => i.name == "Coin(Clone)").Count;
+		int hearts = manager.Items.FindAll(i => i.name == "Heart(Clone)").Count;
+		Assert.Equal(manager.Items.Count, coins + hearts);
+		Assert.InRange(coins, hearts * 3 / 2, hearts * 3);
+		Assert.All(manager.Items, i => Assert.True(i.GetComponentInChildren<ItemInfo>().isShmup && i.transform.position == new Vector3(3, 0, 4)));
+
+		boss.MaxValue = boss.MinValue;
+		boss.DropStart();
+		Assert.Equal(coins + hearts, manager.Items.Count);
+	}
+
+	[Fact]
+	public void NewBossItem_AnEntryWithoutPrefab_DoesNotStopLaterDrops()
+	{
+		FrameLoop.Reset();
+		Random.InitState(3);
+		var manager = Make<NewGameManager>("NewGameManager");
+		NewBossItem boss = Boss((null, 100), (ItemPrefab("Coin"), 100));
+		boss.MaxValue = 2;
+		for (int i = 0; i < 40; i++) boss.DropStart();
+		Assert.InRange(manager.Items == null ? 0 : manager.Items.Count, 10, 30);
+	}
+
+	static EffectItem SkillItem(int count)
+	{
+		var items = Make<ItemManager>("ItemManager");
+		var skill = new EffectItem { _type = eItemType.SpecialSkill, _value = count };
+		items.items = new[] { skill };
+		items.SelectedItem.Add(skill);
+		return skill;
+	}
+
+	static SpecialSkillButton SkillButton()
+	{
+		var go = new GameObject("SkillButton");
+		go.AddComponent<UIButton>();
+		var button = go.AddComponent<SpecialSkillButton>();
+		button.m_dwCoolTime = 2f;
+		button.m_fScaleDelay = 0.1f;
+		button.m_vCoolTimeScale = new[] { new Vector3(1.5f, 1.5f, 1), Vector3.one };
+		button.m_uiSkillCounter = Make<UILabel>("Count", go);
+		button.m_uiCoolTimeLabel = Make<UILabel>("CoolTime", go);
+		button.m_uiCoolTimeSlider = Make<UISlider>("Gauge", go);
+		button.m_uiTriSprite = Make<UISprite>("Ready", go);
+		return button;
+	}
+
+	[Fact]
+	public void SpecialSkillButton_UsesTheSkillItem_CoolsDown_AndHidesAtZero()
+	{
+		FrameLoop.Reset();
+		EffectItem skill = SkillItem(2);
+		var player = Make<NewController>("Player");
+		player.m_objSkill = Spawned.Prefab("Shield");
+		SpecialSkillButton button = SkillButton();
+		FrameLoop.Step();
+		Assert.Equal("2", button.m_uiSkillCounter.text);
+
+		Assert.True(UICamera.Click(button.gameObject));
+		Assert.Equal(1, skill.value);
+		Assert.Equal("1", button.m_uiSkillCounter.text);
+		Assert.Equal(1, Spawned.Count("Shield(Clone)"));
+		Assert.False(button.GetComponent<UIButton>().isEnabled);
+
+		FrameLoop.Run(15);
+		Assert.False(UICamera.Click(button.gameObject));
+		Assert.Equal(1, skill.value);
+		Assert.Equal("2", button.m_uiCoolTimeLabel.text);
+		Assert.InRange(button.m_uiCoolTimeSlider.sliderValue, 0.7f, 0.8f);
+		Assert.False(button.m_uiTriSprite.gameObject.activeSelf);
+
+		Assert.True(FrameLoop.RunUntil(() => button.GetComponent<UIButton>().isEnabled, 60));
+		Assert.InRange(Time.time, 2f, 2.1f);
+		Assert.True(button.m_uiTriSprite.gameObject.activeSelf);
+		Assert.False(button.m_uiCoolTimeLabel.gameObject.activeSelf);
+
+		Assert.True(UICamera.Click(button.gameObject));
+		Assert.Equal(0, skill.value);
+		Assert.True(FrameLoop.RunUntil(() => !button.gameObject.activeSelf, 10));
+		Assert.Equal(2, Spawned.Count("Shield(Clone)"));
 	}
 }
