@@ -16,8 +16,9 @@ public class ShopTests
 		return go.AddComponent<T>();
 	}
 
-	// A guest logged in to the server stand-in, which holds the given balances; the home scene is loaded.
-	static LoginManager LogIn(GameServer server, int ruby, uint gold)
+	// A guest logged in to the server stand-in, which holds the given balances (the store lists the packs);
+	// the home scene is loaded.
+	static LoginManager LogIn(GameServer server, int ruby, uint gold, params InAppInfo[] packs)
 	{
 		PlayerPrefs.SetString("MyUID", UID);
 		server.Record(UID).Ruby = ruby;
@@ -31,6 +32,7 @@ public class ShopTests
 		login.nativePlugins = go.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
 		login.googleAnalytics = go.AddComponent<GoogleAnalytics>();
 		login.m_strFBIABkey = GoogleIAB.StorePublicKey;
+		login.m_InAppList.AddRange(packs);
 		new GameObject("FacebookManager").AddComponent<FacebookManager>();
 		login.GuestLogin();
 		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
@@ -161,6 +163,120 @@ public class ShopTests
 			Assert.Equal((2, 2100), (CashManager.GameDiamond, CashManager.GameCoin));
 			Assert.Equal((2, 2100u), (server.Record(UID).Ruby, server.Record(UID).Gold));
 			Assert.False(CashPopup.isPurchasing);
+		});
+	}
+
+	[Fact]
+	public void EnchantStonesForRubiesAndForGold()
+	{
+		WithServer(server =>
+		{
+			LogIn(server, 10, 1000);
+			CashManager cash = MakeCash();
+			int enchant = CashManager.GameEnchant;
+			EnchantPurchase byRuby = Add<EnchantPurchase>("ByRuby");
+			byRuby.m_ePayType = EnchantPurchase.ePayType.Ruby;
+			byRuby.m_nPrice = 4;
+			byRuby.m_nEnchants = 10;
+			EnchantPurchase byGold = Add<EnchantPurchase>("ByGold");
+			byGold.m_nPrice = 300;
+			byGold.m_nEnchants = 5;
+
+			UICamera.Click(byRuby.gameObject);
+			Answer(cash.m_objPopupRoot, "PURCHASE_ENCHANT", true, "4", "10");
+			Assert.True(FrameLoop.RunUntil(() => CashManager.GameEnchant == enchant + 10));
+			Assert.Equal((6, "6", (enchant + 10).ToString()), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text, cash.m_uiEnchantLabel.text));
+			Assert.Equal((6, enchant + 10), (server.Record(UID).Ruby, server.Record(UID).Enchant));
+
+			UICamera.Click(byGold.gameObject);
+			Answer(cash.m_objPopupRoot, "PURCHASE_ENCHANT", true, "300", "5");
+			Assert.True(FrameLoop.RunUntil(() => CashManager.GameEnchant == enchant + 15));
+			Assert.Equal((700, "700", 6), (CashManager.GameCoin, cash.m_uiCoinLabel.text, CashManager.GameDiamond));
+			Assert.Equal((700u, enchant + 15), (server.Record(UID).Gold, server.Record(UID).Enchant));
+		});
+	}
+
+	[Fact]
+	public void CardsForRubiesAtTheServersPrice_AndAFreeCardAfterARewardedAdStartsTheCooldown()
+	{
+		WithServer(server =>
+		{
+			server.Settings.CardPrices[1] = 7;
+			LogIn(server, 20, 0);
+			CashManager cash = MakeCash();
+			CardButton card = Add<CardButton>("BodyCard");
+			card.m_eType = CardButton.eCardType.Body;
+			card.m_strName = "CARD_BODY";
+			card.priceLabel = Add<UILabel>("Price", card.gameObject);
+			FrameLoop.Step();
+			Assert.Equal("7", card.priceLabel.text);
+
+			UICamera.Click(card.gameObject);
+			Answer(cash.m_objPopupRoot, "PURCHASE_CARD", true, "7", "CARD_BODY", "1");
+			Assert.True(FrameLoop.RunUntil(() => cash.GetCardCount(1) == 1));
+			Answer(cash.m_objPopupRoot, "PURCHASE_CARD_OK", true, "CARD_BODY", "1");
+			Assert.Equal((13, "13"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
+			Assert.Equal((13, (ushort)1), (server.Record(UID).Ruby, server.Record(UID).Cards[1]));
+			Assert.False(CashPopup.isPurchasing);
+
+			// A free card: an unfinished ad gives nothing; a finished one gives the card for no rubies,
+			// and the cooldown starts anew even though an old "checkTime" was left behind.
+			PlayerPrefs.SetString("checkTime", DateTime.Now.AddHours(-4).ToString());
+			cash.ShowCardShop(-1560f);
+			FrameLoop.Run(5);
+			CardButton free = Shop(cash).uiCardButton5.GetComponent<CardButton>();
+			Advertisement.TestAdReady = true;
+			Advertisement.TestAdResult = ShowResult.Skipped;
+			UICamera.Click(free.gameObject);
+			FrameLoop.Run(30);
+			Assert.Equal(0, cash.GetCardCount(4));
+			Assert.False(CashPopup.isPurchasing);
+
+			Advertisement.TestAdResult = ShowResult.Finished;
+			UICamera.Click(free.gameObject);
+			Assert.True(FrameLoop.RunUntil(() => cash.GetCardCount(4) == 1));
+			Answer(cash.m_objPopupRoot, "PURCHASE_CARD_OK", true, string.Empty, "1");
+			FrameLoop.Run(90);
+			Assert.Equal((13, (ushort)1), (server.Record(UID).Ruby, server.Record(UID).Cards[4]));
+			Assert.False(free.buttonFree.isEnabled);
+			Assert.True(Shop(cash).uiCardButton6.GetComponent<CardButton>().buttonFree.isEnabled);
+			Assert.Matches("^(02:59:5[0-9]|03:00:00)$", free.checktimeLabel.text);
+			Assert.Equal("1", PlayerPrefs.GetString("CardAdOn5"));
+		});
+	}
+
+	[Fact]
+	public void RubyPacksGoThroughBilling_UnpaidGivesNothing_APaidPackIsCheckedAndCredited()
+	{
+		WithServer(server =>
+		{
+			GoogleIAB.SkuPrices["ruby_100"] = "$1.99";
+			server.Record(UID).Purchased = true;
+			LoginManager login = LogIn(server, 3, 0, new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
+			login.m_objCenter = new GameObject("Center");   // the home scene's popup parent
+			CashManager cash = MakeCash();
+			DiaButton pack = Add<DiaButton>("Ruby100");
+			pack._Code = eItemCode.InApp_Ruby_02;
+			pack.m_uiPriceLabel = Add<UILabel>("Price", pack.gameObject);
+			FrameLoop.Step();
+			Assert.Equal("$1.99", pack.m_uiPriceLabel.text);
+
+			UICamera.Click(pack.gameObject);
+			Answer(cash.m_objPopupRoot, "PURCHASE_DIA", true, "100", "$1.99");
+			Assert.True(FrameLoop.RunUntil(() => login.m_objCenter.GetComponentInChildren<MyPopupDialog>() != null));
+			Assert.Equal(new[] { "ruby_100" }, GoogleIAB.PurchaseRequests);
+			Answer(login.m_objCenter, "INAPP_FAILED", true);
+			FrameLoop.Run(30);
+			Assert.Equal((3, 3), (CashManager.GameDiamond, server.Record(UID).Ruby));
+
+			GoogleIAB.TestSetNextPurchaseSucceeds();
+			UICamera.Click(pack.gameObject);
+			Answer(cash.m_objPopupRoot, "PURCHASE_DIA", true, "100", "$1.99");
+			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Ruby == 103));
+			FrameLoop.Run(30);
+			Assert.Equal((103, "103"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
+			Assert.Single(GoogleIAB.Consumed);
+			Assert.Null(login.m_objCenter.GetComponentInChildren<MyPopupDialog>());
 		});
 	}
 }

@@ -26,15 +26,17 @@ namespace GameServerStandIn
 				(ushort)PROTOCOL_DEFINE.PROTOCOL_UPDATE_PROMOTION_STATE);
 		}
 
-		/// <summary>type, count, ruby, gold, wing (the client's totals). Paid only after a receipt check on this connection.</summary>
+		/// <summary>type, count, ruby, gold, wing (the client's totals). Paid only after a receipt check on this connection;
+		/// the reply's flag is true for the user's first paid purchase (the client then adds the in-app event bonus).</summary>
 		void Purchase(Session s, Req q, Reply w)
 		{
 			ushort type = q.U16();
 			q.U16();
-			bool paid = s.Receipt;
+			bool first = s.Receipt && !User(s).Purchased;
+			User(s).Purchased |= s.Receipt;
 			s.Receipt = false;
 			Set(s, w, q.U16(), q.U32(), q.U16(), null);
-			w.U16(type).Bool(paid);
+			w.U16(type).Bool(first);
 		}
 
 		/// <summary>receipt, type, then ruby (gift box) or count (package), ruby, gold, wing. Paid when a receipt came with it.</summary>

@@ -73,6 +73,7 @@ namespace GameServerStandIn
 		public string Day = "";             // yyMMdd of the last connect or reconnect
 		public int AdsToday;
 		public bool ShowBanner = true, Promotion, Blocked;
+		public bool Purchased;              // made a paid purchase (the first one earns the in-app event bonus)
 		public HashSet<string> UsedCoupons = new HashSet<string>();
 
 		/// <summary>Starts a new day if the calendar moved; true when it did.</summary>
