@@ -10,11 +10,10 @@ namespace GameServerStandIn
 	/// <summary>Field sizes and XOR keys shared with the client (LoginManager).</summary>
 	public static class Wire
 	{
-		public const int IdSize = 20;        // LoginManager.USER_ID_SIZE
-		public const int DateSize = 14;      // LoginManager.DATE_SIZE (also the hangar slot count)
-		public const int MapCount = 30;      // LoginManager.USER_ID_SIZE_FACEBOOK (map entries)
-		public const uint GoldKey = 0x5A3C9E17;   // LoginManager.m_nGoldKey
-		public const uint ScoreKey = 0x2B7D41C3;  // LoginManager.m_nScoreKey
+		public const int IdSize = LoginManager.USER_ID_SIZE;
+		public const int DateSize = LoginManager.DATE_SIZE;          // also the hangar slot count
+		public const int MapCount = LoginManager.USER_ID_SIZE_FACEBOOK;  // map entries
+		public const uint GoldKey = LoginManager.m_nGoldKey, ScoreKey = LoginManager.m_nScoreKey;
 		const ushort RubyIn = 0x1881, RubyOut = 0xD7BE, WingKey = 0x227D;
 
 		// Client to server: the set* helpers send 0 for 0 and value ^ key otherwise.
