@@ -240,4 +240,84 @@ public class ServicesTests : IDisposable
 		Assert.Equal(new object[] { 2L }, LocalRow("_curCharInfo"));
 		Assert.Equal(new object[] { 3L, 1L }, LocalRow("_characterInfo"));
 	}
+
+	[Fact]
+	public void EquipmentPartsAndCargoChangesReachTheServersRecord()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "equip01");
+		UserRecord u = server.Record("equip01");
+
+		// Bought parts join their type's inventory; the replies carry no callback.
+		login.BuyEquipment(login.setRubyCount(30), login.setGoldCount(800), 0, "b01");
+		login.BuyEquipment(login.setRubyCount(29), login.setGoldCount(700), 7);
+		login.LotteryEquipment(new ushort[] { 1, 2, 3, 4, 5, 6, 7, 8 }, 1, "w01");
+		login.LotteryEquipment(new ushort[] { 5, 2, 3, 4, 5, 6, 7, 8 }, 9);
+		Assert.True(FrameLoop.RunUntil(() => u.Cards[0] == 5));
+		Assert.Equal(("b01", "w01", 29, 700u), (u.Inven[0], u.Inven[1], u.Ruby, u.Gold));
+
+		CashManager.GameEnchant = 12;
+		Done(cb => login.EnchantEquipment(0, "b01", "b01;b02", cb));
+		Assert.Equal(("b01;b02", 12), (u.Inven[0], u.Enchant));
+		CashManager.GameDiamond = 29;
+		Done(cb => login.SetEquipColor(1, "w01", "w01;w02", 4, cb));
+		Assert.Equal(("w01;w02", 25), (u.Inven[1], u.Ruby));
+		login.BreakEquip(13, 0, "b02");
+		Assert.True(FrameLoop.RunUntil(() => u.Enchant == 13));
+		Assert.Equal("b01", u.Inven[0]);
+
+		// Whole sets: the inventories, then the parts in use, then the callback.
+		bool isSet = false;
+		login.SetAllPartsInfo(new[] { "b01", "b01;b03" }, new[] { "w02", "w01;w02" }, new[] { "o01", "o01" }, () => isSet = true);
+		Assert.True(FrameLoop.RunUntil(() => isSet));
+		Assert.Equal(new[] { "b01", "w02", "o01", "" }, u.CurParts);
+		Assert.Equal(new[] { "b01;b03", "w01;w02", "o01", "" }, u.Inven);
+
+		// One type at a time, paid with gold (u32) or ruby (u16) or not paid.
+		Done(cb => login.SetPartsInfo(2, "o02", "o01;o02", cb));
+		Done(cb => login.SetPartsInfo1(1, "w01", "w01", 1, login.setGoldCount(600), cb));
+		Assert.Equal(600u, u.Gold);
+		Done(cb => login.SetPartsInfo2(0, "b03", "b03", 2, login.setRubyCount(20), cb));
+		Assert.Equal(new[] { "b03", "w01", "o02", "" }, u.CurParts);
+		Assert.Equal(new[] { "b03", "w01", "o01;o02", "" }, u.Inven);
+		Assert.Equal(20, u.Ruby);
+		login.SetCurrentParts(3, "s01");
+		login.SetPartsInven(3, "s01;s02");
+		Done(cb => login.SetPartsInven1(1, "w01;w03", 1, login.setGoldCount(500), cb));
+		Done(cb => login.SetPartsInven2(2, "o03", 2, login.setRubyCount(18), cb));
+		Assert.Equal(("s01", "s01;s02", "w01;w03", "o03"), (u.CurParts[3], u.Inven[3], u.Inven[1], u.Inven[2]));
+		Assert.Equal((500u, 18), (u.Gold, u.Ruby));
+
+		// Hangar slots: all set, then one bought.
+		login.SetCargoInfo(new ushort[] { 1, 1, 0 });
+		Done(cb => login.BuyCargo(2, 1, login.setRubyCount(15), login.setGoldCount(450), cb));
+		Assert.Equal(new ushort[] { 1, 1, 1 }, u.Cargo[0..3]);
+		Assert.Equal((15, 450u), (u.Ruby, u.Gold));
+	}
+
+	[Fact]
+	public void DiceAndDailyMissionRewardsReachTheServersRecordAndOfflineTheItemsAreSaved()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "dice01");
+		UserRecord u = server.Record("dice01");
+
+		Done(cb => login.SaveDiceReward(3, new ushort[] { 1, 0, 2, 0, 1 }, login.setRubyCount(6), login.setGoldCount(120), 4, cb));
+		Assert.Equal(new ushort[] { 1, 0, 2, 0, 1 }, u.Items);
+		Assert.Equal((3, 6, 120u, 4), (u.Dice, u.Ruby, u.Gold, u.Enchant));
+		Done(cb => login.SaveDiceCardReward(2, 5, 7, cb));
+		Assert.Equal((2, 7), (u.Dice, u.Cards[5]));
+		Done(cb => login.DailyDiceCount(1, cb));
+		Assert.Equal(1, u.Dice);
+		Done(cb => login.GetDailyReward(1, 3, login.setGoldCount(220), cb));
+		Assert.Equal((1, 220u), (u.DayMissionStatus, u.Gold));
+		Done(cb => login.GetDailyReward(3, 2, login.setRubyCount(9), cb));
+		Assert.Equal((3, 9), (u.DayMissionStatus, u.Ruby));
+
+		LoginManager.isLogin = false;
+		bool saved = false;
+		login.SaveDiceReward(4, new ushort[] { 5, 4, 3, 2, 1 }, 0, 0, 0, () => saved = true);
+		Assert.True(saved);
+		Assert.Equal(new object[] { 5L, 4L, 3L, 2L, 1L }, LocalRow("_itemInfo"));
+	}
 }
