@@ -72,6 +72,7 @@ public class NewRevivalPopup : MonoBehaviour {
 			TimerSprite.fillAmount = 1;
 		}
 
+		StopCoroutine ("CheckTimer");
 		StartCoroutine ("CheckTimer");
 	}
 

@@ -309,4 +309,112 @@ public class InGameTests
 		Assert.True(FrameLoop.RunUntil(() => !button.gameObject.activeSelf, 10));
 		Assert.Equal(2, Spawned.Count("Shield(Clone)"));
 	}
+
+	static NewRevivalPopup RevivalPopup()
+	{
+		var go = new GameObject("RevivalPopup");
+		go.SetActive(false);
+		var popup = go.AddComponent<NewRevivalPopup>();
+		popup.strCostComment = "REVIVAL_COST";
+		popup.TimerSprite = Make<UISprite>("Timer", go);
+		popup.PriceLabel = Make<UILabel>("Price", go);
+		return popup;
+	}
+
+	[Fact]
+	public void NewRevivalPopup_ShowsPriceAndTimer_RevivesForRubies_OrJustHides()
+	{
+		FrameLoop.Reset();
+		var manager = Make<NewGameManager>("NewGameManager");
+		manager.m_objPlayer = new GameObject("Player");
+		NewRevivalPopup popup = RevivalPopup();
+		void Fall() { manager.m_objPlayer.SetActive(false); manager.isShootBullet = false; }
+
+		CashManager.GameDiamond = 10;
+		Fall();
+		popup.ShowWithInit(3);
+		Assert.True(popup.isEnabled);
+		Assert.Equal("Revive for 3 rubies?", popup.PriceLabel.text);
+		Assert.Equal(UISprite.Type.Filled, popup.TimerSprite.type);
+		FrameLoop.Run(30);
+		Assert.InRange(popup.TimerSprite.fillAmount, 0.6f, 0.72f);
+		popup.SendMessage("Revival");
+		Assert.Equal(7, CashManager.GameDiamond);
+		Assert.True(manager.m_objPlayer.activeSelf && manager.isShootBullet);
+		Assert.False(popup.isEnabled);
+
+		// Short of rubies: nothing is spent and the player stays down.
+		CashManager.GameDiamond = 2;
+		Fall();
+		popup.ShowWithInit(3);
+		popup.SendMessage("Revival");
+		Assert.Equal(2, CashManager.GameDiamond);
+		Assert.False(manager.m_objPlayer.activeSelf || popup.isEnabled);
+
+		// Untouched, it hides when the timer runs out.
+		popup.ShowWithInit(3);
+		float shown = Time.time;
+		Assert.True(FrameLoop.RunUntil(() => !popup.isEnabled, 200));
+		Assert.InRange(Time.time - shown, 2.9f, 3.2f);
+		Assert.Equal(2, CashManager.GameDiamond);
+	}
+
+	[Fact]
+	public void NewRevivalPopup_ShownAgainWhileUp_RestartsItsTimer_AtTheSameSpeed()
+	{
+		FrameLoop.Reset();
+		NewRevivalPopup popup = RevivalPopup();
+		popup.ShowWithInit(3);
+		FrameLoop.Run(45);
+		popup.ShowWithInit(5);
+		float shown = Time.time;
+		Assert.Equal("Revive for 5 rubies?", popup.PriceLabel.text);
+		Assert.True(FrameLoop.RunUntil(() => !popup.isEnabled, 200));
+		Assert.InRange(Time.time - shown, 2.9f, 3.2f);
+	}
+
+	[Fact]
+	public void PopLevelUp_ShowsTheLevelAndItsRewards_ThenPaysAndCloses()
+	{
+		FrameLoop.Reset();
+		CashManager.GameCoin = CashManager.GameEnchant = CashManager.GameDiamond = 0;
+		Make<CashManager>("CashManager");
+		var characters = Make<MyCharacterManager>("MyCharacterManager");
+		characters.m_CharacterInfo = new CharacterInfo { _level = 5 };
+		characters.m_nID = 1;
+		var last = new MyCharacterManager.LevelReward { _rewards = new[] {
+			new MyCharacterManager.Reward { _type = RewardType.Coin, _value = 100 },
+			new MyCharacterManager.Reward { _type = RewardType.Enchant, _value = 3 },
+			new MyCharacterManager.Reward { _type = RewardType.Ruby, _value = 2 } } };
+		characters.m_LevelReward = new[] { new MyCharacterManager.LevelReward(), new MyCharacterManager.LevelReward(), last };
+
+		GameObject Icon(string name) { var icon = new GameObject(name); Make<UILabel>("Count", icon); return icon; }
+		var pop = new GameObject("PopLevelUp");
+		pop.SetActive(false);
+		var popup = pop.AddComponent<PopLevelUp>();
+		popup.m_uiLevelLabel = Make<UILabel>("Level", pop);
+		popup.m_objRewardParent = new GameObject("Rewards");
+		popup.m_objPopParent = new GameObject("Window");
+		popup.m_objLevelMaxGroup = new GameObject("MaxLevel");
+		popup.m_objLevelMaxGroup.SetActive(false);
+		popup.m_objCharacter = new[] { new GameObject("Pilot0"), new GameObject("Pilot1") };
+		popup.m_objRewardPrefabs = new[] { Icon("Coin"), Icon("Enchant"), Icon("Other") };
+		popup.m_vHideScale_00 = new Vector3(1.2f, 1.2f, 1); popup.m_vHideScale_01 = Vector3.zero;
+		pop.SetActive(true);
+		FrameLoop.Step();
+		Assert.Equal("5", popup.m_uiLevelLabel.text);
+		Assert.False(popup.m_objLevelMaxGroup.activeSelf);
+		Assert.Equal("Pilot1(Clone)", popup.m_objPopParent.transform.GetChild(0).name);
+
+		pop.SendMessage("ShowReward", 5);
+		var shown = new List<string>();
+		Transform rewards = popup.m_objRewardParent.transform;
+		for (int i = 0; i < rewards.childCount; i++) shown.Add(rewards.GetChild(i).name + " " + rewards.GetChild(i).GetComponentInChildren<UILabel>().text);
+		Assert.Equal(new[] { "Coin(Clone) 100", "Enchant(Clone) 3", "Other(Clone) 2" }, shown);
+
+		Input.PressKey(KeyCode.Escape);
+		Assert.True(FrameLoop.RunUntil(() => pop == null, 30));
+		Assert.Equal(Vector3.zero, popup.m_objPopParent.transform.localScale);
+		Assert.Equal(new[] { 100, 3, 2 }, new[] { CashManager.GameCoin, CashManager.GameEnchant, CashManager.GameDiamond });
+	}
 }

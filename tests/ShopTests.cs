@@ -99,6 +99,8 @@ public class ShopTests
 	static void WithServer(Action<GameServer> run)
 	{
 		FrameLoop.Reset();
+		// Card counts are static: other tests' cards outlive FrameLoop.Reset.
+		CashManager.BodyCard = CashManager.RandomCardA = 0;
 		GameServer server = GameServer.Start(0);
 		try
 		{
