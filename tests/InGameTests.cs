@@ -417,4 +417,144 @@ public class InGameTests
 		Assert.Equal(Vector3.zero, popup.m_objPopParent.transform.localScale);
 		Assert.Equal(new[] { 100, 3, 2 }, new[] { CashManager.GameCoin, CashManager.GameEnchant, CashManager.GameDiamond });
 	}
+
+	// The pause menu as the scene wires it: the counter's tween tells the button when it is done.
+	static PauseButton Pause(bool shmup)
+	{
+		var button = Make<PauseButton>("PauseButton");
+		button.isShmup = shmup;
+		button.m_objPause = new GameObject("PauseMenu");
+		button.m_objPause.SetActive(false);
+		button.m_objCounter = new GameObject("Counter");
+		var number = Make<UILabel>("Number", button.m_objCounter);
+		var fade = number.gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0; fade.to = 1; fade.enabled = false;
+		var grow = number.gameObject.AddComponent<TweenScale>();
+		grow.from = new Vector3(300, 300, 1); grow.to = new Vector3(100, 100, 1); grow.enabled = false;
+		fade.eventReceiver = button.gameObject; fade.callWhenFinished = "CountEnd";
+		button.m_objCounter.SetActive(false);
+		return button;
+	}
+
+	[Fact]
+	public void PauseButton_StopsTime_AndResumesThroughTheCounter()
+	{
+		FrameLoop.Reset();
+		var manager = Make<NewGameManager>("NewGameManager");
+		PauseButton button = Pause(true);
+		FrameLoop.Step();
+
+		button.SendMessage("GamePause");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(button.m_objPause.activeSelf && button.isPause);
+		float now = Time.time;
+		FrameLoop.Run(10);
+		Assert.Equal(now, Time.time);
+
+		button.SendMessage("GameResume");
+		Assert.False(button.m_objPause.activeSelf);
+		Assert.True(button.m_objCounter.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(FrameLoop.RunUntil(() => Time.timeScale == 1f, 40));
+		Assert.False(button.m_objCounter.activeSelf);
+		Transform number = button.m_objCounter.transform.GetChild(0);
+		Assert.Equal(0f, number.GetComponent<UILabel>().alpha);
+		Assert.Equal(new Vector3(100, 100, 1), number.localScale);
+
+		// No pause while the assassin popup is up.
+		manager.m_bAssassinePopupOn = true;
+		button.SendMessage("GamePause");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(button.m_objPause.activeSelf);
+	}
+
+	[Fact]
+	public void PauseButton_RacePause_KeepsTheSpeedItHad_AndNotDuringACrash()
+	{
+		FrameLoop.Reset();
+		var race = Make<GameManager>("GameManager");
+		PauseButton button = Pause(false);
+		FrameLoop.Step();
+		Ani_Player.g_bCrash = true;
+		button.SendMessage("GamePause");
+		Assert.False(race.Pause || button.isPause || button.m_objPause.activeSelf);
+
+		Ani_Player.g_bCrash = false;
+		Time.timeScale = 0.5f;
+		FrameLoop.Pause(true);
+		Assert.True(race.Pause && button.m_objPause.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		button.SendMessage("GameResume");
+		Assert.True(FrameLoop.RunUntil(() => !race.Pause, 40));
+		Assert.Equal(0.5f, Time.timeScale);
+	}
+
+	[Fact]
+	public void PauseButton_Restart_LoadsHomeReady_AtNormalSpeed()
+	{
+		FrameLoop.Reset();
+		StartManager.g_bReady = false;
+		var loaded = new List<string>();
+		FrameLoop.LevelLoaded += loaded.Add;
+		Make<NewGameManager>("NewGameManager");
+		PauseButton button = Pause(true);
+		FrameLoop.Step();
+		button.SendMessage("GamePause");
+		button.SendMessage("GameReStart");
+		button.SendMessage("GameReStart");
+		FrameLoop.Step();
+		Assert.Equal(new[] { "Scene_home" }, loaded);
+		Assert.True(StartManager.g_bReady);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void PauseButton_MainMenu_CountsGamesForTheAd_GivesUpOnTheServer_AndGoesHome()
+	{
+		FrameLoop.Reset();
+		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
+		try
+		{
+			TestScene.GuestLogin(server, "pause-user");
+			var loaded = new List<string>();
+			FrameLoop.LevelLoaded += loaded.Add;
+			PauseButton Quit()
+			{
+				Make<NewGameManager>("NewGameManager");
+				PauseButton button = Pause(true);
+				FrameLoop.Step();
+				button.SendMessage("GamePause");
+				button.SendMessage("GoMainMenu");
+				Assert.True(FrameLoop.RunUntil(() => loaded.Count > 0, 300));
+				Assert.Equal(new[] { "Scene_home" }, loaded);
+				loaded.Clear();
+				return button;
+			}
+
+			// The first two quits only count; the third sets the ad flag, which the ad's end clears.
+			PlayerPrefs.SetInt("GameCountForAD_Tan", 0);
+			Quit();
+			Quit();
+			Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
+			Quit();
+			Assert.Equal(0, PlayerPrefs.GetInt("GameCountForAD_Tan", -1));
+			Assert.Equal(0, PlayerPrefs.GetInt("ShowAdMob_Tan", -1));
+			Assert.Equal(1f, Time.timeScale);
+
+			// A pending rewarded ad is shown before leaving, and only once.
+			UnityEngine.Advertisements.Advertisement.Initialize("test", true);
+			UnityEngine.Advertisements.Advertisement.TestAdReady = true;
+			UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Finished;
+			PlayerPrefs.SetInt("ShowRAD", 1);
+			Quit();
+			Quit();
+			Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+			Assert.Equal(0, PlayerPrefs.GetInt("ShowRAD", -1));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
 }
