@@ -37,6 +37,7 @@ namespace GameServerStandIn
 			q.Skip(4);
 			string id = q.Id_();
 			string list = q.Str();
+			if (Settings.ConnectRefusal != null) throw new Refused(Settings.ConnectRefusal);
 			if (id.Length == 0) throw new Refused("ER_8");
 			if (version < Settings.MinVersion) throw new Refused("ER_5");
 			UserRecord u = Record(id);

@@ -104,5 +104,7 @@ namespace GameServerStandIn
 		public string Notice = "";
 		public short NoticeNumber;
 		public List<KeyValuePair<ushort, string>> Events = new List<KeyValuePair<ushort, string>>();
+		/// <summary>When set ("ER_n"), every connect is refused with it (a test's or run's knob).</summary>
+		public string ConnectRefusal;
 	}
 }

@@ -1,0 +1,210 @@
+using System;
+using System.IO;
+using System.Reflection;
+using GameServerStandIn;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+using Xunit;
+
+// The login jobs, run on the title scene the start program builds (example/LoginScene.cs), each
+// from the button a player taps, against the game server stand-in.
+public class LoginTests : IDisposable
+{
+	readonly GameServer server;
+	LoginScene scene;
+
+	public LoginTests()
+	{
+		server = GameServer.Start(0);
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+	}
+
+	// A new run of the app on a new phone: a fresh engine, the game's login state as a process starts.
+	LoginScene NewRun(FBUser fbUser = null)
+	{
+		FrameLoop.Reset();
+		LoginManager.isLogin = LoginManager.isSingle = LoginManager.isAccount = false;
+		FB.TestUser = fbUser;
+		scene = LoginScene.Build("127.0.0.1", server.Port);
+		FrameLoop.Step();
+		return scene;
+	}
+
+	bool Home()
+	{
+		return FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home");
+	}
+
+	MyPopupDialog WaitPopup()
+	{
+		Assert.True(FrameLoop.RunUntil(() => scene.Popups().Count > 0));
+		return scene.Popups()[0];
+	}
+
+	static void ClickOK(MyPopupDialog pop)
+	{
+		UICamera.Click(pop.m_objOK);
+		FrameLoop.Step();
+	}
+
+	[Fact]
+	public void GuestLoginReachesHomeWithTheServersCurrencies()
+	{
+		NewRun();
+		string uid = scene.Login.GetMyUID();
+		server.Record(uid).Ruby = 120;
+		server.Record(uid).Gold = 3400;
+		server.Record(uid).Wing = 7;
+		UICamera.Click(scene.Guest);
+		Assert.True(Home());
+		Assert.Empty(FrameLoop.Exceptions);
+		Assert.Equal(uid, LoginManager.Instance.m_strMyId);
+		Assert.Equal(120, CashManager.GameDiamond);
+		Assert.Equal(3400, CashManager.GameCoin);
+		Assert.Equal(7, TicketCheck.getTicket);
+		Assert.Equal(GoogleIAB.StorePublicKey, GoogleIAB.InitKey);
+	}
+
+	[Fact]
+	public void SnsLoginDeletesTheGuestSaveOnOkAndConnectsWithTheFriendsWhoPlay()
+	{
+		// The friend played first, on their own phone.
+		FBUser friend = new FBUser("200000000000002", "Friend");
+		NewRun(friend);
+		UICamera.Click(scene.Sns);
+		Assert.True(Home());
+		string friendUid = LoginManager.Instance.m_strMyId;
+
+		NewRun(new FBUser("200000000000001", "Player") { Friends = { friend } });
+		scene.Login.SetLocalUserInfo();   // offline play left a guest save
+		Assert.True(scene.Login.CheckGuest());
+		UICamera.Click(scene.Sns);
+		MyPopupDialog pop = WaitPopup();
+		Assert.Equal("OFFLINE_DELETE", scene.CodeOf(pop));
+		ClickOK(pop);
+		Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "LocalDB.db")));
+		Assert.True(Home());
+		Assert.Empty(FrameLoop.Exceptions);
+		Assert.Equal(scene.Login.GetMyUID(), LoginManager.Instance.m_strMyId);
+		Assert.Equal(new[] { friendUid }, server.Record(LoginManager.Instance.m_strMyId).Friends);
+	}
+
+	[Fact]
+	public void AccountLoginStaysOnTheFormForAWrongPasswordAndGoesHomeWithTheRightOne()
+	{
+		NewRun();
+		UICamera.Click(scene.Account);
+		Assert.True(scene.Form.gameObject.activeSelf);
+		scene.Form.m_uiID.text = "alice";
+		scene.Form.m_uiPassword.text = "secret";
+		scene.Form.SendMessage("Register");
+		Assert.True(Home());
+		Assert.Equal("alice", LoginManager.Instance.m_strMyId);
+
+		NewRun();
+		UICamera.Click(scene.Account);
+		scene.Form.m_uiID.text = "alice";
+		scene.Form.m_uiPassword.text = "wrong";
+		scene.Form.SendMessage("Login");
+		MyPopupDialog pop = WaitPopup();
+		Assert.Equal("CN_LOGIN_2", scene.CodeOf(pop));
+		ClickOK(pop);
+		Assert.True(scene.Form.gameObject.activeSelf);
+		scene.Form.m_uiPassword.text = "secret";
+		scene.Form.SendMessage("Login");
+		Assert.True(Home());
+		Assert.Equal("alice", LoginManager.Instance.m_strMyId);
+	}
+
+	// (ER_5, the version gate, is LoginManagerTests' own.)
+	[Theory]
+	[InlineData("ER_1", "DB_ERROR")]
+	[InlineData("ER_7", "BLACK_USER")]
+	[InlineData("ER_8", "ID_ERROR")]
+	[InlineData("ER_12", "")]
+	public void ARefusedConnectShowsItsPopupAndHomeIsNotLoaded(string refusal, string code)
+	{
+		NewRun();
+		server.Settings.ConnectRefusal = refusal;
+		UICamera.Click(scene.Guest);
+		MyPopupDialog pop = WaitPopup();
+		Assert.Equal(code, scene.CodeOf(pop));
+		if (code == "")
+			Assert.Contains("12", pop.m_uiText.text);
+		Assert.False(LoginManager.isLogin);
+		FrameLoop.Run(200);
+		Assert.Equal("", Application.loadedLevelName);
+	}
+
+	[Theory]
+	[InlineData(true, null, "ROOT_USER")]
+	[InlineData(false, "Cheater", "HACK_USER")]
+	public void ARootedOrHackedDeviceIsShownItsPopupAndTheGameQuitsOnOk(bool rooted, string hackTool, string code)
+	{
+		NewRun();
+		NativePlugins.Rooted = rooted;
+		NativePlugins.HackToolName = hackTool;
+		UICamera.Click(scene.Guest);
+		MyPopupDialog pop = WaitPopup();
+		Assert.Equal(code, scene.CodeOf(pop));
+		ClickOK(pop);
+		Assert.Equal(1, Application.QuitCount);
+		Assert.Equal("", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void LogoutClearsTheLoginAndReturnsToTheTitleAndUnregisterQuitsAfterTheServerAnswers()
+	{
+		NewRun();
+		UICamera.Click(scene.Guest);
+		Assert.True(Home());
+		string friendFile = Path.Combine(Application.persistentDataPath, FacebookManager.Instance._userId + "F.selrarex");
+		File.WriteAllText(friendFile, "");
+		LoginManager.Instance.LogoutComplete();
+		FrameLoop.Step();
+		Assert.False(LoginManager.isLogin);
+		Assert.False(PlayerPrefs.HasKey("MyAgree"));
+		Assert.False(File.Exists(friendFile));
+		Assert.Equal(0, Application.loadedLevel);
+
+		NewRun();
+		UICamera.Click(scene.Guest);
+		Assert.True(Home());
+		PlayerPrefs.SetInt("titleTutor", 1);
+		LoginManager.Instance.Unregister();
+		Assert.False(PlayerPrefs.HasKey("MyUID"));
+		Assert.True(FrameLoop.RunUntil(() => Application.QuitCount > 0));
+		Assert.False(PlayerPrefs.HasKey("titleTutor"));
+	}
+
+	[Fact]
+	public void ResumingAfterThreeHoursRevokesTheSessionAndAReconnectOnANewDaySetsTheDailyFlags()
+	{
+		NewRun();
+		UICamera.Click(scene.Guest);
+		Assert.True(Home());
+		LoginManager login = LoginManager.Instance;
+		new GameObject("MissionManager").AddComponent<MissionManager>();   // what the home scene holds
+
+		server.Record(login.m_strMyId).Day = "000101";
+		bool reconnected = false;
+		login.ReconnectREQ(null, () => reconnected = true);
+		Assert.True(FrameLoop.RunUntil(() => reconnected));
+		Assert.True(LoginManager.isDaily);
+		Assert.Equal(1, PlayerPrefs.GetInt("checkDailyFlag"));
+
+		FrameLoop.Pause(true);
+		FrameLoop.Pause(false);
+		FrameLoop.Run(5);
+		Assert.Empty(scene.Popups());
+		FrameLoop.Pause(true);
+		FieldInfo pauseTime = typeof(LoginManager).GetField("_pauseTime", BindingFlags.NonPublic | BindingFlags.Instance);
+		pauseTime.SetValue(login, DateTime.Now.AddHours(-3.5).Ticks);
+		FrameLoop.Pause(false);
+		Assert.Equal("SESSION_REVOKE", scene.CodeOf(WaitPopup()));
+	}
+}
