@@ -29,7 +29,7 @@ public class AdManager : MonoBehaviour
 	/// </summary>
 	public void ShowAD(int nType, Action hideCallback)
 	{
-		if (!Advertisement.IsReady(AD_ZONE))
+		if (!IsReady())
 		{
 			if (hideCallback != null)
 				hideCallback();
@@ -45,7 +45,7 @@ public class AdManager : MonoBehaviour
 	/// </summary>
 	public void ShowAD_Vungle(int _nPlacement, Action<int> _callback)
 	{
-		if (!Advertisement.IsReady(AD_ZONE))
+		if (!IsReady())
 		{
 			_callback(-1);
 			return;
@@ -53,6 +53,14 @@ public class AdManager : MonoBehaviour
 		ShowOptions options = new ShowOptions();
 		options.resultCallback = result => _callback(result == ShowResult.Finished ? 0 : -1);
 		Advertisement.Show(AD_ZONE, options);
+	}
+
+	// Unity Ads is started the way LoginManager starts it, if nothing has yet.
+	bool IsReady()
+	{
+		if (!Advertisement.isInitialized && LoginManager.Instance != null)
+			LoginManager.Instance.InitUnityAD();
+		return Advertisement.IsReady(AD_ZONE);
 	}
 
 	/// <summary>

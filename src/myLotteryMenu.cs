@@ -9,7 +9,7 @@ using UnityEngine;
 public class myLotteryMenu : MonoBehaviour
 {
 	public GameObject m_objPopupCover;
-	public CardButton[] m_FreeCards;
+	public CardButton[] m_FreeCards = new CardButton[0];
 
 	private const int TargetTime = 10800;
 	private bool m_bIsTimerRunning = false;

@@ -281,4 +281,202 @@ public class ShopTests
 			Assert.Null(login.m_objCenter.GetComponentInChildren<MyPopupDialog>());
 		});
 	}
+
+	static MyItemShopInfo Slot(int id)
+	{
+		GameObject go = new GameObject("Slot" + id);
+		go.SetActive(false);
+		MyItemShopInfo slot = go.AddComponent<MyItemShopInfo>();
+		slot._ID = id;
+		slot.ItemIcon = Add<UISprite>("Icon", go);
+		slot.CountLabel = Add<UILabel>("Count", go);
+		slot.PriceLabel = Add<UILabel>("Price", go);
+		slot.m_objPurchase = Add<UIButton>("Buy", go);
+		slot.m_objPurchaseAD = Add<UIButton>("BuyAD", go);
+		slot.m_objUse = Add<UIButton>("Use", go);
+		slot.m_objEquiped = Add<UIButton>("Equipped", go);
+		go.SetActive(true);
+		return slot;
+	}
+
+	[Fact]
+	public void ItemShopSlotsShowTheirState_BuyUseReplaceAndBuyAfterARewardedAd()
+	{
+		WithServer(server =>
+		{
+			LogIn(server, 0, 1000);
+			MakeCash();
+			ItemManager items = Add<ItemManager>("ItemManager");
+			items.items = new[] {
+				new EffectItem { _type = 0, _price = 100 },
+				new EffectItem { _type = (eItemType)1, _price = 200 },
+				new EffectItem { _type = eItemType.SpecialSkill, _price = 300, _MaxValue = 2 },
+				new EffectItem { _type = eItemType.SpecialSkill, _price = 300, _MaxValue = 2, _value = 1 } };
+			MyItemShopInfo boost = Slot(1), skill = Slot(2);
+			Slot(3);
+			Assert.Equal(("200", true, true, false), (boost.PriceLabel.text, boost.m_objPurchase.gameObject.activeSelf, boost.m_objPurchaseAD.gameObject.activeSelf, boost.m_objUse.gameObject.activeSelf));
+			Assert.True(boost.ItemIcon.color.r < 0.5f);
+			Assert.False(Slot(0).m_objPurchase.gameObject.activeSelf);
+
+			boost.PurchaseItem();
+			Assert.Equal((800, 1, "1"), (CashManager.GameCoin, items.items[1].value, boost.CountLabel.text));
+			Assert.Equal((false, true, 1f), (boost.m_objPurchase.gameObject.activeSelf, boost.m_objUse.gameObject.activeSelf, boost.ItemIcon.color.r));
+			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Items[1] == 1));
+			Assert.Equal(800u, server.Record(UID).Gold);
+
+			boost.UseItem();
+			Assert.True(items.SelectedCheck(1));
+			Assert.Equal((false, true, false), (boost.m_objUse.gameObject.activeSelf, boost.m_objEquiped.gameObject.activeSelf, boost.CountLabel.gameObject.activeSelf));
+			// Shown again with three (one is the equipped one): two are counted.
+			items.items[1].value = 3;
+			boost.gameObject.SetActive(false);
+			boost.gameObject.SetActive(true);
+			Assert.Equal(("2", true), (boost.CountLabel.text, boost.CountLabel.gameObject.activeSelf));
+
+			// The special skill's slot (AdMob reward): a skipped ad gives nothing, a finished one gives one.
+			Advertisement.TestAdReady = true;
+			Advertisement.TestAdResult = ShowResult.Skipped;
+			skill.PurchaseItemWithAD();
+			Assert.Equal(0, items.items[2].value);
+			Advertisement.TestAdResult = ShowResult.Finished;
+			skill.PurchaseItemWithAD();
+			Assert.Equal((1, "1", true), (items.items[2].value, skill.CountLabel.text, skill.m_objPurchase.isEnabled));
+			skill.PurchaseItem();
+			Assert.Equal((2, 500), (items.items[2].value, CashManager.GameCoin));
+			Assert.False(skill.m_objPurchase.isEnabled || skill.m_objPurchaseAD.isEnabled);
+			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Items[2] == 2));
+
+			// One special skill is chosen for the game (the one owned first); Replace swaps it.
+			Assert.True(items.SelectedCheck(3) && !items.SelectedCheck(2));
+			skill.ReplaceItem();
+			Assert.True(items.SelectedCheck(2) && !items.SelectedCheck(3));
+		});
+	}
+
+	[Fact]
+	public void LotteryButtonShowsThePriceThenTheCount_AndBuysACardBehindTheMenusCover()
+	{
+		WithServer(server =>
+		{
+			server.Settings.CardPrices[1] = 9;
+			LogIn(server, 20, 0);
+			CashManager cash = MakeCash();
+			myLotteryMenu menu = Add<myLotteryMenu>("LotteryMenu");
+			menu.m_objPopupCover = new GameObject("Cover");
+			menu.m_objPopupCover.SetActive(false);
+			GameObject go = new GameObject("BodyLottery");
+			go.SetActive(false);
+			go.transform.parent = menu.transform;
+			MyLotteryButton button = go.AddComponent<MyLotteryButton>();
+			button.eType = MyLotteryButton.eCardType.BodyCard;
+			button.m_strCardName = "CARD_BODY";
+			button.uiCountLabel = Add<UILabel>("Count", go);
+			button.uiSprite = Add<UISprite>("Sprite", go);
+			button.uiButtonLabel = Add<UILabel>("Text", go);
+			button.NormalSprite = "btn_draw";
+			button.ButtonSprite = "btn_buy";
+			button.uiPurchaseButton = Add<UIButton>("Buy", go);
+			button.uiLotteryButton = Add<UIButton>("Draw", go);
+			go.SetActive(true);
+			FrameLoop.Step();
+			Assert.Equal(("9", "btn_buy", true, false), (button.uiCountLabel.text, button.uiSprite.spriteName, button.uiPurchaseButton.isEnabled, button.uiLotteryButton.isEnabled));
+
+			UICamera.Click(go);
+			Assert.True(menu.m_objPopupCover.activeSelf);
+			Answer(cash.m_objPopupRoot, "PURCHASE_CARD", true, "9", "CARD_BODY", "1");
+			Assert.False(menu.m_objPopupCover.activeSelf);
+			Assert.True(FrameLoop.RunUntil(() => cash.GetCardCount(1) == 1));
+			Assert.Equal(("1", "btn_draw", false, true), (button.uiCountLabel.text, button.uiSprite.spriteName, button.uiPurchaseButton.isEnabled, button.uiLotteryButton.isEnabled));
+			Assert.Equal((11, 11, (ushort)1), (CashManager.GameDiamond, server.Record(UID).Ruby, server.Record(UID).Cards[1]));
+		});
+	}
+
+	[Fact]
+	public void FirstGameLotteriesSkipEveryEquippedSlot_OpenInTurn_AndTheListClosesAfterTheLast()
+	{
+		FrameLoop.Reset();
+		bool wasFirst = LoginManager.isFirst;
+		LoginManager.isFirst = true;
+		try
+		{
+			StartManager start = Add<StartManager>("StartManager");
+			DataManager data = Add<DataManager>("DataManager");
+			GameObject go = new GameObject("LotteryList");
+			go.SetActive(false);
+			MyLotteryList list = go.AddComponent<MyLotteryList>();
+			list.m_bFirstGame = true;
+			list.m_Parent = new GameObject("Parent");
+			bool[] equipped = { true, true, false, true };
+			list.m_Lottery = new MyLottery[equipped.Length];
+			for (int i = 0; i < equipped.Length; i++)
+			{
+				BaseEquipCategory slot = new BaseEquipCategory();
+				if (equipped[i]) slot.AddInventory(new BaseEquipment());
+				data.MyEquipInventory.Add(slot);
+				list.m_Lottery[i] = Add<MyLottery>("Lottery" + i);
+				FrameLoop.Prefab(list.m_Lottery[i].gameObject);
+			}
+			go.SetActive(true);
+			FrameLoop.Step();
+			Assert.Equal(1, list.m_Parent.transform.childCount);
+			GameObject lottery = list.m_Parent.transform.GetChild(0).gameObject;
+			Assert.Equal("Lottery2", lottery.name.Replace("(Clone)", ""));
+
+			UICamera.Click(lottery);
+			FrameLoop.Step();
+			Assert.Equal(0, list.m_Parent.transform.childCount);
+			Assert.True(list == null);
+			Assert.Equal(new[] { "Lottery" }, start.m_ClosedPopups);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+		finally
+		{
+			LoginManager.isFirst = wasFirst;
+		}
+	}
+
+	[Fact]
+	public void CashShopReadsTheAdKeys_ClosesByButtonOrEscapeUnlessBuying_AndShowsPackagesOnlyWhenLoggedIn()
+	{
+		WithServer(server =>
+		{
+			// A free card taken an hour ago is still cooling down when the shop opens.
+			PlayerPrefs.SetString("CardAdOn6", "1");
+			PlayerPrefs.SetString("checkTime", DateTime.Now.AddHours(-1).ToString());
+			CashManager cash = MakeCash();
+			cash.ShowEnchantShop(-780f);
+			FrameLoop.Run(45);
+			CashPopup shop = Shop(cash);
+			CardButton card6 = shop.uiCardButton6.GetComponent<CardButton>();
+			Assert.False(card6.buttonFree.isEnabled);
+			Assert.True(shop.uiCardButton5.GetComponent<CardButton>().buttonFree.isEnabled);
+			Assert.Matches("^(01:59:5[0-9]|02:00:00)$", card6.checktimeLabel.text);
+			Assert.False(shop.uiPackageButton.activeSelf);
+			Assert.True(MyAndroidBackKey.isInactive);
+			shop.CloseButton();
+			FrameLoop.Step();
+			Assert.True(shop == null);
+			Assert.False(MyAndroidBackKey.isInactive);
+
+			LogIn(server, 10, 0);
+			cash = MakeCash();
+			Add<MainMenu>("MainMenu");
+			cash.ShowEnchantShop(-780f);
+			FrameLoop.Step();
+			shop = Shop(cash);
+			Assert.True(shop.uiPackageButton.activeSelf);
+
+			// Escape does nothing while a purchase popup is up; after Cancel it closes the shop.
+			EnchantPurchase byRuby = Add<EnchantPurchase>("ByRuby");
+			byRuby.m_ePayType = EnchantPurchase.ePayType.Ruby;
+			UICamera.Click(byRuby.gameObject);
+			Input.PressKey(KeyCode.Escape);
+			FrameLoop.Run(2);
+			Assert.True(shop != null);
+			Answer(cash.m_objPopupRoot, "PURCHASE_ENCHANT", false, "5", "1");
+			Input.PressKey(KeyCode.Escape);
+			FrameLoop.Run(2);
+			Assert.True(shop == null);
+		});
+	}
 }
