@@ -131,7 +131,7 @@ public class CashManager : MonoBehaviour
 
 	public void EarnCoin(int _nCount)
 	{
-		GameCoin += _nCount;
+		GameCoin = (int)System.Math.Min((long)GameCoin + _nCount, int.MaxValue);
 		UpdateCoinLabel(true);
 	}
 

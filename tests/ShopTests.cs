@@ -169,6 +169,26 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void GoldNearTheLimitFillsUpToTheLimit_ThenTheLimitIsTold()
+	{
+		WithServer(server =>
+		{
+			LogIn(server, 10, 2147483000);
+			CashManager cash = MakeCash();
+			CoinButton coin = Add<CoinButton>("Coin");
+			coin.m_nPrice = 5;
+			coin.m_nCoins = 1000;
+			UICamera.Click(coin.gameObject);
+			Answer(cash.m_objPopupRoot, "LIMIT_COUNT", true, "647");
+			Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 5));
+			Assert.Equal((int.MaxValue, (uint)int.MaxValue), (CashManager.GameCoin, server.Record(UID).Gold));
+			UICamera.Click(coin.gameObject);
+			Answer(cash.m_objPopupRoot, "MAX_COUNT", true);
+			Assert.False(CashPopup.isPurchasing);
+		});
+	}
+
+	[Fact]
 	public void EnchantStonesForRubiesAndForGold()
 	{
 		WithServer(server =>
@@ -388,6 +408,48 @@ public class ShopTests
 			Assert.True(FrameLoop.RunUntil(() => cash.GetCardCount(1) == 1));
 			Assert.Equal(("1", "btn_draw", false, true), (button.uiCountLabel.text, button.uiSprite.spriteName, button.uiPurchaseButton.isEnabled, button.uiLotteryButton.isEnabled));
 			Assert.Equal((11, 11, (ushort)1), (CashManager.GameDiamond, server.Record(UID).Ruby, server.Record(UID).Cards[1]));
+		});
+	}
+
+	[Fact]
+	public void LotteryMenusFreeCardCoolsDownAfterItsAd_AndStaysGreyInTheMenuOpenedAgain()
+	{
+		WithServer(server =>
+		{
+			LogIn(server, 0, 0);
+			MakeCash();
+			GameObject prefab = new GameObject("LotteryMenu");
+			prefab.SetActive(false);
+			myLotteryMenu menu = prefab.AddComponent<myLotteryMenu>();
+			MyLotteryButton draw = Add<MyLotteryButton>("Draw", prefab);
+			CardButton free = FreeCard(prefab, 6).GetComponent<CardButton>();
+			free.m_bShop = true;
+			free.m_objMyLotteryMenu = prefab;
+			free.m_objPurchseButton = draw.gameObject;
+			menu.m_FreeCards = new[] { free };
+			FrameLoop.Prefab(prefab);
+
+			GameObject open = NGUITools.AddChild(null, prefab);
+			open.SetActive(true);
+			FrameLoop.Step();
+			CardButton card = open.GetComponentInChildren<CardButton>();
+			Advertisement.TestAdReady = true;
+			Advertisement.TestAdResult = ShowResult.Finished;
+			UICamera.Click(card.gameObject);
+			Assert.True(FrameLoop.RunUntil(() => CashManager.BodyCardA == 1));
+			FrameLoop.Run(90);
+			Assert.False(card.buttonFree.isEnabled);
+			Assert.Matches("^(02:59:5[0-9]|03:00:00)$", card.checktimeLabel.text);
+			Assert.Equal((ushort)1, server.Record(UID).Cards[5]);
+
+			UnityEngine.Object.Destroy(open);
+			FrameLoop.Step();
+			open = NGUITools.AddChild(null, prefab);
+			open.SetActive(true);
+			FrameLoop.Run(45);
+			card = open.GetComponentInChildren<CardButton>();
+			Assert.False(card.buttonFree.isEnabled);
+			Assert.Matches("^(02:59:[0-5][0-9]|03:00:00)$", card.checktimeLabel.text);
 		});
 	}
 
