@@ -457,7 +457,7 @@ public class ShopTests
 	public void FirstGameLotteriesSkipEveryEquippedSlot_OpenInTurn_AndTheListClosesAfterTheLast()
 	{
 		FrameLoop.Reset();
-		bool wasFirst = LoginManager.isFirst;
+		bool wasFirst = LoginManager.isFirst, wasReady = StartManager.g_bReady;
 		LoginManager.isFirst = true;
 		try
 		{
@@ -494,6 +494,7 @@ public class ShopTests
 		finally
 		{
 			LoginManager.isFirst = wasFirst;
+			StartManager.g_bReady = wasReady;   // the start-up popups read it
 		}
 	}
 
