@@ -65,7 +65,7 @@ public partial class LoginManager : MonoBehaviour
             // Six hours is used when repeatTime is zero or its value falls outside 1 to 24.
             int remainTime = 6;
 
-            if (repeatTime > 0)
+            if (repeatTime != 0)
             {
                 int outTime = Instance.getRubyCount((ushort)repeatTime);
 

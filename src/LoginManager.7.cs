@@ -310,7 +310,6 @@ public partial class LoginManager : MonoBehaviour
 		if(isLogin)
 		{
 			PayGiftCallback = _callback;
-			GiveupShmupGameCallback = _callback;
 
 			_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
 			ph.size = 2;

@@ -86,18 +86,19 @@ public class ServicesTests : IDisposable
 		Done(cb => login.setC(3, 12, cb));
 		Assert.Equal(12, u.Cards[3]);
 
-		// Exchanges: a u32 or a u16 count, with or without a callback.
-		login.SetRGWC(1, 70000u);
-		login.SetRGWC(2, (ushort)9);
+		// Exchanges: a u32 or a u16 count, with or without a callback (those without are done when
+		// getRGW's reply, sent after them, has come).
 		Done(cb => login.SetRGWC((ushort)3, 70001u, cb));
 		Done(cb => login.SetRGWC((ushort)4, (ushort)11, cb));
-		Assert.Equal(new uint[] { 70000, 9, 70001, 11 }, new[] { u.Counts[1], u.Counts[2], u.Counts[3], u.Counts[4] });
+		login.SetRGWC(1, 70000u);
+		login.SetRGWC(2, (ushort)9);
 
 		// getRGW brings the server's totals back (ReceiveRGW).
 		CashManager.GameDiamond = CashManager.GameCoin = TicketCheck.getTicket = 0;
 		login.getRGW();
 		Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 45));
 		Assert.Equal((904, 10), (CashManager.GameCoin, TicketCheck.getTicket));
+		Assert.Equal(new uint[] { 70000, 9, 70001, 11 }, new[] { u.Counts[1], u.Counts[2], u.Counts[3], u.Counts[4] });
 
 		// Offline nothing is sent: the totals are saved locally and the callback runs at once.
 		LoginManager.isLogin = false;
@@ -319,5 +320,151 @@ public class ServicesTests : IDisposable
 		login.SaveDiceReward(4, new ushort[] { 5, 4, 3, 2, 1 }, 0, 0, 0, () => saved = true);
 		Assert.True(saved);
 		Assert.Equal(new object[] { 5L, 4L, 3L, 2L, 1L }, LocalRow("_itemInfo"));
+	}
+
+	// A race result as the result screen fills it: 30 bytes of missions, the game's counts.
+	static _GAMEEND_REQ RaceResult(uint score, ushort ruby, uint gold, ushort wing)
+	{
+		return new _GAMEEND_REQ {
+			m_nScore = score, m_sRubyCount = ruby, m_nGoldCount = gold, m_sWingCount = wing,
+			m_sItemCount = new ushort[5], m_sCharacterEXP = 40, m_sMapCount = 2,
+			m_sMapInfo = new[] { new _MAP_INFO { m_sOpenStatus = 2 }, new _MAP_INFO { m_sOpenStatus = 1 } },
+			m_szMission = new byte[30], m_nDistance = 1500, m_sCardCount = new ushort[8] };
+	}
+
+	[Fact]
+	public void GameStartsAndEndsBringBackTheWingsAndChargeTime()
+	{
+		FrameLoop.Reset();
+		UserRecord u = server.Record("play01");
+		u.Wing = 5;
+		u.ChargingTime = 120;
+		LoginManager login = TestScene.GuestLogin(server, "play01");
+		ItemManager items = new GameObject("ItemManager").AddComponent<ItemManager>();
+		items.items = new[] { new EffectItem { _value = 3, _isUsed = true }, new EffectItem { _value = 2 },
+			new EffectItem { _value = 1, _isUsed = true, _type = eItemType.SpecialSkill }, new EffectItem(), new EffectItem() };
+		MainMenu menu = new GameObject("MainMenu").AddComponent<MainMenu>();
+		menu.m_strGameScene = "Scene_game";
+		new GameObject("FriendManager").AddComponent<FriendManager>();
+
+		// A race costs a wing; the used item is spent, not the special skill.
+		login.GameStart();
+		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_game"));
+		Assert.Equal((4, 120), (TicketCheck.getTicket, TicketCheck.g_nSecond));
+		Assert.Equal(new ushort[] { 2, 2, 1, 0, 0 }, u.Items);
+
+		// The end brings the gift box, the wings and the next result step.
+		GiftManager gifts = new GameObject("GiftManager").AddComponent<GiftManager>();
+		ResultManager result = new GameObject("ResultManager").AddComponent<ResultManager>();
+		u.Gifts.Add(new Gift { From = "friendzz", Type = 1, Count = 2, Date = "20240101120000" });
+		u.ChargingTime = 90;
+		login.GameEnd(RaceResult(1200, 8, 300, 4));
+		Assert.True(FrameLoop.RunUntil(() => result.m_nStep == 1));
+		Assert.Equal((1200u, 8, 300u, (ushort)2), (u.MaxScore, u.Ruby, u.Gold, u.Maps[0]));
+		Assert.Equal((4, 90), (TicketCheck.getTicket, TicketCheck.g_nSecond));
+		Assert.Equal(Padded("friendzz"), Assert.Single(gifts.MyGiftList).m_strFriendID);
+		login.GameEndSingle(RaceResult(1300, 9, 310, 4));
+		Assert.True(FrameLoop.RunUntil(() => result.m_nStep == 2));
+		Assert.Equal((1300u, 9), (u.MaxScore, u.Ruby));
+		Done(cb => login.GiveUpGame(cb));
+		Assert.Equal(3, result.m_nStep);
+
+		// Shmup: started, skipped with gold, ended, given up; each brings the wings back.
+		Done(cb => login.ShmupGameStart(2, cb));
+		Assert.Equal((2, 2), (u.Wing, TicketCheck.getTicket));
+		Done(cb => login.ShmupGameSkip(1, login.setGoldCount(280), cb));
+		Assert.Equal((1, 280u), (TicketCheck.getTicket, u.Gold));
+		u.Wing = 6;
+		_SHMUP_GAMEEND_DATA shmup = new _SHMUP_GAMEEND_DATA { m_sMapNum = 3, m_sGameCount = 2, bSuccess = true,
+			m_sRubyCount = login.setRubyCount(11), m_nGoldCount = login.setGoldCount(260), isSpecialParts = true, partsSize = 3, strPartsInven = "s09" };
+		Done(cb => login.ShmupGameEnd(shmup, cb));
+		Assert.Equal((2, 11, 260u, "s09", 6), (u.ShmupMaps[3], u.Ruby, u.Gold, u.Inven[3], TicketCheck.getTicket));
+		Done(cb => login.ShmupGameEnd(shmup, cb, true));
+		Assert.Equal(2, u.TotalClearShmup);
+
+		// Giving up while a legend gift is being paid: each reply runs its own callback once.
+		int gaveUp = 0, paid = 0;
+		login.ShmupGameGiveUp(1, () => gaveUp++);
+		login.PayGift(1, () => paid++);
+		Assert.True(FrameLoop.RunUntil(() => gaveUp + paid == 2));
+		FrameLoop.Run(10);
+		Assert.Equal((1, 1), (gaveUp, paid));
+	}
+
+	[Fact]
+	public void AccountLinksAreKeptByTheServerAndFoundBothWays()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "links01");
+
+		Assert.Equal(1, Reply<short>(cb => login.RegisterFacebook("links01", "fb1001", v => cb(v))));
+		Assert.Equal(2, Reply<short>(cb => login.RegisterFacebook("links01", "fb1001", v => cb(v))));
+		Assert.Equal("fb1001", Reply<string>(cb => login.FindFacebookID("links01", v => cb(v))));
+		Assert.Equal("links01", Reply<string>(cb => login.FindUID("fb1001", v => cb(v))));
+		Assert.Equal("", Reply<string>(cb => login.FindUID("fb9999", v => cb(v))));
+		string uid = Reply<string>(cb => login.GetNewUID("links01", "fb2002", v => cb(v)));
+		Assert.Equal(uid, Reply<string>(cb => login.FindUID("fb2002", v => cb(v))));
+
+		// China id: unknown, registered, then found with its password only.
+		Assert.Equal(0, Reply<int>(cb => login.FindChinaID("cn01", "pw", v => cb(v))));
+		Assert.Equal(1, Reply<int>(cb => login.RegisterChinaID("cn01", "pw", v => cb(v))));
+		Assert.Equal(1, Reply<int>(cb => login.FindChinaID("cn01", "pw", v => cb(v))));
+		Assert.Equal(2, Reply<int>(cb => login.FindChinaID("cn01", "bad", v => cb(v))));
+
+		Done(cb => login.setProfile("Nick;http://img/1;1", cb));
+		Assert.Equal(("Nick", "http://img/1", true), (server.Record("links01").Nick, server.Record("links01").Image, server.Record("links01").ShowProfile));
+	}
+
+	[Fact]
+	public void BannerCouponOptionsAndAdRewardsComeFromTheServer_AndTheFreeGiftFollowsTheOptions()
+	{
+		FrameLoop.Reset();
+		server.Settings.CouponEvent = true;
+		server.Settings.Coupons["WELCOME"] = new short[] { 2, 10, 3, 500 };
+		server.Settings.RepeatTime = 3;
+		server.Settings.AdMaxCount = 2;
+		LoginManager login = TestScene.GuestLogin(server, "options01");
+
+		Assert.True(Reply<bool>(cb => login.GetBannerInfo(v => cb(v))));
+		Assert.False(Reply<bool>(cb => login.SetBannerInfo(false, v => cb(v))));
+		Assert.False(Reply<bool>(cb => login.GetBannerInfo(v => cb(v))));
+		StartManager.g_bCouponEvent = false;
+		login.GetCouponEvent();
+		Assert.True(FrameLoop.RunUntil(() => StartManager.g_bCouponEvent));
+
+		// A coupon gives its items once; an unknown code gives nothing.
+		_COUPON_ITEM[] items = null;
+		Assert.Equal(1, Reply<short>(cb => login.SendCoupon("WELCOME", (r, i) => { items = i; cb(r); })));
+		Assert.Equal(new short[] { 2, 10, 3, 500 }, new[] { items[0].ItemCode, items[0].ItemCount, items[1].ItemCode, items[1].ItemCount });
+		Assert.Equal(2, Reply<short>(cb => login.SendCoupon("WELCOME", (r, i) => { items = i; cb(r); })));
+		Assert.Null(items);
+		Assert.Equal(0, Reply<short>(cb => login.SendCoupon("NOPE", (r, i) => cb(r))));
+
+		// Options: card prices (ruby-coded) and, for newer versions, the ad limits and free gift kind.
+		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
+		Assert.Equal(45, login.getRubyCount((ushort)login.GetCardPrice(5)));
+		login.m_sVersion = 101;
+		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
+		Assert.Equal((3, 2, 5), (PlayerPrefs.GetInt("DayAdInterval"), PlayerPrefs.GetInt("DayAdMaxCnt"), PlayerPrefs.GetInt("MaxForRAD")));
+		Assert.True(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
+		Assert.True(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
+		Assert.False(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
+
+		// A timed free gift: ready at first, then again after the option's hours.
+		Assert.True(login.CheckFreeGift());
+		Assert.Equal(new[] { "READY" }, login.RemainFreeGift());
+		login.UpdateFreeGift();
+		Assert.False(login.CheckFreeGift());
+		Assert.StartsWith("02:59:", login.RemainFreeGift()[0]);
+		Assert.Equal(3 * 3600000, Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LocalNotifications).DelayMilliseconds);
+
+		// A counted free gift: as many as the day's ads.
+		server.Settings.RepeatType = 2;
+		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
+		Assert.Equal("Remain : 2", login.RemainFreeGift()[0]);
+		login.UpdateFreeGift();
+		login.UpdateFreeGift();
+		Assert.False(login.CheckFreeGift());
+		Assert.Equal(new[] { "No More" }, login.RemainFreeGift());
 	}
 }

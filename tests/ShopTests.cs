@@ -226,6 +226,7 @@ public class ShopTests
 			server.Settings.CardPrices[1] = 7;
 			LogIn(server, 20, 0);
 			CashManager cash = MakeCash();
+			CashManager.BodyCard = CashManager.RandomCardA = 0;   // card counts are static: other tests leave theirs
 			CardButton card = Add<CardButton>("BodyCard");
 			card.m_eType = CardButton.eCardType.Body;
 			card.m_strName = "CARD_BODY";
@@ -457,7 +458,7 @@ public class ShopTests
 	public void FirstGameLotteriesSkipEveryEquippedSlot_OpenInTurn_AndTheListClosesAfterTheLast()
 	{
 		FrameLoop.Reset();
-		bool wasFirst = LoginManager.isFirst, wasReady = StartManager.g_bReady;
+		bool wasFirst = LoginManager.isFirst;
 		LoginManager.isFirst = true;
 		try
 		{
@@ -494,7 +495,6 @@ public class ShopTests
 		finally
 		{
 			LoginManager.isFirst = wasFirst;
-			StartManager.g_bReady = wasReady;   // the start-up popups read it
 		}
 	}
 
