@@ -31,6 +31,7 @@ public class HomeTests
 		login.GuestLogin();
 		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
 		login.m_objCenter = new GameObject("Center");
+		login.m_MessagePop = FrameLoop.Prefab(MyPopupDialog.Create(null).gameObject).GetComponent<MyPopupDialog>();
 		Make<MainMenu>("MainMenu").m_strGameScene = "Scene_game";
 		return login;
 	}
@@ -235,6 +236,259 @@ public class HomeTests
 			Assert.False(LoginManager.isLogin);
 			Assert.Equal(1, Application.QuitCount);
 			Assert.False(web.gameObject.activeSelf);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The options screen as the home scene holds it (hidden until opened).
+	static OptionManager Options()
+	{
+		OptionManager option = Hidden<OptionManager>("Option");
+		GameObject root = option.gameObject;
+		option.m_uiUserID = Make<UILabel>("UserID", root);
+		option.m_uiVersion = Make<UILabel>("Version", root);
+		option.m_uiSFXLabel = Make<UILabel>("SFX", root);
+		option.m_uiBGSoundLabel = Make<UILabel>("BG", root);
+		option.m_uiPushLabel = Make<UILabel>("Push", root);
+		option.m_uiKaTalkLabel = Make<UILabel>("Message", root);
+		option.m_uiKaPhotoLabel = Make<UILabel>("Photo", root);
+		option.m_uiMemeberLabel = Make<UILabel>("Member", root);
+		option.m_strMemberLabel = "OPTION_MEMBER";
+		option.m_uiUnregister = Make<UIButton>("Unregister", root);
+		option.m_LogoutSprite = Make<UISprite>("Logout", root);
+		option.m_strNormalLogout = "btn_logout";
+		option.m_strFacebookLogin = "btn_fb_link";
+		option.m_strFacebookLogout = "btn_fb_unlink";
+		option.m_objLogoutLabel = Make<UILabel>("LogoutLabel", root).gameObject;
+		option.m_objOption = Make<Transform>("OptionPage", root).gameObject;
+		CouponPopup coupon = Make<CouponPopup>("Coupon", root);
+		coupon.m_uiCode = Make<UIInput>("Code", coupon.gameObject);
+		coupon.m_uiResult = Make<UILabel>("Result", coupon.gameObject);
+		option.m_objCoupon = coupon.gameObject;
+		option.m_objCredit = Make<Transform>("Credit", root).gameObject;
+		option.m_UnregisterPop = new MyPopupInfo { TitleKey = "UNREGISTER_TITLE", TextKey = "UNREGISTER_TEXT" };
+		Make<SoundManager>("SoundManager");
+		root.SetActive(true);
+		return option;
+	}
+
+	[Fact]
+	public void OptionsShowTheUserAndToggleSoundPushMessagesAndPhoto_CopyTheId_MailSupport_AndTakeACoupon()
+	{
+		FrameLoop.Reset();
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			server.Settings.Coupons["WELCOME10"] = new short[] { 2, 10, 3, 500 };
+			LoginManager login = Home(server, "option001");
+			OptionManager option = Options();
+			const string ON = "[b3fbff]ON[-]", OFF = "[8e8e8e]OFF[-]";
+			Assert.Equal(("option001", "1.0.0"), (option.m_uiUserID.text, option.m_uiVersion.text));
+			Assert.Equal((ON, ON, OFF, OFF), (option.m_uiSFXLabel.text, option.m_uiBGSoundLabel.text, option.m_uiPushLabel.text, option.m_uiKaTalkLabel.text));
+			Assert.Equal("Signed in with ", option.m_uiMemeberLabel.text);
+			Assert.Equal("btn_fb_link", option.m_LogoutSprite.spriteName);
+			Assert.False(option.m_objLogoutLabel.activeSelf);
+			Assert.True(option.m_uiUnregister.isEnabled && option.m_objOption.activeSelf && option.m_objCoupon.activeSelf);
+			Assert.False(option.m_objCredit.activeSelf);
+
+			option.SendMessage("SFXButton");
+			option.SendMessage("BGSoundButton");
+			Assert.True(SoundManager.Instance.m_bEffectSoundMute && SoundManager.Instance.m_bBGSoundMute);
+			Assert.Equal((OFF, OFF), (option.m_uiSFXLabel.text, option.m_uiBGSoundLabel.text));
+
+			option.SetNotification();
+			Assert.Equal(ON, option.m_uiPushLabel.text);
+			option.SetNotification();
+			Press(Popup(login), true);
+			Assert.Equal(OFF, option.m_uiPushLabel.text);
+			Assert.Equal(-1, PlayerPrefs.GetInt("Notify"));
+
+			option.SendMessage("MessageButton");
+			Assert.True(FrameLoop.RunUntil(() => option.m_uiKaTalkLabel.text == ON));
+			Assert.True(server.Record("option001").ReceiveOn);
+			option.SendMessage("MessageButton");
+			FrameLoop.Step();
+			Assert.Equal("Block messages", Popup(login).m_uiTitle.text);
+			Press(Popup(login), true);
+			Assert.True(FrameLoop.RunUntil(() => option.m_uiKaTalkLabel.text == OFF));
+			Assert.False(server.Record("option001").ReceiveOn);
+
+			option.SendMessage("PhotoButton");
+			Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == OFF));
+			option.SendMessage("PhotoButton");
+			Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == ON));
+			Assert.True(login.LoadProfile()._bShow);
+
+			FrameLoop.Step();
+			option.CopyID();
+			Assert.Equal("option001", GUIUtility.systemCopyBuffer);
+			Assert.Equal("ID has been copied to clipboard.", Popup(login).m_uiText.text);
+			Press(Popup(login), true);
+			option.QAButton();
+			string mail = Application.OpenedURLs[Application.OpenedURLs.Count - 1];
+			Assert.StartsWith("mailto:support@contact.example?subject=", mail);
+			Assert.Contains("ID%20%3A%20option001", mail);
+			Assert.Contains("ServerVersion%20%3A%20100", mail);
+
+			CouponPopup coupon = option.m_objCoupon.GetComponent<CouponPopup>();
+			coupon.m_uiCode.text = "WELCOME10";
+			int ruby = CashManager.GameDiamond, gold = CashManager.GameCoin;
+			coupon.SendMessage("SendCoupon");
+			Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text != ""));
+			Assert.Equal("Ruby x10\nGold x500\n", coupon.m_uiResult.text);
+			Assert.Equal((ruby + 10, gold + 500), (CashManager.GameDiamond, CashManager.GameCoin));
+			coupon.SendMessage("SendCoupon");
+			Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text == "You have used this coupon already."));
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void LinkingFacebookFromOptionsRegistersItAndRestarts_UnregisterWipesTheUserAndQuits()
+	{
+		FrameLoop.Reset();
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			LoginManager login = Home(server, "link00001");
+			OptionManager option = Options();
+			FB.TestUser = new FBUser("fb-777", "Link Tester");
+			option.SendMessage("Logout");
+			Assert.True(FrameLoop.RunUntil(() => Popup(login) != null));
+			Assert.Equal("Account linked", Popup(login).m_uiTitle.text);
+			bool found = false;
+			login.FindUID("fb-777", uid => found = uid == "link00001");
+			Assert.True(FrameLoop.RunUntil(() => found));
+			Press(Popup(login), true);
+			Assert.Equal((0, 1), (PlayerPrefs.GetInt("ShowLoginButton"), PlayerPrefs.GetInt("FacebookAutoLogin")));
+			Assert.False(LoginManager.isLogin);
+			FrameLoop.Step();
+			Assert.True(LoginManager.Instance == null);
+			Assert.Equal(0, Application.loadedLevel);
+
+			FrameLoop.Reset();
+			login = Home(server, "quit00001");
+			option = Options();
+			option.SendMessage("Unregister");
+			Assert.Equal("Delete account", Popup(login).m_uiTitle.text);
+			Press(Popup(login), true);
+			Assert.True(FrameLoop.RunUntil(() => Application.QuitCount == 1));
+			Assert.False(PlayerPrefs.HasKey("MyUID"));
+			Assert.False(MainMenu.Instance.m_bPopup);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	static TanMapButton Stage(string name, int index, GameObject parent, TanMapInfoPopup info, TanMapLockPopup lockPopup)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		go.AddComponent<UIButton>();
+		TanMapButton stage = go.AddComponent<TanMapButton>();
+		stage.Index = index;
+		stage.InfoPopup = info;
+		stage.LockPopup = lockPopup;
+		stage.uiMainSprite = Make<UISprite>("Main", go);
+		stage.uiCountSprite = Make<UISprite>("Count", go);
+		stage.uiStageSprite = Make<UISprite>("Hero", go);
+		stage.strLockStageFormat = "lock_{0}";
+		stage.strStageSpriteFormat = "stage_{0}{1}";
+		stage.strCountNameFormat = "count_{0}";
+		return stage;
+	}
+
+	[Fact]
+	public void DungeonButtonsShowPlaysLeft_StagesOpenInfoOrLockByTheirRules_AndStartingAGameTakesWings()
+	{
+		FrameLoop.Reset();
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			LoginManager login = Home(server, "map000001");
+			MapManager maps = MapManager.Instance;
+			foreach (bool open in new[] { true, true, false, false })
+				maps.m_Maps.Add(new MapInfo { _bOpen = open });
+			foreach (int played in new[] { 1, 3, 3, 3, 0, 0 })
+				maps.m_SpecialMaps.Add(new SpecialMapInfo { LimitCount = 3, PlayCount = played });
+			maps.m_nLimitTanMap = 1;
+			TanMapInfoPopup info = Hidden<TanMapInfoPopup>("TanMapInfo");
+			info.m_uiTitle = Make<UILabel>("Title", info.gameObject);
+			info.m_uiRemain = Make<UILabel>("Remain", info.gameObject);
+			TanMapLockPopup lockPopup = Hidden<TanMapLockPopup>("TanMapLock");
+			lockPopup.m_uiText = Make<UILabel>("Text", lockPopup.gameObject);
+			TanMapSelectPopup select = Hidden<TanMapSelectPopup>("DungeonSelect");
+			select.m_Buttons = new[] { Stage("Male", 0, select.gameObject, info, lockPopup), Stage("Female", 0, select.gameObject, info, lockPopup) };
+			GameObject race = Make<Transform>("RaceModePop").gameObject;
+			race.SetActive(false);
+			StartButtons[] dungeons = new StartButtons[4];
+			for (int i = 0; i < 4; i++)
+			{
+				dungeons[i] = Make<StartButtons>("Dungeon" + i);
+				dungeons[i].dungeonButton = Make<UIButton>("Button", dungeons[i].gameObject);
+				dungeons[i].midDungeonCount = Make<UISprite>("Male", dungeons[i].gameObject);
+				dungeons[i].finDungeonCount = Make<UISprite>("Female", dungeons[i].gameObject);
+				dungeons[i].dungeonLabel = Make<UILabel>("Label", dungeons[i].gameObject);
+				dungeons[i].countSpriteFormat = "left_{0}_{1}";
+				dungeons[i].RaceModePop = race;
+				dungeons[i].DungeonModePop = select;
+			}
+			Make<StartManager>("StartManager").m_DungeonButtons = dungeons;
+			FrameLoop.Step();
+
+			Assert.Equal(("left_m_2", true, false), (dungeons[0].midDungeonCount.spriteName, dungeons[0].midDungeonCount.gameObject.activeSelf, dungeons[0].finDungeonCount.gameObject.activeSelf));
+			Assert.Equal(("Enter the dungeon", true), (dungeons[0].dungeonLabel.text, dungeons[0].dungeonButton.enabled));
+			Assert.Equal(("Enter the dungeon", false), (dungeons[1].dungeonLabel.text, dungeons[1].dungeonButton.enabled));
+			Assert.False(UICamera.Click(dungeons[1].dungeonButton.gameObject));
+			Assert.Equal(("left_f_3", false), (dungeons[2].finDungeonCount.spriteName, dungeons[2].dungeonButton.enabled));
+			Assert.Equal(("Coming soon", false), (dungeons[3].dungeonLabel.text, dungeons[3].dungeonButton.enabled));
+
+			dungeons[0].SendMessage("RaceMode");
+			Assert.True(race.activeSelf && MainMenu.Instance.m_bPopup);
+			Input.PressKey(KeyCode.Escape);
+			FrameLoop.Step();
+			Assert.False(race.activeSelf || MainMenu.Instance.m_bPopup);
+
+			dungeons[0].SendMessage("DungeonMode");
+			FrameLoop.Step();
+			TanMapButton male = select.m_Buttons[0], female = select.m_Buttons[1];
+			Assert.Equal((1, "stage_1", "count_2"), (female.Index, male.uiMainSprite.spriteName, male.uiCountSprite.spriteName));
+			Assert.Equal(("stage_1_2", Color.gray, "count_0"), (female.uiMainSprite.spriteName, female.uiMainSprite.color, female.uiCountSprite.spriteName));
+			Assert.Equal(Color.gray, female.GetComponent<UIButton>().defaultColor);
+			male.SendMessage("ShowPopup");
+			Assert.True(info.isEnabled);
+			Assert.Equal(("Sky Fortress (pilot A)", "2"), (info.m_uiTitle.text, info.m_uiRemain.text));
+
+			// Stages of a closed map, of a map not there yet, and any stage before the limit map opens.
+			TanMapButton closed = Stage("Closed", 4, null, info, lockPopup), missing = Stage("Missing", 6, null, info, lockPopup);
+			FrameLoop.Step();
+			Assert.Equal(("lock_1", false), (closed.uiMainSprite.spriteName, missing.uiCountSprite.gameObject.activeSelf));
+			closed.SendMessage("ShowPopup");
+			Assert.Equal("Open this map in the story first.", lockPopup.m_uiText.text);
+			missing.SendMessage("ShowPopup");
+			Assert.Equal("This special map is coming soon.", lockPopup.m_uiText.text);
+			maps.m_nLimitTanMap = 2;
+			female.SendMessage("ShowPopup");
+			Assert.Equal("Clear more maps to open the special maps.", lockPopup.m_uiText.text);
+			maps.m_nLimitTanMap = 1;
+
+			int wing = TicketCheck.getTicket;
+			info.StartGame();
+			Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_game"));
+			Assert.Equal(wing - 1, TicketCheck.getTicket);
+			login.GameStart();
+			Assert.True(FrameLoop.RunUntil(() => TicketCheck.getTicket == wing - 2));
+			Assert.Equal(wing - 2, server.Record("map000001").Wing);
+			Assert.Empty(FrameLoop.Exceptions);
 		}
 		finally
 		{
