@@ -467,4 +467,49 @@ public class ServicesTests : IDisposable
 		Assert.False(login.CheckFreeGift());
 		Assert.Equal(new[] { "No More" }, login.RemainFreeGift());
 	}
+
+	// A paid order from the billing stand-in (the game not listening); its receipt as the client sends it.
+	static string PaidOrder(string sku)
+	{
+		GoogleIAB.listener = new IABListener();
+		GoogleIAB.init(GoogleIAB.StorePublicKey);
+		GoogleIAB.TestSetNextPurchaseSucceeds();
+		GoogleIAB.purchaseProduct(sku);
+		return GoogleIAB.OwnedPurchases[GoogleIAB.OwnedPurchases.Count - 1].orderId.Split('.')[1];
+	}
+
+	[Fact]
+	public void PurchasesArePaidOnlyWithAReceiptOfAnOrderTheBillingWasPaidFor()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "pay01");
+		login.m_objCenter = new GameObject("Center");   // the home scene's popup parent
+		InAppInfo pack = new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1 };
+		CashManager.GameDiamond = 3;
+
+		// A made-up receipt is refused; without one the purchase is not paid.
+		login.InAppResult("0000-0000-9999", pack);
+		Assert.True(FrameLoop.RunUntil(() => login.m_objCenter.GetComponentInChildren<MyPopupDialog>() != null));
+		Assert.Equal(string.Format(Localization.instance.Get("INAPP_VERIFY_ERROR_TEXT"), "0"), login.m_objCenter.GetComponentInChildren<MyPopupDialog>().m_uiText.text);
+		Assert.False(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
+		Assert.Equal(3, CashManager.GameDiamond);
+
+		// A paid order's receipt passes once, and the purchase after it is paid.
+		string receipt = PaidOrder("ruby_100");
+		Assert.Equal(1, Reply<short>(cb => login.PayReceiptCheck(receipt, v => cb(v))));
+		Assert.True(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
+		Assert.Equal(0, Reply<short>(cb => login.PayReceiptCheck(receipt, v => cb(v))));
+
+		// Packages carry the receipt; a gift box sends only the ruby total.
+		(bool, int[]) paid = Reply<(bool, int[])>(cb => login.SetPayREQ(PaidOrder("package_1"), 1500, 1, (p, cards) => cb((p, cards))));
+		Assert.Equal((true, 4), (paid.Item1, paid.Item2.Length));
+		CashManager.GameDiamond = 40;
+		paid = Reply<(bool, int[])>(cb => login.SetPayREQ("0000-0000-9999", 2001, 0, (p, cards) => cb((p, cards))));
+		Assert.Equal((false, null), paid);
+		Assert.Equal(40, server.Record("pay01").Ruby);
+
+		// A guest's purchase report is answered unpaid and the connection is closed.
+		LoginManager.isLogin = false;
+		Assert.False(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
+	}
 }

@@ -1,6 +1,8 @@
 // Stand-in of the game's server: purchases and receipts, banner, coupons, option data (card
-// prices, free-gift and ad limits), reward ads and the promotion. It verifies nothing it cannot:
-// a purchase counts as paid only when the client sent a receipt (checked first, or in the request).
+// prices, free-gift and ad limits), reward ads and the promotion. A purchase counts as paid only
+// with a receipt (checked first, or in the request) of an order the billing stand-in was paid for.
+using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Protocol;
 
@@ -10,7 +12,7 @@ namespace GameServerStandIn
 	{
 		void MapShop()
 		{
-			On((s, q, w) => { s.Receipt = q.I16() > 0; w.Bool(true).I16(s.Receipt ? 1 : 0); }, (ushort)eProtocol.ePROTOCOL_VERFY_RECEIPT);
+			On((s, q, w) => { s.Receipt = PaidReceipt(q.Text(q.I16())); w.Bool(true).I16(s.Receipt ? 1 : 0); }, (ushort)eProtocol.ePROTOCOL_VERFY_RECEIPT);
 			On(Purchase, (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_REQ);
 			On((s, q, w) => w.Bool(true), (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_GUEST_REQ);
 			On(ReceiptPurchase, (ushort)eProtocol.ePROTOCOL_GIFT_BOX_PURCHASE_REQ, (ushort)eProtocol.ePROTOCOL_PACKAGE_PURCHASE_REQ);
@@ -39,13 +41,24 @@ namespace GameServerStandIn
 			w.U16(type).Bool(first);
 		}
 
-		/// <summary>receipt, type, then ruby (gift box) or count (package), ruby, gold, wing. Paid when a receipt came with it.</summary>
+		readonly HashSet<string> usedReceipts = new HashSet<string>();
+
+		/// <summary>The billing stand-in's order id is "GPA." and the receipt the client sends; each is taken once.</summary>
+		bool PaidReceipt(string receipt)
+		{
+			bool issued = GoogleIAB.Consumed.Concat(GoogleIAB.OwnedPurchases).Any(p => p.orderId == "GPA." + receipt);
+			return issued && usedReceipts.Add(receipt);
+		}
+
+		/// <summary>receipt, type, then ruby (gift box) or count, ruby, gold, wing (package). Paid after a receipt
+		/// check on this connection, or with a paid receipt in the request.</summary>
 		void ReceiptPurchase(Session s, Req q, Reply w)
 		{
-			bool paid = q.Str().Length > 0;
+			bool paid = PaidReceipt(q.Str()) | s.Receipt;
+			s.Receipt = false;
 			ushort type = q.U16();
-			q.U16();
-			Set(s, w, q.U16(), q.U32(), q.U16(), null);
+			if (w.Id == 2631) Set(s, w, q.U16(), null, null, null);
+			else { q.U16(); Set(s, w, q.U16(), q.U32(), q.U16(), null); }
 			w.U16(type).Bool(paid);
 			if (w.Id == 2637) w.I16(0).I16(0).I16(0).I16(0);   // no package contents are known here: no cards
 		}
