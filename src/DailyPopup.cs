@@ -253,7 +253,7 @@ public class DailyPopup : MonoBehaviour
 	{
 		if (this._nDailyCount % 28 - 1 < 0)
 		{
-			for (int i = 0; i < this._nDailyCount; i++)
+			for (int i = 0; i < this._nDailyCount && i < this.m_objCheck.Length; i++)
 			{
 				if (DailyPopup.isGetReward)
 				{
@@ -275,7 +275,7 @@ public class DailyPopup : MonoBehaviour
 		}
 		else if (this.m_objCheck != null)
 		{
-			for (int j = 0; j < this._nDailyCount; j++)
+			for (int j = 0; j < this._nDailyCount % 28; j++)
 			{
 				if (j >= this.m_objCheck.Length)
 				{

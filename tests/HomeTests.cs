@@ -48,6 +48,23 @@ public class HomeTests
 		return go.AddComponent<T>();
 	}
 
+	// The 28-day attendance board: a tick and a glow per day, the button's label, the result dialog.
+	static DailyPopup DailyBoard()
+	{
+		DailyPopup daily = Hidden<DailyPopup>("DailyPopup");
+		daily.m_objCheck = new GameObject[28];
+		daily.m_objEffect = new UITweener[28];
+		for (int i = 0; i < 28; i++)
+		{
+			daily.m_objCheck[i] = Make<Transform>("Check" + i, daily.gameObject).gameObject;
+			daily.m_objCheck[i].SetActive(false);
+			daily.m_objEffect[i] = Make<TweenScale>("Effect" + i, daily.gameObject);
+		}
+		daily.ButtonLabel = Make<UILabel>("ButtonLabel", daily.gameObject);
+		daily.ResultPop = FrameLoop.Prefab(MyPopupDialog.Create(null).gameObject).GetComponent<MyPopupDialog>();
+		return daily;
+	}
+
 	[Fact]
 	public void DailyRewardIsClaimedOnceADayFromTheStartUpBoard()
 	{
@@ -60,17 +77,7 @@ public class HomeTests
 			login.ReconnectREQ(null);
 			Assert.True(FrameLoop.RunUntil(() => PlayerPrefs.HasKey("checkDailyFlag")));
 
-			DailyPopup daily = Hidden<DailyPopup>("DailyPopup");
-			daily.m_objCheck = new GameObject[28];
-			daily.m_objEffect = new UITweener[28];
-			for (int i = 0; i < 28; i++)
-			{
-				daily.m_objCheck[i] = Make<Transform>("Check" + i, daily.gameObject).gameObject;
-				daily.m_objCheck[i].SetActive(false);
-				daily.m_objEffect[i] = Make<TweenScale>("Effect" + i, daily.gameObject);
-			}
-			daily.ButtonLabel = Make<UILabel>("ButtonLabel", daily.gameObject);
-			daily.ResultPop = FrameLoop.Prefab(MyPopupDialog.Create(null).gameObject).GetComponent<MyPopupDialog>();
+			DailyPopup daily = DailyBoard();
 			Make<StartManager>("StartManager").m_objDaily = daily.gameObject;
 			int wing = TicketCheck.getTicket;
 
@@ -93,6 +100,45 @@ public class HomeTests
 			daily.SendMessage("DailyAction");
 			Assert.False(daily.gameObject.activeSelf);
 			Assert.Equal(1, server.Record("daily0001").AttendCount);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void DailyBoardStartsItsSecondRoundAfterDay28()
+	{
+		FrameLoop.Reset();
+		GameServer server = GameServer.Start(0);
+		try
+		{
+			server.Record("daily0002").AttendCount = 29;
+			server.Record("daily0002").AttendDate = "000101";
+			Home(server, "daily0002");
+			PlayerPrefs.SetInt("checkDailyFlag", 1);   // the day's reward waits
+			DailyPopup daily = DailyBoard();
+			daily.ShowPopup();
+			Assert.True(FrameLoop.RunUntil(() => daily.ButtonLabel.text == "Get Reward"));
+			Assert.True(daily.m_objCheck[0].activeSelf && daily.m_objEffect[1].gameObject.activeSelf);
+			Assert.False(daily.m_objCheck[1].activeSelf);
+			daily.SendMessage("DailyAction");
+			Assert.True(FrameLoop.RunUntil(() => daily.ButtonLabel.text == "Close"));
+			Assert.True(daily.m_objCheck[1].activeSelf);
+			Assert.False(daily.m_objCheck[2].activeSelf);
+
+			// Day 56 ends the second round with all 28 days ticked.
+			server.Record("daily0002").AttendCount = 55;
+			server.Record("daily0002").AttendDate = "000101";
+			PlayerPrefs.SetInt("checkDailyFlag", 1);
+			daily = DailyBoard();
+			daily.ShowPopup();
+			Assert.True(FrameLoop.RunUntil(() => daily.ButtonLabel.text == "Get Reward"));
+			daily.SendMessage("DailyAction");
+			Assert.True(FrameLoop.RunUntil(() => daily.ButtonLabel.text == "Close"));
+			Assert.True(daily.m_objCheck[27].activeSelf);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 		finally
