@@ -304,7 +304,7 @@ public class NewResultManager : MonoBehaviour {
 
 		if (_ButtonRandItem != null) {
 			_ButtonRandItem.isEnabled = isRandomItem;
-			_ButtonRandItem.UpdateColor (_ButtonOK.isEnabled, !_ButtonOK.isEnabled);
+			_ButtonRandItem.UpdateColor (_ButtonRandItem.isEnabled, !_ButtonRandItem.isEnabled);
 		}
 		Debug.LogError (string.Format ("isRandomItem:%d", isRandomItem));
 		if (isRandomItem) {

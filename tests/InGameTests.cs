@@ -558,4 +558,121 @@ public class InGameTests
 			server.Stop();
 		}
 	}
+
+	static NewResultManager.RandomRewardInfo Rewards(params NewResultManager.ResultRewardInfo[] rewards)
+	{
+		return new NewResultManager.RandomRewardInfo { RandomRewards = new List<NewResultManager.ResultRewardInfo>(rewards), MaxRate = 10 };
+	}
+
+	static NewResultManager.ResultRewardInfo Reward(NewResultManager.eResultReward type, int rate, int min, int max, int interval)
+	{
+		return new NewResultManager.ResultRewardInfo { RewardType = type, Rate = rate, MinValue = min, MaxValue = max, Interval = interval,
+			SpriteName = "reward_" + type, ResultFormat = "RESULT_" + type.ToString().ToUpper() };
+	}
+
+	// The shmup clear screen as its prefab holds it, after a stage played on the given manager.
+	static NewResultManager ResultScreen(NewGameManager stage)
+	{
+		NewResultManager.rndValue = null;
+		NewResultManager._selectIndex = 0;
+		var go = new GameObject("Result");
+		go.SetActive(false);
+		var result = go.AddComponent<NewResultManager>();
+		UIButton Button(string name) { var b = Make<UIButton>(name, go); b.gameObject.AddComponent<UISprite>(); return b; }
+		result._ButtonOK = Button("OK");
+		result._ButtonRandItem = Button("Draw");
+		result._LevelSprite = Make<UISprite>("Stars", go);
+		result._RandomSprite = Make<UISprite>("DrawnIcon", go);
+		result._RewardSprite = Make<UISprite>("RewardIcon", go);
+		foreach (string label in new[] { "_MapNameLabel", "_GoldLabel", "_HeartLabel", "_ScoreLabel", "_DefaultRewardLabel",
+			"_RewardCountLabel", "_RewardResultLabel", "_RandomCountLabel", "_RandomResultLabel" })
+			typeof(NewResultManager).GetField(label).SetValue(result, Make<UILabel>(label, go));
+		result._objHighScore = new GameObject("HighScore");
+		result._objHighScore.SetActive(false);
+		result._objReadyEffect = new GameObject("Ready");
+		result._objRandItem = new GameObject("Drawn");
+		result._objRandItem.transform.parent = go.transform;
+		Make<TweenScale>("Pop", result._objRandItem).enabled = false;
+		result._objRandItem.SetActive(false);
+		result._RandomBlink = Make<MySpriteAnimation>("Blink", go);
+		result.MidBossReward = Rewards(Reward(NewResultManager.eResultReward.Gold, 100, 1, 5, 10));
+		result.FinalBossReward = Rewards(Reward(NewResultManager.eResultReward.Ruby, 100, 3, 4, 1));
+		return result;
+	}
+
+	static NewGameManager Stage(int number, eTanStageType type)
+	{
+		var stage = Make<NewGameManager>("NewGameManager");
+		stage.m_nStageNum = number;
+		stage.m_eStageType = type;
+		stage.m_strMapName = "MAP_" + number;
+		stage.m_nScore = 12345; stage.m_nGold = 500; stage.m_nHeartBonus = 50;
+		stage.m_MapInfo = new MapInfo { HighScore = 1000, EnchantCount = 2, PlayCount = 4 };
+		var heart = new GameObject("Heart");
+		heart.AddComponent<TweenTransform>().enabled = false;
+		var lost = new GameObject("LostHeart");
+		lost.SetActive(false);
+		stage.m_objRevivalSprite = new[] { heart, lost };
+		return stage;
+	}
+
+	[Fact]
+	public void NewResultManager_CountsUp_DrawsAReward_AndPaysOutOnTheServersReply()
+	{
+		FrameLoop.Reset();
+		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
+		try
+		{
+			TestScene.GuestLogin(server, "result-user");
+			Make<CashManager>("CashManager");
+			var maps = Make<MapManager>("MapManager");
+			Make<DataManager>("DataManager");
+			EffectItem skill = SkillItem(4);
+			PlayerPrefs.SetInt("shmup_star_3", 2);
+			PlayerPrefs.SetInt("GameCountForAD_Tan", 1);
+			int coins = CashManager.GameCoin, enchant = CashManager.GameEnchant;
+			NewGameManager stage = Stage(3, eTanStageType.StageType_Default);
+			maps.m_Maps.AddRange(new[] { new MapInfo(), new MapInfo(), new MapInfo(), stage.m_MapInfo });
+			NewResultManager result = ResultScreen(stage);
+			result.gameObject.SetActive(true);
+			FrameLoop.Step();
+			Assert.False(result._ButtonRandItem.isEnabled || result._ButtonOK.isEnabled);
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+			Assert.Equal(("MAP_3", "12,345", "500", "2"), (result._MapNameLabel.text, result._ScoreLabel.text, result._GoldLabel.text, result._DefaultRewardLabel.text));
+			Assert.Equal("Tan_stars_02", result._LevelSprite.spriteName);
+			Assert.True(result._objHighScore.activeSelf);
+			Assert.False(stage.m_objRevivalSprite[0].activeSelf);
+			Assert.Equal("50", result._HeartLabel.text);
+			Assert.False(result._ButtonOK.isEnabled);
+			Assert.Equal(result._ButtonRandItem.defaultColor, result._ButtonRandItem.GetComponent<UISprite>().color);
+			Assert.Equal(coins, CashManager.GameCoin);
+
+			result.SendMessage("ShowRandItem");
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
+			int drawn = int.Parse(result._RandomCountLabel.text);
+			Assert.Contains(drawn, new[] { 10, 20, 30, 40 });
+			Assert.Equal(drawn + " gold won!", result._RandomResultLabel.text);
+			Assert.Equal("reward_Gold", result._RewardSprite.spriteName);
+			Assert.True(result._objRandItem.activeSelf);
+			Assert.False(result._objReadyEffect.activeSelf || result._RandomBlink.gameObject.activeSelf);
+			Assert.Equal(coins + 500 + 50 + drawn, CashManager.GameCoin);
+			Assert.Equal(enchant + 2, CashManager.GameEnchant);
+			Assert.Equal(5, stage.m_MapInfo.PlayCount);
+			Assert.Equal(12345, PlayerPrefs.GetInt("MapHighScore_3", 0));
+			GameServerStandIn.UserRecord record = server.Record("result-user");
+			Assert.Equal(((uint)CashManager.GameCoin, CashManager.GameEnchant, (ushort)5, 1), (record.Gold, record.Enchant, record.ShmupMaps[3], record.DayShmup));
+			Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
+
+			var loaded = new List<string>();
+			FrameLoop.LevelLoaded += loaded.Add;
+			Input.PressKey(KeyCode.Escape);
+			FrameLoop.Run(2);
+			Assert.Equal(new[] { "Scene_home" }, loaded);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
 }
