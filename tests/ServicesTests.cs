@@ -512,4 +512,109 @@ public class ServicesTests : IDisposable
 		LoginManager.isLogin = false;
 		Assert.False(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
 	}
+
+	[Fact]
+	public void APromotedAppInstalledFromTheStoreIsRewardedOnceOnResume()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "promo01");
+		login.m_objCenter = new GameObject("Center");
+		PromotionInfo installed = new PromotionInfo { Index = 1, Name = "A", PackageName = "com.a" };
+		PromotionInfo other = new PromotionInfo { Index = 2, Name = "B", PackageName = "com.b" };
+		login.m_Promotions.AddRange(new[] { installed, other, new PromotionInfo { Index = 3, PackageName = "com.c", isAvailible = true } });
+		VoxelBusters.NativePlugins.NativePlugins.InstalledPackages.Add("com.a");
+
+		// The one to show is neither rewarded nor installed; an installed one is launched.
+		Assert.Same(other, login.RandomPromotion());
+		Assert.Equal((true, false), (login.CheckCrossPromotion(installed), login.CheckCrossPromotion(other)));
+		login.StartPromotion(installed);
+		Assert.Equal("com.a", Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LaunchedPackages));
+		login.StartPromotion(other);
+		Assert.Equal("market://details?id=com.b", Assert.Single(Application.OpenedURLs));
+
+		// Back in the game with the app installed: the reward popup, then the rubies on the server.
+		CashManager.GameDiamond = 10;
+		VoxelBusters.NativePlugins.NativePlugins.InstalledPackages.Add("com.b");
+		login.SendMessage("OnApplicationPause", false);
+		MyPopupDialog popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
+		Assert.Equal(Localization.instance.Get("CROSS_PROMOTION_REWARD_TEXT"), popup.m_uiText.text);
+		UICamera.Click(popup.m_objOK);
+		Assert.True(FrameLoop.RunUntil(() => other.isAvailible));
+		Assert.Equal((12, 12, false), (CashManager.GameDiamond, server.Record("promo01").Ruby, PlayerPrefs.HasKey("Promotion")));
+		login.SendMessage("OnApplicationPause", false);
+		Assert.Null(login.m_objCenter.GetComponentInChildren<MyPopupDialog>());
+	}
+
+	[Fact]
+	public void LocalSavesKeepFriendsAndTheOfflineItemMapAndShmupRecords()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.MakeLoginManager();
+		new GameObject("FacebookManager").AddComponent<FacebookManager>()._userId = "fb1";
+		login.m_strMyId = "me";
+		login.SaveFriendList(new[] { new _FRIEND_INFO { m_strFriendID = Padded("me") }, new _FRIEND_INFO { m_strFriendID = Padded("u2") } });
+		Assert.Equal(new[] { "u2" }, login.LoadFriendList());
+		login.SaveProfile(new ProfileData { _strNickName = "Nick" });
+		login.DeleteAllFile();
+		Assert.Null(login.LoadFriendList());
+		Assert.NotNull(login.LoadProfile());
+
+		// The local database starts empty: the first save adds the default row, later ones change it.
+		login.SetLocalItemInfo(4, 7);
+		login.SetLocalItemInfo(0, 3);
+		Assert.Equal(new object[] { 3L, 0L, 0L, 0L, 7L }, LocalRow("_itemInfo"));
+		MapManager maps = new GameObject("MapManager").AddComponent<MapManager>();
+		maps.m_Maps.AddRange(new[] { new MapInfo { _bOpen = true, _bBossClear = true }, new MapInfo { _bOpen = true }, new MapInfo() });
+		login.SetLocalMapInfo();
+		Assert.Equal(new object[] { 2L, 1L, 0L, 0L }, LocalRow("_mapInfo")[0..4]);
+		login.SetLocalShmupInfo(2, 5);
+		Assert.Equal(new object[] { 0L, 0L, 5L }, LocalRow("_mapShmupInfo")[0..3]);
+	}
+
+	[Fact]
+	public void SocialReportsNeedASignedInPlayer_AndARewardedAdPaysOnlyWhenFinished()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.MakeLoginManager();
+		bool answered = false, reported = true;
+		login.SocialAuthenticate(() => answered = true);
+		login.SetLevelAchievement(10, ok => reported = ok);
+		login.SetSocialScore(100);
+		Assert.Equal((true, false, 0), (answered, reported, Social.ReportedProgress.Count + Social.ReportedScores.Count));
+
+		Social.TestPlayerName = "Player";
+		login.SocialAuthenticate();
+		login.SetSocialScore(1200);
+		login.SetSocialDistance(3400);
+		login.SetPlayAchievement(1);
+		login.SetTanAchievement();
+		login.SetLevelAchievement(10);
+		login.SetStageAchievement(5);
+		login.SetMissionAchievement(25);
+		Assert.Equal(new[] { 1200L, 3400L }, Social.ReportedScores.ConvertAll(p => p.Value));
+		Assert.Equal(5, Social.ReportedProgress.FindAll(p => p.Key.Length > 0 && p.Value == 100.0).Count);
+
+		// Interstitials: none on a low-memory device; otherwise shown, then the hide callback.
+		int hidden = 0;
+		VoxelBusters.NativePlugins.NativePlugins.LowMemory = true;
+		login.ShowAD(1, () => hidden++);
+		VoxelBusters.NativePlugins.NativePlugins.LowMemory = false;
+		UnityEngine.Advertisements.Advertisement.TestAdReady = true;
+		login.ShowAD(1, () => hidden++);
+		Assert.Equal((2, 1), (hidden, UnityEngine.Advertisements.Advertisement.Shown.Count));
+		login.ShowBannerAD();
+		Assert.True(AdManager.GetInstance().m_bShowBanner);
+		login.HideBannerAD();
+		Assert.False(AdManager.GetInstance().m_bShowBanner);
+
+		// Rewarded video: skipped (1) gives no reward, finished (2) does; each goes to analytics.
+		login.InitUnityAD();
+		Assert.Equal("UNITY_ADS_GAME_ID_ANDROID", UnityEngine.Advertisements.Advertisement.gameId);
+		UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Skipped;
+		Assert.Equal(1, Reply<int>(cb => login.ShowADwithReward(callback: cb)));
+		UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Finished;
+		Assert.Equal(2, Reply<int>(cb => login.ShowADwithReward(callback: cb)));
+		Assert.Equal(2, GoogleAnalytics.Events.Count);
+		Assert.False(login.m_objLoading.activeSelf);
+	}
 }
