@@ -552,6 +552,10 @@ public partial class LoginManager : MonoBehaviour {
                 else
                 {
                     Debug.Log("Shmup result receive data -> failed");
+                    // The waiting screen goes on either way; the server kept nothing of it.
+                    ReceiveCallback _callback = header.protocol == 2761 ? GiveupShmupGameCallback : EndShmupGameCallback;
+                    if (header.protocol == 2761) GiveupShmupGameCallback = null; else EndShmupGameCallback = null;
+                    if (_callback != null) _callback();
                 }
             }
 

@@ -216,10 +216,11 @@ public class NewResultManager : MonoBehaviour {
 	private bool isShowRandItem;
 
 	/// <summary>
-	/// Static draw table shared by every result screen. Init refills it only when it is null or
-	/// fully used.
+	/// Static draw table shared by every result screen. Init refills it when it is null, fully
+	/// used, or drawn from another of the four reward tables (rndTable).
 	/// </summary>
 	public static int[] rndValue = null;
+	private static int rndTable = -1;
 
 	private ResultRewardInfo _RewardInfo;
 	private NewGameManager.StageInfo _stageInfo;
@@ -353,6 +354,8 @@ public class NewResultManager : MonoBehaviour {
 			_ButtonRandItem.UpdateColor (_ButtonOK.isEnabled, !_ButtonOK.isEnabled);
 		}
 
+		int _table = (NewGameManager.Instance.m_nStageNum < 28 ? 0 : 2) + (isFinal ? 1 : 0);
+		if(_table != rndTable) { rndValue = null; rndTable = _table; }
 		if(rndValue == null)
 		{
 			// 추첨을 뽑는다.

@@ -675,4 +675,59 @@ public class InGameTests
 			server.Stop();
 		}
 	}
+
+	[Fact]
+	public void NewResultManager_AFinalBossResult_DrawsFromTheFinalBossTable_AfterAMidBossOne()
+	{
+		FrameLoop.Reset();
+		NewResultManager Show(eTanStageType type)
+		{
+			int[] table = NewResultManager.rndValue;   // what the last result screen left
+			NewGameManager stage = Stage(3, type);
+			NewResultManager result = ResultScreen(stage);
+			NewResultManager.rndValue = table;
+			result.MidBossReward = Rewards(Reward(NewResultManager.eResultReward.Gold, 0, 1, 2, 10), Reward(NewResultManager.eResultReward.Dice, 100, 1, 2, 1));
+			result.FinalBossReward = Rewards(Reward(NewResultManager.eResultReward.Ruby, 100, 3, 4, 1));
+			result.gameObject.SetActive(true);
+			FrameLoop.Step();
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+			return result;
+		}
+		NewResultManager mid = Show(eTanStageType.StageType_Default);
+		Assert.Equal(new[] { 1 }, new HashSet<int>(NewResultManager.rndValue));
+		Object.Destroy(mid.gameObject);
+		Object.Destroy(NewGameManager.Instance.gameObject);
+		FrameLoop.Step();
+
+		Show(eTanStageType.StageType_Boss);
+		Assert.Equal(new[] { 0 }, new HashSet<int>(NewResultManager.rndValue));
+		Assert.Empty(FrameLoop.Exceptions);
+	}
+
+	[Fact]
+	public void NewResultManager_AFailedServerReply_StillRevealsTheRewardAndLetsThePlayerLeave()
+	{
+		FrameLoop.Reset();
+		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
+		try
+		{
+			TestScene.GuestLogin(server, "refused-user");
+			Make<CashManager>("CashManager");
+			Make<DataManager>("DataManager");
+			server.Settings.RefuseShmupResults = true;
+			uint gold = server.Record("refused-user").Gold;
+			NewResultManager result = ResultScreen(Stage(3, eTanStageType.StageType_Default));
+			result.gameObject.SetActive(true);
+			FrameLoop.Step();
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+			result.SendMessage("ShowRandItem");
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
+			Assert.True(result._objRandItem.activeSelf);
+			Assert.Equal(gold, server.Record("refused-user").Gold);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
 }

@@ -88,6 +88,7 @@ namespace GameServerStandIn
 		void ShmupEnd(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
+			if (Settings.RefuseShmupResults) { w.Bool(false); return; }
 			short map = q.I16(), count = q.I16();
 			if (q.Bool())
 			{

@@ -106,5 +106,7 @@ namespace GameServerStandIn
 		public List<KeyValuePair<ushort, string>> Events = new List<KeyValuePair<ushort, string>>();
 		/// <summary>When set ("ER_n"), every connect is refused with it (a test's or run's knob).</summary>
 		public string ConnectRefusal;
+		/// <summary>When set, shmup results are answered with the failure flag and not kept (a test's knob).</summary>
+		public bool RefuseShmupResults;
 	}
 }
