@@ -259,9 +259,9 @@ public partial class LoginManager : MonoBehaviour
 		
 		string _url = string.Empty;
 		if( isIndoVersion ) {
-			_url = "http://203.0.113.10:8001/Register";
+			_url = m_strNotifyIndoURL;
 		} else {
-			_url = "http://203.0.113.10:7001/Register";
+			_url = m_strNotifyURL;
 		}
 		WWW _www = new WWW( _url, form );
 		

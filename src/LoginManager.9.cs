@@ -326,12 +326,12 @@ public partial class LoginManager : MonoBehaviour
 		string _sender		= "reports@support.example";
 		string _receiver	= "reports@support.example";
 		string _password	= "SMTP_PASSWORD";
-		string _smtpHost	= "smtp.gmail.com";
+		string _smtpHost	= m_strReportSmtpHost;
 
 		bool _isProccess	= false;
 		int  _resultCode	= -1;
 
-		WWW getPass = new WWW ("http://www.game-server.example/game/cs/pw");
+		WWW getPass = new WWW (m_strReportPasswordURL);
 		yield return getPass;
 		if(string.IsNullOrEmpty(getPass.error))
 		{
@@ -363,7 +363,7 @@ public partial class LoginManager : MonoBehaviour
 			yield break ;
 		}
 
-		SmtpClient _smtp = new SmtpClient (_smtpHost, 587);
+		SmtpClient _smtp = new SmtpClient (_smtpHost, m_nReportSmtpPort);
 		_smtp.Credentials = new NetworkCredential (_sender, _password);
 		_smtp.EnableSsl = true;
 		_smtp.Timeout = 20000;

@@ -29,6 +29,11 @@ public partial class LoginManager : MonoBehaviour
 	// Server address: a setting (runs and tests point it at the server stand-in).
 	public string m_strServerHost = "127.0.0.1";
 	public int m_nServerPort = 7000;
+	// Push registration's address (RegisterDevice posts the device token there): a setting.
+	public string m_strNotifyURL = "http://203.0.113.10:7001/Register", m_strNotifyIndoURL = "http://203.0.113.10:8001/Register";
+	// The report mail's password address and mail server (SendMail): settings.
+	public string m_strReportPasswordURL = "http://www.game-server.example/game/cs/pw", m_strReportSmtpHost = "smtp.gmail.com";
+	public int m_nReportSmtpPort = 587;
 	Network.ClientSocket ClientSocket;
 	bool isConnect { get { return ClientSocket != null && ClientSocket.isConnected; } }
 

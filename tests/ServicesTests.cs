@@ -617,4 +617,79 @@ public class ServicesTests : IDisposable
 		Assert.Equal(2, GoogleAnalytics.Events.Count);
 		Assert.False(login.m_objLoading.activeSelf);
 	}
+
+	[Fact]
+	public void PushNotificationsFollowThePlayersChoice_AndTheDeviceTokenIsPostedToTheRegistrationServer()
+	{
+		FrameLoop.Reset();
+		using PushServer push = PushServer.Start(0, "/Register");
+		LoginManager login = TestScene.MakeLoginManager();
+		login.gcmSenderIDs = new[] { "sender1" };
+		login.m_strMyId = "push01";
+		login.InitNotification();
+		Assert.Equal((true, "sender1", true), (VoxelBusters.NativePlugins.NativePlugins.PushEnabled, VoxelBusters.NativePlugins.NativePlugins.PushSenderIds[0], login.GetNotificationState()));
+		login.SetNotification(false);
+		login.InitNotification();
+		Assert.Equal((false, -1), (VoxelBusters.NativePlugins.NativePlugins.PushEnabled, PlayerPrefs.GetInt("Notify")));
+
+		login.m_strNotifyURL = push.Url;
+		login.SetNotifyToken("token-1");
+		login.StartCoroutine(login.RegisterDevice(""));
+		login.StartCoroutine(login.RegisterDevice("token-1"));
+		Assert.True(FrameLoop.RunUntil(() => PlayerPrefs.HasKey("RegistNotify")));
+		System.Collections.Generic.Dictionary<string, string> form = Assert.Single(push.Registrations);
+		Assert.Equal(("push01", "token-1", "2", "1"), (form["phone"], form["token"], form["os_type"], form["recv_on"]));
+	}
+
+	[Fact]
+	public void AReportMailTakesThePasswordFromItsServerAndSendsTheLogOverTls()
+	{
+		FrameLoop.Reset();
+		using PasswordServer password = PasswordServer.Start(0, "/game/cs/pw", "pw-from-server");
+		using MailServer mail = MailServer.Start(0, "reports@support.example", "pw-from-server");
+		mail.TrustCertificate();
+		LoginManager login = TestScene.MakeLoginManager();
+		login.m_strMyId = "mail01";
+		login.m_strReportPasswordURL = password.Url;
+		login.m_strReportSmtpHost = "127.0.0.1";
+		login.m_nReportSmtpPort = mail.Port;
+		Log.log("what happened", "L");
+
+		Assert.Equal(new[] { 1, 0 }, Reply<int[]>(cb => login.Question_QA_Log(r => cb(r))));
+		Assert.Equal("GET /game/cs/pw HTTP/1.1", Assert.Single(password.Requests));
+		MailServer.Mail sent = Assert.Single(mail.Inbox);
+		Assert.True(sent.OverTls);
+		Assert.Equal(("reports@support.example", "reports@support.example"), (sent.User, Assert.Single(sent.To)));
+		Assert.Contains("ID : mail01", sent.Data);
+		Assert.Contains("_mail01_Facebook_(1.0.0).txt", sent.Data);
+		string attached = sent.Data.Substring(sent.Data.IndexOf("attachment") + 10).Split("--")[0].Replace("\r\n", "");
+		Assert.Contains("[L] what happened", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(attached)));
+		Assert.False(login.m_objLoading.activeSelf);
+	}
+
+	[Fact]
+	public void ARootedDeviceOrAHackToolIsToldLocallyAndReportedToTheServer()
+	{
+		FrameLoop.Reset();
+		LoginManager login = TestScene.GuestLogin(server, "root01");
+		login.m_objCenter = new GameObject("Center");
+		Assert.False(login.CheckTools());
+		Assert.Equal(0, Reply<short>(cb => login.CheckRootProtocol(v => cb(v))));
+
+		VoxelBusters.NativePlugins.NativePlugins.HackToolName = "SpeedTool";
+		Assert.Equal(2, Reply<short>(cb => login.CheckRootProtocol(v => cb(v))));
+		VoxelBusters.NativePlugins.NativePlugins.Rooted = true;
+		Assert.Equal(3, Reply<short>(cb => login.CheckRootProtocol(v => cb(v))));
+
+		// Locally: the root popup first; either button quits the game.
+		Assert.True(login.CheckTools());
+		MyPopupDialog popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
+		Assert.Equal(Localization.instance.Get("ROOT_USER_TEXT"), popup.m_uiText.text);
+		UICamera.Click(popup.m_objCancel);
+		FrameLoop.Step();
+		Assert.Equal(1, Application.QuitCount);
+		VoxelBusters.NativePlugins.NativePlugins.Rooted = false;
+		Assert.True(login.CheckTools());
+		Assert.Equal(string.Format(Localization.instance.Get("HACK_USER_TEXT"), "root01", "SpeedTool"), login.m_objCenter.GetComponentInChildren<MyPopupDialog>().m_uiText.text);
+	}
 }
