@@ -693,6 +693,7 @@ public class InGameTests
 			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
 			return result;
 		}
+		NewResultManager.rndValue = null;
 		NewResultManager mid = Show(eTanStageType.StageType_Default);
 		Assert.Equal(new[] { 1 }, new HashSet<int>(NewResultManager.rndValue));
 		Object.Destroy(mid.gameObject);
@@ -729,5 +730,91 @@ public class InGameTests
 		{
 			server.Stop();
 		}
+	}
+
+	[Fact]
+	public void NewResultManager_PaysOutAPartThenACard_AndTheServerKeepsBoth()
+	{
+		FrameLoop.Reset();
+		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
+		try
+		{
+			TestScene.GuestLogin(server, "parts-user");
+			Make<CashManager>("CashManager");
+			CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
+			var data = Make<DataManager>("DataManager");
+			for (int i = 0; i < 5; i++) { data.AllEquipments.Add(new BaseEquipCategory()); data.MyEquipInventory.Add(new BaseEquipCategory()); }
+			for (int n = 0; n < 4; n++)
+				data.AllEquipments[4].Equipments.Add(new BaseEquipment { _ID = "SPART0" + n + "A", _ITEMCODE = 900 + n, _Name = "PART_" + n, _SpecialFlag = n == 2 ? 0 : 1 });
+			var part = Reward(NewResultManager.eResultReward.SpecialParts, 100, 1, 2, 1);
+			part.SpriteName = "part_{0:00}";
+			part.ResultFormat = "{0}";
+			var card = Reward(NewResultManager.eResultReward.AdvanceCard, 100, 1, 2, 1);
+			card.DetailName = new[] { "CARD_A0", "CARD_A1", "CARD_A2", "CARD_A3" };
+			card.ResultFormat = "{0}";
+
+			NewResultManager Play(eTanStageType type)
+			{
+				NewResultManager result = ResultScreen(Stage(3, type));
+				result.MidBossReward = Rewards(part);
+				result.FinalBossReward = Rewards(card);
+				result.gameObject.SetActive(true);
+				FrameLoop.Step();
+				Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+				result.SendMessage("ShowRandItem");
+				Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
+				return result;
+			}
+			NewResultManager first = Play(eTanStageType.StageType_Default);
+			Assert.Equal("part_02", first._RewardSprite.spriteName);
+			Assert.Equal("PART_2", first._RewardResultLabel.text);
+			Assert.Equal(new[] { "902" }, data.MyEquipInventory[4].Equipments.ConvertAll(e => e.GetItemCode()));
+			Assert.Equal("902", server.Record("parts-user").Inven[3]);
+			Object.Destroy(first.gameObject);
+			Object.Destroy(NewGameManager.Instance.gameObject);
+			FrameLoop.Step();
+
+			NewResultManager second = Play(eTanStageType.StageType_Boss);
+			int drawn = System.Array.IndexOf(card.DetailName, second._RewardResultLabel.text);
+			Assert.InRange(drawn, 0, 3);
+			Assert.Equal(1, CashManager.Instance.GetCardCount(4 + drawn));
+			Assert.Equal(CashManager.Instance.GetAllCardCount(), server.Record("parts-user").Cards);
+			Assert.Empty(FrameLoop.Exceptions);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void SpecialSkillButton_InARace_PlaysTheSkill_OnlyWhenNoCrashAndNoSkillIsPlaying()
+	{
+		FrameLoop.Reset();
+		Ani_Player.g_bCrash = false;
+		EffectItem skill = SkillItem(2);
+		Make<GameManager>("GameManager");
+		Make<Controller>("Controller");
+		var player = Make<Ani_Player>("Player");
+		player.m_dwSkillTime = 3f;
+		SpecialSkillButton button = SkillButton();
+		FrameLoop.Step();
+
+		Ani_Player.g_bCrash = true;
+		UICamera.Click(button.gameObject);
+		Assert.Equal(2, skill.value);
+		Ani_Player.g_bCrash = false;
+
+		UICamera.Click(button.gameObject);
+		Assert.Equal(1, skill.value);
+		Assert.True(player.GetSpecialSkillState());
+		Assert.True(FrameLoop.RunUntil(() => button.GetComponent<UIButton>().isEnabled, 90));
+		UICamera.Click(button.gameObject);
+		Assert.Equal(1, skill.value);
+
+		Assert.True(FrameLoop.RunUntil(() => !player.GetSpecialSkillState(), 60));
+		UICamera.Click(button.gameObject);
+		Assert.Equal(0, skill.value);
+		Assert.True(FrameLoop.RunUntil(() => !button.gameObject.activeSelf, 10));
 	}
 }
