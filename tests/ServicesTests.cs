@@ -494,10 +494,11 @@ public class ServicesTests : IDisposable
 		Assert.False(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
 		Assert.Equal(3, CashManager.GameDiamond);
 
-		// A paid order's receipt passes once, and the purchase after it is paid.
+		// A paid order's receipt passes once, and the purchase after it is paid: the first one adds the pack.
 		string receipt = PaidOrder("ruby_100");
 		Assert.Equal(1, Reply<short>(cb => login.PayReceiptCheck(receipt, v => cb(v))));
-		Assert.True(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
+		login.NoReceiptIapResult(pack);
+		Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 103));
 		Assert.Equal(0, Reply<short>(cb => login.PayReceiptCheck(receipt, v => cb(v))));
 
 		// Packages carry the receipt; a gift box sends only the ruby total.
