@@ -99,6 +99,9 @@ public class ShopTests
 	static void WithServer(Action<GameServer> run)
 	{
 		FrameLoop.Reset();
+		// Card counts are static: other tests leave theirs.
+		CashManager.RandomCard = CashManager.BodyCard = CashManager.WingCard = CashManager.OptionCard = 0;
+		CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
 		// Card counts are static: other tests' cards outlive FrameLoop.Reset.
 		CashManager.BodyCard = CashManager.RandomCardA = 0;
 		GameServer server = GameServer.Start(0);
@@ -226,7 +229,6 @@ public class ShopTests
 			server.Settings.CardPrices[1] = 7;
 			LogIn(server, 20, 0);
 			CashManager cash = MakeCash();
-			CashManager.BodyCard = CashManager.RandomCardA = 0;   // card counts are static: other tests leave theirs
 			CardButton card = Add<CardButton>("BodyCard");
 			card.m_eType = CardButton.eCardType.Body;
 			card.m_strName = "CARD_BODY";
