@@ -50,6 +50,9 @@ public static class Program
 		// A fixed test user for the SNS login, with one friend.
 		FB.TestUser = new FBUser("100000000000001", "Test Player") { Friends = { new FBUser("100000000000002", "Test Friend") } };
 		LoginScene scene = LoginScene.Build("127.0.0.1", port);
+		// Push registration (the device token's POST) goes to its stand-in on loopback.
+		using PushServer push = PushServer.Start(0, "/Register");
+		scene.Login.m_strNotifyURL = scene.Login.m_strNotifyIndoURL = push.Url;
 		FrameLoop.Step();
 		if (button == "guest") UICamera.Click(scene.Guest);
 		else if (button == "sns") UICamera.Click(scene.Sns);
