@@ -51,7 +51,7 @@ public static class Program
 		FB.TestUser = new FBUser("100000000000001", "Test Player") { Friends = { new FBUser("100000000000002", "Test Friend") } };
 		LoginScene scene = LoginScene.Build("127.0.0.1", port);
 		// Push registration (the device token's POST) goes to its stand-in on loopback.
-		using PushServer push = PushServer.Start(0, "/Register");
+		using WebServer push = WebServer.Start(0, "/Register", "OK");
 		scene.Login.m_strNotifyURL = scene.Login.m_strNotifyIndoURL = push.Url;
 		FrameLoop.Step();
 		if (button == "guest") UICamera.Click(scene.Guest);

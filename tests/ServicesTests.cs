@@ -623,7 +623,7 @@ public class ServicesTests : IDisposable
 	public void PushNotificationsFollowThePlayersChoice_AndTheDeviceTokenIsPostedToTheRegistrationServer()
 	{
 		FrameLoop.Reset();
-		using PushServer push = PushServer.Start(0, "/Register");
+		using WebServer push = WebServer.Start(0, "/Register", "OK");
 		LoginManager login = TestScene.MakeLoginManager();
 		login.gcmSenderIDs = new[] { "sender1" };
 		login.m_strMyId = "push01";
@@ -638,7 +638,7 @@ public class ServicesTests : IDisposable
 		login.StartCoroutine(login.RegisterDevice(""));
 		login.StartCoroutine(login.RegisterDevice("token-1"));
 		Assert.True(FrameLoop.RunUntil(() => PlayerPrefs.HasKey("RegistNotify")));
-		System.Collections.Generic.Dictionary<string, string> form = Assert.Single(push.Registrations);
+		System.Collections.Generic.Dictionary<string, string> form = Assert.Single(push.Forms);
 		Assert.Equal(("push01", "token-1", "2", "1"), (form["phone"], form["token"], form["os_type"], form["recv_on"]));
 	}
 
@@ -646,7 +646,7 @@ public class ServicesTests : IDisposable
 	public void AReportMailTakesThePasswordFromItsServerAndSendsTheLogOverTls()
 	{
 		FrameLoop.Reset();
-		using PasswordServer password = PasswordServer.Start(0, "/game/cs/pw", "pw-from-server");
+		using WebServer password = WebServer.Start(0, "/game/cs/pw", "pw-from-server");
 		using MailServer mail = MailServer.Start(0, "reports@support.example", "pw-from-server");
 		mail.TrustCertificate();
 		LoginManager login = TestScene.MakeLoginManager();

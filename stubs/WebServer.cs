@@ -1,6 +1,8 @@
-// Stand-in for the push registration web server (LoginManager.RegisterDevice posts the device's
-// token there as a form). Listens on 127.0.0.1; answers a POST to Path with "OK" and keeps its form
-// fields, anything else 404.
+// Stand-in for the two small web servers the game calls besides its game server: the one that hands
+// out the report mail's password (GET, answered with the password as plain text) and the push
+// registration server (LoginManager.RegisterDevice POSTs the device token there as a form).
+// Listens on 127.0.0.1; answers a GET or POST to Path with Answer and keeps what it was sent,
+// anything else 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,35 +11,44 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-public class PushServer : IDisposable
+public class WebServer : IDisposable
 {
 	readonly TcpListener listener;
-	readonly List<Dictionary<string, string>> registrations = new List<Dictionary<string, string>>();
+	readonly List<string> requests = new List<string>();
+	readonly List<Dictionary<string, string>> forms = new List<Dictionary<string, string>>();
 
 	public int Port { get; private set; }
 	public string Path { get; private set; }
+	public string Answer { get; private set; }
 	/// <summary>http://127.0.0.1:Port + Path.</summary>
 	public string Url { get { return "http://127.0.0.1:" + Port + Path; } }
 
-	/// <summary>Starts on 127.0.0.1 (port 0: any free port), taking registrations posted to path.</summary>
-	public static PushServer Start(int port, string path)
+	/// <summary>Starts on 127.0.0.1 (port 0: any free port), answering requests to path with answer.</summary>
+	public static WebServer Start(int port, string path, string answer)
 	{
-		return new PushServer(port, path);
+		return new WebServer(port, path, answer);
 	}
 
-	PushServer(int port, string path)
+	WebServer(int port, string path, string answer)
 	{
 		Path = path;
+		Answer = answer;
 		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		Task.Run(AcceptLoop);
 	}
 
-	/// <summary>The form fields of each registration received, in order.</summary>
-	public Dictionary<string, string>[] Registrations
+	/// <summary>Request lines received ("GET /path HTTP/1.1"), in order.</summary>
+	public string[] Requests
 	{
-		get { lock (registrations) return registrations.ToArray(); }
+		get { lock (requests) return requests.ToArray(); }
+	}
+
+	/// <summary>The form fields of each POST to Path, in order.</summary>
+	public Dictionary<string, string>[] Forms
+	{
+		get { lock (forms) return forms.ToArray(); }
 	}
 
 	public void Dispose()
@@ -64,7 +75,7 @@ public class PushServer : IDisposable
 			{
 				NetworkStream stream = client.GetStream();
 				StreamReader reader = new StreamReader(stream, Encoding.ASCII, false);
-				string[] request = (reader.ReadLine() ?? string.Empty).Split(' ');
+				string requestLine = reader.ReadLine() ?? string.Empty;
 				int length = 0;
 				string header;
 				while (!string.IsNullOrEmpty(header = reader.ReadLine()))
@@ -73,8 +84,10 @@ public class PushServer : IDisposable
 				char[] body = new char[length];
 				for (int n = 0; n < length; )
 					n += reader.Read(body, n, length - n);
-				bool found = request.Length >= 2 && request[0] == "POST" && request[1] == Path;
-				if (found)
+				lock (requests) requests.Add(requestLine);
+				string[] parts = requestLine.Split(' ');
+				bool found = parts.Length >= 2 && (parts[0] == "GET" || parts[0] == "POST") && parts[1] == Path;
+				if (found && parts[0] == "POST")
 				{
 					Dictionary<string, string> form = new Dictionary<string, string>();
 					foreach (string pair in new string(body).Split('&', StringSplitOptions.RemoveEmptyEntries))
@@ -82,11 +95,11 @@ public class PushServer : IDisposable
 						string[] kv = pair.Split('=');
 						form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : string.Empty;
 					}
-					lock (registrations) registrations.Add(form);
+					lock (forms) forms.Add(form);
 				}
-				byte[] text = Encoding.UTF8.GetBytes(found ? "OK" : "Not Found");
+				byte[] text = Encoding.UTF8.GetBytes(found ? Answer : "Not Found");
 				byte[] head = Encoding.ASCII.GetBytes((found ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found")
-					+ "\r\nContent-Type: text/plain\r\nContent-Length: " + text.Length + "\r\nConnection: close\r\n\r\n");
+					+ "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + text.Length + "\r\nConnection: close\r\n\r\n");
 				stream.Write(head, 0, head.Length);
 				stream.Write(text, 0, text.Length);
 			}
