@@ -13,25 +13,15 @@ public class HomeTests
 		return go.AddComponent<T>();
 	}
 
-	// Logs the user in as a guest, waits for the home scene and builds its menu and popup parent.
+	// Logs the user in as a guest, waits for the home scene and builds its menu.
 	static LoginManager Home(GameServer server, string id)
 	{
 		StartManager.InitFlag();
-		PlayerPrefs.SetString("MyUID", id);
-		LoginManager login = Make<LoginManager>("LoginManager");
-		login.m_strServerHost = "127.0.0.1";
-		login.m_nServerPort = server.Port;
-		login.nativePlugins = login.gameObject.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
-		login.googleAnalytics = login.gameObject.AddComponent<GoogleAnalytics>();
-		Make<FacebookManager>("FacebookManager");
 		Make<GiftManager>("GiftManager");
 		Make<MissionManager>("MissionManager");
 		Make<MapManager>("MapManager");
 		Make<ItemManager>("ItemManager");
-		login.GuestLogin();
-		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
-		login.m_objCenter = new GameObject("Center");
-		login.m_MessagePop = FrameLoop.Prefab(MyPopupDialog.Create(null).gameObject).GetComponent<MyPopupDialog>();
+		LoginManager login = TestScene.GuestLogin(server, id);
 		Make<MainMenu>("MainMenu").m_strGameScene = "Scene_game";
 		return login;
 	}

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
@@ -120,9 +123,9 @@ public class LoginTests : IDisposable
 		Assert.Equal("alice", LoginManager.Instance.m_strMyId);
 	}
 
-	// (ER_5, the version gate, is LoginManagerTests' own.)
 	[Theory]
 	[InlineData("ER_1", "DB_ERROR")]
+	[InlineData("ER_5", "VERSION_ERROR")]
 	[InlineData("ER_7", "BLACK_USER")]
 	[InlineData("ER_8", "ID_ERROR")]
 	[InlineData("ER_12", "")]
@@ -206,5 +209,30 @@ public class LoginTests : IDisposable
 		pauseTime.SetValue(login, DateTime.Now.AddHours(-3.5).Ticks);
 		FrameLoop.Pause(false);
 		Assert.Equal("SESSION_REVOKE", scene.CodeOf(WaitPopup()));
+	}
+
+	[Fact]
+	public void AnUnknownReplyStillHidesTheLoadingAndReleasesTheWaitOnIsGetData()
+	{
+		FrameLoop.Reset();
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		new Thread(() =>
+		{
+			// Answers the first request with reply 9999, which no handler knows, and an empty body.
+			using TcpClient client = listener.AcceptTcpClient();
+			NetworkStream stream = client.GetStream();
+			stream.ReadExactly(new byte[6 + 2 + LoginManager.USER_ID_SIZE]);
+			stream.Write(new byte[] { 0, 0, 0, 0, 0x0F, 0x27 });
+			Thread.Sleep(1000);
+		}) { IsBackground = true }.Start();
+		LoginManager login = TestScene.MakeLoginManager(((IPEndPoint)listener.LocalEndpoint).Port);
+		login.m_strMyId = "tester";
+		login.ReconnectREQ(null);
+		Assert.True(login.m_objLoading.activeSelf);
+		Assert.True(FrameLoop.RunUntil(() => !login.m_objLoading.activeSelf));
+		FieldInfo isGetData = typeof(LoginManager).GetField("isGetData", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True((bool)isGetData.GetValue(login));
+		listener.Stop();
 	}
 }

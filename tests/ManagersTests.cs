@@ -1,5 +1,4 @@
 using System.IO;
-using GameServerStandIn;
 using ProtocolBufferData;
 using UnityEngine;
 using Xunit;
@@ -64,7 +63,7 @@ public class ManagersTests
 		FrameLoop.Reset();
 		LoginManager login = TestScene.MakeLoginManager();
 		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
-		FacebookManager facebook = new GameObject("FacebookManager").AddComponent<FacebookManager>();
+		FacebookManager facebook = FacebookManager.Instance;
 		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u2", userid = "fb2", nickname = "Two" });
 		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u3", userid = "fb3", nickname = "Three" });
 		facebook._userName = "Player";
@@ -83,57 +82,5 @@ public class ManagersTests
 		Assert.True(friends.m_listFriends[1]._isPlayer);
 		Assert.True(friends.m_listFriends[0]._bBlockedMessage);
 		Assert.True(RankList.refreshFriend);
-	}
-
-	[Fact]
-	public void TheSavedRankAndProfileComeBackAsTheyWere()
-	{
-		FrameLoop.Reset();
-		LoginManager login = TestScene.MakeLoginManager();
-		FriendManager friends = new GameObject("FriendManager").AddComponent<FriendManager>();
-		new GameObject("FacebookManager").AddComponent<FacebookManager>()._userId = "fb1";
-		friends.m_nTotalRankMainNum = 12;
-		friends.m_sTotalRankSubNum = 3;
-		friends.m_listTopRank.Add(new TopRankInfo { _strID = "u1\0\0", _nScore = 4000000000, _strNickName = "One", _strImageURL = "http://img/1", _sShow = 1 });
-		login.SaveRank();
-		ProfileData profile = new ProfileData { _strNickName = "Nick", _strThumbnail = "http://img/me", _bShow = true };
-		login.SaveProfile(profile);
-
-		friends.m_listTopRank.Clear();
-		friends.m_nTotalRankMainNum = 0;
-		Assert.Equal(12, login.LoadRank());
-		TopRankInfo rank = Assert.Single(friends.m_listTopRank);
-		Assert.Equal(("u1\0\0", 4000000000u, "One", "http://img/1", (short)1), (rank._strID, rank._nScore, rank._strNickName, rank._strImageURL, rank._sShow));
-		Assert.Equal(3, friends.m_sTotalRankSubNum);
-		ProfileData loaded = login.LoadProfile();
-		Assert.Equal(("Nick", "http://img/me", true), (loaded._strNickName, loaded._strThumbnail, loaded._bShow));
-		Assert.Null(loaded.GetChangeData(profile));
-	}
-
-	[Fact]
-	public void TheTotalMissionsSavedOnTheServerComeBackAfterALoad()
-	{
-		FrameLoop.Reset();
-		GameServer server = GameServer.Start(0);
-		try
-		{
-			new GameObject("GiftManager").AddComponent<GiftManager>();
-			MissionManager missions = new GameObject("MissionManager").AddComponent<MissionManager>();
-			LoginManager login = TestScene.GuestLogin(server, "guest0002");
-			for (int i = 0; i < 16; i++)
-				missions.m_listTotal.Add(new Mission { _bComplete = i % 2 == 0, _bGetReward = i % 4 == 0 });
-
-			login.SetMissionInfo();
-			missions.m_listTotal.ForEach(m => { m._bComplete = false; m._bGetReward = false; });
-			login.GetMissionInfo();
-			Assert.True(FrameLoop.RunUntil(() => missions.m_listTotal[14]._bComplete));
-			for (int i = 0; i < 15; i++)
-				Assert.Equal((i % 2 == 0, i % 4 == 0), (missions.m_listTotal[i]._bComplete, missions.m_listTotal[i]._bGetReward));
-			Assert.False(missions.m_listTotal[15]._bComplete);
-		}
-		finally
-		{
-			server.Stop();
-		}
 	}
 }

@@ -297,7 +297,7 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void DiceAndDailyMissionRewardsReachTheServersRecordAndOfflineTheItemsAreSaved()
+	public void DiceMissionsAndTheirRewardsReachTheServersRecordAndOfflineTheItemsAreSaved()
 	{
 		FrameLoop.Reset();
 		LoginManager login = TestScene.GuestLogin(server, "dice01");
@@ -314,6 +314,19 @@ public class ServicesTests : IDisposable
 		Assert.Equal((1, 220u), (u.DayMissionStatus, u.Gold));
 		Done(cb => login.GetDailyReward(3, 2, login.setRubyCount(9), cb));
 		Assert.Equal((3, 9), (u.DayMissionStatus, u.Ruby));
+
+		// The total missions saved on the server come back after a load.
+		new GameObject("GiftManager").AddComponent<GiftManager>();
+		MissionManager missions = new GameObject("MissionManager").AddComponent<MissionManager>();
+		for (int i = 0; i < 16; i++)
+			missions.m_listTotal.Add(new Mission { _bComplete = i % 2 == 0, _bGetReward = i % 4 == 0 });
+		login.SetMissionInfo();
+		missions.m_listTotal.ForEach(m => { m._bComplete = false; m._bGetReward = false; });
+		login.GetMissionInfo();
+		Assert.True(FrameLoop.RunUntil(() => missions.m_listTotal[14]._bComplete));
+		for (int i = 0; i < 15; i++)
+			Assert.Equal((i % 2 == 0, i % 4 == 0), (missions.m_listTotal[i]._bComplete, missions.m_listTotal[i]._bGetReward));
+		Assert.False(missions.m_listTotal[15]._bComplete);
 
 		LoginManager.isLogin = false;
 		bool saved = false;
@@ -483,7 +496,6 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		LoginManager login = TestScene.GuestLogin(server, "pay01");
-		login.m_objCenter = new GameObject("Center");   // the home scene's popup parent
 		InAppInfo pack = new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1 };
 		CashManager.GameDiamond = 3;
 
@@ -519,7 +531,6 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		LoginManager login = TestScene.GuestLogin(server, "promo01");
-		login.m_objCenter = new GameObject("Center");
 		PromotionInfo installed = new PromotionInfo { Index = 1, Name = "A", PackageName = "com.a" };
 		PromotionInfo other = new PromotionInfo { Index = 2, Name = "B", PackageName = "com.b" };
 		login.m_Promotions.AddRange(new[] { installed, other, new PromotionInfo { Index = 3, PackageName = "com.c", isAvailible = true } });
@@ -551,14 +562,15 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		LoginManager login = TestScene.MakeLoginManager();
-		new GameObject("FacebookManager").AddComponent<FacebookManager>()._userId = "fb1";
+		FacebookManager.Instance._userId = "fb1";
 		login.m_strMyId = "me";
 		login.SaveFriendList(new[] { new _FRIEND_INFO { m_strFriendID = Padded("me") }, new _FRIEND_INFO { m_strFriendID = Padded("u2") } });
 		Assert.Equal(new[] { "u2" }, login.LoadFriendList());
-		login.SaveProfile(new ProfileData { _strNickName = "Nick" });
+		login.SaveProfile(new ProfileData { _strNickName = "Nick", _strThumbnail = "http://img/me", _bShow = true });
 		login.DeleteAllFile();
 		Assert.Null(login.LoadFriendList());
-		Assert.NotNull(login.LoadProfile());
+		ProfileData loaded = login.LoadProfile();
+		Assert.Equal(("Nick", "http://img/me", true), (loaded._strNickName, loaded._strThumbnail, loaded._bShow));
 
 		// The local database starts empty: the first save adds the default row, later ones change it.
 		login.SetLocalItemInfo(4, 7);
@@ -673,7 +685,6 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		LoginManager login = TestScene.GuestLogin(server, "root01");
-		login.m_objCenter = new GameObject("Center");
 		Assert.False(login.CheckTools());
 		Assert.Equal(0, Reply<short>(cb => login.CheckRootProtocol(v => cb(v))));
 

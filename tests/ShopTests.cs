@@ -20,23 +20,9 @@ public class ShopTests
 	// the home scene is loaded.
 	static LoginManager LogIn(GameServer server, int ruby, uint gold, params InAppInfo[] packs)
 	{
-		PlayerPrefs.SetString("MyUID", UID);
 		server.Record(UID).Ruby = ruby;
 		server.Record(UID).Gold = gold;
-		GameObject go = new GameObject("LoginManager");
-		LoginManager login = go.AddComponent<LoginManager>();
-		login.m_strServerHost = "127.0.0.1";
-		login.m_nServerPort = server.Port;
-		login.m_objCenter = new GameObject("Center");
-		login.m_objLoading = new GameObject("Loading");
-		login.nativePlugins = go.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
-		login.googleAnalytics = go.AddComponent<GoogleAnalytics>();
-		login.m_strFBIABkey = GoogleIAB.StorePublicKey;
-		login.m_InAppList.AddRange(packs);
-		new GameObject("FacebookManager").AddComponent<FacebookManager>();
-		login.GuestLogin();
-		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
-		return login;
+		return TestScene.GuestLogin(server, UID, packs);
 	}
 
 	// The home scene's CashManager with its balance labels, and the cash shop window as a prefab.
@@ -102,8 +88,6 @@ public class ShopTests
 		// Card counts are static: other tests leave theirs.
 		CashManager.RandomCard = CashManager.BodyCard = CashManager.WingCard = CashManager.OptionCard = 0;
 		CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
-		// Card counts are static: other tests' cards outlive FrameLoop.Reset.
-		CashManager.BodyCard = CashManager.RandomCardA = 0;
 		GameServer server = GameServer.Start(0);
 		try
 		{
@@ -278,7 +262,6 @@ public class ShopTests
 			GoogleIAB.SkuPrices["ruby_100"] = "$1.99";
 			server.Record(UID).Purchased = true;
 			LoginManager login = LogIn(server, 3, 0, new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
-			login.m_objCenter = new GameObject("Center");   // the home scene's popup parent
 			CashManager cash = MakeCash();
 			DiaButton pack = Add<DiaButton>("Ruby100");
 			pack._Code = eItemCode.InApp_Ruby_02;
