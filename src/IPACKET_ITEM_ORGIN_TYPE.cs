@@ -3,7 +3,5 @@
 /// </summary>
 public enum IPACKET_ITEM_ORGIN_TYPE
 {
-	WING = 1,
 	RUBY = 2,
-	GOLD = 3,
 }

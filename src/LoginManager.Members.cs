@@ -255,7 +255,7 @@ public partial class LoginManager : MonoBehaviour
 
 	void GetFriendResult(List<FriendInfo> _info)
 	{
-		if (FriendManager.Instance == null || _info == null)
+		if (FriendManager.Instance == null)
 			return;
 		FriendManager.Instance.m_listGameFriends.Clear();
 		FriendManager.Instance.m_listGameFriends.AddRange(_info);

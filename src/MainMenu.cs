@@ -31,7 +31,6 @@ public class MainMenu : MonoBehaviour
 
 	public void GameStartFailed()
 	{
-		Debug.LogError("Game start failed.");
 		m_bPopup = false;
 	}
 

@@ -12,7 +12,6 @@ public class MyPopupDialog : MonoBehaviour
 	public UILabel m_uiText;
 	public GameObject m_objOK;
 	public GameObject m_objCancel;
-	public Vector3 m_vSize;
 
 	private string m_strText = string.Empty;
 	private delegateDialogResult m_OK;
@@ -47,7 +46,6 @@ public class MyPopupDialog : MonoBehaviour
 
 	public void InitDialog(Vector3 _size, string _title, string _text, delegateDialogResult _ok, delegateDialogResult _cancel)
 	{
-		m_vSize = _size;
 		m_strText = _text;
 		m_uiTitle.text = _title;
 		m_uiText.text = _text;
@@ -61,7 +59,7 @@ public class MyPopupDialog : MonoBehaviour
 	/// </summary>
 	public void SetPrefixes(string[] _prefixes)
 	{
-		if (_prefixes != null && _prefixes.Length > 0)
+		if (_prefixes.Length > 0)
 			m_uiText.text = string.Format(m_strText, _prefixes);
 	}
 

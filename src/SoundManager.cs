@@ -17,13 +17,9 @@ public class SoundManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
-	// The effect sounds played, in order.
-	public System.Collections.Generic.List<AudioClip> m_PlayedEffects = new System.Collections.Generic.List<AudioClip>();
-
+	// There is no audio output to play the clip on.
 	public void PlayEffectSound(AudioClip _clip, bool _bOneShot)
 	{
-		if (!m_bEffectSoundMute && _clip != null)
-			m_PlayedEffects.Add(_clip);
 	}
 
 	public void MuteBGSound(bool _bMute)

@@ -470,6 +470,15 @@ public class ServicesTests : IDisposable
 		Assert.False(login.CheckFreeGift());
 		Assert.StartsWith("02:59:", login.RemainFreeGift()[0]);
 		Assert.Equal(3 * 3600000, Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LocalNotifications).DelayMilliseconds);
+
+		// A counted free gift: as many as the day's ads.
+		server.Settings.RepeatType = 2;
+		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
+		Assert.Equal("Remain : 2", login.RemainFreeGift()[0]);
+		login.UpdateFreeGift();
+		login.UpdateFreeGift();
+		Assert.False(login.CheckFreeGift());
+		Assert.Equal(new[] { "No More" }, login.RemainFreeGift());
 	}
 
 	// A paid order from the billing stand-in (the game not listening); its receipt as the client sends it.
@@ -527,7 +536,8 @@ public class ServicesTests : IDisposable
 		login.m_Promotions.AddRange(new[] { installed, other, new PromotionInfo { Index = 3, PackageName = "com.c", isAvailible = true } });
 		VoxelBusters.NativePlugins.NativePlugins.InstalledPackages.Add("com.a");
 
-		// An installed promoted app is launched; one not installed opens its store page.
+		// The one to show is neither rewarded nor installed; an installed one is launched.
+		Assert.Same(other, login.RandomPromotion());
 		Assert.Equal((true, false), (login.CheckCrossPromotion(installed), login.CheckCrossPromotion(other)));
 		login.StartPromotion(installed);
 		Assert.Equal("com.a", Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LaunchedPackages));
