@@ -506,7 +506,6 @@ public class InGameTests
 		Assert.Equal(new[] { "Scene_home" }, loaded);
 		Assert.True(StartManager.g_bReady);
 		Assert.Equal(1f, Time.timeScale);
-		StartManager.g_bReady = false;   // static: the next login's start-up popups must still show
 	}
 
 	[Fact]

@@ -26,13 +26,12 @@ public class LoginTests : IDisposable
 		server.Stop();
 	}
 
-	// A new run of the app on a new phone: a fresh engine, the game's login state as a process starts.
+	// A new run of the app on a new phone: a fresh engine and title scene.
 	LoginScene NewRun(FBUser fbUser = null)
 	{
 		FrameLoop.Reset();
-		LoginManager.isLogin = LoginManager.isSingle = LoginManager.isAccount = false;
 		FB.TestUser = fbUser;
-		scene = LoginScene.Build("127.0.0.1", server.Port);
+		scene = TestScene.Title(server.Port);
 		FrameLoop.Step();
 		return scene;
 	}

@@ -67,7 +67,6 @@ public class ManagersTests
 		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u2", userid = "fb2", nickname = "Two" });
 		facebook.appFriends.Add(new FacebookManager.Friend { uID = "u3", userid = "fb3", nickname = "Three" });
 		facebook._userName = "Player";
-		LoginManager.isSingle = false;
 		login.m_strMyId = "me";
 		RankList.refreshFriend = false;
 

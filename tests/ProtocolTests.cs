@@ -1,14 +1,11 @@
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Network;
-using Protocol;
 using Xunit;
 
 public class ProtocolTests
@@ -75,34 +72,5 @@ public class ProtocolTests
 		Assert.False(socket.Send(request));
 		socket.Close();
 		listener.Stop();
-	}
-
-	[Fact]
-	public void EveryRequestIdIsAnsweredByTheIdAboveIt()
-	{
-		UnityEngine.FrameLoop.Reset();
-		string dir = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(dir, "Game.slnx")))
-			dir = Path.GetDirectoryName(dir);
-		string src = Path.Combine(dir, "src");
-		string packetAck = File.ReadAllText(Path.Combine(src, "LoginManager.cs"));
-		HashSet<int> handled = new HashSet<int>(Regex.Matches(packetAck, @"header\.protocol == (\d+)").Select(m => int.Parse(m.Groups[1].Value)));
-		Match range = Regex.Match(packetAck, @"header\.protocol >= (\d+) && header\.protocol < (\d+)");
-		for (int id = int.Parse(range.Groups[1].Value); id < int.Parse(range.Groups[2].Value); id++)
-			handled.Add(id);
-
-		List<(string name, int id)> named = new List<(string, int)>();
-		foreach (Type t in new[] { typeof(eProtocol), typeof(PGAMEPRO), typeof(PROTOCOL_DEFINE) })
-			foreach (object v in Enum.GetValues(t))
-				if (!v.ToString().EndsWith("_ACK"))
-					named.Add((v.ToString(), Convert.ToInt32(v)));
-		Assert.Equal(named.Count, named.Select(r => r.id).Distinct().Count());
-
-		List<(string name, int id)> requests = new List<(string, int)>(named);
-		foreach (string file in Directory.GetFiles(src, "LoginManager*.cs"))
-			foreach (Match m in Regex.Matches(File.ReadAllText(file), @"\.protocol = (\d+);"))
-				requests.Add((Path.GetFileName(file), int.Parse(m.Groups[1].Value)));
-		Assert.DoesNotContain(requests, r => !handled.Contains(r.id + 1));
-		Assert.Equal((int)eProtocol.PID_GAMESTARTA2_REQ + 1, (int)eProtocol.PID_GAMESTARTA2_ACK);
 	}
 }

@@ -6,16 +6,23 @@ using Xunit;
 // on loopback, and a guest logged in from its button.
 static class TestScene
 {
+	// The scene as a new run of the app has it: the game's static login flags as a process starts.
+	public static LoginScene Title(int port)
+	{
+		LoginManager.isLogin = LoginManager.isSingle = LoginManager.isAccount = LoginManager.isDaily = LoginManager.isFirst = false;
+		return LoginScene.Build("127.0.0.1", port);
+	}
+
 	public static LoginManager MakeLoginManager(int port = 0)
 	{
-		return LoginScene.Build("127.0.0.1", port).Login;
+		return Title(port).Login;
 	}
 
 	// The guest uid taps the guest button (the store lists the packs) until the home scene is loaded.
 	public static LoginManager GuestLogin(GameServer server, string uid, params InAppInfo[] packs)
 	{
 		PlayerPrefs.SetString("MyUID", uid);
-		LoginScene scene = LoginScene.Build("127.0.0.1", server.Port);
+		LoginScene scene = Title(server.Port);
 		scene.Login.m_InAppList.AddRange(packs);
 		FrameLoop.Step();
 		UICamera.Click(scene.Guest);
