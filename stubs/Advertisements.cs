@@ -25,12 +25,10 @@ namespace UnityEngine.Advertisements
 
 		public static bool isInitialized { get; private set; }
 		public static string gameId { get; private set; }
-		public static bool testMode { get; private set; }
 
 		public static void Initialize(string appId, bool enableTestMode)
 		{
 			gameId = appId;
-			testMode = enableTestMode;
 			isInitialized = true;
 		}
 
@@ -58,7 +56,6 @@ namespace UnityEngine.Advertisements
 			Shown.Clear();
 			isInitialized = false;
 			gameId = null;
-			testMode = false;
 		}
 	}
 }

@@ -40,8 +40,6 @@ public static class FB
 	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; } = string.Empty;
-	public static string AccessToken { get; private set; } = string.Empty;
-	public static string Permissions { get; private set; } = string.Empty;
 
 	public static void Init(InitDelegate onInitComplete)
 	{
@@ -61,9 +59,6 @@ public static class FB
 		{
 			IsLoggedIn = true;
 			UserId = TestUser.Id;
-			AccessToken = Guid.NewGuid().ToString("N");
-			Permissions = scope ?? string.Empty;
-			result.Text = JsonSerializer.Serialize(new { user_id = UserId, access_token = AccessToken, granted_scopes = Permissions });
 		}
 		if (callback != null)
 			callback(result);
@@ -73,8 +68,6 @@ public static class FB
 	{
 		IsLoggedIn = false;
 		UserId = string.Empty;
-		AccessToken = string.Empty;
-		Permissions = string.Empty;
 	}
 
 	/// <summary>Graph call: "me" and "me/friends" (with or without a leading "/" and "?fields=...").</summary>

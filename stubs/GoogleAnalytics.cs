@@ -5,19 +5,12 @@ using UnityEngine;
 
 public class GoogleAnalytics : MonoBehaviour
 {
-	public class Event
-	{
-		public string Category;
-		public string Action;
-		public string Label;
-		public long Value;
-	}
-
-	public static readonly List<Event> Events = new List<Event>();
+	/// <summary>"category/action/label/value" of each logged event, in order.</summary>
+	public static readonly List<string> Events = new List<string>();
 
 	public void LogEvent(string category, string action, string label, long value)
 	{
-		Events.Add(new Event { Category = category, Action = action, Label = label, Value = value });
+		Events.Add(category + "/" + action + "/" + label + "/" + value);
 	}
 
 	internal static void ResetState()

@@ -15,7 +15,6 @@ public class GooglePurchase
 {
 	public string orderId;
 	public string productId;
-	public string developerPayload = string.Empty;
 	public long purchaseTime;
 	public int purchaseState;
 	public string purchaseToken;
@@ -32,8 +31,6 @@ public class GoogleSkuInfo
 {
 	public string productId;
 	public string price;
-	public string title;
-	public string description;
 	public string type = "inapp";
 
 	public override string ToString()
@@ -56,7 +53,6 @@ public class IABListener
 	public event Action<string> consumePurchaseFailedEvent;
 
 	internal void BillingSupported() { billingSupportedEvent?.Invoke(); }
-	internal void BillingNotSupported(string error) { billingNotSupportedEvent?.Invoke(error); }
 	internal void InventoryFailed(string error) { queryInventoryFailedEvent?.Invoke(error); }
 	internal void InventoryQueried(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
 	internal void AwaitingVerification(string data, string sig) { purchaseCompleteAwaitingVerificationEvent?.Invoke(data, sig); }
@@ -69,14 +65,12 @@ public class IABListener
 public static class GoogleIAB
 {
 	// Google Play billing response codes the stand-in answers with.
-	public const int RESULT_USER_CANCELED = 1;
-	public const int RESULT_BILLING_UNAVAILABLE = 3;
-	public const int RESULT_ERROR = 6;
+	const int RESULT_USER_CANCELED = 1;
+	const int RESULT_BILLING_UNAVAILABLE = 3;
+	const int RESULT_ERROR = 6;
 
 	public static IABListener listener { get; set; }
 
-	/// <summary>Whether the device has a billing service (init answers supported / not supported).</summary>
-	public static bool BillingSupported = true;
 	/// <summary>The store's catalogue: sku → price text. queryInventory answers the asked skus found here.</summary>
 	public static readonly Dictionary<string, string> SkuPrices = new Dictionary<string, string>();
 	/// <summary>Paid purchases not consumed yet (queryInventory reports them; consumeProduct removes them).</summary>
@@ -86,8 +80,7 @@ public static class GoogleIAB
 	public static readonly List<GooglePurchase> Consumed = new List<GooglePurchase>();
 
 	public static string InitKey { get; private set; }
-	public static bool AutoVerifySignatures { get; private set; }
-	public static bool IsBound { get; private set; }
+	static bool AutoVerifySignatures, IsBound;
 
 	static bool nextPurchasePaid;
 	static int orderCount;
@@ -122,10 +115,7 @@ public static class GoogleIAB
 		IsBound = true;
 		if (listener == null)
 			return;
-		if (BillingSupported)
-			listener.BillingSupported();
-		else
-			listener.BillingNotSupported("Billing service unavailable on device. (response: " + RESULT_BILLING_UNAVAILABLE + ")");
+		listener.BillingSupported();
 	}
 
 	public static void setAutoVerifySignatures(bool shouldVerify)
@@ -152,7 +142,7 @@ public static class GoogleIAB
 		{
 			string price;
 			if (SkuPrices.TryGetValue(sku, out price))
-				found.Add(new GoogleSkuInfo { productId = sku, price = price, title = sku });
+				found.Add(new GoogleSkuInfo { productId = sku, price = price });
 		}
 		listener.InventoryQueried(new List<GooglePurchase>(OwnedPurchases), found);
 	}
@@ -230,7 +220,6 @@ public static class GoogleIAB
 	internal static void ResetState()
 	{
 		listener = null;
-		BillingSupported = true;
 		SkuPrices.Clear();
 		OwnedPurchases.Clear();
 		PurchaseRequests.Clear();

@@ -33,7 +33,7 @@ public class MailServer : IDisposable
 
 	public int Port { get; private set; }
 	/// <summary>The server's self-signed certificate (a test trusts exactly this one).</summary>
-	public X509Certificate2 Certificate { get; private set; }
+	X509Certificate2 Certificate;
 
 	/// <summary>Starts on 127.0.0.1 (port 0: any free port). With requireTls, AUTH and MAIL need STARTTLS first.</summary>
 	public static MailServer Start(int port, string user, string password, bool requireTls = true)

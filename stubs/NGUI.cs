@@ -41,12 +41,9 @@ public class UISlider : MonoBehaviour
 /// <summary>A button: while not isEnabled (or not enabled) UICamera delivers it no clicks or presses.</summary>
 public class UIButton : MonoBehaviour
 {
-	/// <summary>The object whose widget is coloured; this object when null.</summary>
-	public GameObject tweenTarget;
 	public Color defaultColor = Color.white;
 	public Color hover = Color.white;
 	public Color pressed = Color.gray;
-	public Color disabledColor = Color.gray;
 	[SerializeField] bool mIsEnabled = true;
 
 	public bool isEnabled
@@ -55,11 +52,11 @@ public class UIButton : MonoBehaviour
 		set { mIsEnabled = value; UpdateColor(value, false); }
 	}
 
-	/// <summary>Colours the target widget with defaultColor, or disabledColor when shouldBeEnabled is false.</summary>
+	/// <summary>Colours this object's widget with defaultColor, or grey when shouldBeEnabled is false.</summary>
 	public void UpdateColor(bool shouldBeEnabled, bool immediate)
 	{
-		UIWidget w = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UIWidget>();
-		if (w != null) w.color = shouldBeEnabled ? defaultColor : disabledColor;
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.color = shouldBeEnabled ? defaultColor : Color.gray;
 	}
 }
 
@@ -80,8 +77,7 @@ public static class UICamera
 	}
 }
 
-/// <summary>Moves a value from its start to its end over duration (unscaled time unless ignoreTimeScale is
-/// off) while enabled; a Once tween switches itself off at its end and then sends callWhenFinished to
+/// <summary>Moves a value from its start to its end over duration (unscaled time) while enabled; a Once tween switches itself off at its end and then sends callWhenFinished to
 /// eventReceiver.</summary>
 public abstract class UITweener : MonoBehaviour
 {
@@ -91,13 +87,10 @@ public abstract class UITweener : MonoBehaviour
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 	[SerializeField] float mFactor;
 	[SerializeField] bool mForward = true;
-
-	public float tweenFactor { get { return mFactor; } }
 
 	public void Play() { Play(true); }
 	public void Play(bool forward)
@@ -115,7 +108,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+		float delta = Time.unscaledDeltaTime;
 		float step = duration > 0f ? delta / duration : 1f;
 		mFactor += mForward ? step : -step;
 		bool finished = false;

@@ -11,8 +11,6 @@ namespace VoxelBusters.NativePlugins
 	public class LocalNotification
 	{
 		public long DelayMilliseconds;
-		public string Title;
-		public string Message;
 	}
 
 	public class NativePlugins : MonoBehaviour
@@ -69,7 +67,7 @@ namespace VoxelBusters.NativePlugins
 
 		public void SetLocalNotification(long delayMilliseconds, string title, string message)
 		{
-			LocalNotifications.Add(new LocalNotification { DelayMilliseconds = delayMilliseconds, Title = title, Message = message });
+			LocalNotifications.Add(new LocalNotification { DelayMilliseconds = delayMilliseconds });
 		}
 
 		public bool verifyPurchase(string base64PublicKey, string signedData, string signature)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's social platform API (UnityEngine.Social, Play Games / Game Center behind it).
 // A device with no game service: Authenticate fails and reports answer false, unless a test names a
-// signed-in player (Social.TestPlayerName). Every request is recorded in static lists for a test to read.
+// signed-in player (Social.TestPlayerName). Reported scores and progress are kept for a test to read.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -16,13 +16,9 @@ namespace UnityEngine.SocialPlatforms
 
 		public void Authenticate(Action<bool> callback)
 		{
-			Social.AuthenticateCount++;
 			authenticated = Social.TestPlayerName != null;
 			if (authenticated)
-			{
 				userName = Social.TestPlayerName;
-				id = Social.TestPlayerId;
-			}
 			if (callback != null)
 				callback(authenticated);
 		}
@@ -42,19 +38,14 @@ namespace UnityEngine
 
 		/// <summary>The game-service player a test puts on the device; null: no service, sign-in fails.</summary>
 		public static string TestPlayerName;
-		public static string TestPlayerId = "0";
-		public static int AuthenticateCount;
-		public static int LeaderboardUIShown;
-		public static int AchievementsUIShown;
-		public static readonly List<Leaderboard> Leaderboards = new List<Leaderboard>();
 		/// <summary>Scores asked to be reported: (leaderboard id, score).</summary>
 		public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
 		/// <summary>Achievement progress asked to be reported: (achievement id, percent).</summary>
 		public static readonly List<KeyValuePair<string, double>> ReportedProgress = new List<KeyValuePair<string, double>>();
 
-		public static void ShowLeaderboardUI() { LeaderboardUIShown++; }
+		public static void ShowLeaderboardUI() { }
 
-		public static void ShowAchievementsUI() { AchievementsUIShown++; }
+		public static void ShowAchievementsUI() { }
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
@@ -72,18 +63,13 @@ namespace UnityEngine
 
 		public static Leaderboard CreateLeaderboard()
 		{
-			Leaderboard board = new Leaderboard();
-			Leaderboards.Add(board);
-			return board;
+			return new Leaderboard();
 		}
 
 		internal static void ResetState()
 		{
 			localUser = new LocalUser();
 			TestPlayerName = null;
-			TestPlayerId = "0";
-			AuthenticateCount = LeaderboardUIShown = AchievementsUIShown = 0;
-			Leaderboards.Clear();
 			ReportedScores.Clear();
 			ReportedProgress.Clear();
 		}

@@ -32,18 +32,15 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 
 	public static partial class FrameLoop
 	{
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		class InvokeEntry { public MonoBehaviour mb; public string name; public float due, rate; }
+		class InvokeEntry { public MonoBehaviour mb; public string name; public float due; }
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
-		static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 		static string s_PendingLevel; static int s_PendingIndex; static AsyncOperation s_PendingOp;
 		static bool s_QuitSent;
@@ -53,8 +50,6 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30f;
 		/// <summary>Fires after a LoadLevel/LoadLevelAsync takes effect, with the level's name.</summary>
 		public static event Action<string> LevelLoaded;
-		/// <summary>Scene names by build index, for LoadLevel(int); an index without a name is given as its number.</summary>
-		public static string[] LevelNames = new string[0];
 		/// <summary>Exceptions thrown by scripts during messages, coroutines and invokes (logged, as the engine does).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -75,8 +70,6 @@ namespace UnityEngine
 		{
 			Time.Advance(FrameTime);
 			Input.BeginFrame();
-			for (int i = s_TimedDestroys.Count - 1; i >= 0; i--)
-				if (s_TimedDestroys[i].Value <= Time.time) { QueueDestroy(s_TimedDestroys[i].Key); s_TimedDestroys.RemoveAt(i); }
 			List<MonoBehaviour> live = LiveBehaviours();
 			foreach (MonoBehaviour mb in live)
 				if (!mb.m_Started && mb.isActiveAndEnabled) { mb.m_Started = true; Call(mb, "Start", null, false); }
@@ -90,9 +83,9 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray()) MarkDestroyed(go);
-			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear(); s_TimedDestroys.Clear();
+			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
 			s_PendingLevel = null; s_PendingOp = null; s_QuitSent = false;
-			LevelLoaded = null; LevelNames = new string[0]; FrameTime = 1f / 30f; Exceptions.Clear();
+			LevelLoaded = null; FrameTime = 1f / 30f; Exceptions.Clear();
 			Time.ResetState(); Input.ResetState(); Application.ResetState(); Screen.ResetState(); GUIUtility.ResetState();
 			ResetPlugIns();
 			if (s_AutoDataPath != null) try { Directory.Delete(s_AutoDataPath, true); } catch (IOException) { }
@@ -179,7 +172,6 @@ namespace UnityEngine
 			obj.m_DestroyQueued = true;
 			s_DestroyQueue.Add(obj);
 		}
-		internal static void QueueDestroyAt(Object obj, float time) { s_TimedDestroys.Add(new KeyValuePair<Object, float>(obj, time)); }
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -242,8 +234,7 @@ namespace UnityEngine
 
 		internal static AsyncOperation LoadLevel(string name, int index)
 		{
-			if (name == null) name = index >= 0 && index < LevelNames.Length ? LevelNames[index] : index.ToString();
-			if (index < 0) index = Array.IndexOf(LevelNames, name);
+			if (name == null) name = index.ToString();
 			s_PendingLevel = name; s_PendingIndex = index;
 			s_PendingOp = new AsyncOperation();
 			return s_PendingOp;
@@ -353,12 +344,10 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour mb, string name, float delay, float rate)
+		internal static void AddInvoke(MonoBehaviour mb, string name, float delay)
 		{
-			s_Invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + delay, rate = rate });
+			s_Invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + delay });
 		}
-		internal static void CancelInvoke(MonoBehaviour mb, string name) { s_Invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name)); }
-		internal static bool IsInvoking(MonoBehaviour mb, string name) { return s_Invokes.Exists(i => i.mb == (object)mb && (name == null || i.name == name)); }
 
 		static void RunInvokes()
 		{
@@ -366,7 +355,7 @@ namespace UnityEngine
 			{
 				if (!s_Invokes.Contains(i) || i.due > Time.time) continue;
 				if (!i.mb.IsAlive) { s_Invokes.Remove(i); continue; }
-				if (i.rate > 0f) i.due += i.rate; else s_Invokes.Remove(i);
+				s_Invokes.Remove(i);
 				Call(i.mb, i.name, null, false);
 			}
 		}

@@ -21,14 +21,12 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point;
-		public Collider thisCollider, otherCollider;
+		public Collider otherCollider;
 	}
 
 	public class Collision
 	{
 		public ContactPoint[] contacts;
-		public Collider collider { get { return contacts.Length > 0 ? contacts[0].otherCollider : null; } }
-		public GameObject gameObject { get { return collider?.gameObject; } }
 	}
 
 	public static partial class FrameLoop
@@ -39,8 +37,8 @@ namespace UnityEngine
 		{
 			Collider ca = a.GetComponent<Collider>(), cb = b.GetComponent<Collider>();
 			if (ca == null || cb == null || a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null) return;
-			Send(a, new Collision { contacts = new[] { new ContactPoint { point = point, thisCollider = ca, otherCollider = cb } } });
-			Send(b, new Collision { contacts = new[] { new ContactPoint { point = point, thisCollider = cb, otherCollider = ca } } });
+			Send(a, new Collision { contacts = new[] { new ContactPoint { point = point, otherCollider = cb } } });
+			Send(b, new Collision { contacts = new[] { new ContactPoint { point = point, otherCollider = ca } } });
 		}
 		static void Send(GameObject go, Collision c)
 		{

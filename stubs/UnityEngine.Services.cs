@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine
@@ -14,7 +13,6 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogException(Exception ex) { Console.WriteLine("Exception: " + ex); }
 	}
 
 	public static class Time
@@ -48,10 +46,9 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> s_Pressed = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>();
-		/// <summary>Makes GetKeyDown/GetKey true for key during the next frame.</summary>
+		/// <summary>Makes GetKeyDown true for key during the next frame.</summary>
 		public static void PressKey(KeyCode key) { s_Pressed.Add(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
 		internal static void BeginFrame() { s_Down.Clear(); s_Down.UnionWith(s_Pressed); s_Pressed.Clear(); }
 		internal static void EndFrame() { s_Down.Clear(); }
 		internal static void ResetState() { s_Pressed.Clear(); s_Down.Clear(); }
@@ -64,14 +61,10 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { s_Values.Remove(key); }
-		public static void DeleteAll() { s_Values.Clear(); }
 		public static void SetInt(string key, int value) { s_Values[key] = value; }
-		public static void SetFloat(string key, float value) { s_Values[key] = value; }
 		public static void SetString(string key, string value) { s_Values[key] = value ?? ""; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 
@@ -81,9 +74,7 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var kv in s_Values)
 			{
-				char type = kv.Value is int ? 'i' : kv.Value is float ? 'f' : 's';
-				string value = kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
-				sb.Append(type).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
+				sb.Append(kv.Value is int ? 'i' : 's').Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(kv.Value.ToString())).Append('\n');
 			}
 			File.WriteAllText(FilePath, sb.ToString());
 		}
@@ -98,7 +89,6 @@ namespace UnityEngine
 				if (p.Length != 3) continue;
 				string key = Uri.UnescapeDataString(p[1]), value = Uri.UnescapeDataString(p[2]);
 				if (p[0] == "i") s_Values[key] = int.Parse(value);
-				else if (p[0] == "f") s_Values[key] = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 				else s_Values[key] = value;
 			}
 		}
@@ -175,21 +165,6 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		static string s_Id;
-		/// <summary>Stable per machine and user.</summary>
-		public static string deviceUniqueIdentifier
-		{
-			get
-			{
-				if (s_Id == null)
-				{
-					byte[] h = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-					s_Id = Convert.ToHexString(h).ToLowerInvariant();
-				}
-				return s_Id;
-			}
-			set { s_Id = value; }
-		}
 		public static string deviceModel { get; set; } = "Stand-in Phone";
 		public static string operatingSystem { get; set; } = "Android OS (stand-in)";
 	}

@@ -32,11 +32,9 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
 		/// <summary>Destroyed at the end of the current frame.</summary>
 		public static void Destroy(Object obj) { FrameLoop.QueueDestroy(obj); }
-		public static void Destroy(Object obj, float t) { if (t <= 0f) Destroy(obj); else FrameLoop.QueueDestroyAt(obj, Time.time + t); }
 		public static void DestroyImmediate(Object obj) { FrameLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -82,7 +80,6 @@ namespace UnityEngine
 				return !m_Destroyed;
 			}
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -103,7 +100,6 @@ namespace UnityEngine
 		internal void Attach(Component c) { c.m_GameObject = this; m_Components.Add(c); }
 
 		public T GetComponent<T>() { foreach (Component c in m_Components) if (c is T t && c.IsAlive) return t; return default(T); }
-		public Component GetComponent(Type type) { foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && c.IsAlive) return c; return null; }
 		public T[] GetComponents<T>() { var r = new List<T>(); foreach (Component c in m_Components) if (c is T t && c.IsAlive) r.Add(t); return r.ToArray(); }
 		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(false); return a.Length > 0 ? a[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -122,7 +118,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
@@ -132,11 +127,9 @@ namespace UnityEngine
 			if (!got && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
-			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(false)) FrameLoop.Call(mb, methodName, value, true);
+			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(false)) FrameLoop.Call(mb, methodName, null, true);
 		}
 	}
 
@@ -149,20 +142,15 @@ namespace UnityEngine
 		public Transform transform { get { return m_GameObject?.transform; } }
 		public override string name { get { return m_GameObject?.name; } set { if (m_GameObject != null) m_GameObject.name = value; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_GameObject.tag == t; }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { m_GameObject.BroadcastMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -186,22 +174,14 @@ namespace UnityEngine
 	{
 		internal bool m_Awoken, m_Started;
 
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return FrameLoop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return FrameLoop.StartCoroutine(this, methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value) { return FrameLoop.StartCoroutine(this, methodName, value); }
 		public void StopCoroutine(string methodName) { FrameLoop.StopCoroutines(this, c => c.m_Name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { FrameLoop.StopCoroutines(this, c => c.m_Routine == routine); }
-		public void StopCoroutine(Coroutine routine) { FrameLoop.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { FrameLoop.StopCoroutines(this, c => true); }
 
-		public void Invoke(string methodName, float time) { FrameLoop.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { FrameLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { FrameLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { FrameLoop.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return FrameLoop.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return FrameLoop.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { FrameLoop.AddInvoke(this, methodName, time); }
 	}
 
 	public class Transform : Component
@@ -217,7 +197,6 @@ namespace UnityEngine
 			get { return m_Parent; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
@@ -316,7 +295,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && !IsCore(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
 					if (!Copyable(f.FieldType)) continue;
 					f.SetValue(dst, Copy(f.GetValue(src), map));
 				}
@@ -329,7 +308,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) return true;
 			if (t.IsArray) return Copyable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Copyable(t.GetGenericArguments()[0]);
-			return t.IsClass && t.IsSerializable && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
+			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object Copy(object v, Dictionary<Object, Object> map)

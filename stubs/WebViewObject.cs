@@ -1,5 +1,5 @@
 // Stand-in for the unity-webview plug-in's WebViewObject (a native web page over the game).
-// Keeps the URL, margins, visibility and evaluated scripts; nothing is rendered. A test plays the
+// Keeps the URL, bottom margin, visibility and evaluated scripts; nothing is rendered. A test plays the
 // page's side with CallFromPage(msg), which reaches the callback the game gave Init.
 using System;
 using System.Collections.Generic;
@@ -12,9 +12,6 @@ public class WebViewObject : MonoBehaviour
 
 	public string Url { get; private set; }
 	public bool Visible { get; private set; }
-	public int MarginLeft { get; private set; }
-	public int MarginTop { get; private set; }
-	public int MarginRight { get; private set; }
 	public int MarginBottom { get; private set; }
 	public readonly List<string> EvaluatedJS = new List<string>();
 
@@ -32,9 +29,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		MarginLeft = left;
-		MarginTop = top;
-		MarginRight = right;
 		MarginBottom = bottom;
 	}
 
