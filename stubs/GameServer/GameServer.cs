@@ -115,7 +115,7 @@ namespace GameServerStandIn
 					ushort id = BitConverter.ToUInt16(head, 4);
 					if (size > 1 << 20) { Log("request " + id + " claims " + size + " bytes; connection closed"); break; }
 					byte[] body = new byte[size];
-					if (!Read(stream, body)) break;
+					if (!Read(stream, body)) { Log("request " + id + " cut short (" + size + " bytes announced); connection closed"); break; }
 					byte[] reply = Handle(s, id, body);
 					stream.Write(reply, 0, reply.Length);
 				}
