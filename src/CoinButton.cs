@@ -42,7 +42,7 @@ public class CoinButton : MonoBehaviour
 		if (LoginManager.Instance != null)
 		{
 			ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT((int)CashManager.GameDiamond - this.m_nPrice));
-			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(System.Math.Min((long)CashManager.GameCoin + this.m_nCoins, 2147483647L)));
+			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin + this.m_nCoins));
 			LoginManager.Instance.SetRG(r, g, new LoginManager.ReceiveCallback(this.Result));
 		}
 	}

@@ -2357,7 +2357,6 @@ public partial class LoginManager : MonoBehaviour {
                     repeatType = br.ReadInt16();
                     AdInterval = (ushort)br.ReadInt16();
                     AdMaxCnt = (ushort)br.ReadInt16();
-                    repeatCount = (short)AdMaxCnt;
                     MaxForWAD = (ushort)br.ReadInt16();
                     MaxForRAD = (ushort)br.ReadInt16();
                     AdInterval = getRubyCount(AdInterval);

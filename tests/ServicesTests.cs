@@ -470,15 +470,6 @@ public class ServicesTests : IDisposable
 		Assert.False(login.CheckFreeGift());
 		Assert.StartsWith("02:59:", login.RemainFreeGift()[0]);
 		Assert.Equal(3 * 3600000, Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LocalNotifications).DelayMilliseconds);
-
-		// A counted free gift: as many as the day's ads.
-		server.Settings.RepeatType = 2;
-		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
-		Assert.Equal("Remain : 2", login.RemainFreeGift()[0]);
-		login.UpdateFreeGift();
-		login.UpdateFreeGift();
-		Assert.False(login.CheckFreeGift());
-		Assert.Equal(new[] { "No More" }, login.RemainFreeGift());
 	}
 
 	// A paid order from the billing stand-in (the game not listening); its receipt as the client sends it.

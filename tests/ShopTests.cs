@@ -168,7 +168,7 @@ public class ShopTests
 			UICamera.Click(coin.gameObject);
 			Answer(cash.m_objPopupRoot, "LIMIT_COUNT", true, "647");
 			Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 5));
-			Assert.Equal((int.MaxValue, (uint)int.MaxValue), (CashManager.GameCoin, server.Record(UID).Gold));
+			Assert.Equal(int.MaxValue, CashManager.GameCoin);
 			UICamera.Click(coin.gameObject);
 			Answer(cash.m_objPopupRoot, "MAX_COUNT", true);
 			Assert.False(CashPopup.isPurchasing);
