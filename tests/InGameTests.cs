@@ -1,11 +1,20 @@
 using System.Collections.Generic;
+using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
 // The in-game jobs (bullets, boss drops, special skill, pause, revival, results, level up, replay,
 // hangar), each run from its message or button through the engine's frame loop.
-public class InGameTests
+public class InGameTests : System.IDisposable
 {
+	// The tests that play against the server stand-in start it; it stops after each.
+	GameServer server;
+
+	public void Dispose()
+	{
+		server?.Stop();
+	}
+
 	// Keeps every object it wakes on, so a test can see the copies a job made.
 	class Spawned : MonoBehaviour
 	{
@@ -512,50 +521,43 @@ public class InGameTests
 	public void PauseButton_MainMenu_CountsGamesForTheAd_GivesUpOnTheServer_AndGoesHome()
 	{
 		FrameLoop.Reset();
-		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
-		try
+		server = GameServer.Start(0);
+		TestScene.GuestLogin(server, "pause-user");
+		var loaded = new List<string>();
+		FrameLoop.LevelLoaded += loaded.Add;
+		PauseButton Quit()
 		{
-			TestScene.GuestLogin(server, "pause-user");
-			var loaded = new List<string>();
-			FrameLoop.LevelLoaded += loaded.Add;
-			PauseButton Quit()
-			{
-				Make<NewGameManager>("NewGameManager");
-				PauseButton button = Pause(true);
-				FrameLoop.Step();
-				button.SendMessage("GamePause");
-				button.SendMessage("GoMainMenu");
-				Assert.True(FrameLoop.RunUntil(() => loaded.Count > 0, 300));
-				Assert.Equal(new[] { "Scene_home" }, loaded);
-				loaded.Clear();
-				return button;
-			}
-
-			// The first two quits only count; the third sets the ad flag, which the ad's end clears.
-			PlayerPrefs.SetInt("GameCountForAD_Tan", 0);
-			Quit();
-			Quit();
-			Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
-			Quit();
-			Assert.Equal(0, PlayerPrefs.GetInt("GameCountForAD_Tan", -1));
-			Assert.Equal(0, PlayerPrefs.GetInt("ShowAdMob_Tan", -1));
-			Assert.Equal(1f, Time.timeScale);
-
-			// A pending rewarded ad is shown before leaving, and only once.
-			UnityEngine.Advertisements.Advertisement.Initialize("test", true);
-			UnityEngine.Advertisements.Advertisement.TestAdReady = true;
-			UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Finished;
-			PlayerPrefs.SetInt("ShowRAD", 1);
-			Quit();
-			Quit();
-			Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
-			Assert.Equal(0, PlayerPrefs.GetInt("ShowRAD", -1));
-			Assert.Empty(FrameLoop.Exceptions);
+			Make<NewGameManager>("NewGameManager");
+			PauseButton button = Pause(true);
+			FrameLoop.Step();
+			button.SendMessage("GamePause");
+			button.SendMessage("GoMainMenu");
+			Assert.True(FrameLoop.RunUntil(() => loaded.Count > 0, 300));
+			Assert.Equal(new[] { "Scene_home" }, loaded);
+			loaded.Clear();
+			return button;
 		}
-		finally
-		{
-			server.Stop();
-		}
+
+		// The first two quits only count; the third sets the ad flag, which the ad's end clears.
+		PlayerPrefs.SetInt("GameCountForAD_Tan", 0);
+		Quit();
+		Quit();
+		Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
+		Quit();
+		Assert.Equal(0, PlayerPrefs.GetInt("GameCountForAD_Tan", -1));
+		Assert.Equal(0, PlayerPrefs.GetInt("ShowAdMob_Tan", -1));
+		Assert.Equal(1f, Time.timeScale);
+
+		// A pending rewarded ad is shown before leaving, and only once.
+		UnityEngine.Advertisements.Advertisement.Initialize("test", true);
+		UnityEngine.Advertisements.Advertisement.TestAdReady = true;
+		UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Finished;
+		PlayerPrefs.SetInt("ShowRAD", 1);
+		Quit();
+		Quit();
+		Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+		Assert.Equal(0, PlayerPrefs.GetInt("ShowRAD", -1));
+		Assert.Empty(FrameLoop.Exceptions);
 	}
 
 	static NewResultManager.RandomRewardInfo Rewards(params NewResultManager.ResultRewardInfo[] rewards)
@@ -619,60 +621,53 @@ public class InGameTests
 	public void NewResultManager_CountsUp_DrawsAReward_AndPaysOutOnTheServersReply()
 	{
 		FrameLoop.Reset();
-		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
-		try
-		{
-			TestScene.GuestLogin(server, "result-user");
-			Make<CashManager>("CashManager");
-			var maps = Make<MapManager>("MapManager");
-			Make<DataManager>("DataManager");
-			EffectItem skill = SkillItem(4);
-			PlayerPrefs.SetInt("shmup_star_3", 2);
-			PlayerPrefs.SetInt("GameCountForAD_Tan", 1);
-			int coins = CashManager.GameCoin, enchant = CashManager.GameEnchant;
-			NewGameManager stage = Stage(3, eTanStageType.StageType_Default);
-			maps.m_Maps.AddRange(new[] { new MapInfo(), new MapInfo(), new MapInfo(), stage.m_MapInfo });
-			NewResultManager result = ResultScreen(stage);
-			result.gameObject.SetActive(true);
-			FrameLoop.Step();
-			Assert.False(result._ButtonRandItem.isEnabled || result._ButtonOK.isEnabled);
-			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
-			Assert.Equal(("MAP_3", "12,345", "500", "2"), (result._MapNameLabel.text, result._ScoreLabel.text, result._GoldLabel.text, result._DefaultRewardLabel.text));
-			Assert.Equal("Tan_stars_02", result._LevelSprite.spriteName);
-			Assert.True(result._objHighScore.activeSelf);
-			Assert.False(stage.m_objRevivalSprite[0].activeSelf);
-			Assert.Equal("50", result._HeartLabel.text);
-			Assert.False(result._ButtonOK.isEnabled);
-			Assert.Equal(result._ButtonRandItem.defaultColor, result._ButtonRandItem.GetComponent<UISprite>().color);
-			Assert.Equal(coins, CashManager.GameCoin);
+		server = GameServer.Start(0);
+		TestScene.GuestLogin(server, "result-user");
+		Make<CashManager>("CashManager");
+		var maps = Make<MapManager>("MapManager");
+		Make<DataManager>("DataManager");
+		EffectItem skill = SkillItem(4);
+		PlayerPrefs.SetInt("shmup_star_3", 2);
+		PlayerPrefs.SetInt("GameCountForAD_Tan", 1);
+		int coins = CashManager.GameCoin, enchant = CashManager.GameEnchant;
+		NewGameManager stage = Stage(3, eTanStageType.StageType_Default);
+		maps.m_Maps.AddRange(new[] { new MapInfo(), new MapInfo(), new MapInfo(), stage.m_MapInfo });
+		NewResultManager result = ResultScreen(stage);
+		result.gameObject.SetActive(true);
+		FrameLoop.Step();
+		Assert.False(result._ButtonRandItem.isEnabled || result._ButtonOK.isEnabled);
+		Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+		Assert.Equal(("MAP_3", "12,345", "500", "2"), (result._MapNameLabel.text, result._ScoreLabel.text, result._GoldLabel.text, result._DefaultRewardLabel.text));
+		Assert.Equal("Tan_stars_02", result._LevelSprite.spriteName);
+		Assert.True(result._objHighScore.activeSelf);
+		Assert.False(stage.m_objRevivalSprite[0].activeSelf);
+		Assert.Equal("50", result._HeartLabel.text);
+		Assert.False(result._ButtonOK.isEnabled);
+		Assert.Equal(result._ButtonRandItem.defaultColor, result._ButtonRandItem.GetComponent<UISprite>().color);
+		Assert.Equal(coins, CashManager.GameCoin);
 
-			result.SendMessage("ShowRandItem");
-			Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
-			int drawn = int.Parse(result._RandomCountLabel.text);
-			Assert.Contains(drawn, new[] { 10, 20, 30, 40 });
-			Assert.Equal(drawn + " gold won!", result._RandomResultLabel.text);
-			Assert.Equal("reward_Gold", result._RewardSprite.spriteName);
-			Assert.True(result._objRandItem.activeSelf);
-			Assert.False(result._objReadyEffect.activeSelf || result._RandomBlink.gameObject.activeSelf);
-			Assert.Equal(coins + 500 + 50 + drawn, CashManager.GameCoin);
-			Assert.Equal(enchant + 2, CashManager.GameEnchant);
-			Assert.Equal(5, stage.m_MapInfo.PlayCount);
-			Assert.Equal(12345, PlayerPrefs.GetInt("MapHighScore_3", 0));
-			GameServerStandIn.UserRecord record = server.Record("result-user");
-			Assert.Equal(((uint)CashManager.GameCoin, CashManager.GameEnchant, (ushort)5, 1), (record.Gold, record.Enchant, record.ShmupMaps[3], record.DayShmup));
-			Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
+		result.SendMessage("ShowRandItem");
+		Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
+		int drawn = int.Parse(result._RandomCountLabel.text);
+		Assert.Contains(drawn, new[] { 10, 20, 30, 40 });
+		Assert.Equal(drawn + " gold won!", result._RandomResultLabel.text);
+		Assert.Equal("reward_Gold", result._RewardSprite.spriteName);
+		Assert.True(result._objRandItem.activeSelf);
+		Assert.False(result._objReadyEffect.activeSelf || result._RandomBlink.gameObject.activeSelf);
+		Assert.Equal(coins + 500 + 50 + drawn, CashManager.GameCoin);
+		Assert.Equal(enchant + 2, CashManager.GameEnchant);
+		Assert.Equal(5, stage.m_MapInfo.PlayCount);
+		Assert.Equal(12345, PlayerPrefs.GetInt("MapHighScore_3", 0));
+		UserRecord record = server.Record("result-user");
+		Assert.Equal(((uint)CashManager.GameCoin, CashManager.GameEnchant, (ushort)5, 1), (record.Gold, record.Enchant, record.ShmupMaps[3], record.DayShmup));
+		Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
 
-			var loaded = new List<string>();
-			FrameLoop.LevelLoaded += loaded.Add;
-			Input.PressKey(KeyCode.Escape);
-			FrameLoop.Run(2);
-			Assert.Equal(new[] { "Scene_home" }, loaded);
-			Assert.Empty(FrameLoop.Exceptions);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		var loaded = new List<string>();
+		FrameLoop.LevelLoaded += loaded.Add;
+		Input.PressKey(KeyCode.Escape);
+		FrameLoop.Run(2);
+		Assert.Equal(new[] { "Scene_home" }, loaded);
+		Assert.Empty(FrameLoop.Exceptions);
 	}
 
 	[Fact]
@@ -708,82 +703,68 @@ public class InGameTests
 	public void NewResultManager_AFailedServerReply_StillRevealsTheRewardAndLetsThePlayerLeave()
 	{
 		FrameLoop.Reset();
-		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
-		try
-		{
-			TestScene.GuestLogin(server, "refused-user");
-			Make<CashManager>("CashManager");
-			Make<DataManager>("DataManager");
-			server.Settings.RefuseShmupResults = true;
-			uint gold = server.Record("refused-user").Gold;
-			NewResultManager result = ResultScreen(Stage(3, eTanStageType.StageType_Default));
-			result.gameObject.SetActive(true);
-			FrameLoop.Step();
-			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
-			result.SendMessage("ShowRandItem");
-			Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
-			Assert.True(result._objRandItem.activeSelf);
-			Assert.Equal(gold, server.Record("refused-user").Gold);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		server = GameServer.Start(0);
+		TestScene.GuestLogin(server, "refused-user");
+		Make<CashManager>("CashManager");
+		Make<DataManager>("DataManager");
+		server.Settings.RefuseShmupResults = true;
+		uint gold = server.Record("refused-user").Gold;
+		NewResultManager result = ResultScreen(Stage(3, eTanStageType.StageType_Default));
+		result.gameObject.SetActive(true);
+		FrameLoop.Step();
+		Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+		result.SendMessage("ShowRandItem");
+		Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
+		Assert.True(result._objRandItem.activeSelf);
+		Assert.Equal(gold, server.Record("refused-user").Gold);
 	}
 
 	[Fact]
 	public void NewResultManager_PaysOutAPartThenACard_AndTheServerKeepsBoth()
 	{
 		FrameLoop.Reset();
-		GameServerStandIn.GameServer server = GameServerStandIn.GameServer.Start(0);
-		try
-		{
-			TestScene.GuestLogin(server, "parts-user");
-			Make<CashManager>("CashManager");
-			CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
-			var data = Make<DataManager>("DataManager");
-			for (int i = 0; i < 5; i++) { data.AllEquipments.Add(new BaseEquipCategory()); data.MyEquipInventory.Add(new BaseEquipCategory()); }
-			for (int n = 0; n < 4; n++)
-				data.AllEquipments[4].Equipments.Add(new BaseEquipment { _ID = "SPART0" + n + "A", _ITEMCODE = 900 + n, _Name = "PART_" + n, _SpecialFlag = n == 2 ? 0 : 1 });
-			var part = Reward(NewResultManager.eResultReward.SpecialParts, 100, 1, 2, 1);
-			part.SpriteName = "part_{0:00}";
-			part.ResultFormat = "{0}";
-			var card = Reward(NewResultManager.eResultReward.AdvanceCard, 100, 1, 2, 1);
-			card.DetailName = new[] { "CARD_A0", "CARD_A1", "CARD_A2", "CARD_A3" };
-			card.ResultFormat = "{0}";
+		server = GameServer.Start(0);
+		TestScene.GuestLogin(server, "parts-user");
+		Make<CashManager>("CashManager");
+		CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
+		var data = Make<DataManager>("DataManager");
+		for (int i = 0; i < 5; i++) { data.AllEquipments.Add(new BaseEquipCategory()); data.MyEquipInventory.Add(new BaseEquipCategory()); }
+		for (int n = 0; n < 4; n++)
+			data.AllEquipments[4].Equipments.Add(new BaseEquipment { _ID = "SPART0" + n + "A", _ITEMCODE = 900 + n, _Name = "PART_" + n, _SpecialFlag = n == 2 ? 0 : 1 });
+		var part = Reward(NewResultManager.eResultReward.SpecialParts, 100, 1, 2, 1);
+		part.SpriteName = "part_{0:00}";
+		part.ResultFormat = "{0}";
+		var card = Reward(NewResultManager.eResultReward.AdvanceCard, 100, 1, 2, 1);
+		card.DetailName = new[] { "CARD_A0", "CARD_A1", "CARD_A2", "CARD_A3" };
+		card.ResultFormat = "{0}";
 
-			NewResultManager Play(eTanStageType type)
-			{
-				NewResultManager result = ResultScreen(Stage(3, type));
-				result.MidBossReward = Rewards(part);
-				result.FinalBossReward = Rewards(card);
-				result.gameObject.SetActive(true);
-				FrameLoop.Step();
-				Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
-				result.SendMessage("ShowRandItem");
-				Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
-				return result;
-			}
-			NewResultManager first = Play(eTanStageType.StageType_Default);
-			Assert.Equal("part_02", first._RewardSprite.spriteName);
-			Assert.Equal("PART_2", first._RewardResultLabel.text);
-			Assert.Equal(new[] { "902" }, data.MyEquipInventory[4].Equipments.ConvertAll(e => e.GetItemCode()));
-			Assert.Equal("902", server.Record("parts-user").Inven[3]);
-			Object.Destroy(first.gameObject);
-			Object.Destroy(NewGameManager.Instance.gameObject);
+		NewResultManager Play(eTanStageType type)
+		{
+			NewResultManager result = ResultScreen(Stage(3, type));
+			result.MidBossReward = Rewards(part);
+			result.FinalBossReward = Rewards(card);
+			result.gameObject.SetActive(true);
 			FrameLoop.Step();
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
+			result.SendMessage("ShowRandItem");
+			Assert.True(FrameLoop.RunUntil(() => result._ButtonOK.isEnabled, 300));
+			return result;
+		}
+		NewResultManager first = Play(eTanStageType.StageType_Default);
+		Assert.Equal("part_02", first._RewardSprite.spriteName);
+		Assert.Equal("PART_2", first._RewardResultLabel.text);
+		Assert.Equal(new[] { "902" }, data.MyEquipInventory[4].Equipments.ConvertAll(e => e.GetItemCode()));
+		Assert.Equal("902", server.Record("parts-user").Inven[3]);
+		Object.Destroy(first.gameObject);
+		Object.Destroy(NewGameManager.Instance.gameObject);
+		FrameLoop.Step();
 
-			NewResultManager second = Play(eTanStageType.StageType_Boss);
-			int drawn = System.Array.IndexOf(card.DetailName, second._RewardResultLabel.text);
-			Assert.InRange(drawn, 0, 3);
-			Assert.Equal(1, CashManager.Instance.GetCardCount(4 + drawn));
-			Assert.Equal(CashManager.Instance.GetAllCardCount(), server.Record("parts-user").Cards);
-			Assert.Empty(FrameLoop.Exceptions);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		NewResultManager second = Play(eTanStageType.StageType_Boss);
+		int drawn = System.Array.IndexOf(card.DetailName, second._RewardResultLabel.text);
+		Assert.InRange(drawn, 0, 3);
+		Assert.Equal(1, CashManager.Instance.GetCardCount(4 + drawn));
+		Assert.Equal(CashManager.Instance.GetAllCardCount(), server.Record("parts-user").Cards);
+		Assert.Empty(FrameLoop.Exceptions);
 	}
 
 	[Fact]
