@@ -368,11 +368,12 @@ public class HomeTests : System.IDisposable
 		FrameLoop.Reset();
 		login = Home("quit00001");
 		option = Options();
+		PlayerPrefs.SetInt("titleTutor", 1);
 		option.SendMessage("Unregister");
 		Assert.Equal("Delete account", Popup(login).m_uiTitle.text);
 		Press(Popup(login), true);
 		Assert.True(FrameLoop.RunUntil(() => Application.QuitCount == 1));
-		Assert.False(PlayerPrefs.HasKey("MyUID"));
+		Assert.False(PlayerPrefs.HasKey("MyUID") || PlayerPrefs.HasKey("titleTutor"));
 		Assert.False(MainMenu.Instance.m_bPopup);
 	}
 

@@ -159,7 +159,7 @@ public class LoginTests : IDisposable
 	}
 
 	[Fact]
-	public void LogoutClearsTheLoginAndReturnsToTheTitleAndUnregisterQuitsAfterTheServerAnswers()
+	public void LogoutClearsTheLoginAndReturnsToTheTitle()
 	{
 		NewRun();
 		UICamera.Click(scene.Guest);
@@ -172,15 +172,6 @@ public class LoginTests : IDisposable
 		Assert.False(PlayerPrefs.HasKey("MyAgree"));
 		Assert.False(File.Exists(friendFile));
 		Assert.Equal(0, Application.loadedLevel);
-
-		NewRun();
-		UICamera.Click(scene.Guest);
-		Assert.True(Home());
-		PlayerPrefs.SetInt("titleTutor", 1);
-		LoginManager.Instance.Unregister();
-		Assert.False(PlayerPrefs.HasKey("MyUID"));
-		Assert.True(FrameLoop.RunUntil(() => Application.QuitCount > 0));
-		Assert.False(PlayerPrefs.HasKey("titleTutor"));
 	}
 
 	[Fact]
