@@ -18,8 +18,9 @@ public partial class LoginManager : MonoBehaviour
 
 		List<PromotionInfo> _promotions = m_Promotions.FindAll (promotion => {return !promotion.isAvailible;});
 
-		foreach(PromotionInfo _p in _promotions)
+		foreach(PromotionInfo _p in _promotions.ToArray())
 		{
+			if(CheckInstallApp (_p.PackageName))
 			_promotions.Remove (_p);
 
 			if(_promotions.Count <= 0)

@@ -527,7 +527,8 @@ public class ServicesTests : IDisposable
 		login.m_Promotions.AddRange(new[] { installed, other, new PromotionInfo { Index = 3, PackageName = "com.c", isAvailible = true } });
 		VoxelBusters.NativePlugins.NativePlugins.InstalledPackages.Add("com.a");
 
-		// An installed promoted app is launched; one not installed opens its store page.
+		// The one to show is neither rewarded nor installed; an installed one is launched.
+		Assert.Same(other, login.RandomPromotion());
 		Assert.Equal((true, false), (login.CheckCrossPromotion(installed), login.CheckCrossPromotion(other)));
 		login.StartPromotion(installed);
 		Assert.Equal("com.a", Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LaunchedPackages));
