@@ -20,8 +20,7 @@ public class GiftBox : MonoBehaviour
 		string text = string.Empty;
 		foreach (_GIFT_INFO gift in GiftManager.Instance.MyGiftList)
 			text += string.Format(Localization.instance.Get(m_strLineFormat), gift.m_strFriendID.Trim('\0'), Localization.instance.Get("GIFT_TYPE_" + gift.m_sGiftType), gift.m_sGiftNum) + "\n";
-		if (m_uiList != null)
-			m_uiList.text = text;
+		m_uiList.text = text;
 	}
 
 	public void ReceiveOne(int _nIndex)

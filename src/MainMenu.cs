@@ -42,7 +42,7 @@ public class MainMenu : MonoBehaviour
 
 	public void CheckPromotionButton()
 	{
-		if (m_objPromotionButton != null && LoginManager.Instance != null)
+		if (m_objPromotionButton != null)
 			m_objPromotionButton.SetActive(LoginManager.Instance.m_Promotions.Exists(promotion => !promotion.isAvailible));
 	}
 }

@@ -5,16 +5,11 @@ using UnityEngine;
 /// </summary>
 public class MeshSubHangar : MonoBehaviour
 {
-	public GameObject[] m_objSubMeshes;
+	public GameObject[] m_objSubMeshes = new GameObject[0];
 
 	public void DisableSubMesh(bool _active)
 	{
-		if(m_objSubMeshes == null)
-			return;
-
-		for(int i = 0; i < m_objSubMeshes.Length; i++) {
-			if(m_objSubMeshes[i] != null)
-				m_objSubMeshes[i].SetActive(_active);
-		}
+		foreach (GameObject _obj in m_objSubMeshes)
+			_obj.SetActive(_active);
 	}
 }

@@ -15,8 +15,7 @@ public class MyLottery : MonoBehaviour
 
 	private void OnClick()
 	{
-		if (m_List != null)
-			m_List.Complete();
+		m_List.Complete();
 		Destroy(gameObject);
 	}
 }

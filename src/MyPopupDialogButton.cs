@@ -9,8 +9,6 @@ public class MyPopupDialogButton : MonoBehaviour
 
 	void OnClick()
 	{
-		MyPopupDialog _pop = transform.parent.GetComponent<MyPopupDialog>();
-		if (_pop != null)
-			_pop.OnButton(m_bOK);
+		transform.parent.GetComponent<MyPopupDialog>().OnButton(m_bOK);
 	}
 }

@@ -23,7 +23,6 @@ public class NewController : MonoBehaviour
 
 	public void UseSkill()
 	{
-		if(m_objSkill != null)
-			Instantiate(m_objSkill, transform.position, Quaternion.identity);
+		Instantiate(m_objSkill, transform.position, Quaternion.identity);
 	}
 }

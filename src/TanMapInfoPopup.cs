@@ -24,11 +24,9 @@ public class TanMapInfoPopup : MonoBehaviour
 	public void ShowWithInit(int _nIndex, Object _caller)
 	{
 		m_nIndex = _nIndex;
-		if (m_uiTitle != null)
-			m_uiTitle.text = Localization.instance.Get(string.Format(m_strTitleFormat, _nIndex));
+		m_uiTitle.text = Localization.instance.Get(string.Format(m_strTitleFormat, _nIndex));
 		SpecialMapInfo _map = MapManager.Instance.GetSpecialMap(_nIndex);
-		if (m_uiRemain != null)
-			m_uiRemain.text = _map != null ? _map.getRemainCount.ToString() : "0";
+		m_uiRemain.text = _map != null ? _map.getRemainCount.ToString() : "0";
 		gameObject.SetActive(true);
 	}
 

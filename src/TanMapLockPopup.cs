@@ -11,8 +11,7 @@ public class TanMapLockPopup : MonoBehaviour
 
 	public void ShowWithInit(int _nReason, int _nIndex)
 	{
-		if (m_uiText != null)
-			m_uiText.text = Localization.instance.Get(string.Format(m_strReasonFormat, _nReason));
+		m_uiText.text = Localization.instance.Get(string.Format(m_strReasonFormat, _nReason));
 		gameObject.SetActive(true);
 	}
 

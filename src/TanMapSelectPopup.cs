@@ -30,7 +30,6 @@ public class TanMapSelectPopup : MonoBehaviour
 	{
 		gameObject.SetActive(false);
 		MainMenu.Instance.CheckPopup(false);
-		if (m_Caller != null)
-			m_Caller.Init(m_nMapIndex);
+		m_Caller.Init(m_nMapIndex);
 	}
 }
