@@ -36,8 +36,7 @@ public class MainMenu : MonoBehaviour
 
 	public void PackageButton()
 	{
-		if (m_objPackageShop != null)
-			m_objPackageShop.SetActive(true);
+		m_objPackageShop.SetActive(true);
 	}
 
 	public void CheckPromotionButton()

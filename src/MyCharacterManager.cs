@@ -45,8 +45,6 @@ public class MyCharacterManager : MonoBehaviour
 	/// </summary>
 	public void SubmitLevelUp()
 	{
-		if (m_LevelReward.Length == 0 || CashManager.Instance == null)
-			return;
 		LevelReward _reward = m_LevelReward[Mathf.Min(GetThisLevel(), m_LevelReward.Length - 1)];
 		foreach (Reward _item in _reward._rewards)
 		{

@@ -28,8 +28,7 @@ public class myLotteryMenu : MonoBehaviour
 
 	public void Popup(bool _bShow)
 	{
-		if (m_objPopupCover != null)
-			m_objPopupCover.SetActive(_bShow);
+		m_objPopupCover.SetActive(_bShow);
 	}
 
 	public void StartAdCheck(int nNum)
