@@ -8,7 +8,6 @@ using System.Collections.Generic;
 public class GiftBox : MonoBehaviour
 {
 	public UILabel m_uiList;
-	public string m_strLineFormat = "GIFT_LINE";
 
 	void OnEnable()
 	{
@@ -19,7 +18,7 @@ public class GiftBox : MonoBehaviour
 	{
 		string text = string.Empty;
 		foreach (_GIFT_INFO gift in GiftManager.Instance.MyGiftList)
-			text += string.Format(Localization.instance.Get(m_strLineFormat), gift.m_strFriendID.Trim('\0'), Localization.instance.Get("GIFT_TYPE_" + gift.m_sGiftType), gift.m_sGiftNum) + "\n";
+			text += string.Format(Localization.instance.Get("GIFT_LINE"), gift.m_strFriendID.Trim('\0'), Localization.instance.Get("GIFT_TYPE_" + gift.m_sGiftType), gift.m_sGiftNum) + "\n";
 		m_uiList.text = text;
 	}
 

@@ -8,7 +8,6 @@ public class TanMapInfoPopup : MonoBehaviour
 {
 	public UILabel m_uiTitle;
 	public UILabel m_uiRemain;
-	public string m_strTitleFormat = "TanMap_Title_{0}";
 	public ushort m_sNeedWing = 1;
 
 	private int m_nIndex;
@@ -24,7 +23,7 @@ public class TanMapInfoPopup : MonoBehaviour
 	public void ShowWithInit(int _nIndex, Object _caller)
 	{
 		m_nIndex = _nIndex;
-		m_uiTitle.text = Localization.instance.Get(string.Format(m_strTitleFormat, _nIndex));
+		m_uiTitle.text = Localization.instance.Get("TanMap_Title_" + _nIndex);
 		SpecialMapInfo _map = MapManager.Instance.GetSpecialMap(_nIndex);
 		m_uiRemain.text = _map != null ? _map.getRemainCount.ToString() : "0";
 		gameObject.SetActive(true);
