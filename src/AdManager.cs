@@ -29,15 +29,7 @@ public class AdManager : MonoBehaviour
 	/// </summary>
 	public void ShowAD(int nType, Action hideCallback)
 	{
-		if (!IsReady())
-		{
-			if (hideCallback != null)
-				hideCallback();
-			return;
-		}
-		ShowOptions options = new ShowOptions();
-		options.resultCallback = result => { if (hideCallback != null) hideCallback(); };
-		Advertisement.Show(AD_ZONE, options);
+		ShowAD_Vungle(nType, nRet => { if (hideCallback != null) hideCallback(); });
 	}
 
 	/// <summary>

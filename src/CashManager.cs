@@ -34,12 +34,10 @@ public class CashManager : MonoBehaviour
 	// What the shop tabs open when no cash shop is open (a CashPopup window), under m_objPopupRoot.
 	public GameObject m_CashPopupPrefab;
 
-	// Popups open under this object. Each code takes its title and text from CODE_TITLE and CODE_TEXT.
+	// Popups open under this object.
 	public GameObject m_objPopupRoot;
-	static readonly string[] POPUP_CODES = { "INAPP_EVENT", "MAX_COUNT", "LIMIT_COUNT", "PURCHASE_COIN", "PURCHASE_ENCHANT",
-		"PURCHASE_CARD", "PURCHASE_CARD_OK", "PURCHASE_DIA", "NOT_ENOUGH_DIAMOND", "NOT_ENOUGH_COIN" };
-	public List<MyErrorPopupInfo> m_Popups = new List<string>(POPUP_CODES).ConvertAll(code =>
-		new MyErrorPopupInfo { ErrorCode = code, TitleKey = code + "_TITLE", TextKey = code + "_TEXT" });
+	public List<MyErrorPopupInfo> m_Popups = MyErrorPopupInfo.Table("INAPP_EVENT", "MAX_COUNT", "LIMIT_COUNT", "PURCHASE_COIN", "PURCHASE_ENCHANT",
+		"PURCHASE_CARD", "PURCHASE_CARD_OK", "PURCHASE_DIA", "NOT_ENOUGH_DIAMOND", "NOT_ENOUGH_COIN");
 
 	void Awake()
 	{

@@ -85,16 +85,14 @@ public partial class LoginManager : MonoBehaviour
 	public string m_strLocalLoginMsg = "LOGIN_MSG_LOCAL";
 	public string m_strEtcErrorTitle = "ETC_ERROR_TITLE", m_strEtcError = "ETC_ERROR_TEXT";
 
-	// The error table: each popup code takes its title and text from the keys CODE_TITLE and CODE_TEXT.
-	static readonly string[] ERROR_CODES = {
+	// The error table.
+	public List<MyErrorPopupInfo> m_Errors = MyErrorPopupInfo.Table(
 		"BLACK_USER", "VERSION_ERROR", "SET_BLOCK_MESSAGE", "SERVER_ERROR", "DB_ERROR", "ID_ERROR",
 		"NETWORK_ERROR", "NETWORK_ERROR2", "SESSION_REVOKE", "REVIEW_EVENT", "BAND_ERROR_1001", "BAND_ERROR_1002",
 		"INAPP_VERIFY_ERROR", "INAPP_FAILED", "ROOT_USER", "HACK_USER", "SNS_LOGIN_TRY_FAILED", "RECONNECT_ERROR",
 		"LAUNCH_ERROR", "CROSS_PROMOTION_REWARD", "GAMECENTER_LOGIN_ERR",
 		"KAKAO_BLOCKED", "SET_PUSH_OFF", "LINK_SNS_COMPLETE", "LINK_SNS_ERR", "LOGIN_SNS_ERR", "LINK_SNS_LOGOUT",
-		"CN_LOGIN_0", "CN_LOGIN_2", "CN_REGISTER_2" };
-	public List<MyErrorPopupInfo> m_Errors = new List<string>(ERROR_CODES).ConvertAll(code =>
-		new MyErrorPopupInfo { ErrorCode = code, TitleKey = code + "_TITLE", TextKey = code + "_TEXT" });
+		"CN_LOGIN_0", "CN_LOGIN_2", "CN_REGISTER_2");
 
 	ReceiveCallback ReconnectCallback, SetProfileCallback, SetAllRankCallback, SetPartRankCallback, GetMyRankCallback,
 		SendFriendReqCallback, SetGoldCallback, SetCoinCallback, SetRGWCallback, SetEnchantCallback, SetRGCallback,
