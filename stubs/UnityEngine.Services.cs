@@ -21,7 +21,10 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
+		// Real time (wall clock since the world was reset), as the engine has it: the game times its
+		// waits on outside replies (web requests, purchase checks) with it.
+		static readonly System.Diagnostics.Stopwatch s_RealTime = System.Diagnostics.Stopwatch.StartNew();
+		public static float realtimeSinceStartup { get { return (float)s_RealTime.Elapsed.TotalSeconds; } }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
@@ -30,13 +33,13 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = frameTime;
-			realtimeSinceStartup += frameTime;
 			deltaTime = frameTime * s_TimeScale;
 			time += deltaTime;
 		}
 		internal static void ResetState()
 		{
-			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			time = deltaTime = unscaledDeltaTime = 0f;
+			s_RealTime.Restart();
 			frameCount = 0; s_TimeScale = 1f; fixedDeltaTime = 0.02f;
 		}
 	}
