@@ -40,7 +40,7 @@ public partial class LoginManager : MonoBehaviour
 	public static bool isLogin, isSingle, isAccount, isDaily, isFirst;
 	public bool isTest;
 	public bool isIndoVersion;
-	public ushort m_sVersion = 100;
+	public ushort m_sVersion = 101;
 	public string m_strBuildVersion = "1.0.0";
 	// The protocol version the client speaks with the server (as sent in the connect request).
 	public ushort getServerVersion { get { return m_sVersion; } }

@@ -331,7 +331,7 @@ public class HomeTests : System.IDisposable
 		string mail = Application.OpenedURLs[Application.OpenedURLs.Count - 1];
 		Assert.StartsWith("mailto:support@contact.example?subject=", mail);
 		Assert.Contains("ID%20%3A%20option001", mail);
-		Assert.Contains("ServerVersion%20%3A%20100", mail);
+		Assert.Contains("ServerVersion%20%3A%20101", mail);
 
 		CouponPopup coupon = option.m_objCoupon.GetComponent<CouponPopup>();
 		coupon.m_uiCode.text = "WELCOME10";

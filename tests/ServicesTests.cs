@@ -434,7 +434,6 @@ public class ServicesTests : IDisposable
 		FrameLoop.Reset();
 		server.Settings.CouponEvent = true;
 		server.Settings.Coupons["WELCOME"] = new short[] { 2, 10, 3, 500 };
-		server.Settings.RepeatTime = 3;
 		server.Settings.AdMaxCount = 2;
 		LoginManager login = TestScene.GuestLogin(server, "options01");
 
@@ -453,23 +452,21 @@ public class ServicesTests : IDisposable
 		Assert.Null(items);
 		Assert.Equal(0, Reply<short>(cb => login.SendCoupon("NOPE", (r, i) => cb(r))));
 
-		// Options: card prices (ruby-coded) and, for newer versions, the ad limits and free gift kind.
+		// Options at the client's version: card prices (ruby-coded), the ad limits and the free gift kind.
 		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
 		Assert.Equal(45, login.getRubyCount((ushort)login.GetCardPrice(5)));
-		login.m_sVersion = 101;
-		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
 		Assert.Equal((3, 2, 5), (PlayerPrefs.GetInt("DayAdInterval"), PlayerPrefs.GetInt("DayAdMaxCnt"), PlayerPrefs.GetInt("MaxForRAD")));
 		Assert.True(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
 		Assert.True(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
 		Assert.False(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
 
-		// A timed free gift: ready at first, then again after the option's hours.
+		// A timed free gift: ready at first, then again after six hours (this reply sets no hours).
 		Assert.True(login.CheckFreeGift());
 		Assert.Equal(new[] { "READY" }, login.RemainFreeGift());
 		login.UpdateFreeGift();
 		Assert.False(login.CheckFreeGift());
-		Assert.StartsWith("02:59:", login.RemainFreeGift()[0]);
-		Assert.Equal(3 * 3600000, Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LocalNotifications).DelayMilliseconds);
+		Assert.StartsWith("05:59:", login.RemainFreeGift()[0]);
+		Assert.Equal(6 * 3600000, Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LocalNotifications).DelayMilliseconds);
 	}
 
 	// A paid order from the billing stand-in (the game not listening); its receipt as the client sends it.
