@@ -163,6 +163,12 @@ public class CashManager : MonoBehaviour
 		return System.Array.ConvertAll(s_Cards, count => (ushort)count);
 	}
 
+	public static void SetAllCardCount(ushort[] _counts)
+	{
+		for (int i = 0; i < s_Cards.Length && i < _counts.Length; i++)
+			s_Cards[i] = _counts[i];
+	}
+
 	public void ShowPopup(string _code, string[] _strContents, MyPopupDialog.delegateDialogResult _ok, MyPopupDialog.delegateDialogResult _cancel)
 	{
 		MyErrorPopupInfo _find = m_Popups.Find(pop => pop.ErrorCode.Equals(_code));

@@ -226,7 +226,9 @@ public partial class LoginManager : MonoBehaviour
 		isLoadFriends = true;
 	}
 
-	// The connect reply's items and friends go into the managers, its events and notice into their popups.
+	// The connect reply's items, friends, maps (0 locked, 1 open, 2 boss cleared, as SetLocalMapInfo keeps
+	// them), special-map plays, characters, missions, invites and parts go into the managers, its events
+	// and notice into their popups. The first game of the day starts the day as reply 2793 does.
 	void ReqMyInfo()
 	{
 		if (_connectACK == null || !_connectACK.m_bSuc)
@@ -240,15 +242,90 @@ public partial class LoginManager : MonoBehaviour
 		MyEvent.g_EventInfo = _connectACK.m_arrEvent;
 		MyNotice.g_strContents = _connectACK.m_strLogContents;
 		MyNotice.g_nNumber = _connectACK.m_sLogNum;
+		InviteManager.m_nInviteCount = _connectACK.m_sInviteCount;
+		isFirst = isDaily = _connectACK.m_sFirstGameofDay == 1;
+		if (isDaily)
+		{
+			PlayerPrefs.SetInt("checkDailyFlag", 1);
+			PlayerPrefs.SetInt("CouponPopup", 0);
+			PlayerPrefs.SetInt("GameCountForAD", 0);
+			PlayerPrefs.SetInt("GameCountForWAD", 0);
+			PlayerPrefs.SetInt("GameCountForRAD", 0);
+			PlayerPrefs.Save();
+		}
+		if (MapManager.Instance != null)
+		{
+			List<MapInfo> maps = MapManager.Instance.m_Maps;
+			for (int i = 0; i < maps.Count && i < _connectACK.m_sMapInfo.Length; i++)
+			{
+				maps[i]._bOpen = _connectACK.m_sMapInfo[i].m_sOpenStatus > 0;
+				maps[i]._bBossClear = _connectACK.m_sMapInfo[i].m_sOpenStatus == 2;
+			}
+			for (int i = 0; i < MapManager.Instance.m_SpecialMaps.Count && i < _connectACK.m_sShootingMapInfo.Length; i++)
+				MapManager.Instance.m_SpecialMaps[i].PlayCount = _connectACK.m_sShootingMapInfo[i].m_sCount;
+		}
+		if (MyCharacterManager.Instance != null)
+		{
+			MyCharacterManager.Instance.m_nID = _connectACK.m_sCurCharacter;
+			for (int i = 0; i < MyCharacterManager.Instance.m_Characters.Length && i < _connectACK.m_sCharacterEXP.Length; i++)
+				MyCharacterManager.Instance.m_Characters[i]._exp = _connectACK.m_sCharacterEXP[i];
+			MyCharacterManager.Instance.ResetValue();
+		}
+		if (MissionManager.Instance != null)
+			ReqMyMission(MissionManager.Instance);
+		if (DataManager.Instance != null)
+			ReqMyParts(DataManager.Instance);
 	}
 
-	// The connect reply's ruby, gold and wing (decoded) and the wing charge time.
+	// The total missions' state and the day's and week's mission counters.
+	void ReqMyMission(MissionManager _mission)
+	{
+		_mission.SetTotalMissionInfo(_connectACK.m_szMission);
+		_mission.m_nDayPlayCount = (int)_connectACK.m_nGameCnt;
+		_mission.m_nWeekPlayCount = (int)_connectACK.m_nWGameCnt;
+		_mission.m_nDaySendWing = _connectACK.m_sDayWingSentCnt;
+		_mission.m_nWeekSendWing = _connectACK.m_sWeekWingSentCnt;
+		_mission.m_nDayVisitFriend = _connectACK.m_sDayCargoVisitCnt;
+		_mission.m_nWeekVisitFirend = _connectACK.m_sWeekCargoVisitCnt;
+		_mission.m_nWeekKillEnemy = (int)_connectACK.m_nWeekKillCnt;
+		DailyManager daily = _mission._DailyManager;
+		daily.Distance = _connectACK.m_nDistance;
+		daily.Meteo = _connectACK.m_sMeteo;
+		daily.Enemy = _connectACK.m_sEnemy;
+		daily.Boss = _connectACK.m_sBoss;
+		daily.Combo = _connectACK.m_sCombo;
+		daily.Dice = _connectACK.m_sDice;
+		daily.Enchant = _connectACK.m_sEnchant;
+		daily.MissionStatus = _connectACK.m_sDayMissionStatus;
+	}
+
+	// The body, wing, option and special inventories (item codes joined with ';') into the inventory
+	// categories 0, 1, 2 and 4 (the result screen keeps special parts in 4), each part found by its code.
+	void ReqMyParts(DataManager _data)
+	{
+		string[] lists = { _connectACK.m_strBodyInvenList, _connectACK.m_strWingInvenList, _connectACK.m_strOptionInvenList, "", _connectACK.m_strSpecialInvenList };
+		for (int c = 0; c < lists.Length && c < _data.MyEquipInventory.Count && c < _data.AllEquipments.Count; c++)
+		{
+			foreach (string code in lists[c].Split(';'))
+			{
+				BaseEquipment part = _data.AllEquipments[c].Equipments.Find(equip => equip.GetItemCode() == code);
+				if (part != null)
+					_data.MyEquipInventory[c].AddInventory(part.Clone());
+			}
+		}
+	}
+
+	// The connect reply's ruby, gold and wing (decoded), the wing charge time, the enchant stones, the
+	// dice and the cards.
 	void ReqMyRuby()
 	{
 		if (_connectACK == null || !_connectACK.m_bSuc)
 			return;
 		ReceiveRGW(_connectACK.m_sRubyCount, _connectACK.m_nGoldCount, _connectACK.m_sWingCount);
 		TicketCheck.g_nSecond = _connectACK.m_sChargingTime;
+		CashManager.GameEnchant = _connectACK.m_sBoxCount;
+		BonusManager.BonusCount = _connectACK.m_sDiceCount;
+		CashManager.SetAllCardCount(_connectACK.m_sCardCount);
 	}
 
 	void GetFriendResult(List<FriendInfo> _info)

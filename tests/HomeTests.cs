@@ -20,13 +20,20 @@ public class HomeTests : System.IDisposable
 		return go.AddComponent<T>();
 	}
 
-	// Logs the user in as a guest, waits for the home scene and builds its menu.
+	// Logs the user in as a guest (the title scene's managers first: four maps, six special maps of
+	// three plays a day), waits for the home scene and builds its menu.
 	LoginManager Home(string id)
 	{
 		StartManager.InitFlag();
 		Make<GiftManager>("GiftManager");
 		Make<MissionManager>("MissionManager");
-		Make<MapManager>("MapManager");
+		MapManager maps = Make<MapManager>("MapManager");
+		maps.m_nLimitTanMap = 1;
+		for (int i = 0; i < 6; i++)
+		{
+			if (i < 4) maps.m_Maps.Add(new MapInfo());
+			maps.m_SpecialMaps.Add(new SpecialMapInfo { LimitCount = 3 });
+		}
 		Make<ItemManager>("ItemManager");
 		LoginManager login = TestScene.GuestLogin(server, id);
 		Make<MainMenu>("MainMenu").m_strGameScene = "Scene_game";
@@ -66,11 +73,8 @@ public class HomeTests : System.IDisposable
 	public void DailyRewardIsClaimedOnceADayFromTheStartUpBoard()
 	{
 		FrameLoop.Reset();
-		LoginManager login = Home("daily0001");
-		server.Record("daily0001").Day = "000101";   // the session began on an earlier day
-		login.ReconnectREQ(null);
-		Assert.True(FrameLoop.RunUntil(() => PlayerPrefs.HasKey("checkDailyFlag")));
-
+		server.Record("daily0001").Day = "000101";   // the last login was on an earlier day
+		Home("daily0001");
 		DailyPopup daily = DailyBoard();
 		Make<StartManager>("StartManager").m_objDaily = daily.gameObject;
 		int wing = TicketCheck.getTicket;
@@ -104,7 +108,6 @@ public class HomeTests : System.IDisposable
 		server.Record("daily0002").AttendCount = 29;
 		server.Record("daily0002").AttendDate = "000101";
 		Home("daily0002");
-		PlayerPrefs.SetInt("checkDailyFlag", 1);   // the day's reward waits
 		DailyPopup daily = DailyBoard();
 		daily.ShowPopup();
 		Assert.True(FrameLoop.RunUntil(() => daily.ButtonLabel.text == "Get Reward"));
@@ -399,13 +402,10 @@ public class HomeTests : System.IDisposable
 	public void DungeonButtonsShowPlaysLeft_StagesOpenInfoOrLockByTheirRules_AndStartingAGameTakesWings()
 	{
 		FrameLoop.Reset();
+		server.Record("map000001").Maps[1] = 1;
+		new ushort[] { 1, 3, 3, 3 }.CopyTo(server.Record("map000001").ShmupMaps, 0);
 		LoginManager login = Home("map000001");
 		MapManager maps = MapManager.Instance;
-		foreach (bool open in new[] { true, true, false, false })
-			maps.m_Maps.Add(new MapInfo { _bOpen = open });
-		foreach (int played in new[] { 1, 3, 3, 3, 0, 0 })
-			maps.m_SpecialMaps.Add(new SpecialMapInfo { LimitCount = 3, PlayCount = played });
-		maps.m_nLimitTanMap = 1;
 		TanMapInfoPopup info = Hidden<TanMapInfoPopup>("TanMapInfo");
 		info.m_uiTitle = Make<UILabel>("Title", info.gameObject);
 		info.m_uiRemain = Make<UILabel>("Remain", info.gameObject);

@@ -85,9 +85,6 @@ public class ShopTests
 	static void WithServer(Action<GameServer> run)
 	{
 		FrameLoop.Reset();
-		// Card counts are static: other tests leave theirs.
-		CashManager.RandomCard = CashManager.BodyCard = CashManager.WingCard = CashManager.OptionCard = 0;
-		CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
 		GameServer server = GameServer.Start(0);
 		try
 		{
@@ -180,9 +177,9 @@ public class ShopTests
 	{
 		WithServer(server =>
 		{
+			server.Record(UID).Enchant = 25;
 			LogIn(server, 10, 1000);
 			CashManager cash = MakeCash();
-			int enchant = CashManager.GameEnchant;
 			EnchantPurchase byRuby = Add<EnchantPurchase>("ByRuby");
 			byRuby.m_ePayType = EnchantPurchase.ePayType.Ruby;
 			byRuby.m_nPrice = 4;
@@ -193,15 +190,15 @@ public class ShopTests
 
 			UICamera.Click(byRuby.gameObject);
 			Answer(cash.m_objPopupRoot, "PURCHASE_ENCHANT", true, "4", "10");
-			Assert.True(FrameLoop.RunUntil(() => CashManager.GameEnchant == enchant + 10));
-			Assert.Equal((6, "6", (enchant + 10).ToString()), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text, cash.m_uiEnchantLabel.text));
-			Assert.Equal((6, enchant + 10), (server.Record(UID).Ruby, server.Record(UID).Enchant));
+			Assert.True(FrameLoop.RunUntil(() => CashManager.GameEnchant == 35));
+			Assert.Equal((6, "6", "35"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text, cash.m_uiEnchantLabel.text));
+			Assert.Equal((6, 35), (server.Record(UID).Ruby, server.Record(UID).Enchant));
 
 			UICamera.Click(byGold.gameObject);
 			Answer(cash.m_objPopupRoot, "PURCHASE_ENCHANT", true, "300", "5");
-			Assert.True(FrameLoop.RunUntil(() => CashManager.GameEnchant == enchant + 15));
+			Assert.True(FrameLoop.RunUntil(() => CashManager.GameEnchant == 40));
 			Assert.Equal((700, "700", 6), (CashManager.GameCoin, cash.m_uiCoinLabel.text, CashManager.GameDiamond));
-			Assert.Equal((700u, enchant + 15), (server.Record(UID).Gold, server.Record(UID).Enchant));
+			Assert.Equal((700u, 40), (server.Record(UID).Gold, server.Record(UID).Enchant));
 		});
 	}
 
@@ -211,6 +208,7 @@ public class ShopTests
 		WithServer(server =>
 		{
 			server.Settings.CardPrices[1] = 7;
+			server.Record(UID).Cards[1] = 2;
 			LogIn(server, 20, 0);
 			CashManager cash = MakeCash();
 			CardButton card = Add<CardButton>("BodyCard");
@@ -222,10 +220,10 @@ public class ShopTests
 
 			UICamera.Click(card.gameObject);
 			Answer(cash.m_objPopupRoot, "PURCHASE_CARD", true, "7", "CARD_BODY", "1");
-			Assert.True(FrameLoop.RunUntil(() => cash.GetCardCount(1) == 1));
+			Assert.True(FrameLoop.RunUntil(() => cash.GetCardCount(1) == 3));
 			Answer(cash.m_objPopupRoot, "PURCHASE_CARD_OK", true, "CARD_BODY", "1");
 			Assert.Equal((13, "13"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
-			Assert.Equal((13, (ushort)1), (server.Record(UID).Ruby, server.Record(UID).Cards[1]));
+			Assert.Equal((13, (ushort)3), (server.Record(UID).Ruby, server.Record(UID).Cards[1]));
 			Assert.False(CashPopup.isPurchasing);
 
 			// A free card: an unfinished ad gives nothing; a finished one gives the card for no rubies,
@@ -442,25 +440,26 @@ public class ShopTests
 	[Fact]
 	public void FirstGameLotteriesSkipEveryEquippedSlot_OpenInTurn_AndTheListClosesAfterTheLast()
 	{
-		FrameLoop.Reset();
-		bool wasFirst = LoginManager.isFirst;
-		LoginManager.isFirst = true;
-		try
+		WithServer(server =>
 		{
-			StartManager start = Add<StartManager>("StartManager");
+			// The day's first login; the server holds a body and an option part, which the parts table has.
+			server.Record(UID).Inven = new[] { "1", "", "1", "" };
 			DataManager data = Add<DataManager>("DataManager");
+			for (int i = 0; i < 5; i++)
+			{
+				data.AllEquipments.Add(new BaseEquipCategory { Equipments = { new BaseEquipment { _ITEMCODE = 1 } } });
+				data.MyEquipInventory.Add(new BaseEquipCategory());
+			}
+			LogIn(server, 0, 0);
+			StartManager start = Add<StartManager>("StartManager");
 			GameObject go = new GameObject("LotteryList");
 			go.SetActive(false);
 			MyLotteryList list = go.AddComponent<MyLotteryList>();
 			list.m_bFirstGame = true;
 			list.m_Parent = new GameObject("Parent");
-			bool[] equipped = { true, true, false, true };
-			list.m_Lottery = new MyLottery[equipped.Length];
-			for (int i = 0; i < equipped.Length; i++)
+			list.m_Lottery = new MyLottery[3];
+			for (int i = 0; i < 3; i++)
 			{
-				BaseEquipCategory slot = new BaseEquipCategory();
-				if (equipped[i]) slot.AddInventory(new BaseEquipment());
-				data.MyEquipInventory.Add(slot);
 				list.m_Lottery[i] = Add<MyLottery>("Lottery" + i);
 				FrameLoop.Prefab(list.m_Lottery[i].gameObject);
 			}
@@ -468,19 +467,14 @@ public class ShopTests
 			FrameLoop.Step();
 			Assert.Equal(1, list.m_Parent.transform.childCount);
 			GameObject lottery = list.m_Parent.transform.GetChild(0).gameObject;
-			Assert.Equal("Lottery2", lottery.name.Replace("(Clone)", ""));
+			Assert.Equal("Lottery1", lottery.name.Replace("(Clone)", ""));
 
 			UICamera.Click(lottery);
 			FrameLoop.Step();
 			Assert.Equal(0, list.m_Parent.transform.childCount);
 			Assert.True(list == null);
 			Assert.Equal(new[] { "Lottery" }, start.m_ClosedPopups);
-			Assert.Empty(FrameLoop.Exceptions);
-		}
-		finally
-		{
-			LoginManager.isFirst = wasFirst;
-		}
+		});
 	}
 
 	[Fact]
