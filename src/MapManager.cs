@@ -29,14 +29,14 @@ public class MapManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Keeps every map's best score on the device.
+	/// Keeps every special map's best score on the device.
 	/// </summary>
 	public static void SaveMapInfo()
 	{
 		if (instance == null)
 			return;
-		for (int i = 0; i < instance.m_Maps.Count; i++)
-			PlayerPrefs.SetInt("MapHighScore_" + i, instance.m_Maps[i].HighScore);
+		for (int i = 0; i < instance.m_SpecialMaps.Count; i++)
+			PlayerPrefs.SetInt("MapHighScore_" + i, instance.m_SpecialMaps[i].HighScore);
 		PlayerPrefs.Save();
 	}
 

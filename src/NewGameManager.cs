@@ -34,9 +34,15 @@ public class NewGameManager : MonoBehaviour
 
 	public List<GameObject> Items { get; set; }
 
+	// The stage the dungeon popup started (TanMapInfoPopup.StartGame); the game scene plays it.
+	public static int g_nStageNum;
+
 	void Awake()
 	{
 		instance = this;
+		m_nStageNum = g_nStageNum;
+		if (MapManager.Instance != null)
+			m_MapInfo = MapManager.Instance.GetSpecialMap(g_nStageNum);
 	}
 
 	public eTanStageType getStageType { get { return m_eStageType; } }

@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A special map that may be played LimitCount times a day.
+/// A special map (a dungeon stage) that may be played LimitCount times a day; its shooting-mode
+/// records (best score, plays, star pieces) are a MapInfo's.
 /// </summary>
 [System.Serializable]
-public class SpecialMapInfo
+public class SpecialMapInfo : MapInfo
 {
 	public int LimitCount;
-	public int PlayCount;
 
 	public int getRemainCount { get { return LimitCount - PlayCount; } }
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One special map's details (its name and the plays left today) with its start button: the
-/// server takes the wings (a refusal leaves the popup open), and on its answer the game scene loads.
+/// server takes the wings (a refusal leaves the popup open), and on its answer the game scene loads
+/// to play that map.
 /// </summary>
 public class TanMapInfoPopup : MonoBehaviour
 {
@@ -37,6 +38,7 @@ public class TanMapInfoPopup : MonoBehaviour
 		LoginManager.Instance.ShmupGameStart(m_sNeedWing, delegate
 		{
 			gameObject.SetActive(false);
+			NewGameManager.g_nStageNum = m_nIndex;
 			MainMenu.Instance.GameStartComplete();
 		});
 	}

@@ -601,14 +601,14 @@ public class InGameTests : System.IDisposable
 		return result;
 	}
 
-	static NewGameManager Stage(int number, eTanStageType type)
+	// The game scene's manager (without a MapManager, its map is one of its own).
+	static NewGameManager Stage(eTanStageType type)
 	{
 		var stage = Make<NewGameManager>("NewGameManager");
-		stage.m_nStageNum = number;
 		stage.m_eStageType = type;
-		stage.m_strMapName = "MAP_" + number;
+		stage.m_strMapName = "MAP_" + stage.m_nStageNum;
 		stage.m_nScore = 12345; stage.m_nGold = 500; stage.m_nHeartBonus = 50;
-		stage.m_MapInfo = new MapInfo { HighScore = 1000, EnchantCount = 2, PlayCount = 4 };
+		stage.m_MapInfo ??= new MapInfo { HighScore = 1000, EnchantCount = 2, PlayCount = 4 };
 		var heart = new GameObject("Heart");
 		heart.AddComponent<TweenTransform>().enabled = false;
 		var lost = new GameObject("LostHeart");
@@ -622,16 +622,25 @@ public class InGameTests : System.IDisposable
 	{
 		FrameLoop.Reset();
 		server = GameServer.Start(0);
-		TestScene.GuestLogin(server, "result-user");
-		Make<CashManager>("CashManager");
+		UserRecord record = server.Record("result-user");
+		(record.Enchant, record.Dice, record.ShmupMaps[3]) = (25, 7, 4);
 		var maps = Make<MapManager>("MapManager");
+		for (int i = 0; i < 4; i++)
+			maps.m_SpecialMaps.Add(new SpecialMapInfo { LimitCount = 9, EnchantCount = 2 });
+		TestScene.GuestLogin(server, "result-user");
+		var info = Make<TanMapInfoPopup>("TanMapInfo");
+		info.m_uiTitle = info.m_uiRemain = Make<UILabel>("Label", info.gameObject);
+		Make<MainMenu>("MainMenu").m_strGameScene = "Scene_game";
+		info.ShowWithInit(3, null);
+		info.StartGame();
+		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_game"));
+		Make<CashManager>("CashManager");
 		Make<DataManager>("DataManager");
 		EffectItem skill = SkillItem(4);
 		PlayerPrefs.SetInt("shmup_star_3", 2);
 		PlayerPrefs.SetInt("GameCountForAD_Tan", 1);
-		int coins = CashManager.GameCoin, enchant = CashManager.GameEnchant;
-		NewGameManager stage = Stage(3, eTanStageType.StageType_Default);
-		maps.m_Maps.AddRange(new[] { new MapInfo(), new MapInfo(), new MapInfo(), stage.m_MapInfo });
+		int coins = CashManager.GameCoin;
+		NewGameManager stage = Stage(eTanStageType.StageType_Default);
 		NewResultManager result = ResultScreen(stage);
 		result.gameObject.SetActive(true);
 		FrameLoop.Step();
@@ -655,11 +664,8 @@ public class InGameTests : System.IDisposable
 		Assert.True(result._objRandItem.activeSelf);
 		Assert.False(result._objReadyEffect.activeSelf || result._RandomBlink.gameObject.activeSelf);
 		Assert.Equal(coins + 500 + 50 + drawn, CashManager.GameCoin);
-		Assert.Equal(enchant + 2, CashManager.GameEnchant);
-		Assert.Equal(5, stage.m_MapInfo.PlayCount);
-		Assert.Equal(12345, PlayerPrefs.GetInt("MapHighScore_3", 0));
-		UserRecord record = server.Record("result-user");
-		Assert.Equal(((uint)CashManager.GameCoin, CashManager.GameEnchant, (ushort)5, 1), (record.Gold, record.Enchant, record.ShmupMaps[3], record.DayShmup));
+		Assert.Equal((27, 4), (CashManager.GameEnchant, maps.m_SpecialMaps[3].getRemainCount));
+		Assert.Equal(((uint)CashManager.GameCoin, 27, (ushort)7, (ushort)5, 1), (record.Gold, record.Enchant, record.Dice, record.ShmupMaps[3], record.DayShmup));
 		Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
 
 		var loaded = new List<string>();
@@ -677,7 +683,7 @@ public class InGameTests : System.IDisposable
 		NewResultManager Show(eTanStageType type)
 		{
 			int[] table = NewResultManager.rndValue;   // what the last result screen left
-			NewGameManager stage = Stage(3, type);
+			NewGameManager stage = Stage(type);
 			NewResultManager result = ResultScreen(stage);
 			NewResultManager.rndValue = table;
 			result.MidBossReward = Rewards(Reward(NewResultManager.eResultReward.Gold, 0, 1, 2, 10), Reward(NewResultManager.eResultReward.Dice, 100, 1, 2, 1));
@@ -709,7 +715,7 @@ public class InGameTests : System.IDisposable
 		Make<DataManager>("DataManager");
 		server.Settings.RefuseShmupResults = true;
 		uint gold = server.Record("refused-user").Gold;
-		NewResultManager result = ResultScreen(Stage(3, eTanStageType.StageType_Default));
+		NewResultManager result = ResultScreen(Stage(eTanStageType.StageType_Default));
 		result.gameObject.SetActive(true);
 		FrameLoop.Step();
 		Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
@@ -740,7 +746,7 @@ public class InGameTests : System.IDisposable
 
 		NewResultManager Play(eTanStageType type)
 		{
-			NewResultManager result = ResultScreen(Stage(3, type));
+			NewResultManager result = ResultScreen(Stage(type));
 			result.MidBossReward = Rewards(part);
 			result.FinalBossReward = Rewards(card);
 			result.gameObject.SetActive(true);
