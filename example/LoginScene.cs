@@ -22,7 +22,6 @@ public sealed class LoginScene
 		m.m_nServerPort = port;
 		m.nativePlugins = root.AddComponent<VoxelBusters.NativePlugins.NativePlugins>();
 		m.googleAnalytics = root.AddComponent<GoogleAnalytics>();
-		m.m_strFBIABkey = GoogleIAB.StorePublicKey;
 		m.m_InAppList.Add(new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_01, _ItemValue = 10, _FBSKU = "ruby_01" });
 		m.m_uiLoginInfo = new GameObject("LoginInfo").AddComponent<UILabel>();
 		// The manager's own popup parent and loading mark go with it from scene to scene.

@@ -68,7 +68,6 @@ public class LoginTests : IDisposable
 		Assert.Equal(120, CashManager.GameDiamond);
 		Assert.Equal(3400, CashManager.GameCoin);
 		Assert.Equal(7, TicketCheck.getTicket);
-		Assert.Equal(GoogleIAB.StorePublicKey, GoogleIAB.InitKey);
 	}
 
 	[Fact]

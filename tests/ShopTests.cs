@@ -16,13 +16,13 @@ public class ShopTests
 		return go.AddComponent<T>();
 	}
 
-	// A guest logged in to the server stand-in, which holds the given balances (the store lists the packs);
+	// A guest logged in to the server stand-in, which holds the given balances (the scene set up first, if asked);
 	// the home scene is loaded.
-	static LoginManager LogIn(GameServer server, int ruby, uint gold, params InAppInfo[] packs)
+	static LoginManager LogIn(GameServer server, int ruby, uint gold, System.Action<LoginManager> setUp = null)
 	{
 		server.Record(UID).Ruby = ruby;
 		server.Record(UID).Gold = gold;
-		return TestScene.GuestLogin(server, UID, packs);
+		return TestScene.GuestLogin(server, UID, setUp);
 	}
 
 	// The home scene's CashManager with its balance labels, and the cash shop window as a prefab.
@@ -261,7 +261,12 @@ public class ShopTests
 		{
 			GoogleIAB.SkuPrices["ruby_100"] = "$1.99";
 			server.Record(UID).Purchased = true;
-			LoginManager login = LogIn(server, 3, 0, new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
+			// The store lists the pack; the game's billing key is the store's, for the paid purchase below.
+			LoginManager login = LogIn(server, 3, 0, m =>
+			{
+				m.m_InAppList.Add(new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
+				m.m_strFBIABkey = GoogleIAB.StorePublicKey;
+			});
 			CashManager cash = MakeCash();
 			DiaButton pack = Add<DiaButton>("Ruby100");
 			pack._Code = eItemCode.InApp_Ruby_02;

@@ -18,12 +18,12 @@ static class TestScene
 		return Title(port).Login;
 	}
 
-	// The guest uid taps the guest button (the store lists the packs) until the home scene is loaded.
-	public static LoginManager GuestLogin(GameServer server, string uid, params InAppInfo[] packs)
+	// The guest uid taps the guest button (the scene set up first by the test, if it asks) until the home scene is loaded.
+	public static LoginManager GuestLogin(GameServer server, string uid, System.Action<LoginManager> setUp = null)
 	{
 		PlayerPrefs.SetString("MyUID", uid);
 		LoginScene scene = Title(server.Port);
-		scene.Login.m_InAppList.AddRange(packs);
+		setUp?.Invoke(scene.Login);
 		FrameLoop.Step();
 		UICamera.Click(scene.Guest);
 		Assert.True(FrameLoop.RunUntil(() => Application.loadedLevelName == "Scene_home"));
