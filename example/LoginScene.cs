@@ -11,7 +11,6 @@ public sealed class LoginScene
 	public GameObject Guest, Sns, Account;
 	public NewLoginForm Form;
 
-
 	public static LoginScene Build(string host, int port)
 	{
 		LoginScene s = new LoginScene();

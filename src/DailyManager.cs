@@ -5,7 +5,16 @@ using UnityEngine;
 /// </summary>
 public class DailyManager
 {
-	public int PlayCount, SendWing, GiftBox, Distance, Meteo, Enemy, Boss, Enchant, Combo, Dice;
+	public int PlayCount;
+	public int SendWing;
+	public int GiftBox;
+	public int Distance;
+	public int Meteo;
+	public int Enemy;
+	public int Boss;
+	public int Enchant;
+	public int Combo;
+	public int Dice;
 	public short MissionStatus;
 
 	public void MissionUpdate(byte[] _data)

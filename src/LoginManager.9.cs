@@ -21,7 +21,7 @@ public partial class LoginManager : MonoBehaviour
 		foreach(PromotionInfo _p in _promotions.ToArray())
 		{
 			if(CheckInstallApp (_p.PackageName))
-			_promotions.Remove (_p);
+				_promotions.Remove (_p);
 
 			if(_promotions.Count <= 0)
 			{

@@ -30,14 +30,20 @@ public partial class LoginManager : MonoBehaviour
 	public string m_strServerHost = "127.0.0.1";
 	public int m_nServerPort = 7000;
 	// Push registration's address (RegisterDevice posts the device token there): a setting.
-	public string m_strNotifyURL = "http://203.0.113.10:7001/Register", m_strNotifyIndoURL = "http://203.0.113.10:8001/Register";
+	public string m_strNotifyURL = "http://203.0.113.10:7001/Register";
+	public string m_strNotifyIndoURL = "http://203.0.113.10:8001/Register";
 	// The report mail's password address and mail server (SendMail): settings.
-	public string m_strReportPasswordURL = "http://www.game-server.example/game/cs/pw", m_strReportSmtpHost = "smtp.gmail.com";
+	public string m_strReportPasswordURL = "http://www.game-server.example/game/cs/pw";
+	public string m_strReportSmtpHost = "smtp.gmail.com";
 	public int m_nReportSmtpPort = 587;
-	Network.ClientSocket ClientSocket;
+	private Network.ClientSocket ClientSocket;
 	bool isConnect { get { return ClientSocket != null && ClientSocket.isConnected; } }
 
-	public static bool isLogin, isSingle, isAccount, isDaily, isFirst;
+	public static bool isLogin;
+	public static bool isSingle;
+	public static bool isAccount;
+	public static bool isDaily;
+	public static bool isFirst;
 	public bool isTest;
 	public bool isIndoVersion;
 	public ushort m_sVersion = 100;
@@ -46,44 +52,88 @@ public partial class LoginManager : MonoBehaviour
 	public ushort getServerVersion { get { return m_sVersion; } }
 
 	public string m_strMyId;
-	string m_strMyNickName, m_strMyProfileURL;
-	string tokenNotify;
+	private string m_strMyNickName;
+	private string m_strMyProfileURL;
+	private string tokenNotify;
 	public string[] gcmSenderIDs;
 
-	bool isServerData, isGetData, isLocalUser, isLoadFriends, _bError;
-	bool isTryInApp, isCrossPromotion, isInitInApp, isNotSupportIAB, isQueryInventory, isShowBanner, isPurchasing;
-	bool _isInapp, _isPurchaseOK, isRootDevice, isHackApp, isPassRoot, _isSendParts, _isGetInvite, isCouponEvent;
-	bool isReceiveState, isReceiveCheck, isReceiveStateResult, isSocialLogin, isReviewPopupShow;
-	int nPackageRuby, _reportCount, nFreeRubyCount;
-	long _pauseTime;
-	string _result, freeRubyTime;
+	private bool isServerData;
+	private bool isGetData;
+	private bool isLocalUser;
+	private bool isLoadFriends;
+	private bool _bError;
+	private bool isTryInApp;
+	private bool isCrossPromotion;
+	private bool isInitInApp;
+	private bool isNotSupportIAB;
+	private bool isQueryInventory;
+	private bool isShowBanner;
+	private bool isPurchasing;
+	private bool _isInapp;
+	private bool _isPurchaseOK;
+	private bool isRootDevice;
+	private bool isHackApp;
+	private bool isPassRoot;
+	private bool _isSendParts;
+	private bool _isGetInvite;
+	private bool isCouponEvent;
+	private bool isReceiveState;
+	private bool isReceiveCheck;
+	private bool isReceiveStateResult;
+	private bool isSocialLogin;
+	private bool isReviewPopupShow;
+	private int nPackageRuby;
+	private int _reportCount;
+	private int nFreeRubyCount;
+	private long _pauseTime;
+	private string _result;
+	private string freeRubyTime;
 
 	// Option reply values (card prices, free gift and ad settings), still encoded as received.
-	short normalRandom, normalBody, normalWing, normalOption, advanceRandom, advanceBody, advanceWing, advanceOption;
-	short repeatTime, repeatType, repeatCount, rewardValue;
-	ushort AdInterval, AdMaxCnt, MaxForWAD, MaxForRAD;
+	private short normalRandom;
+	private short normalBody;
+	private short normalWing;
+	private short normalOption;
+	private short advanceRandom;
+	private short advanceBody;
+	private short advanceWing;
+	private short advanceOption;
+	private short repeatTime;
+	private short repeatType;
+	private short repeatCount;
+	private short rewardValue;
+	private ushort AdInterval;
+	private ushort AdMaxCnt;
+	private ushort MaxForWAD;
+	private ushort MaxForRAD;
 
-	_CONNECT_MULTIV_ACK _connectACK;
-	List<string> m_InviteList;
-	List<GoogleSkuInfo> mySkus;
+	private _CONNECT_MULTIV_ACK _connectACK;
+	private List<string> m_InviteList;
+	private List<GoogleSkuInfo> mySkus;
 	public List<PromotionInfo> m_Promotions = new List<PromotionInfo>();
 
 	// Set by the scene.
-	public GameObject m_objLoading, m_objCenter, m_objDebug, m_objError, objLoginButtons;
+	public GameObject m_objLoading;
+	public GameObject m_objCenter;
+	public GameObject m_objDebug;
+	public GameObject m_objError;
+	public GameObject objLoginButtons;
 	public MyPopupDialog m_MessagePop;
 	public MyWebView m_MyNoticeWebview;
 	public UILabel m_uiLoginInfo;
 	public List<InAppInfo> m_InAppList = new List<InAppInfo>();
-	public string m_strFBIABkey, m_strFBIndoIABkey;
+	public string m_strFBIABkey;
+	public string m_strFBIndoIABkey;
 	public VoxelBusters.NativePlugins.NativePlugins nativePlugins;
 	public GoogleAnalytics googleAnalytics;
-	AdManager adManager;
-	string m_strDebug;
+	private AdManager adManager;
+	private string m_strDebug;
 
 	// Localization keys of the login messages (src/Localization/login.txt).
 	public string[] m_strLoginMessage = { "LOGIN_MSG_SNS", "LOGIN_MSG_CONNECT", "LOGIN_MSG_FRIENDS", "LOGIN_MSG_DATA", "LOGIN_MSG_OPTION" };
 	public string m_strLocalLoginMsg = "LOGIN_MSG_LOCAL";
-	public string m_strEtcErrorTitle = "ETC_ERROR_TITLE", m_strEtcError = "ETC_ERROR_TEXT";
+	public string m_strEtcErrorTitle = "ETC_ERROR_TITLE";
+	public string m_strEtcError = "ETC_ERROR_TEXT";
 
 	// The error table.
 	public List<MyErrorPopupInfo> m_Errors = MyErrorPopupInfo.Table(
@@ -94,36 +144,87 @@ public partial class LoginManager : MonoBehaviour
 		"KAKAO_BLOCKED", "SET_PUSH_OFF", "LINK_SNS_COMPLETE", "LINK_SNS_ERR", "LOGIN_SNS_ERR", "LINK_SNS_LOGOUT",
 		"CN_LOGIN_0", "CN_LOGIN_2", "CN_REGISTER_2");
 
-	ReceiveCallback ReconnectCallback, SetProfileCallback, SetAllRankCallback, SetPartRankCallback, GetMyRankCallback,
-		SendFriendReqCallback, SetGoldCallback, SetCoinCallback, SetRGWCallback, SetEnchantCallback, SetRGCallback,
-		SetRWCallback, SetRBCallback, SetGBCallback, SetRGWBCallback, SetRGWCCallback, BuyCardCallback, AttendCardCallback,
-		SaveDiceCallback, SaveDiceCardCallback, SaveDayDiceCallback, DayMissionRewardCallback, ExpandInvenCallback,
-		StartShmupGameCallback, GiveupCallback, GiveupShmupGameCallback, EndShmupGameCallback, PayGiftCallback,
-		GiftListCallback, ReceiveItemCallback, ReceiveAllCallback, VisitCountCallback, SetVisitCallback, ChangeCharCallback,
-		BuyCharCallback, BuyItemCallback, InviteFriendCallback, InviteListCallback, SetEquipEnchantCallback,
-		SetEquipColorCallback, SetPartsInfoCallback, SetInvenCallback, BuyCargoCallback, SetPromotionCallback;
-	ReceiveShortCallback RegisterFacebookCallback, AcceptFriendCallback, DeleteFriendCallback, CheckReceiveStateCallback,
-		_receiptCallback, RootCheckCallback;
-	ReceiveString FindFacebookCallback, FindUIDCallback, FindNewUIDCallback;
-	ReceiveIntCallback FindChinaIDCallback, RegChinaIDCallback, PackageItemCallback;
-	ReceiveBoolean BannerInfoCallback, GetOptionCallback, RewardADsCallback;
-	ReceiveCouponItems CouponCallback;
-	ReceiveFriendReqCallback GetFriendReqCallback;
-	ReceiveFriendReqCallback2 GetFriendReqCallback2;
-	ReceiveGameFriendCallback GetGameFriendCallback;
-	ReceiveGTCallback GetGameRecomentCallback;
-	ReceiveUserCallback GetVisitCallback;
-	PayCallback _payCallback;
-	PayPackageCallback _payPackageCallback;
-	AttendResult attendResult;
-	AttendDayCallback attendCountCallback;
+	private ReceiveCallback ReconnectCallback;
+	private ReceiveCallback SetProfileCallback;
+	private ReceiveCallback SetAllRankCallback;
+	private ReceiveCallback SetPartRankCallback;
+	private ReceiveCallback GetMyRankCallback;
+	private ReceiveCallback SendFriendReqCallback;
+	private ReceiveCallback SetGoldCallback;
+	private ReceiveCallback SetCoinCallback;
+	private ReceiveCallback SetRGWCallback;
+	private ReceiveCallback SetEnchantCallback;
+	private ReceiveCallback SetRGCallback;
+	private ReceiveCallback SetRWCallback;
+	private ReceiveCallback SetRBCallback;
+	private ReceiveCallback SetGBCallback;
+	private ReceiveCallback SetRGWBCallback;
+	private ReceiveCallback SetRGWCCallback;
+	private ReceiveCallback BuyCardCallback;
+	private ReceiveCallback AttendCardCallback;
+	private ReceiveCallback SaveDiceCallback;
+	private ReceiveCallback SaveDiceCardCallback;
+	private ReceiveCallback SaveDayDiceCallback;
+	private ReceiveCallback DayMissionRewardCallback;
+	private ReceiveCallback ExpandInvenCallback;
+	private ReceiveCallback StartShmupGameCallback;
+	private ReceiveCallback GiveupCallback;
+	private ReceiveCallback GiveupShmupGameCallback;
+	private ReceiveCallback EndShmupGameCallback;
+	private ReceiveCallback PayGiftCallback;
+	private ReceiveCallback GiftListCallback;
+	private ReceiveCallback ReceiveItemCallback;
+	private ReceiveCallback ReceiveAllCallback;
+	private ReceiveCallback VisitCountCallback;
+	private ReceiveCallback SetVisitCallback;
+	private ReceiveCallback ChangeCharCallback;
+	private ReceiveCallback BuyCharCallback;
+	private ReceiveCallback BuyItemCallback;
+	private ReceiveCallback InviteFriendCallback;
+	private ReceiveCallback InviteListCallback;
+	private ReceiveCallback SetEquipEnchantCallback;
+	private ReceiveCallback SetEquipColorCallback;
+	private ReceiveCallback SetPartsInfoCallback;
+	private ReceiveCallback SetInvenCallback;
+	private ReceiveCallback BuyCargoCallback;
+	private ReceiveCallback SetPromotionCallback;
+	private ReceiveShortCallback RegisterFacebookCallback;
+	private ReceiveShortCallback AcceptFriendCallback;
+	private ReceiveShortCallback DeleteFriendCallback;
+	private ReceiveShortCallback CheckReceiveStateCallback;
+	private ReceiveShortCallback _receiptCallback;
+	private ReceiveShortCallback RootCheckCallback;
+	private ReceiveString FindFacebookCallback;
+	private ReceiveString FindUIDCallback;
+	private ReceiveString FindNewUIDCallback;
+	private ReceiveIntCallback FindChinaIDCallback;
+	private ReceiveIntCallback RegChinaIDCallback;
+	private ReceiveIntCallback PackageItemCallback;
+	private ReceiveBoolean BannerInfoCallback;
+	private ReceiveBoolean GetOptionCallback;
+	private ReceiveBoolean RewardADsCallback;
+	private ReceiveCouponItems CouponCallback;
+	private ReceiveFriendReqCallback GetFriendReqCallback;
+	private ReceiveFriendReqCallback2 GetFriendReqCallback2;
+	private ReceiveGameFriendCallback GetGameFriendCallback;
+	private ReceiveGTCallback GetGameRecomentCallback;
+	private ReceiveUserCallback GetVisitCallback;
+	private PayCallback _payCallback;
+	private PayPackageCallback _payPackageCallback;
+	private AttendResult attendResult;
+	private AttendDayCallback attendCountCallback;
 
 	// The local database (offline play); its tables and default rows.
-	public const string DB_ITEM_INFO_TABLE = "_itemInfo", DB_MAP_INFO_TABLE = "_mapInfo", DB_SHMUP_INFO_TABLE = "_mapShmupInfo";
-	DBManager DBManager = new DBManager();
-	static readonly string[] itemTable = TableColumns("_item_", 5), mapTable = TableColumns("_map_", USER_ID_SIZE_FACEBOOK);
-	static readonly string[] mapShmupTable = TableColumns("_shmup_", 60);
-	static readonly object[] itemTableData = DefaultRow(5), mapTableData = DefaultRow(USER_ID_SIZE_FACEBOOK), mapShmupTableData = DefaultRow(60);
+	public const string DB_ITEM_INFO_TABLE = "_itemInfo";
+	public const string DB_MAP_INFO_TABLE = "_mapInfo";
+	public const string DB_SHMUP_INFO_TABLE = "_mapShmupInfo";
+	private DBManager DBManager = new DBManager();
+	private static readonly string[] itemTable = TableColumns("_item_", 5);
+	private static readonly string[] mapTable = TableColumns("_map_", USER_ID_SIZE_FACEBOOK);
+	private static readonly string[] mapShmupTable = TableColumns("_shmup_", 60);
+	private static readonly object[] itemTableData = DefaultRow(5);
+	private static readonly object[] mapTableData = DefaultRow(USER_ID_SIZE_FACEBOOK);
+	private static readonly object[] mapShmupTableData = DefaultRow(60);
 
 	static string[] TableColumns(string _prefix, int _count)
 	{

@@ -553,9 +553,21 @@ public partial class LoginManager : MonoBehaviour {
                 {
                     Debug.Log("Shmup result receive data -> failed");
                     // The waiting screen goes on either way; the server kept nothing of it.
-                    ReceiveCallback _callback = header.protocol == 2761 ? GiveupShmupGameCallback : EndShmupGameCallback;
-                    if (header.protocol == 2761) GiveupShmupGameCallback = null; else EndShmupGameCallback = null;
-                    if (_callback != null) _callback();
+                    ReceiveCallback _callback;
+                    if (header.protocol == 2761)
+                    {
+                        _callback = GiveupShmupGameCallback;
+                        GiveupShmupGameCallback = null;
+                    }
+                    else
+                    {
+                        _callback = EndShmupGameCallback;
+                        EndShmupGameCallback = null;
+                    }
+                    if (_callback != null)
+                    {
+                        _callback();
+                    }
                 }
             }
 

@@ -16,8 +16,13 @@ public class MissionManager : MonoBehaviour
 	public List<Mission> m_listWeekly = new List<Mission>();
 	public List<Mission> m_listTotal = new List<Mission>();
 
-	public int m_nDayPlayCount, m_nDaySendWing, m_nDayVisitFriend;
-	public int m_nWeekPlayCount, m_nWeekSendWing, m_nWeekVisitFirend, m_nWeekKillEnemy;
+	public int m_nDayPlayCount;
+	public int m_nDaySendWing;
+	public int m_nDayVisitFriend;
+	public int m_nWeekPlayCount;
+	public int m_nWeekSendWing;
+	public int m_nWeekVisitFirend;
+	public int m_nWeekKillEnemy;
 
 	public DailyManager _DailyManager = new DailyManager();
 

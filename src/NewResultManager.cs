@@ -355,7 +355,11 @@ public class NewResultManager : MonoBehaviour {
 		}
 
 		int _table = (NewGameManager.Instance.m_nStageNum < 28 ? 0 : 2) + (isFinal ? 1 : 0);
-		if(_table != rndTable) { rndValue = null; rndTable = _table; }
+		if(_table != rndTable)
+		{
+			rndValue = null;
+			rndTable = _table;
+		}
 		if(rndValue == null)
 		{
 			// 추첨을 뽑는다.

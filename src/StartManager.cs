@@ -15,7 +15,10 @@ public class StartManager : MonoBehaviour
 	public static bool g_bReady;
 
 	static readonly string[] POPUPS = { "Notice", "Event", "Daily", "Lottery" };
-	public GameObject m_objNotice, m_objEvent, m_objDaily, m_objLottery;
+	public GameObject m_objNotice;
+	public GameObject m_objEvent;
+	public GameObject m_objDaily;
+	public GameObject m_objLottery;
 	public StartButtons[] m_DungeonButtons = new StartButtons[0];
 
 	void Awake()

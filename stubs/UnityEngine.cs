@@ -174,7 +174,6 @@ namespace UnityEngine
 	{
 		internal bool m_Awoken, m_Started;
 
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return FrameLoop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return FrameLoop.StartCoroutine(this, methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value) { return FrameLoop.StartCoroutine(this, methodName, value); }
