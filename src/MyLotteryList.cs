@@ -25,8 +25,8 @@ public class MyLotteryList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// m_LotteryIndex always advances, including when nothing is created, so Complete closes the
-	/// list after the last entry.
+	/// Creates the entry at m_LotteryIndex and advances it; Complete then creates the next one, or
+	/// closes the list after the last entry.
 	/// </summary>
 	public void CreateLottery()
 	{
@@ -34,8 +34,8 @@ public class MyLotteryList : MonoBehaviour
 		{
 			if( m_bFirstGame == true )
 			{
-				// On a first game, the current entry is skipped when the inventory slot with the
-				// same index already holds equipment, so that slot must exist for every index.
+				// On a first game, every entry whose inventory slot (same index) already holds
+				// equipment is skipped; with none left, the list closes.
 				while( m_LotteryIndex < m_Lottery.Length && DataManager.Instance.MyEquipInventory[m_LotteryIndex].Equipments.Count > 0 )
 				{
 					++m_LotteryIndex;
