@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// The home scene's start: it sets up the dungeon buttons and, once per login (g_bReady, cleared by
@@ -26,9 +25,6 @@ public class StartManager : MonoBehaviour
 		instance = this;
 	}
 
-	// The start-up popups that have closed, by name ("Daily", "Lottery", ...), in order.
-	public List<string> m_ClosedPopups = new List<string>();
-
 	void Start()
 	{
 		for (int i = 0; i < m_DungeonButtons.Length; i++)
@@ -45,7 +41,6 @@ public class StartManager : MonoBehaviour
 	/// </summary>
 	public void CheckPopup(string _name)
 	{
-		m_ClosedPopups.Add(_name);
 		int index = System.Array.IndexOf(POPUPS, _name);
 		if (Popup(index) != null)
 			Popup(index).SetActive(false);

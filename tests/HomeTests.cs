@@ -171,6 +171,7 @@ public class HomeTests : System.IDisposable
 		popup.m_DetailButton = Make<UIButton>("Detail", popup.gameObject);
 		StartManager start = Make<StartManager>("StartManager");
 		start.m_objEvent = popup.gameObject;
+		start.m_objLottery = Hidden<UISprite>("LotteryList").gameObject;
 
 		Assert.True(FrameLoop.RunUntil(() => popup.m_uiLabel.text != ""));
 		Assert.Equal("Double gold weekend", popup.m_uiLabel.text);
@@ -183,7 +184,7 @@ public class HomeTests : System.IDisposable
 		popup.SendMessage("DoNotShow");
 		Assert.False(popup.gameObject.activeSelf);
 		Assert.Equal(7, PlayerPrefs.GetInt("MyEvent"));
-		Assert.Equal(new[] { "Event" }, start.m_ClosedPopups);
+		Assert.True(start.m_objLottery.activeSelf);
 
 		// The next login's home: these events are not shown again.
 		StartManager.InitFlag();

@@ -452,7 +452,7 @@ public class ShopTests
 		LoginManager.isFirst = true;
 		try
 		{
-			StartManager start = Add<StartManager>("StartManager");
+			Add<StartManager>("StartManager");
 			DataManager data = Add<DataManager>("DataManager");
 			GameObject go = new GameObject("LotteryList");
 			go.SetActive(false);
@@ -479,7 +479,6 @@ public class ShopTests
 			FrameLoop.Step();
 			Assert.Equal(0, list.m_Parent.transform.childCount);
 			Assert.True(list == null);
-			Assert.Equal(new[] { "Lottery" }, start.m_ClosedPopups);
 			Assert.Empty(FrameLoop.Exceptions);
 		}
 		finally
