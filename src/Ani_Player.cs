@@ -17,12 +17,6 @@ public class Ani_Player : MonoBehaviour
 		Instance = this;
 	}
 
-	void OnDestroy()
-	{
-		if(Instance == this)
-			Instance = null;
-	}
-
 	public bool getCrashState()
 	{
 		return g_bCrash;

@@ -13,10 +13,4 @@ public class Controller : MonoBehaviour
 	{
 		instance = this;
 	}
-
-	void OnDestroy()
-	{
-		if(instance == this)
-			instance = null;
-	}
 }

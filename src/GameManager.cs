@@ -19,12 +19,6 @@ public class GameManager : MonoBehaviour
 		Instance = this;
 	}
 
-	void OnDestroy()
-	{
-		if(Instance == this)
-			Instance = null;
-	}
-
 	public bool GetGameOverState()
 	{
 		return m_bGameOver;

@@ -15,12 +15,6 @@ public class NewController : MonoBehaviour
 		Instance = this;
 	}
 
-	void OnDestroy()
-	{
-		if(Instance == this)
-			Instance = null;
-	}
-
 	public void UseSkill()
 	{
 		Instantiate(m_objSkill, transform.position, Quaternion.identity);
