@@ -9,14 +9,13 @@ using System.Text.Json;
 public delegate void InitDelegate();
 public delegate void FacebookDelegate(FBResult result);
 
-public enum HttpMethod { GET, POST, DELETE }
+public enum HttpMethod { GET }
 
-/// <summary>What a login or Graph call hands its callback: the reply body, or an error, or a cancel.</summary>
+/// <summary>What a login or Graph call hands its callback: the reply body, or an error (a cancelled login: neither).</summary>
 public class FBResult
 {
 	public string Text = string.Empty;
 	public string Error;
-	public bool Cancelled;
 }
 
 /// <summary>A Facebook account as the stand-in knows it (the test user and its app friends).</summary>
@@ -34,8 +33,6 @@ public static class FB
 {
 	/// <summary>The account a login signs in to; set by a test or start program. Null: every login is cancelled.</summary>
 	public static FBUser TestUser;
-	/// <summary>Every Graph query asked, in order.</summary>
-	public static readonly List<string> ApiCalls = new List<string>();
 
 	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get; private set; }
@@ -53,9 +50,7 @@ public static class FB
 		FBResult result = new FBResult();
 		if (!IsInitialized)
 			result.Error = "FB.Login called before FB.Init";
-		else if (TestUser == null)
-			result.Cancelled = true;
-		else
+		else if (TestUser != null)
 		{
 			IsLoggedIn = true;
 			UserId = TestUser.Id;
@@ -73,7 +68,6 @@ public static class FB
 	/// <summary>Graph call: "me" and "me/friends" (with or without a leading "/" and "?fields=...").</summary>
 	public static void API(string query, HttpMethod method, FacebookDelegate callback)
 	{
-		ApiCalls.Add(query);
 		FBResult result = new FBResult();
 		string path = (query ?? string.Empty).Split('?')[0].Trim('/');
 		if (!IsLoggedIn)
@@ -93,12 +87,11 @@ public static class FB
 		return new { id = user.Id, name = user.Name, picture = new { data = new { url = user.PictureUrl } } };
 	}
 
-	/// <summary>Back to a fresh device: not initialised, logged out, no test user, no calls recorded.</summary>
+	/// <summary>Back to a fresh device: not initialised, logged out, no test user.</summary>
 	internal static void ResetState()
 	{
 		Logout();
 		IsInitialized = false;
 		TestUser = null;
-		ApiCalls.Clear();
 	}
 }

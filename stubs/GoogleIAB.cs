@@ -31,7 +31,6 @@ public class GoogleSkuInfo
 {
 	public string productId;
 	public string price;
-	public string type = "inapp";
 
 	public override string ToString()
 	{

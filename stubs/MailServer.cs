@@ -1,7 +1,7 @@
 // Stand-in for the report mail's SMTP server (the mail host the bug report is sent through).
-// A small SMTP server on 127.0.0.1 that speaks what System.Net.Mail.SmtpClient sends: EHLO/HELO,
-// STARTTLS (with its own self-signed certificate), AUTH LOGIN/PLAIN checked against the account it
-// was started with, MAIL, RCPT, DATA, RSET, NOOP, QUIT. Every accepted mail is kept in Inbox.
+// A small SMTP server on 127.0.0.1 that speaks what System.Net.Mail.SmtpClient sends: EHLO,
+// STARTTLS (with its own self-signed certificate), AUTH LOGIN checked against the account it
+// was started with, MAIL, RCPT, DATA, QUIT. Every accepted mail is kept in Inbox.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,6 @@ public class MailServer : IDisposable
 	public class Mail
 	{
 		public string User;
-		public string From;
 		public List<string> To = new List<string>();
 		/// <summary>The message as sent after DATA (headers and MIME body, dot-stuffing undone).</summary>
 		public string Data;
@@ -28,24 +27,22 @@ public class MailServer : IDisposable
 	readonly TcpListener listener;
 	readonly string user;
 	readonly string password;
-	readonly bool requireTls;
 	readonly List<Mail> inbox = new List<Mail>();
 
 	public int Port { get; private set; }
 	/// <summary>The server's self-signed certificate (a test trusts exactly this one).</summary>
 	X509Certificate2 Certificate;
 
-	/// <summary>Starts on 127.0.0.1 (port 0: any free port). With requireTls, AUTH and MAIL need STARTTLS first.</summary>
-	public static MailServer Start(int port, string user, string password, bool requireTls = true)
+	/// <summary>Starts on 127.0.0.1 (port 0: any free port). AUTH and MAIL need STARTTLS first.</summary>
+	public static MailServer Start(int port, string user, string password)
 	{
-		return new MailServer(port, user, password, requireTls);
+		return new MailServer(port, user, password);
 	}
 
-	MailServer(int port, string user, string password, bool requireTls)
+	MailServer(int port, string user, string password)
 	{
 		this.user = user;
 		this.password = password;
-		this.requireTls = requireTls;
 		Certificate = MakeCertificate();
 		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
@@ -118,9 +115,7 @@ public class MailServer : IDisposable
 			string verb = line.Split(' ')[0].ToUpperInvariant();
 			string arg = line.Length > verb.Length ? line.Substring(verb.Length + 1) : string.Empty;
 			if (verb == "EHLO")
-				Reply(stream, "250-localhost" + (tls ? "" : "\r\n250-STARTTLS") + "\r\n250-AUTH LOGIN PLAIN\r\n250 8BITMIME");
-			else if (verb == "HELO" || verb == "NOOP")
-				Reply(stream, "250 OK");
+				Reply(stream, "250-localhost" + (tls ? "" : "\r\n250-STARTTLS") + "\r\n250-AUTH LOGIN\r\n250 8BITMIME");
 			else if (verb == "QUIT")
 			{
 				Reply(stream, "221 Bye");
@@ -137,7 +132,7 @@ public class MailServer : IDisposable
 				authed = null;
 				mail = null;
 			}
-			else if (requireTls && !tls)
+			else if (!tls)
 				Reply(stream, "530 Must issue a STARTTLS command first");
 			else if (verb == "AUTH")
 				authed = Authenticate(stream, reader, arg);
@@ -145,7 +140,7 @@ public class MailServer : IDisposable
 				Reply(stream, "530 Authentication required");
 			else if (verb == "MAIL")
 			{
-				mail = new Mail { User = authed, From = Address(arg), OverTls = tls };
+				mail = new Mail { User = authed, OverTls = tls };
 				Reply(stream, "250 OK");
 			}
 			else if (verb == "RCPT" && mail != null)
@@ -163,11 +158,6 @@ public class MailServer : IDisposable
 				lock (inbox) inbox.Add(mail);
 				mail = null;
 				Reply(stream, "250 OK queued");
-			}
-			else if (verb == "RSET")
-			{
-				mail = null;
-				Reply(stream, "250 OK");
 			}
 			else
 				Reply(stream, "503 Bad sequence of commands");
@@ -190,18 +180,6 @@ public class MailServer : IDisposable
 			}
 			Reply(stream, "334 UGFzc3dvcmQ6");
 			p = Decode(reader.ReadLine());
-		}
-		else if (mechanism == "PLAIN")
-		{
-			string response = parts.Length > 1 ? parts[1] : null;
-			if (response == null)
-			{
-				Reply(stream, "334 ");
-				response = reader.ReadLine();
-			}
-			string[] fields = (Decode(response) ?? string.Empty).Split('\0');
-			u = fields.Length == 3 ? fields[1] : null;
-			p = fields.Length == 3 ? fields[2] : null;
 		}
 		else
 		{

@@ -20,7 +20,7 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled }
+	public enum Type { Simple, Filled }
 	public Type type;
 	public string spriteName = "";
 	[SerializeField] float mFillAmount = 1f;
@@ -82,7 +82,7 @@ public static class UICamera
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once }
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
@@ -114,9 +114,8 @@ public abstract class UITweener : MonoBehaviour
 		bool finished = false;
 		if (mFactor > 1f || mFactor < 0f)
 		{
-			if (style == Style.Loop) mFactor -= (float)Math.Floor(mFactor);
-			else if (style == Style.PingPong) { mFactor = mFactor > 1f ? 2f - mFactor : -mFactor; mForward = !mForward; }
-			else { mFactor = Mathf.Clamp01(mFactor); finished = true; }
+			mFactor = Mathf.Clamp01(mFactor);
+			finished = true;
 		}
 		Sample(Ease(mFactor));
 		if (finished)

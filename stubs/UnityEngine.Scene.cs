@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum RigidbodyConstraints { None, FreezeAll }
+	public enum RigidbodyConstraints { FreezeAll }
 
 	public class Rigidbody : Component
 	{
@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool m_Sleeping;
 		public bool IsSleeping() { return m_Sleeping; }
 		public void WakeUp() { m_Sleeping = false; }
-		public void Sleep() { m_Sleeping = true; }
 	}
 
 	public class Collider : Component { }

@@ -44,7 +44,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Return, Space }
+	public enum KeyCode { Escape }
 
 	public static class Input
 	{
@@ -98,13 +98,13 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, IPhonePlayer, Android }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage
 	{
 		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
 		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
 		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified
 	}
 
 	public static class Application

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
 	public class WWW : IDisposable
@@ -47,7 +46,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_Task.IsCompleted; } }
 		/// <summary>Null while running and on success, else a description of the failure.</summary>
 		public string error { get { return isDone ? m_Error : null; } }
-		public byte[] bytes { get { return isDone ? m_Bytes : new byte[0]; } }
 		public string text { get { return isDone ? System.Text.Encoding.UTF8.GetString(m_Bytes) : ""; } }
 		public void Dispose() { }
 

@@ -1,8 +1,7 @@
 // Stand-in for the unity-webview plug-in's WebViewObject (a native web page over the game).
-// Keeps the URL, bottom margin, visibility and evaluated scripts; nothing is rendered. A test plays the
+// Keeps the URL, bottom margin and visibility; nothing is rendered. A test plays the
 // page's side with CallFromPage(msg), which reaches the callback the game gave Init.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -13,7 +12,6 @@ public class WebViewObject : MonoBehaviour
 	public string Url { get; private set; }
 	public bool Visible { get; private set; }
 	public int MarginBottom { get; private set; }
-	public readonly List<string> EvaluatedJS = new List<string>();
 
 	Action<string> callback;
 
@@ -44,7 +42,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void EvaluateJS(string js)
 	{
-		EvaluatedJS.Add(js);
 	}
 
 	/// <summary>Test side: the page sends a message to the game (as its script's Unity.call does).</summary>
