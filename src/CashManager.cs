@@ -129,7 +129,7 @@ public class CashManager : MonoBehaviour
 
 	public void EarnCoin(int _nCount)
 	{
-		GameCoin = (int)System.Math.Min((long)GameCoin + _nCount, int.MaxValue);
+		GameCoin += _nCount;
 		UpdateCoinLabel(true);
 	}
 
