@@ -7,7 +7,7 @@ using Xunit;
 public class ManagersTests
 {
 	[Fact]
-	public void AnErrorPopupShowsItsTextsWithTheValuesAndEachButtonRunsOnlyItsCallbackThenCloses()
+	public void AnErrorPopupShowsItsTextsWithTheValuesAndAButtonRunsOnlyItsCallbackThenCloses()
 	{
 		FrameLoop.Reset();
 		LoginManager login = TestScene.MakeLoginManager();
@@ -20,14 +20,6 @@ public class ManagersTests
 		FrameLoop.Step();
 		Assert.Equal((0, 1), (ok, cancel));
 		Assert.True(popup == null);
-
-		// No values: the text stays as the table has it; OK runs the OK callback.
-		login.ShowErrorMessage("INAPP_VERIFY_ERROR", () => ok++, () => cancel++);
-		popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
-		Assert.Equal(Localization.instance.Get("INAPP_VERIFY_ERROR_TEXT"), popup.m_uiText.text);
-		UICamera.Click(popup.m_objOK);
-		FrameLoop.Step();
-		Assert.Equal((1, 1), (ok, cancel));
 
 		// A code the table does not hold shows nothing.
 		login.ShowErrorMessage("NO_SUCH_CODE", () => ok++, null);

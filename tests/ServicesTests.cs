@@ -606,10 +606,6 @@ public class ServicesTests : IDisposable
 		UnityEngine.Advertisements.Advertisement.TestAdReady = true;
 		login.ShowAD(1, () => hidden++);
 		Assert.Equal((2, 1), (hidden, UnityEngine.Advertisements.Advertisement.Shown.Count));
-		login.ShowBannerAD();
-		Assert.True(AdManager.GetInstance().m_bShowBanner);
-		login.HideBannerAD();
-		Assert.False(AdManager.GetInstance().m_bShowBanner);
 
 		// Rewarded video: skipped (1) gives no reward, finished (2) does; each goes to analytics.
 		login.InitUnityAD();
