@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// The home scene's start: it sets up the dungeon buttons and, once per login (g_bReady, cleared by
@@ -15,16 +14,16 @@ public class StartManager : MonoBehaviour
 	public static bool g_bReady;
 
 	static readonly string[] POPUPS = { "Notice", "Event", "Daily", "Lottery" };
-	public GameObject m_objNotice, m_objEvent, m_objDaily, m_objLottery;
+	public GameObject m_objNotice;
+	public GameObject m_objEvent;
+	public GameObject m_objDaily;
+	public GameObject m_objLottery;
 	public StartButtons[] m_DungeonButtons = new StartButtons[0];
 
 	void Awake()
 	{
 		instance = this;
 	}
-
-	// The start-up popups that have closed, by name ("Daily", "Lottery", ...), in order.
-	public List<string> m_ClosedPopups = new List<string>();
 
 	void Start()
 	{
@@ -42,7 +41,6 @@ public class StartManager : MonoBehaviour
 	/// </summary>
 	public void CheckPopup(string _name)
 	{
-		m_ClosedPopups.Add(_name);
 		int index = System.Array.IndexOf(POPUPS, _name);
 		if (Popup(index) != null)
 			Popup(index).SetActive(false);

@@ -16,13 +16,13 @@ public class ShopTests
 		return go.AddComponent<T>();
 	}
 
-	// A guest logged in to the server stand-in, which holds the given balances (the store lists the packs);
+	// A guest logged in to the server stand-in, which holds the given balances (the scene set up first, if asked);
 	// the home scene is loaded.
-	static LoginManager LogIn(GameServer server, int ruby, uint gold, params InAppInfo[] packs)
+	static LoginManager LogIn(GameServer server, int ruby, uint gold, System.Action<LoginManager> setUp = null)
 	{
 		server.Record(UID).Ruby = ruby;
 		server.Record(UID).Gold = gold;
-		return TestScene.GuestLogin(server, UID, packs);
+		return TestScene.GuestLogin(server, UID, setUp);
 	}
 
 	// The home scene's CashManager with its balance labels, and the cash shop window as a prefab.
@@ -163,9 +163,12 @@ public class ShopTests
 			coin.m_nPrice = 5;
 			coin.m_nCoins = 1000;
 			UICamera.Click(coin.gameObject);
-			Answer(cash.m_objPopupRoot, "LIMIT_COUNT", true, "647");
+			Answer(cash.m_objPopupRoot, "LIMIT_COUNT", false, "647");
+			coin.m_nCoins = 647;
+			UICamera.Click(coin.gameObject);
+			Answer(cash.m_objPopupRoot, "PURCHASE_COIN", true, "5", "647");
 			Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 5));
-			Assert.Equal(int.MaxValue, CashManager.GameCoin);
+			Assert.Equal(((uint)int.MaxValue, int.MaxValue), (server.Record(UID).Gold, CashManager.GameCoin));
 			UICamera.Click(coin.gameObject);
 			Answer(cash.m_objPopupRoot, "MAX_COUNT", true);
 			Assert.False(CashPopup.isPurchasing);
@@ -259,7 +262,12 @@ public class ShopTests
 		{
 			GoogleIAB.SkuPrices["ruby_100"] = "$1.99";
 			server.Record(UID).Purchased = true;
-			LoginManager login = LogIn(server, 3, 0, new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
+			// The store lists the pack; the game's billing key is the store's, for the paid purchase below.
+			LoginManager login = LogIn(server, 3, 0, m =>
+			{
+				m.m_InAppList.Add(new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
+				m.m_strFBIABkey = GoogleIAB.StorePublicKey;
+			});
 			CashManager cash = MakeCash();
 			DiaButton pack = Add<DiaButton>("Ruby100");
 			pack._Code = eItemCode.InApp_Ruby_02;
@@ -451,7 +459,7 @@ public class ShopTests
 				data.MyEquipInventory.Add(new BaseEquipCategory());
 			}
 			LogIn(server, 0, 0);
-			StartManager start = Add<StartManager>("StartManager");
+			Add<StartManager>("StartManager");
 			GameObject go = new GameObject("LotteryList");
 			go.SetActive(false);
 			MyLotteryList list = go.AddComponent<MyLotteryList>();
@@ -473,7 +481,7 @@ public class ShopTests
 			FrameLoop.Step();
 			Assert.Equal(0, list.m_Parent.transform.childCount);
 			Assert.True(list == null);
-			Assert.Equal(new[] { "Lottery" }, start.m_ClosedPopups);
+			Assert.Empty(FrameLoop.Exceptions);
 		});
 	}
 
