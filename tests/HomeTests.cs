@@ -153,9 +153,8 @@ public class HomeTests : System.IDisposable
 		Assert.Equal("friend0002: Gold x300\nfriend0003: Ruby x5\n", box.m_uiList.text);
 		box.SendMessage("ReceiveAll");
 		Assert.True(FrameLoop.RunUntil(() => CashManager.GameCoin == gold + 300));
-		Assert.Equal(ruby + 5, CashManager.GameDiamond);
 		Assert.Equal("", box.m_uiList.text);
-		Assert.Empty(me.Gifts);
+		Assert.Equal((ruby + 5, wing + 2, gold + 300, ruby + 5, 0), (CashManager.GameDiamond, me.Wing, (int)me.Gold, me.Ruby, me.Gifts.Count));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stand-in of the game's server: ruby, gold, wing, enchant and card counts. The client sends new
-// totals (ruby, gold and wing XOR-coded, enchant and cards plain); the server keeps them.
+// totals (ruby, gold and wing XOR-coded, enchant and cards plain); the server keeps them, and adds
+// the items of the gifts and coupons it hands out.
 using Protocol;
 
 namespace GameServerStandIn
@@ -35,6 +36,19 @@ namespace GameServerStandIn
 			if (wing.HasValue) u.Wing = Wire.WingFrom(wing.Value);
 			if (enchant.HasValue) u.Enchant = enchant.Value;
 			w.Bool(true);
+		}
+
+		/// <summary>Adds a gift's or coupon's item as LoginManager.AddItem pays it: 1 wing, 2 ruby, 3 gold, 4 dice, 5 enchant,
+		/// 6-9 cards 0-3; the card codes 101-113 the same, 110-113 being cards 4-7.</summary>
+		static void Credit(UserRecord u, int type, int count)
+		{
+			int t = type > 100 ? type - 100 : type;
+			if (t == 1) u.Wing += count;
+			else if (t == 2) u.Ruby += count;
+			else if (t == 3) u.Gold += (uint)count;
+			else if (t == 4) u.Dice += (ushort)count;
+			else if (t == 5) u.Enchant += count;
+			else if (t >= 6 && t <= (type > 100 ? 13 : 9)) u.Cards[t - 6] += (ushort)count;
 		}
 	}
 }

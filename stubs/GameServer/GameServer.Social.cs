@@ -70,7 +70,7 @@ namespace GameServerStandIn
 			w.Bool(true);
 		}
 
-		/// <summary>Takes one gift out of the box: sender, type, count and date must match.</summary>
+		/// <summary>Takes one gift out of the box (sender, type, count and date must match) and adds its item.</summary>
 		void ReceiveGift(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
@@ -78,14 +78,16 @@ namespace GameServerStandIn
 			ushort type = q.U16(), count = q.U16();
 			string date = q.Text(Wire.DateSize);
 			Gift g = u.Gifts.Find(x => x.From == from && x.Type == type && x.Count == count && x.Date == date);
+			if (g != null) Credit(u, g.Type, g.Count);
 			w.Bool(g != null && u.Gifts.Remove(g));
 		}
 
-		/// <summary>Takes the given number of gifts (the whole box when the count covers it).</summary>
+		/// <summary>Takes the given number of gifts (the whole box when the count covers it) and adds their items.</summary>
 		void ReceiveAll(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
 			int n = Math.Min(q.U16(), u.Gifts.Count);
+			foreach (Gift g in u.Gifts.GetRange(0, n)) Credit(u, g.Type, g.Count);
 			u.Gifts.RemoveRange(0, n);
 			w.Bool(true);
 		}
