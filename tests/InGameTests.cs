@@ -523,6 +523,7 @@ public class InGameTests : System.IDisposable
 		FrameLoop.Reset();
 		server = GameServer.Start(0);
 		TestScene.GuestLogin(server, "pause-user");
+		SkillItem(3);
 		var loaded = new List<string>();
 		FrameLoop.LevelLoaded += loaded.Add;
 		PauseButton Quit()
@@ -557,6 +558,7 @@ public class InGameTests : System.IDisposable
 		Quit();
 		Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
 		Assert.Equal(0, PlayerPrefs.GetInt("ShowRAD", -1));
+		Assert.Equal(3, server.Record("pause-user").Items[4]);
 		Assert.Empty(FrameLoop.Exceptions);
 	}
 
@@ -659,7 +661,7 @@ public class InGameTests : System.IDisposable
 		Assert.Equal(5, stage.m_MapInfo.PlayCount);
 		Assert.Equal(12345, PlayerPrefs.GetInt("MapHighScore_3", 0));
 		UserRecord record = server.Record("result-user");
-		Assert.Equal(((uint)CashManager.GameCoin, CashManager.GameEnchant, (ushort)5, 1), (record.Gold, record.Enchant, record.ShmupMaps[3], record.DayShmup));
+		Assert.Equal(((uint)CashManager.GameCoin, CashManager.GameEnchant, (ushort)5, 1, (ushort)4), (record.Gold, record.Enchant, record.ShmupMaps[3], record.DayShmup, record.Items[4]));
 		Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
 
 		var loaded = new List<string>();

@@ -13,7 +13,7 @@ namespace GameServerStandIn
 			On(GameEnd, 1980, (ushort)eProtocol.ePROTOCOL_GAME_END_SINGLE);
 			On((s, q, w) => { User(s).Items = q.U16s(5); EndRows(w, User(s)); }, 1910);
 			On(ShmupStart, 2754);
-			On((s, q, w) => ShmupRows(w, User(s)), (ushort)eProtocol.ePROTOCOL_SHMUPGIVEUP_REQ);
+			On((s, q, w) => { User(s).Items[Skill] = q.U16(); ShmupRows(w, User(s)); }, (ushort)eProtocol.ePROTOCOL_SHMUPGIVEUP_REQ);
 			On(ShmupEnd, (ushort)eProtocol.ePROTOCOL_SHMUPEND_REQ, (ushort)eProtocol.ePROTOCOL_CHALLENGE_SHMUPEND_REQ);
 			On(Attend, (ushort)eProtocol.ePROTOCOL_ATTEND_START_REQ);
 			On((s, q, w) => { UserRecord u = User(s); w.Bool(true).U16(u.AttendCount).Fixed(u.AttendDate.Length > 0 ? u.AttendDate : "0", 6); },
@@ -84,6 +84,9 @@ namespace GameServerStandIn
 			w.Bool(true).U16(Wire.WingTo(u.Wing)).U16(u.ChargingTime);
 		}
 
+		/// <summary>The special skill's place among the five item counts, as eItemType numbers it: what a shmup's end and give-up send.</summary>
+		const int Skill = (int)eItemType.SpecialSkill;
+
 		/// <summary>_SHMUP_GAMEEND_DATA: map, play count, success, ruby, gold, enchant, dice, skill, [8 cards], [special part].</summary>
 		void ShmupEnd(Session s, Req q, Reply w)
 		{
@@ -99,7 +102,7 @@ namespace GameServerStandIn
 			u.Gold = Wire.GoldFrom(q.U32());
 			u.Enchant = q.U16();
 			u.Dice = q.U16();
-			q.U16();                        // special skill count
+			u.Items[Skill] = q.U16();
 			if (q.Bool()) u.Cards = q.U16s(8);
 			if (q.Bool()) AddPart(u, 3, q.Text(q.I16()));
 			u.DayShmup++; u.TotalShmup++;
