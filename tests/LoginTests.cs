@@ -96,13 +96,17 @@ public class LoginTests : IDisposable
 	}
 
 	[Fact]
-	public void AccountLoginStaysOnTheFormForAWrongPasswordAndGoesHomeWithTheRightOne()
+	public void AccountFormStaysForAnEmptyIdOrAWrongPasswordAndGoesHomeWithTheRightOne()
 	{
 		NewRun();
 		UICamera.Click(scene.Account);
+		scene.Form.m_uiPassword.text = "secret";
+		scene.Form.SendMessage("Register");
+		MyPopupDialog pop = WaitPopup();
+		Assert.Equal("CN_REGISTER_2", scene.CodeOf(pop));
+		ClickOK(pop);
 		Assert.True(scene.Form.gameObject.activeSelf);
 		scene.Form.m_uiID.text = "alice";
-		scene.Form.m_uiPassword.text = "secret";
 		scene.Form.SendMessage("Register");
 		Assert.True(Home());
 		Assert.Equal("alice", LoginManager.Instance.m_strMyId);
@@ -112,7 +116,7 @@ public class LoginTests : IDisposable
 		scene.Form.m_uiID.text = "alice";
 		scene.Form.m_uiPassword.text = "wrong";
 		scene.Form.SendMessage("Login");
-		MyPopupDialog pop = WaitPopup();
+		pop = WaitPopup();
 		Assert.Equal("CN_LOGIN_2", scene.CodeOf(pop));
 		ClickOK(pop);
 		Assert.True(scene.Form.gameObject.activeSelf);

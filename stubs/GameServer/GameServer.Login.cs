@@ -123,13 +123,13 @@ namespace GameServerStandIn
 			w.Bool(true).I16(!china.TryGetValue(cid, out acc) ? 0 : acc[1] == pwd ? 1 : 2);
 		}
 
-		/// <summary>1 registered (or the same uid and password again), 2 the China id belongs to someone else.</summary>
+		/// <summary>1 registered (or the same uid and password again), 2 the China id is empty or belongs to someone else.</summary>
 		void RegisterChina(Session s, Req q, Reply w)
 		{
 			q.U16();
 			string uid = q.Str(), cid = q.Str(), pwd = q.Str();
 			string[] acc;
-			if (china.TryGetValue(cid, out acc) && (acc[0] != uid || acc[1] != pwd)) { w.Bool(true).I16(2); return; }
+			if (cid.Length == 0 || china.TryGetValue(cid, out acc) && (acc[0] != uid || acc[1] != pwd)) { w.Bool(true).I16(2); return; }
 			china[cid] = new[] { uid, pwd };
 			w.Bool(true).I16(1);
 		}
