@@ -260,7 +260,6 @@ public class ShopTests
 		WithServer(server =>
 		{
 			GoogleIAB.SkuPrices["ruby_100"] = "$1.99";
-			server.Record(UID).Purchased = true;
 			LoginManager login = LogIn(server, 3, 0, new InAppInfo { _ItemCode = eItemCode.InApp_Ruby_02, _ItemValue = 100, _InAppValue = 1, _FBSKU = "ruby_100" });
 			CashManager cash = MakeCash();
 			DiaButton pack = Add<DiaButton>("Ruby100");
@@ -280,9 +279,10 @@ public class ShopTests
 			GoogleIAB.TestSetNextPurchaseSucceeds();
 			UICamera.Click(pack.gameObject);
 			Answer(cash.m_objPopupRoot, "PURCHASE_DIA", true, "100", "$1.99");
-			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Ruby == 103));
+			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Ruby == 203));
 			FrameLoop.Run(30);
-			Assert.Equal((103, "103"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
+			Answer(cash.m_objPopupRoot, "INAPP_EVENT", true);
+			Assert.Equal((203, "203"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
 			Assert.Single(GoogleIAB.Consumed);
 			Assert.Null(login.m_objCenter.GetComponentInChildren<MyPopupDialog>());
 		});

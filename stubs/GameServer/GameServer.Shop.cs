@@ -28,16 +28,20 @@ namespace GameServerStandIn
 				(ushort)PROTOCOL_DEFINE.PROTOCOL_UPDATE_PROMOTION_STATE);
 		}
 
-		/// <summary>type, count, ruby, gold, wing (the client's totals). Paid only after a receipt check on this connection;
-		/// the reply's flag is true for the user's first paid purchase (the client then adds the in-app event bonus).</summary>
+		/// <summary>type, count, ruby, gold, wing (the client's totals, the pack added). Paid only after a receipt check on this
+		/// connection; the reply's flag is true for the user's first paid purchase, for which the client adds a ruby pack
+		/// (InApp_Ruby_02-06) once more as the in-app event bonus: the record adds it too, as the rise over its old ruby.</summary>
 		void Purchase(Session s, Req q, Reply w)
 		{
+			UserRecord u = User(s);
 			ushort type = q.U16();
 			q.U16();
-			bool first = s.Receipt && !User(s).Purchased;
-			User(s).Purchased |= s.Receipt;
+			bool first = s.Receipt && !u.Purchased;
+			u.Purchased |= s.Receipt;
 			s.Receipt = false;
+			int before = u.Ruby;
 			Set(s, w, q.U16(), q.U32(), q.U16(), null);
+			if (first && type >= (ushort)eItemCode.InApp_Ruby_02 && type <= (ushort)eItemCode.InApp_Ruby_06) u.Ruby += u.Ruby - before;
 			w.U16(type).Bool(first);
 		}
 
