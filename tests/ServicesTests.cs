@@ -401,7 +401,7 @@ public class ServicesTests : IDisposable
 		login.PayGift(1, () => paid++);
 		Assert.True(FrameLoop.RunUntil(() => gaveUp + paid == 2));
 		FrameLoop.Run(10);
-		Assert.Equal((1, 1), (gaveUp, paid));
+		Assert.Equal((1, 1, 1), (gaveUp, paid, (int)u.LegendGifts[0]));
 	}
 
 	[Fact]
@@ -512,9 +512,10 @@ public class ServicesTests : IDisposable
 		Assert.Equal((false, null), paid);
 		Assert.Equal(40, server.Record("pay01").Ruby);
 
-		// A guest's purchase report is answered unpaid and the connection is closed.
+		// A guest's purchase report is kept, answered unpaid, and the connection is closed.
 		LoginManager.isLogin = false;
 		Assert.False(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
+		Assert.Equal(40, server.GuestPurchases[0].Ruby);
 	}
 
 	[Fact]

@@ -25,7 +25,6 @@ namespace GameServerStandIn
 			On(CurrentAndInven, (ushort)PGAMEPRO.PRO_EQUIP_CURRENT, (ushort)PGAMEPRO.PRO_EQUIP_CURRENT2);
 
 			On((s, q, w) => { UserRecord u = User(s); for (int i = 0; q.Left >= 2 && i < u.Cargo.Length; i++) u.Cargo[i] = q.U16(); w.Bool(true); }, (ushort)PGAMEPRO.PRO_HANGARINFO_SET);
-			On((s, q, w) => w.Bool(true).U16s(User(s).Cargo), 2412);   // no request in src names it; 2413 is handled
 			On((s, q, w) => { User(s).Cargo[q.U16()] = q.U16(); Set(s, w, q.U16(), q.U32(), null, null); }, (ushort)PGAMEPRO.PRO_HANGARINFO_BUY);
 
 			On(ChangeCharacter, (ushort)eProtocol.ePROTOCOL_CHA_CHANGECAHRACTER_REQ);

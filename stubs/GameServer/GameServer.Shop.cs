@@ -14,9 +14,9 @@ namespace GameServerStandIn
 		{
 			On((s, q, w) => { s.Receipt = PaidReceipt(q.Text(q.I16())); w.Bool(true).I16(s.Receipt ? 1 : 0); }, (ushort)eProtocol.ePROTOCOL_VERFY_RECEIPT);
 			On(Purchase, (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_REQ);
-			On((s, q, w) => w.Bool(true), (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_GUEST_REQ);
+			On(GuestPurchase, (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_GUEST_REQ);
 			On(ReceiptPurchase, (ushort)eProtocol.ePROTOCOL_GIFT_BOX_PURCHASE_REQ, (ushort)eProtocol.ePROTOCOL_PACKAGE_PURCHASE_REQ);
-			On((s, q, w) => { User(s); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_PAY_LEGENDGIFT);
+			On((s, q, w) => { User(s).LegendGifts.Add(q.I16()); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_PAY_LEGENDGIFT);
 
 			On((s, q, w) => w.Bool(true).Bool(User(s).ShowBanner), (ushort)PGAMEPRO.PRO_BANNERINFO_REQ);
 			On((s, q, w) => { User(s).ShowBanner = q.Bool(); w.Bool(true); }, (ushort)PGAMEPRO.PRO_BANNERINFO_SET);
@@ -43,6 +43,18 @@ namespace GameServerStandIn
 			Set(s, w, q.U16(), q.U32(), q.U16(), null);
 			if (first && type >= (ushort)eItemCode.InApp_Ruby_02 && type <= (ushort)eItemCode.InApp_Ruby_06) u.Ruby += u.Ruby - before;
 			w.U16(type).Bool(first);
+		}
+
+		/// <summary>The purchases reported without a login, as their requests name them (the id is the device's offline one).</summary>
+		public readonly List<(string Id, ushort Type, ushort Count, int Ruby, uint Gold, int Wing)> GuestPurchases = new List<(string, ushort, ushort, int, uint, int)>();
+
+		/// <summary>u16 os, i16 version, the id, type, count, then the ruby, gold and wing totals: kept as reported. No receipt
+		/// goes with it: the client takes it as unpaid.</summary>
+		void GuestPurchase(Session s, Req q, Reply w)
+		{
+			q.Skip(4);
+			GuestPurchases.Add((q.Str(), q.U16(), q.U16(), Wire.RubyFrom(q.U16()), Wire.GoldFrom(q.U32()), Wire.WingFrom(q.U16())));
+			w.Bool(true);
 		}
 
 		readonly HashSet<string> usedReceipts = new HashSet<string>();

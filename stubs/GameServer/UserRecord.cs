@@ -75,6 +75,7 @@ namespace GameServerStandIn
 		public bool ShowBanner = true, Promotion, Blocked;
 		public bool Purchased;              // made a paid purchase (the first one earns the in-app event bonus)
 		public HashSet<string> UsedCoupons = new HashSet<string>();
+		public List<short> LegendGifts = new List<short>();   // the types of the legend gifts paid for
 
 		/// <summary>Starts a new day if the calendar moved; true when it did.</summary>
 		public bool Rollover()
