@@ -281,7 +281,7 @@ public class HomeTests : System.IDisposable
 	public void OptionsShowTheUserAndToggleSoundPushMessagesAndPhoto_CopyTheId_MailSupport_AndTakeACoupon()
 	{
 		FrameLoop.Reset();
-		server.Settings.Coupons["WELCOME10"] = new short[] { 2, 10, 3, 500 };
+		server.Settings.Coupons["WELCOME10"] = new short[] { 2, 10, 112, 1 };
 		LoginManager login = Home("option001");
 		OptionManager option = Options();
 		const string ON = "[b3fbff]ON[-]", OFF = "[8e8e8e]OFF[-]";
@@ -334,13 +334,15 @@ public class HomeTests : System.IDisposable
 
 		CouponPopup coupon = option.m_objCoupon.GetComponent<CouponPopup>();
 		coupon.m_uiCode.text = "WELCOME10";
-		int ruby = CashManager.GameDiamond, gold = CashManager.GameCoin;
 		coupon.SendMessage("SendCoupon");
 		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text != ""));
-		Assert.Equal("Ruby x10\nGold x500\n", coupon.m_uiResult.text);
-		Assert.Equal((ruby + 10, gold + 500), (CashManager.GameDiamond, CashManager.GameCoin));
+		Assert.Equal("Ruby x10\nAdvanced wing card x1\n", coupon.m_uiResult.text);
+		Assert.Equal((10, 10, 1), (CashManager.GameDiamond, server.Record("option001").Ruby, server.Record("option001").Cards[6]));
 		coupon.SendMessage("SendCoupon");
 		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text == "You have used this coupon already."));
+		coupon.m_uiCode.text = "NOPE";
+		coupon.SendMessage("SendCoupon");
+		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text == "This coupon code is not valid."));
 		Assert.Empty(FrameLoop.Exceptions);
 	}
 

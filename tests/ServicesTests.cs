@@ -433,7 +433,6 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		server.Settings.CouponEvent = true;
-		server.Settings.Coupons["WELCOME"] = new short[] { 2, 10, 3, 500 };
 		server.Settings.RepeatTime = 3;
 		server.Settings.AdMaxCount = 2;
 		LoginManager login = TestScene.GuestLogin(server, "options01");
@@ -444,14 +443,6 @@ public class ServicesTests : IDisposable
 		StartManager.g_bCouponEvent = false;
 		login.GetCouponEvent();
 		Assert.True(FrameLoop.RunUntil(() => StartManager.g_bCouponEvent));
-
-		// A coupon gives its items once; an unknown code gives nothing.
-		_COUPON_ITEM[] items = null;
-		Assert.Equal(1, Reply<short>(cb => login.SendCoupon("WELCOME", (r, i) => { items = i; cb(r); })));
-		Assert.Equal(new short[] { 2, 10, 3, 500 }, new[] { items[0].ItemCode, items[0].ItemCount, items[1].ItemCode, items[1].ItemCount });
-		Assert.Equal(2, Reply<short>(cb => login.SendCoupon("WELCOME", (r, i) => { items = i; cb(r); })));
-		Assert.Null(items);
-		Assert.Equal(0, Reply<short>(cb => login.SendCoupon("NOPE", (r, i) => cb(r))));
 
 		// Options: card prices (ruby-coded) and, for newer versions, the ad limits and free gift kind.
 		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));

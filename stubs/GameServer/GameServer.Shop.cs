@@ -79,7 +79,7 @@ namespace GameServerStandIn
 			if (w.Id == 2637) w.I16(0).I16(0).I16(0).I16(0);   // no package contents are known here: no cards
 		}
 
-		/// <summary>1 with the coupon's items, 2 when this user used it already, 0 for an unknown code.</summary>
+		/// <summary>1 with the coupon's items (added to the record), 2 when this user used it already, 0 for an unknown code.</summary>
 		void Coupon(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
@@ -89,6 +89,7 @@ namespace GameServerStandIn
 			if (!u.UsedCoupons.Add(code)) { w.Bool(true).I16(2); return; }
 			w.Bool(true).I16(1).I16(items.Length / 2);
 			foreach (short v in items) w.I16(v);
+			for (int i = 0; i + 1 < items.Length; i += 2) Credit(u, items[i], items[i + 1]);
 		}
 
 		/// <summary>Card prices (ruby-coded) and free-gift values; 3727 adds the ad interval and count, 3729 also the WAD/RAD limits (ruby-coded).</summary>
