@@ -319,7 +319,7 @@ public class HomeTests : System.IDisposable
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == OFF));
 		option.SendMessage("PhotoButton");
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == ON));
-		Assert.True(login.LoadProfile()._bShow);
+		Assert.True(server.Record("option001").ShowProfile);
 
 		FrameLoop.Step();
 		option.CopyID();

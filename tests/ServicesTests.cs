@@ -424,7 +424,7 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Reply<int>(cb => login.FindChinaID("cn01", "pw", v => cb(v))));
 		Assert.Equal(2, Reply<int>(cb => login.FindChinaID("cn01", "bad", v => cb(v))));
 
-		Done(cb => login.setProfile("Nick;http://img/1;1", cb));
+		Done(cb => login.setProfile(new ProfileData("Nick;http://img/1;1").GetStringALL(), cb));
 		Assert.Equal(("Nick", "http://img/1", true), (server.Record("links01").Nick, server.Record("links01").Image, server.Record("links01").ShowProfile));
 	}
 

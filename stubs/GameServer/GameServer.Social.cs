@@ -220,17 +220,17 @@ namespace GameServerStandIn
 			w.Bool(true).I32(u.MaxScore > 0 ? Ranked().IndexOf(u) + 1 : 0).I32((int)Wire.ScoreTo(u.MaxScore));
 		}
 
-		/// <summary>u16 length, profile text; "nick;image;show" also sets those fields.</summary>
+		/// <summary>u16 length, the Base64 of "nick;image;show" (ProfileData); an empty field leaves that one as it was.</summary>
 		void SetProfile(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
 			u.Profile = q.Str();
-			string[] parts = u.Profile.Split(';');
+			string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(u.Profile)).Split(';');
 			if (parts.Length >= 3)
 			{
-				u.Nick = parts[0];
-				u.Image = parts[1];
-				u.ShowProfile = parts[2] == "1" || parts[2].Equals("true", StringComparison.OrdinalIgnoreCase);
+				if (parts[0].Length > 0) u.Nick = parts[0];
+				if (parts[1].Length > 0) u.Image = parts[1];
+				if (parts[2].Length > 0) u.ShowProfile = parts[2] == "1";
 			}
 			w.Bool(true);
 		}
