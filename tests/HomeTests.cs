@@ -25,6 +25,7 @@ public class HomeTests : System.IDisposable
 	{
 		StartManager.InitFlag();
 		Make<GiftManager>("GiftManager");
+		Make<FriendManager>("FriendManager");
 		Make<MissionManager>("MissionManager");
 		Make<MapManager>("MapManager");
 		Make<ItemManager>("ItemManager");
@@ -284,9 +285,10 @@ public class HomeTests : System.IDisposable
 		server.Settings.Coupons["WELCOME10"] = new short[] { 2, 10, 112, 1 };
 		LoginManager login = Home("option001");
 		OptionManager option = Options();
+		UserRecord me = server.Record("option001");
 		const string ON = "[b3fbff]ON[-]", OFF = "[8e8e8e]OFF[-]";
 		Assert.Equal(("option001", "1.0.0"), (option.m_uiUserID.text, option.m_uiVersion.text));
-		Assert.Equal((ON, ON, OFF, OFF), (option.m_uiSFXLabel.text, option.m_uiBGSoundLabel.text, option.m_uiPushLabel.text, option.m_uiKaTalkLabel.text));
+		Assert.Equal((ON, ON, OFF, ON), (option.m_uiSFXLabel.text, option.m_uiBGSoundLabel.text, option.m_uiPushLabel.text, option.m_uiKaTalkLabel.text));
 		Assert.Equal("Signed in with ", option.m_uiMemeberLabel.text);
 		Assert.Equal("btn_fb_link", option.m_LogoutSprite.spriteName);
 		Assert.False(option.m_objLogoutLabel.activeSelf);
@@ -306,20 +308,19 @@ public class HomeTests : System.IDisposable
 		Assert.Equal(-1, PlayerPrefs.GetInt("Notify"));
 
 		option.SendMessage("MessageButton");
-		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaTalkLabel.text == ON));
-		Assert.True(server.Record("option001").ReceiveOn);
-		option.SendMessage("MessageButton");
 		FrameLoop.Step();
 		Assert.Equal("Block messages", Popup(login).m_uiTitle.text);
 		Press(Popup(login), true);
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaTalkLabel.text == OFF));
-		Assert.False(server.Record("option001").ReceiveOn);
+		Assert.False(me.ReceiveOn);
+		option.SendMessage("MessageButton");
+		Assert.True(FrameLoop.RunUntil(() => me.ReceiveOn && option.m_uiKaTalkLabel.text == ON));
 
 		option.SendMessage("PhotoButton");
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == OFF));
 		option.SendMessage("PhotoButton");
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == ON));
-		Assert.True(server.Record("option001").ShowProfile);
+		Assert.True(me.ShowProfile);
 
 		FrameLoop.Step();
 		option.CopyID();
@@ -337,7 +338,7 @@ public class HomeTests : System.IDisposable
 		coupon.SendMessage("SendCoupon");
 		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text != ""));
 		Assert.Equal("Ruby x10\nAdvanced wing card x1\n", coupon.m_uiResult.text);
-		Assert.Equal((10, 10, 1), (CashManager.GameDiamond, server.Record("option001").Ruby, server.Record("option001").Cards[6]));
+		Assert.Equal((10, 10, 1), (CashManager.GameDiamond, me.Ruby, me.Cards[6]));
 		coupon.SendMessage("SendCoupon");
 		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text == "You have used this coupon already."));
 		coupon.m_uiCode.text = "NOPE";

@@ -42,10 +42,10 @@ namespace GameServerStandIn
 			On(InviteList, 2212);
 		}
 
-		/// <summary>The SNS friends who have a record: id, score, gifts on, wing sent, map, visited.</summary>
+		/// <summary>The player, then the SNS friends who have a record: id, score, gifts on, wing sent, map, visited.</summary>
 		void FriendRows(Reply w, UserRecord u)
 		{
-			List<UserRecord> friends = u.Friends.Select(Find).Where(f => f != null).ToList();
+			List<UserRecord> friends = new[] { u }.Concat(u.Friends.Select(Find).Where(f => f != null)).ToList();
 			w.U16(friends.Count);
 			foreach (UserRecord f in friends)
 				w.Id_(f.Id).U32(Wire.ScoreTo(f.MaxScore)).Bool(f.ReceiveOn).Bool(u.SentWing.Contains(f.Id)).U16(f.CurMap).Bool(u.Visited.Contains(f.Id));
