@@ -26,6 +26,7 @@ public class HomeTests : System.IDisposable
 	{
 		StartManager.InitFlag();
 		Make<GiftManager>("GiftManager");
+		Make<FriendManager>("FriendManager");
 		Make<MissionManager>("MissionManager");
 		MapManager maps = Make<MapManager>("MapManager");
 		maps.m_nLimitTanMap = 1;
@@ -156,9 +157,8 @@ public class HomeTests : System.IDisposable
 		Assert.Equal("friend0002: Gold x300\nfriend0003: Ruby x5\n", box.m_uiList.text);
 		box.SendMessage("ReceiveAll");
 		Assert.True(FrameLoop.RunUntil(() => CashManager.GameCoin == gold + 300));
-		Assert.Equal(ruby + 5, CashManager.GameDiamond);
 		Assert.Equal("", box.m_uiList.text);
-		Assert.Empty(me.Gifts);
+		Assert.Equal((ruby + 5, wing + 2, gold + 300, ruby + 5, 0), (CashManager.GameDiamond, me.Wing, (int)me.Gold, me.Ruby, me.Gifts.Count));
 	}
 
 	[Fact]
@@ -286,12 +286,13 @@ public class HomeTests : System.IDisposable
 	public void OptionsShowTheUserAndToggleSoundPushMessagesAndPhoto_CopyTheId_MailSupport_AndTakeACoupon()
 	{
 		FrameLoop.Reset();
-		server.Settings.Coupons["WELCOME10"] = new short[] { 2, 10, 3, 500 };
+		server.Settings.Coupons["WELCOME10"] = new short[] { 2, 10, 112, 1 };
 		LoginManager login = Home("option001");
 		OptionManager option = Options();
+		UserRecord me = server.Record("option001");
 		const string ON = "[b3fbff]ON[-]", OFF = "[8e8e8e]OFF[-]";
 		Assert.Equal(("option001", "1.0.0"), (option.m_uiUserID.text, option.m_uiVersion.text));
-		Assert.Equal((ON, ON, OFF, OFF), (option.m_uiSFXLabel.text, option.m_uiBGSoundLabel.text, option.m_uiPushLabel.text, option.m_uiKaTalkLabel.text));
+		Assert.Equal((ON, ON, OFF, ON), (option.m_uiSFXLabel.text, option.m_uiBGSoundLabel.text, option.m_uiPushLabel.text, option.m_uiKaTalkLabel.text));
 		Assert.Equal("Signed in with ", option.m_uiMemeberLabel.text);
 		Assert.Equal("btn_fb_link", option.m_LogoutSprite.spriteName);
 		Assert.False(option.m_objLogoutLabel.activeSelf);
@@ -311,20 +312,19 @@ public class HomeTests : System.IDisposable
 		Assert.Equal(-1, PlayerPrefs.GetInt("Notify"));
 
 		option.SendMessage("MessageButton");
-		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaTalkLabel.text == ON));
-		Assert.True(server.Record("option001").ReceiveOn);
-		option.SendMessage("MessageButton");
 		FrameLoop.Step();
 		Assert.Equal("Block messages", Popup(login).m_uiTitle.text);
 		Press(Popup(login), true);
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaTalkLabel.text == OFF));
-		Assert.False(server.Record("option001").ReceiveOn);
+		Assert.False(me.ReceiveOn);
+		option.SendMessage("MessageButton");
+		Assert.True(FrameLoop.RunUntil(() => me.ReceiveOn && option.m_uiKaTalkLabel.text == ON));
 
 		option.SendMessage("PhotoButton");
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == OFF));
 		option.SendMessage("PhotoButton");
 		Assert.True(FrameLoop.RunUntil(() => option.m_uiKaPhotoLabel.text == ON));
-		Assert.True(login.LoadProfile()._bShow);
+		Assert.True(me.ShowProfile);
 
 		FrameLoop.Step();
 		option.CopyID();
@@ -339,13 +339,15 @@ public class HomeTests : System.IDisposable
 
 		CouponPopup coupon = option.m_objCoupon.GetComponent<CouponPopup>();
 		coupon.m_uiCode.text = "WELCOME10";
-		int ruby = CashManager.GameDiamond, gold = CashManager.GameCoin;
 		coupon.SendMessage("SendCoupon");
 		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text != ""));
-		Assert.Equal("Ruby x10\nGold x500\n", coupon.m_uiResult.text);
-		Assert.Equal((ruby + 10, gold + 500), (CashManager.GameDiamond, CashManager.GameCoin));
+		Assert.Equal("Ruby x10\nAdvanced wing card x1\n", coupon.m_uiResult.text);
+		Assert.Equal((10, 10, 1), (CashManager.GameDiamond, me.Ruby, me.Cards[6]));
 		coupon.SendMessage("SendCoupon");
 		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text == "You have used this coupon already."));
+		coupon.m_uiCode.text = "NOPE";
+		coupon.SendMessage("SendCoupon");
+		Assert.True(FrameLoop.RunUntil(() => coupon.m_uiResult.text == "This coupon code is not valid."));
 		Assert.Empty(FrameLoop.Exceptions);
 	}
 

@@ -523,6 +523,7 @@ public class InGameTests : System.IDisposable
 		FrameLoop.Reset();
 		server = GameServer.Start(0);
 		TestScene.GuestLogin(server, "pause-user");
+		SkillItem(3);
 		var loaded = new List<string>();
 		FrameLoop.LevelLoaded += loaded.Add;
 		PauseButton Quit()
@@ -557,6 +558,7 @@ public class InGameTests : System.IDisposable
 		Quit();
 		Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
 		Assert.Equal(0, PlayerPrefs.GetInt("ShowRAD", -1));
+		Assert.Equal(3, server.Record("pause-user").Items[4]);
 		Assert.Empty(FrameLoop.Exceptions);
 	}
 
@@ -665,7 +667,7 @@ public class InGameTests : System.IDisposable
 		Assert.False(result._objReadyEffect.activeSelf || result._RandomBlink.gameObject.activeSelf);
 		Assert.Equal(coins + 500 + 50 + drawn, CashManager.GameCoin);
 		Assert.Equal((27, 4), (CashManager.GameEnchant, maps.m_SpecialMaps[3].getRemainCount));
-		Assert.Equal(((uint)CashManager.GameCoin, 27, (ushort)7, (ushort)5, 1), (record.Gold, record.Enchant, record.Dice, record.ShmupMaps[3], record.DayShmup));
+		Assert.Equal(((uint)CashManager.GameCoin, 27, (ushort)7, (ushort)5, 1, (ushort)4), (record.Gold, record.Enchant, record.Dice, record.ShmupMaps[3], record.DayShmup, record.Items[4]));
 		Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
 
 		var loaded = new List<string>();

@@ -401,7 +401,7 @@ public class ServicesTests : IDisposable
 		login.PayGift(1, () => paid++);
 		Assert.True(FrameLoop.RunUntil(() => gaveUp + paid == 2));
 		FrameLoop.Run(10);
-		Assert.Equal((1, 1), (gaveUp, paid));
+		Assert.Equal((1, 1, 1), (gaveUp, paid, (int)u.LegendGifts[0]));
 	}
 
 	[Fact]
@@ -424,7 +424,7 @@ public class ServicesTests : IDisposable
 		Assert.Equal(1, Reply<int>(cb => login.FindChinaID("cn01", "pw", v => cb(v))));
 		Assert.Equal(2, Reply<int>(cb => login.FindChinaID("cn01", "bad", v => cb(v))));
 
-		Done(cb => login.setProfile("Nick;http://img/1;1", cb));
+		Done(cb => login.setProfile(new ProfileData("Nick;http://img/1;1").GetStringALL(), cb));
 		Assert.Equal(("Nick", "http://img/1", true), (server.Record("links01").Nick, server.Record("links01").Image, server.Record("links01").ShowProfile));
 	}
 
@@ -433,7 +433,6 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		server.Settings.CouponEvent = true;
-		server.Settings.Coupons["WELCOME"] = new short[] { 2, 10, 3, 500 };
 		server.Settings.AdMaxCount = 2;
 		LoginManager login = TestScene.GuestLogin(server, "options01");
 
@@ -443,14 +442,6 @@ public class ServicesTests : IDisposable
 		StartManager.g_bCouponEvent = false;
 		login.GetCouponEvent();
 		Assert.True(FrameLoop.RunUntil(() => StartManager.g_bCouponEvent));
-
-		// A coupon gives its items once; an unknown code gives nothing.
-		_COUPON_ITEM[] items = null;
-		Assert.Equal(1, Reply<short>(cb => login.SendCoupon("WELCOME", (r, i) => { items = i; cb(r); })));
-		Assert.Equal(new short[] { 2, 10, 3, 500 }, new[] { items[0].ItemCode, items[0].ItemCount, items[1].ItemCode, items[1].ItemCount });
-		Assert.Equal(2, Reply<short>(cb => login.SendCoupon("WELCOME", (r, i) => { items = i; cb(r); })));
-		Assert.Null(items);
-		Assert.Equal(0, Reply<short>(cb => login.SendCoupon("NOPE", (r, i) => cb(r))));
 
 		// Options at the client's version: card prices (ruby-coded), the ad limits and the free gift kind.
 		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
@@ -509,9 +500,10 @@ public class ServicesTests : IDisposable
 		Assert.Equal((false, null), paid);
 		Assert.Equal(40, server.Record("pay01").Ruby);
 
-		// A guest's purchase report is answered unpaid and the connection is closed.
+		// A guest's purchase report is kept, answered unpaid, and the connection is closed.
 		LoginManager.isLogin = false;
 		Assert.False(Reply<bool>(cb => login.SetPayREQ(1002, 1, v => cb(v))));
+		Assert.Equal(40, server.GuestPurchases[0].Ruby);
 	}
 
 	[Fact]

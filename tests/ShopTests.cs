@@ -261,7 +261,6 @@ public class ShopTests
 		WithServer(server =>
 		{
 			GoogleIAB.SkuPrices["ruby_100"] = "$1.99";
-			server.Record(UID).Purchased = true;
 			// The store lists the pack; the game's billing key is the store's, for the paid purchase below.
 			LoginManager login = LogIn(server, 3, 0, m =>
 			{
@@ -286,9 +285,10 @@ public class ShopTests
 			GoogleIAB.TestSetNextPurchaseSucceeds();
 			UICamera.Click(pack.gameObject);
 			Answer(cash.m_objPopupRoot, "PURCHASE_DIA", true, "100", "$1.99");
-			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Ruby == 103));
+			Assert.True(FrameLoop.RunUntil(() => server.Record(UID).Ruby == 203));
 			FrameLoop.Run(30);
-			Assert.Equal((103, "103"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
+			Answer(cash.m_objPopupRoot, "INAPP_EVENT", true);
+			Assert.Equal((203, "203"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text));
 			Assert.Single(GoogleIAB.Consumed);
 			Assert.Null(login.m_objCenter.GetComponentInChildren<MyPopupDialog>());
 		});

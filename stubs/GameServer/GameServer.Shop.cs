@@ -14,9 +14,9 @@ namespace GameServerStandIn
 		{
 			On((s, q, w) => { s.Receipt = PaidReceipt(q.Text(q.I16())); w.Bool(true).I16(s.Receipt ? 1 : 0); }, (ushort)eProtocol.ePROTOCOL_VERFY_RECEIPT);
 			On(Purchase, (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_REQ);
-			On((s, q, w) => w.Bool(true), (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_GUEST_REQ);
+			On(GuestPurchase, (ushort)eProtocol.ePROTOCOL_PAY_PURCHASE_GUEST_REQ);
 			On(ReceiptPurchase, (ushort)eProtocol.ePROTOCOL_GIFT_BOX_PURCHASE_REQ, (ushort)eProtocol.ePROTOCOL_PACKAGE_PURCHASE_REQ);
-			On((s, q, w) => { User(s); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_PAY_LEGENDGIFT);
+			On((s, q, w) => { User(s).LegendGifts.Add(q.I16()); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_PAY_LEGENDGIFT);
 
 			On((s, q, w) => w.Bool(true).Bool(User(s).ShowBanner), (ushort)PGAMEPRO.PRO_BANNERINFO_REQ);
 			On((s, q, w) => { User(s).ShowBanner = q.Bool(); w.Bool(true); }, (ushort)PGAMEPRO.PRO_BANNERINFO_SET);
@@ -28,17 +28,33 @@ namespace GameServerStandIn
 				(ushort)PROTOCOL_DEFINE.PROTOCOL_UPDATE_PROMOTION_STATE);
 		}
 
-		/// <summary>type, count, ruby, gold, wing (the client's totals). Paid only after a receipt check on this connection;
-		/// the reply's flag is true for the user's first paid purchase (the client then adds the in-app event bonus).</summary>
+		/// <summary>type, count, ruby, gold, wing (the client's totals, the pack added). Paid only after a receipt check on this
+		/// connection; the reply's flag is true for the user's first paid purchase, for which the client adds a ruby pack
+		/// (InApp_Ruby_02-06) once more as the in-app event bonus: the record adds it too, as the rise over its old ruby.</summary>
 		void Purchase(Session s, Req q, Reply w)
 		{
+			UserRecord u = User(s);
 			ushort type = q.U16();
 			q.U16();
-			bool first = s.Receipt && !User(s).Purchased;
-			User(s).Purchased |= s.Receipt;
+			bool first = s.Receipt && !u.Purchased;
+			u.Purchased |= s.Receipt;
 			s.Receipt = false;
+			int before = u.Ruby;
 			Set(s, w, q.U16(), q.U32(), q.U16(), null);
+			if (first && type >= (ushort)eItemCode.InApp_Ruby_02 && type <= (ushort)eItemCode.InApp_Ruby_06) u.Ruby += u.Ruby - before;
 			w.U16(type).Bool(first);
+		}
+
+		/// <summary>The purchases reported without a login, as their requests name them (the id is the device's offline one).</summary>
+		public readonly List<(string Id, ushort Type, ushort Count, int Ruby, uint Gold, int Wing)> GuestPurchases = new List<(string, ushort, ushort, int, uint, int)>();
+
+		/// <summary>u16 os, i16 version, the id, type, count, then the ruby, gold and wing totals: kept as reported. No receipt
+		/// goes with it: the client takes it as unpaid.</summary>
+		void GuestPurchase(Session s, Req q, Reply w)
+		{
+			q.Skip(4);
+			GuestPurchases.Add((q.Str(), q.U16(), q.U16(), Wire.RubyFrom(q.U16()), Wire.GoldFrom(q.U32()), Wire.WingFrom(q.U16())));
+			w.Bool(true);
 		}
 
 		readonly HashSet<string> usedReceipts = new HashSet<string>();
@@ -63,7 +79,7 @@ namespace GameServerStandIn
 			if (w.Id == 2637) w.I16(0).I16(0).I16(0).I16(0);   // no package contents are known here: no cards
 		}
 
-		/// <summary>1 with the coupon's items, 2 when this user used it already, 0 for an unknown code.</summary>
+		/// <summary>1 with the coupon's items (added to the record), 2 when this user used it already, 0 for an unknown code.</summary>
 		void Coupon(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
@@ -73,6 +89,7 @@ namespace GameServerStandIn
 			if (!u.UsedCoupons.Add(code)) { w.Bool(true).I16(2); return; }
 			w.Bool(true).I16(1).I16(items.Length / 2);
 			foreach (short v in items) w.I16(v);
+			for (int i = 0; i + 1 < items.Length; i += 2) Credit(u, items[i], items[i + 1]);
 		}
 
 		/// <summary>Card prices (ruby-coded) and free-gift values; 3727 adds the ad interval and count, 3729 also the WAD/RAD limits (ruby-coded).</summary>

@@ -42,10 +42,10 @@ namespace GameServerStandIn
 			On(InviteList, 2212);
 		}
 
-		/// <summary>The SNS friends who have a record: id, score, gifts on, wing sent, map, visited.</summary>
+		/// <summary>The player, then the SNS friends who have a record: id, score, gifts on, wing sent, map, visited.</summary>
 		void FriendRows(Reply w, UserRecord u)
 		{
-			List<UserRecord> friends = u.Friends.Select(Find).Where(f => f != null).ToList();
+			List<UserRecord> friends = new[] { u }.Concat(u.Friends.Select(Find).Where(f => f != null)).ToList();
 			w.U16(friends.Count);
 			foreach (UserRecord f in friends)
 				w.Id_(f.Id).U32(Wire.ScoreTo(f.MaxScore)).Bool(f.ReceiveOn).Bool(u.SentWing.Contains(f.Id)).U16(f.CurMap).Bool(u.Visited.Contains(f.Id));
@@ -70,7 +70,7 @@ namespace GameServerStandIn
 			w.Bool(true);
 		}
 
-		/// <summary>Takes one gift out of the box: sender, type, count and date must match.</summary>
+		/// <summary>Takes one gift out of the box (sender, type, count and date must match) and adds its item.</summary>
 		void ReceiveGift(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
@@ -78,14 +78,16 @@ namespace GameServerStandIn
 			ushort type = q.U16(), count = q.U16();
 			string date = q.Text(Wire.DateSize);
 			Gift g = u.Gifts.Find(x => x.From == from && x.Type == type && x.Count == count && x.Date == date);
+			if (g != null) Credit(u, g.Type, g.Count);
 			w.Bool(g != null && u.Gifts.Remove(g));
 		}
 
-		/// <summary>Takes the given number of gifts (the whole box when the count covers it).</summary>
+		/// <summary>Takes the given number of gifts (the whole box when the count covers it) and adds their items.</summary>
 		void ReceiveAll(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
 			int n = Math.Min(q.U16(), u.Gifts.Count);
+			foreach (Gift g in u.Gifts.GetRange(0, n)) Credit(u, g.Type, g.Count);
 			u.Gifts.RemoveRange(0, n);
 			w.Bool(true);
 		}
@@ -218,17 +220,17 @@ namespace GameServerStandIn
 			w.Bool(true).I32(u.MaxScore > 0 ? Ranked().IndexOf(u) + 1 : 0).I32((int)Wire.ScoreTo(u.MaxScore));
 		}
 
-		/// <summary>u16 length, profile text; "nick;image;show" also sets those fields.</summary>
+		/// <summary>u16 length, the Base64 of "nick;image;show" (ProfileData); an empty field leaves that one as it was.</summary>
 		void SetProfile(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
 			u.Profile = q.Str();
-			string[] parts = u.Profile.Split(';');
+			string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(u.Profile)).Split(';');
 			if (parts.Length >= 3)
 			{
-				u.Nick = parts[0];
-				u.Image = parts[1];
-				u.ShowProfile = parts[2] == "1" || parts[2].Equals("true", StringComparison.OrdinalIgnoreCase);
+				if (parts[0].Length > 0) u.Nick = parts[0];
+				if (parts[1].Length > 0) u.Image = parts[1];
+				if (parts[2].Length > 0) u.ShowProfile = parts[2] == "1";
 			}
 			w.Bool(true);
 		}
