@@ -100,6 +100,11 @@ public class HomeTests : System.IDisposable
 		Assert.False(daily.gameObject.activeSelf);
 		Assert.Equal(1, server.Record("daily0001").AttendCount);
 		Assert.Empty(FrameLoop.Exceptions);
+
+		// The next login the same day brings no board.
+		FrameLoop.Reset();
+		Home("daily0001");
+		Assert.False(PlayerPrefs.HasKey("checkDailyFlag"));
 	}
 
 	[Fact]

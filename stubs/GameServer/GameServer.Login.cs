@@ -47,7 +47,7 @@ namespace GameServerStandIn
 			List<string> gone = q.Id == 1444 ? Ids(list) : q.Id == 1448 ? Ids(q.Str()) : new List<string>();
 			u.Friends.AddRange(added.Where(f => f != id && !u.Friends.Contains(f)).Distinct());
 			u.Friends.RemoveAll(gone.Contains);
-			u.Rollover();
+			bool newDay = u.Rollover();
 
 			byte[] notice = System.Text.Encoding.UTF8.GetBytes(Settings.Notice);
 			w.Bool(true).U16(notice.Length).I16(Settings.NoticeNumber).Bytes(notice).U16(Settings.Events.Count);
@@ -55,7 +55,7 @@ namespace GameServerStandIn
 			FriendRows(w, u);
 			GiftRows(w, u);
 			w.U16(Wire.RubyTo(u.Ruby)).U32(Wire.GoldTo(u.Gold)).U16(Wire.WingTo(u.Wing)).Date(u.LastGameTime);
-			w.U16(u.ChargingTime).U16(u.DayGames == 0 ? 1 : 0).U16(u.Enchant).U16(u.Dice).U16(u.Stone);
+			w.U16(u.ChargingTime).U16(newDay ? 1 : 0).U16(u.Enchant).U16(u.Dice).U16(u.Stone);
 			w.U32(u.KillCount).U32(u.MaxScore).U16(0).U16s(u.Totals);
 			w.U32(u.TotalDistance).U32(u.TotalGames).U32(u.WeekGames).U32(u.DayGames);
 			w.U16(u.WeekWingSent).U16(u.DayWingSent).U16(u.WeekCargoVisits).U16(u.DayCargoVisits).U32(u.WeekKillCount).Bool(false);

@@ -82,11 +82,10 @@ namespace GameServerStandIn
 		{
 			string today = DateTime.Now.ToString("yyMMdd");
 			if (Day == today) return false;
-			bool first = Day == "";
 			Day = today;
 			DayGames = 0; DayWingSent = 0; DayCargoVisits = 0; DayShmup = 0; AdsToday = 0;
 			SentWing.Clear(); Visited.Clear();
-			return !first;
+			return true;
 		}
 	}
 
