@@ -3,14 +3,13 @@ using System;
 using UnityEngine.Advertisements;
 
 /// <summary>
-/// Shows the full-screen ads and keeps the banner's state, over the ads service.
+/// Shows the full-screen ads, over the ads service.
 /// </summary>
 public class AdManager : MonoBehaviour
 {
 	private static AdManager instance;
 
 	public const string AD_ZONE = "video";
-	public bool m_bShowBanner;
 
 	public static AdManager GetInstance()
 	{
@@ -63,13 +62,12 @@ public class AdManager : MonoBehaviour
 		ShowAD_Vungle(_nType, nRet => _callback(nRet == 0 ? 1 : 0));
 	}
 
+	// The ads service shows no banner.
 	public void ShowBannerAD()
 	{
-		m_bShowBanner = true;
 	}
 
 	public void HideBannerAD()
 	{
-		m_bShowBanner = false;
 	}
 }
