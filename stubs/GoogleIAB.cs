@@ -15,15 +15,13 @@ public class GooglePurchase
 {
 	public string orderId;
 	public string productId;
-	public long purchaseTime;
-	public int purchaseState;
 	public string purchaseToken;
 	public string originalJson;
 	public string signature;
 
 	public override string ToString()
 	{
-		return string.Format("<GooglePurchase> productId: {0}, orderId: {1}, purchaseToken: {2}, purchaseState: {3}", productId, orderId, purchaseToken, purchaseState);
+		return string.Format("<GooglePurchase> productId: {0}, orderId: {1}, purchaseToken: {2}", productId, orderId, purchaseToken);
 	}
 }
 
@@ -78,7 +76,7 @@ public static class GoogleIAB
 	public static readonly List<string> PurchaseRequests = new List<string>();
 	public static readonly List<GooglePurchase> Consumed = new List<GooglePurchase>();
 
-	public static string InitKey { get; private set; }
+	static string InitKey;
 	static bool AutoVerifySignatures, IsBound;
 
 	static bool nextPurchasePaid;
@@ -166,9 +164,8 @@ public static class GoogleIAB
 		GooglePurchase purchase = new GooglePurchase();
 		purchase.orderId = "GPA.0000-0000-" + (++orderCount).ToString("0000");
 		purchase.productId = sku;
-		purchase.purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		purchase.purchaseToken = Guid.NewGuid().ToString("N");
-		purchase.originalJson = JsonSerializer.Serialize(new { purchase.orderId, purchase.productId, purchase.purchaseTime, purchase.purchaseState, purchase.purchaseToken });
+		purchase.originalJson = JsonSerializer.Serialize(new { purchase.orderId, purchase.productId, purchase.purchaseToken });
 		purchase.signature = Convert.ToBase64String(StoreKey.SignData(Encoding.UTF8.GetBytes(purchase.originalJson), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
 		listener.AwaitingVerification(purchase.originalJson, purchase.signature);
 		if (AutoVerifySignatures && !VerifySignature(InitKey, purchase.originalJson, purchase.signature))
@@ -234,18 +231,11 @@ namespace Prime31
 {
 	public static class Utils
 	{
-		/// <summary>Logs an object, or each element of a list, in readable form.</summary>
-		public static void logObject(object obj)
+		/// <summary>Logs each element of a list in readable form.</summary>
+		public static void logObject(System.Collections.IEnumerable list)
 		{
-			if (obj is System.Collections.IEnumerable list && !(obj is string))
-			{
-				StringBuilder sb = new StringBuilder();
-				foreach (object item in list)
-					sb.AppendLine(item == null ? "null" : item.ToString());
-				Debug.Log(sb.ToString());
-			}
-			else
-				Debug.Log(obj == null ? "null" : obj.ToString());
+			foreach (object item in list)
+				Debug.Log(item);
 		}
 	}
 }

@@ -169,15 +169,9 @@ public class MailServer : IDisposable
 		string[] parts = arg.Split(' ');
 		string mechanism = parts[0].ToUpperInvariant();
 		string u, p;
-		if (mechanism == "LOGIN")
+		if (mechanism == "LOGIN" && parts.Length > 1)
 		{
-			if (parts.Length > 1)
-				u = Decode(parts[1]);
-			else
-			{
-				Reply(stream, "334 VXNlcm5hbWU6");
-				u = Decode(reader.ReadLine());
-			}
+			u = Decode(parts[1]);
 			Reply(stream, "334 UGFzc3dvcmQ6");
 			p = Decode(reader.ReadLine());
 		}

@@ -81,7 +81,7 @@ public static class UICamera
 /// eventReceiver.</summary>
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+	public enum Method { Linear, EaseIn, EaseOut, BounceIn }
 	public enum Style { Once }
 
 	public Method method = Method.Linear;
@@ -132,9 +132,7 @@ public abstract class UITweener : MonoBehaviour
 		{
 			case Method.EaseIn: return 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
 			case Method.EaseOut: return Mathf.Sin(t * Mathf.PI * 0.5f);
-			case Method.EaseInOut: return (1f - Mathf.Cos(t * Mathf.PI)) * 0.5f;
 			case Method.BounceIn: return 1f - Bounce(1f - t);
-			case Method.BounceOut: return Bounce(t);
 			default: return t;
 		}
 	}

@@ -1,7 +1,5 @@
 // Stand-in of the Unity engine's scene parts the scripts touch: physics contacts (Rigidbody, Collider,
 // Collision, ContactPoint), Mesh/MeshFilter, the legacy ParticleEmitter and Camera.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,7 +17,6 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point;
 		public Collider otherCollider;
 	}
 
@@ -30,14 +27,14 @@ namespace UnityEngine
 
 	public static partial class FrameLoop
 	{
-		/// <summary>Makes two objects touch at point: as the engine does, when both have a Collider and at
+		/// <summary>Makes two objects touch: as the engine does, when both have a Collider and at
 		/// least one a Rigidbody, each side's scripts get OnCollisionEnter(Collision) naming the other.</summary>
-		public static void Collide(GameObject a, GameObject b, Vector3 point)
+		public static void Collide(GameObject a, GameObject b)
 		{
 			Collider ca = a.GetComponent<Collider>(), cb = b.GetComponent<Collider>();
 			if (ca == null || cb == null || a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null) return;
-			Send(a, new Collision { contacts = new[] { new ContactPoint { point = point, otherCollider = cb } } });
-			Send(b, new Collision { contacts = new[] { new ContactPoint { point = point, otherCollider = ca } } });
+			Send(a, new Collision { contacts = new[] { new ContactPoint { otherCollider = cb } } });
+			Send(b, new Collision { contacts = new[] { new ContactPoint { otherCollider = ca } } });
 		}
 		static void Send(GameObject go, Collision c)
 		{
@@ -60,9 +57,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 
 		/// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
 		public static Camera main
@@ -76,13 +71,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Pixels from the bottom left; z is the distance in front of the camera.</summary>
+		/// <summary>Pixels from the bottom left (the camera is orthographic); z is the distance in front of it.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			float aspect = (float)Screen.width / Screen.height;
-			float halfH = orthographic ? orthographicSize : v.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			float nx = halfH == 0f ? 0f : v.x / (halfH * aspect), ny = halfH == 0f ? 0f : v.y / halfH;
+			float nx = v.x / (orthographicSize * aspect), ny = v.y / orthographicSize;
 			return new Vector3((nx + 1f) * 0.5f * Screen.width, (ny + 1f) * 0.5f * Screen.height, v.z);
 		}
 	}

@@ -21,12 +21,9 @@ namespace UnityEngine
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 
-		public string url { get; private set; }
-
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			m_Task = Fetch(url, form);
 		}
 

@@ -94,7 +94,6 @@ public class InGameTests : System.IDisposable
 	{
 		var cam = Make<Camera>("Main Camera");
 		cam.tag = "MainCamera";
-		cam.orthographic = true;
 		cam.transform.position = new Vector3(0, 10, 0);
 		cam.transform.rotation = Quaternion.Euler(new Vector3(90, 0, 0));
 	}
@@ -193,8 +192,8 @@ public class InGameTests : System.IDisposable
 		FrameLoop.Step();
 		Assert.NotNull(shield.GetComponent<Rigidbody>());
 
-		FrameLoop.Collide(shield.gameObject, enemy.gameObject, Vector3.zero);
-		FrameLoop.Collide(shield.gameObject, mine.gameObject, Vector3.zero);
+		FrameLoop.Collide(shield.gameObject, enemy.gameObject);
+		FrameLoop.Collide(shield.gameObject, mine.gameObject);
 		FrameLoop.Step();
 		Assert.True(enemy == null);
 		Assert.True(mine != null);
