@@ -47,7 +47,7 @@ namespace UnityEngine
 		static string s_AutoDataPath;
 
 		/// <summary>Simulated seconds per frame.</summary>
-		public static float FrameTime = 1f / 30f;
+		const float FrameTime = 1f / 30f;
 		/// <summary>Fires after a LoadLevel/LoadLevelAsync takes effect, with the level's name.</summary>
 		public static event Action<string> LevelLoaded;
 		/// <summary>Exceptions thrown by scripts during messages, coroutines and invokes (logged, as the engine does).</summary>
@@ -85,19 +85,13 @@ namespace UnityEngine
 			foreach (GameObject go in s_Objects.ToArray()) MarkDestroyed(go);
 			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
 			s_PendingLevel = null; s_PendingOp = null; s_QuitSent = false;
-			LevelLoaded = null; FrameTime = 1f / 30f; Exceptions.Clear();
+			LevelLoaded = null; Exceptions.Clear();
 			Time.ResetState(); Input.ResetState(); Application.ResetState(); Screen.ResetState(); GUIUtility.ResetState();
 			ResetPlugIns();
 			if (s_AutoDataPath != null) try { Directory.Delete(s_AutoDataPath, true); } catch (IOException) { }
 			s_AutoDataPath = Path.Combine(Path.GetTempPath(), "engine-standin", Guid.NewGuid().ToString("N"));
-			SetDataPath(s_AutoDataPath);
-		}
-
-		/// <summary>Points Application.persistentDataPath at dir and reloads PlayerPrefs from it.</summary>
-		public static void SetDataPath(string dir)
-		{
-			Directory.CreateDirectory(dir);
-			Application.s_DataPath = dir;
+			Directory.CreateDirectory(s_AutoDataPath);
+			Application.s_DataPath = s_AutoDataPath;
 			PlayerPrefs.Load();
 		}
 

@@ -26,7 +26,7 @@ namespace UnityEngine
 		static readonly System.Diagnostics.Stopwatch s_RealTime = System.Diagnostics.Stopwatch.StartNew();
 		public static float realtimeSinceStartup { get { return (float)s_RealTime.Elapsed.TotalSeconds; } }
 		public static int frameCount { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedDeltaTime { get; } = 0.02f;
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 
 		internal static void Advance(float frameTime)
@@ -40,7 +40,7 @@ namespace UnityEngine
 		{
 			time = deltaTime = unscaledDeltaTime = 0f;
 			s_RealTime.Restart();
-			frameCount = 0; s_TimeScale = 1f; fixedDeltaTime = 0.02f;
+			frameCount = 0; s_TimeScale = 1f;
 		}
 	}
 
