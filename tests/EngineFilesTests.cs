@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The first files in the build (in-game UI pieces), driven through the engine's frame loop.
 public class EngineFilesTests
 {
-	static T Make<T>(string name, GameObject parent = null) where T : Component
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	static T Tween<T>(GameObject go, Vector3 from, Vector3 to, float duration) where T : UITweener
 	{
 		T tw = go.AddComponent<T>();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The home screen's jobs after a guest login against the server stand-in on loopback.
 public class HomeTests : System.IDisposable
@@ -11,13 +12,6 @@ public class HomeTests : System.IDisposable
 	public void Dispose()
 	{
 		server.Stop();
-	}
-
-	static T Make<T>(string name, GameObject parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	// Logs the user in as a guest (the title scene's managers first: four maps, six special maps of

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The in-game jobs (bullets, boss drops, special skill, pause, revival, results, level up, replay,
 // hangar), each run from its message or button through the engine's frame loop.
@@ -22,13 +23,6 @@ public class InGameTests : System.IDisposable
 		void Awake() { All.Add(gameObject); }
 		public static GameObject Prefab(string name) { All.Clear(); return new GameObject(name).AddComponent<Spawned>().gameObject; }
 		public static int Count(string name) { return All.FindAll(go => go != null && go.name == name).Count; }
-	}
-
-	static T Make<T>(string name, GameObject parent = null) where T : Component
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	[Fact]

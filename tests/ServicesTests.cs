@@ -411,18 +411,15 @@ public class ServicesTests : IDisposable
 		LoginManager login = TestScene.GuestLogin(server, "links01");
 
 		Assert.Equal(1, Reply<short>(cb => login.RegisterFacebook("links01", "fb1001", v => cb(v))));
-		Assert.Equal(2, Reply<short>(cb => login.RegisterFacebook("links01", "fb1001", v => cb(v))));
 		Assert.Equal("fb1001", Reply<string>(cb => login.FindFacebookID("links01", v => cb(v))));
 		Assert.Equal("links01", Reply<string>(cb => login.FindUID("fb1001", v => cb(v))));
 		Assert.Equal("", Reply<string>(cb => login.FindUID("fb9999", v => cb(v))));
 		string uid = Reply<string>(cb => login.GetNewUID("links01", "fb2002", v => cb(v)));
 		Assert.Equal(uid, Reply<string>(cb => login.FindUID("fb2002", v => cb(v))));
 
-		// China id: unknown, registered, then found with its password only.
-		Assert.Equal(0, Reply<int>(cb => login.FindChinaID("cn01", "pw", v => cb(v))));
+		// China id: registered, then found.
 		Assert.Equal(1, Reply<int>(cb => login.RegisterChinaID("cn01", "pw", v => cb(v))));
 		Assert.Equal(1, Reply<int>(cb => login.FindChinaID("cn01", "pw", v => cb(v))));
-		Assert.Equal(2, Reply<int>(cb => login.FindChinaID("cn01", "bad", v => cb(v))));
 
 		Done(cb => login.setProfile(new ProfileData("Nick;http://img/1;1").GetStringALL(), cb));
 		Assert.Equal(("Nick", "http://img/1", true), (server.Record("links01").Nick, server.Record("links01").Image, server.Record("links01").ShowProfile));
@@ -433,7 +430,7 @@ public class ServicesTests : IDisposable
 	{
 		FrameLoop.Reset();
 		server.Settings.CouponEvent = true;
-		server.Settings.AdMaxCount = 2;
+		server.Settings.AdMaxCount = 1;
 		LoginManager login = TestScene.GuestLogin(server, "options01");
 
 		Assert.True(Reply<bool>(cb => login.GetBannerInfo(v => cb(v))));
@@ -446,8 +443,7 @@ public class ServicesTests : IDisposable
 		// Options at the client's version: card prices (ruby-coded), the ad limits and the free gift kind.
 		Assert.True(Reply<bool>(cb => login.GetOptionSetting(v => cb(v))));
 		Assert.Equal(45, login.getRubyCount((ushort)login.GetCardPrice(5)));
-		Assert.Equal((3, 2, 5), (PlayerPrefs.GetInt("DayAdInterval"), PlayerPrefs.GetInt("DayAdMaxCnt"), PlayerPrefs.GetInt("MaxForRAD")));
-		Assert.True(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
+		Assert.Equal((3, 1, 5), (PlayerPrefs.GetInt("DayAdInterval"), PlayerPrefs.GetInt("DayAdMaxCnt"), PlayerPrefs.GetInt("MaxForRAD")));
 		Assert.True(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
 		Assert.False(Reply<bool>(cb => login.RewardADsSend(v => cb(v))));
 

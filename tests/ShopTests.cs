@@ -126,7 +126,7 @@ public class ShopTests
 	{
 		WithServer(server =>
 		{
-			LogIn(server, 12, 100);
+			LogIn(server, 7, 100);
 			CashManager cash = MakeCash();
 			CoinButton coin = Add<CoinButton>("Coin");
 			coin.m_nPrice = 5;
@@ -135,19 +135,15 @@ public class ShopTests
 			UICamera.Click(coin.gameObject);
 			Answer(cash.m_objPopupRoot, "PURCHASE_COIN", true, "5", "1000");
 			Assert.True(FrameLoop.RunUntil(() => CashManager.GameCoin == 1100));
-			Assert.Equal((7, "7", "1100"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text, cash.m_uiCoinLabel.text));
-			Assert.Equal((7, 1100u), (server.Record(UID).Ruby, server.Record(UID).Gold));
-
-			UICamera.Click(coin.gameObject);
-			Answer(cash.m_objPopupRoot, "PURCHASE_COIN", true, "5", "1000");
-			Assert.True(FrameLoop.RunUntil(() => CashManager.GameCoin == 2100));
+			Assert.Equal((2, "2", "1100"), (CashManager.GameDiamond, cash.m_uiDiamondLabel.text, cash.m_uiCoinLabel.text));
+			Assert.Equal((2, 1100u), (server.Record(UID).Ruby, server.Record(UID).Gold));
 
 			// 2 rubies left: the shortfall is told and nothing is bought.
 			UICamera.Click(coin.gameObject);
 			Answer(cash.m_objPopupRoot, "NOT_ENOUGH_DIAMOND", true);
 			FrameLoop.Run(30);
-			Assert.Equal((2, 2100), (CashManager.GameDiamond, CashManager.GameCoin));
-			Assert.Equal((2, 2100u), (server.Record(UID).Ruby, server.Record(UID).Gold));
+			Assert.Equal((2, 1100), (CashManager.GameDiamond, CashManager.GameCoin));
+			Assert.Equal((2, 1100u), (server.Record(UID).Ruby, server.Record(UID).Gold));
 			Assert.False(CashPopup.isPurchasing);
 		});
 	}

@@ -30,4 +30,12 @@ static class TestScene
 		Assert.Empty(FrameLoop.Exceptions);
 		return scene.Login;
 	}
+
+	// A new object named name (under parent, if given) with a T on it.
+	public static T Make<T>(string name, GameObject parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
 }
