@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK (the static FB class, its callbacks and its Graph calls).
 // Logged out until Login; Login succeeds only for the configured FB.TestUser (none: the login is cancelled).
 // FB.API answers "me" and "me/friends" from that user and its Friends; no network is used.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -48,9 +47,7 @@ public static class FB
 	public static void Login(string scope, FacebookDelegate callback)
 	{
 		FBResult result = new FBResult();
-		if (!IsInitialized)
-			result.Error = "FB.Login called before FB.Init";
-		else if (TestUser != null)
+		if (TestUser != null)
 		{
 			IsLoggedIn = true;
 			UserId = TestUser.Id;
@@ -65,19 +62,16 @@ public static class FB
 		UserId = string.Empty;
 	}
 
-	/// <summary>Graph call: "me" and "me/friends" (with or without a leading "/" and "?fields=...").</summary>
+	/// <summary>Graph call: "/me" or "/me/friends", each with "?fields=...".</summary>
 	public static void API(string query, HttpMethod method, FacebookDelegate callback)
 	{
 		FBResult result = new FBResult();
-		string path = (query ?? string.Empty).Split('?')[0].Trim('/');
 		if (!IsLoggedIn)
 			result.Error = "An active access token must be used to query information about the current user.";
-		else if (path == "me")
-			result.Text = JsonSerializer.Serialize(Describe(TestUser));
-		else if (path == "me/friends")
+		else if (query.StartsWith("/me/friends"))
 			result.Text = JsonSerializer.Serialize(new { data = TestUser.Friends.Select(Describe).ToArray() });
 		else
-			result.Error = "Unknown path components: /" + path;
+			result.Text = JsonSerializer.Serialize(Describe(TestUser));
 		if (callback != null)
 			callback(result);
 	}

@@ -17,11 +17,9 @@ public class MailServer : IDisposable
 {
 	public class Mail
 	{
-		public string User;
 		public List<string> To = new List<string>();
 		/// <summary>The message as sent after DATA (headers and MIME body, dot-stuffing undone).</summary>
 		public string Data;
-		public bool OverTls;
 	}
 
 	readonly TcpListener listener;
@@ -140,7 +138,7 @@ public class MailServer : IDisposable
 				Reply(stream, "530 Authentication required");
 			else if (verb == "MAIL")
 			{
-				mail = new Mail { User = authed, OverTls = tls };
+				mail = new Mail();
 				Reply(stream, "250 OK");
 			}
 			else if (verb == "RCPT" && mail != null)

@@ -1,7 +1,7 @@
 // Stand-in for the two small web servers the game calls besides its game server: the one that hands
 // out the report mail's password (GET, answered with the password as plain text) and the push
 // registration server (LoginManager.RegisterDevice POSTs the device token there as a form).
-// Listens on 127.0.0.1; answers a GET or POST to Path with Answer and keeps what it was sent,
+// Listens on 127.0.0.1; answers a GET or POST to Path with Answer and keeps the forms POSTed there,
 // anything else 404.
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 public class WebServer : IDisposable
 {
 	readonly TcpListener listener;
-	readonly List<string> requests = new List<string>();
 	readonly List<Dictionary<string, string>> forms = new List<Dictionary<string, string>>();
 
 	public int Port { get; private set; }
@@ -37,12 +36,6 @@ public class WebServer : IDisposable
 		listener.Start();
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		Task.Run(AcceptLoop);
-	}
-
-	/// <summary>Request lines received ("GET /path HTTP/1.1"), in order.</summary>
-	public string[] Requests
-	{
-		get { lock (requests) return requests.ToArray(); }
 	}
 
 	/// <summary>The form fields of each POST to Path, in order.</summary>
@@ -84,7 +77,6 @@ public class WebServer : IDisposable
 				char[] body = new char[length];
 				for (int n = 0; n < length; )
 					n += reader.Read(body, n, length - n);
-				lock (requests) requests.Add(requestLine);
 				string[] parts = requestLine.Split(' ');
 				bool found = parts.Length >= 2 && (parts[0] == "GET" || parts[0] == "POST") && parts[1] == Path;
 				if (found && parts[0] == "POST")

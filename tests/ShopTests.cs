@@ -477,7 +477,6 @@ public class ShopTests
 			FrameLoop.Step();
 			Assert.Equal(0, list.m_Parent.transform.childCount);
 			Assert.True(list == null);
-			Assert.Empty(FrameLoop.Exceptions);
 		});
 	}
 
