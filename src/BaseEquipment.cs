@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One equipment part: its ID (characters 5-6 are the part number), name key, item code and special flag.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One character's level, exp and whether it was bought.
 /// </summary>

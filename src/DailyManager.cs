@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Today's counters of the daily missions and the daily mission state the server keeps (2 bytes).
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One play item: its type, the count owned (value and _value are the same number), price and limit.
 /// </summary>

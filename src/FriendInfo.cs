@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One friend as the friend and rank lists show it.
 /// </summary>

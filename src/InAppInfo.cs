@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A store product: the item it gives, the store SKUs, and the price keys shown when the store has no price.
 /// </summary>

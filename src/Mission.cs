@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One mission's state.
 /// </summary>

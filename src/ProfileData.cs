@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The player's profile as the server keeps it: "nickname;thumbnail URL;show (0/1)", sent and saved as Base64.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A cross promotion: another app to install; isAvailible is true once its reward was given.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The player's play records.
 /// </summary>

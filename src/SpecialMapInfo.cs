@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A special map (a dungeon stage) that may be played LimitCount times a day; its shooting-mode
 /// records (best score, plays, star pieces) are a MapInfo's.

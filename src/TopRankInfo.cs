@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One row of the total rank. GetString and SetData turn it into one line of text and back.
 /// </summary>

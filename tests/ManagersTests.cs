@@ -1,4 +1,3 @@
-using System.IO;
 using ProtocolBufferData;
 using UnityEngine;
 using Xunit;
