@@ -37,9 +37,4 @@ public class NewLoginForm : MonoBehaviour
 		gameObject.SetActive(false);
 		LoginManager.Instance.AccountLogin(m_uiID.text, m_uiID.text);
 	}
-
-	void Close()
-	{
-		gameObject.SetActive(false);
-	}
 }

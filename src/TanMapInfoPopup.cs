@@ -42,9 +42,4 @@ public class TanMapInfoPopup : MonoBehaviour
 			MainMenu.Instance.GameStartComplete();
 		});
 	}
-
-	public void Close()
-	{
-		gameObject.SetActive(false);
-	}
 }

@@ -13,9 +13,4 @@ public class TanMapLockPopup : MonoBehaviour
 		m_uiText.text = Localization.instance.Get("TanMap_Lock_" + _nReason);
 		gameObject.SetActive(true);
 	}
-
-	public void Close()
-	{
-		gameObject.SetActive(false);
-	}
 }
