@@ -208,10 +208,7 @@ public static class NGUITools
 	{
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
 		if (parent != null)
-		{
 			go.transform.SetParent(parent.transform, false);
-			go.layer = parent.layer;
-		}
 		go.transform.localPosition = Vector3.zero;
 		go.transform.localRotation = Quaternion.identity;
 		go.transform.localScale = Vector3.one;

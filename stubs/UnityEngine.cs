@@ -51,7 +51,6 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_KeepOnLoad, m_IsAsset;
 		public string tag = "Untagged";
-		public int layer;
 		readonly Transform m_Transform;
 
 		public GameObject(string name)
@@ -84,10 +83,9 @@ namespace UnityEngine
 			else { m_ActiveSelf = true; if (activeInHierarchy) FrameLoop.Activate(this); }
 		}
 
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type)
+		public T AddComponent<T>() where T : Component
 		{
-			Component c = (Component)Activator.CreateInstance(type, true);
+			T c = (T)Activator.CreateInstance(typeof(T), true);
 			Attach(c);
 			if (activeInHierarchy) FrameLoop.Wake(c);
 			return c;
@@ -260,7 +258,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name) { tag = src.tag };
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			Transform t = go.transform, st = src.transform;
 			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;

@@ -1,7 +1,7 @@
 // Stand-in for the two small web servers the game calls besides its game server: the one that hands
 // out the report mail's password (GET, answered with the password as plain text) and the push
 // registration server (LoginManager.RegisterDevice POSTs the device token there as a form).
-// Listens on 127.0.0.1; answers a GET or POST to Path with Answer and keeps the forms POSTed there,
+// Listens on 127.0.0.1; answers a GET or POST to its path with its answer and keeps the forms POSTed there,
 // anything else 404.
 using System;
 using System.Collections.Generic;
@@ -15,12 +15,11 @@ public class WebServer : IDisposable
 {
 	readonly TcpListener listener;
 	readonly List<Dictionary<string, string>> forms = new List<Dictionary<string, string>>();
+	readonly string path;
+	readonly string answer;
 
-	public int Port { get; private set; }
-	public string Path { get; private set; }
-	public string Answer { get; private set; }
-	/// <summary>http://127.0.0.1:Port + Path.</summary>
-	public string Url { get { return "http://127.0.0.1:" + Port + Path; } }
+	/// <summary>http://127.0.0.1:port + path.</summary>
+	public readonly string Url;
 
 	/// <summary>Starts on 127.0.0.1 (port 0: any free port), answering requests to path with answer.</summary>
 	public static WebServer Start(int port, string path, string answer)
@@ -30,15 +29,15 @@ public class WebServer : IDisposable
 
 	WebServer(int port, string path, string answer)
 	{
-		Path = path;
-		Answer = answer;
+		this.path = path;
+		this.answer = answer;
 		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + path;
 		Task.Run(AcceptLoop);
 	}
 
-	/// <summary>The form fields of each POST to Path, in order.</summary>
+	/// <summary>The form fields of each POST to the path, in order.</summary>
 	public Dictionary<string, string>[] Forms
 	{
 		get { lock (forms) return forms.ToArray(); }
@@ -78,7 +77,7 @@ public class WebServer : IDisposable
 				for (int n = 0; n < length; )
 					n += reader.Read(body, n, length - n);
 				string[] parts = requestLine.Split(' ');
-				bool found = parts.Length >= 2 && (parts[0] == "GET" || parts[0] == "POST") && parts[1] == Path;
+				bool found = parts.Length >= 2 && (parts[0] == "GET" || parts[0] == "POST") && parts[1] == path;
 				if (found && parts[0] == "POST")
 				{
 					Dictionary<string, string> form = new Dictionary<string, string>();
@@ -89,7 +88,7 @@ public class WebServer : IDisposable
 					}
 					lock (forms) forms.Add(form);
 				}
-				byte[] text = Encoding.UTF8.GetBytes(found ? Answer : "Not Found");
+				byte[] text = Encoding.UTF8.GetBytes(found ? answer : "Not Found");
 				byte[] head = Encoding.ASCII.GetBytes((found ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found")
 					+ "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + text.Length + "\r\nConnection: close\r\n\r\n");
 				stream.Write(head, 0, head.Length);

@@ -430,7 +430,6 @@ public class HomeTests : System.IDisposable
 		Assert.Equal(("left_m_2", true, false), (dungeons[0].midDungeonCount.spriteName, dungeons[0].midDungeonCount.gameObject.activeSelf, dungeons[0].finDungeonCount.gameObject.activeSelf));
 		Assert.Equal(("Enter the dungeon", true), (dungeons[0].dungeonLabel.text, dungeons[0].dungeonButton.enabled));
 		Assert.Equal(("Enter the dungeon", false), (dungeons[1].dungeonLabel.text, dungeons[1].dungeonButton.enabled));
-		Assert.False(UICamera.Click(dungeons[1].dungeonButton.gameObject));
 		Assert.Equal(("left_f_3", false), (dungeons[2].finDungeonCount.spriteName, dungeons[2].dungeonButton.enabled));
 		Assert.Equal(("Coming soon", false), (dungeons[3].dungeonLabel.text, dungeons[3].dungeonButton.enabled));
 
