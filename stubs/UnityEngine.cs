@@ -239,7 +239,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
 	/// <summary>Instantiate: a copy of the object tree; each component's serialized fields (public or
-	/// [SerializeField]) are copied, and references into the copied tree point at the copies.</summary>
+	/// [SerializeField]) holding values, objects or arrays of them are copied, and references into the
+	/// copied tree point at the copies.</summary>
 	static class Cloner
 	{
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
@@ -292,31 +293,18 @@ namespace UnityEngine
 
 		static bool Copyable(Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) return true;
 			if (t.IsArray) return Copyable(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Copyable(t.GetGenericArguments()[0]);
-			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType;
 		}
 
 		static object Copy(object v, Dictionary<Object, Object> map)
 		{
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
-			if (v is Array a)
-			{
-				Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) r.SetValue(Copy(a.GetValue(i), map), i);
-				return r;
-			}
-			if (v is IList l && v.GetType().IsGenericType)
-			{
-				var r = (IList)Activator.CreateInstance(v.GetType());
-				foreach (object x in l) r.Add(Copy(x, map));
-				return r;
-			}
-			object d = Activator.CreateInstance(v.GetType(), true);
-			CopyFields(v, d, map);
-			return d;
+			Array a = (Array)v;
+			Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+			for (int i = 0; i < a.Length; i++) r.SetValue(Copy(a.GetValue(i), map), i);
+			return r;
 		}
 	}
 }
