@@ -29,10 +29,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	public static partial class FrameLoop
 	{
@@ -42,7 +39,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
-		static string s_PendingLevel; static int s_PendingIndex; static AsyncOperation s_PendingOp;
+		static string s_PendingLevel; static int s_PendingIndex;
 		static bool s_QuitSent;
 		static string s_AutoDataPath;
 
@@ -84,7 +81,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in s_Objects.ToArray()) MarkDestroyed(go);
 			s_Objects.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_DestroyQueue.Clear();
-			s_PendingLevel = null; s_PendingOp = null; s_QuitSent = false;
+			s_PendingLevel = null; s_QuitSent = false;
 			LevelLoaded = null; Exceptions.Clear();
 			Time.ResetState(); Input.ResetState(); Application.ResetState(); Screen.ResetState(); GUIUtility.ResetState();
 			ResetPlugIns();
@@ -180,18 +177,6 @@ namespace UnityEngine
 				if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
 				foreach (GameObject g in all) MarkDestroyed(g);
 			}
-			else if (obj is Component c && !(c is Transform))
-			{
-				if (c is MonoBehaviour mb && mb.m_Awoken)
-				{
-					StopCoroutines(mb, x => true);
-					if (mb.isActiveAndEnabled) Call(mb, "OnDisable", null, false);
-					Call(mb, "OnDestroy", null, false);
-				}
-				c.m_Destroyed = true;
-				c.gameObject?.m_Components.Remove(c);
-			}
-			else obj.m_Destroyed = true;
 		}
 
 		static void MarkDestroyed(GameObject g)
@@ -216,12 +201,11 @@ namespace UnityEngine
 			}
 			if (s_PendingLevel != null)
 			{
-				string level = s_PendingLevel; AsyncOperation op = s_PendingOp;
-				s_PendingLevel = null; s_PendingOp = null;
+				string level = s_PendingLevel;
+				s_PendingLevel = null;
 				foreach (GameObject go in s_Objects.ToArray())
 					if (go.transform.m_Parent == null && !go.m_KeepOnLoad && !go.m_IsAsset) DestroyNow(go);
 				Application.s_LevelName = level; Application.s_LevelIndex = s_PendingIndex;
-				if (op != null) op.isDone = true;
 				LevelLoaded?.Invoke(level);
 			}
 		}
@@ -230,8 +214,7 @@ namespace UnityEngine
 		{
 			if (name == null) name = index.ToString();
 			s_PendingLevel = name; s_PendingIndex = index;
-			s_PendingOp = new AsyncOperation();
-			return s_PendingOp;
+			return new AsyncOperation();
 		}
 
 		// ---- messages ----
@@ -313,7 +296,6 @@ namespace UnityEngine
 			if (!more) { c.m_Done = true; s_Coroutines.Remove(c); return; }
 			object y = c.m_Routine.Current;
 			if (y is WaitForSeconds w) c.m_WaitUntil = Time.time + w.m_Seconds;
-			else if (y is IEnumerator e) y = StartCoroutine(c.m_Owner, e, null);
 			c.m_Wait = y;
 		}
 
@@ -323,7 +305,6 @@ namespace UnityEngine
 			if (y is WaitForSeconds) return Time.time >= c.m_WaitUntil;
 			if (y is Coroutine inner) return inner.m_Done;
 			if (y is WWW www) return www.isDone;
-			if (y is AsyncOperation op) return op.isDone;
 			return true;
 		}
 

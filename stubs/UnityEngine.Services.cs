@@ -174,7 +174,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
 	public static class GUIUtility

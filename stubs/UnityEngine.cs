@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
 
-		/// <summary>Destroyed at the end of the current frame.</summary>
+		/// <summary>A game object (the scripts destroy no other kind) goes at the end of the current frame.</summary>
 		public static void Destroy(Object obj) { FrameLoop.QueueDestroy(obj); }
 		public static void DestroyImmediate(Object obj) { FrameLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
