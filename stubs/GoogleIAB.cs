@@ -16,8 +16,6 @@ public class GooglePurchase
 	public string orderId;
 	public string productId;
 	public string purchaseToken;
-	public string originalJson;
-	public string signature;
 
 	public override string ToString()
 	{
@@ -165,10 +163,10 @@ public static class GoogleIAB
 		purchase.orderId = "GPA.0000-0000-" + (++orderCount).ToString("0000");
 		purchase.productId = sku;
 		purchase.purchaseToken = Guid.NewGuid().ToString("N");
-		purchase.originalJson = JsonSerializer.Serialize(new { purchase.orderId, purchase.productId, purchase.purchaseToken });
-		purchase.signature = Convert.ToBase64String(StoreKey.SignData(Encoding.UTF8.GetBytes(purchase.originalJson), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
-		listener.AwaitingVerification(purchase.originalJson, purchase.signature);
-		if (AutoVerifySignatures && !VerifySignature(InitKey, purchase.originalJson, purchase.signature))
+		string json = JsonSerializer.Serialize(new { purchase.orderId, purchase.productId, purchase.purchaseToken });
+		string signature = Convert.ToBase64String(StoreKey.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+		listener.AwaitingVerification(json, signature);
+		if (AutoVerifySignatures && !VerifySignature(InitKey, json, signature))
 		{
 			listener.PurchaseFailed("Signature verification failed for sku " + sku, RESULT_ERROR);
 			return;

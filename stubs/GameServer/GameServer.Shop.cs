@@ -98,7 +98,7 @@ namespace GameServerStandIn
 			Settings o = Settings;
 			w.Bool(true);
 			foreach (short p in o.CardPrices) w.U16(Wire.RubyTo(p));   // ruby-coded, as the card buttons read them
-			if (w.Id == 3721 || w.Id == 3723) { w.U16(Wire.RubyTo(o.RepeatTime)).I16(o.RewardValue); return; }
+			if (w.Id == 3721) { w.U16(Wire.RubyTo(o.RepeatTime)).I16(o.RewardValue); return; }
 			w.U16(Wire.RubyTo(o.RepeatType)).U16(Wire.RubyTo(o.AdInterval)).U16(Wire.RubyTo(o.AdMaxCount));
 			if (w.Id == 3729) w.U16(Wire.RubyTo(o.MaxForWAD)).U16(Wire.RubyTo(o.MaxForRAD));
 		}
