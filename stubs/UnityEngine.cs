@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
 
-		/// <summary>Destroyed at the end of the current frame.</summary>
+		/// <summary>A game object (the scripts destroy no other kind) goes at the end of the current frame.</summary>
 		public static void Destroy(Object obj) { FrameLoop.QueueDestroy(obj); }
 		public static void DestroyImmediate(Object obj) { FrameLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
@@ -51,7 +51,6 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_KeepOnLoad, m_IsAsset;
 		public string tag = "Untagged";
-		public int layer;
 		readonly Transform m_Transform;
 
 		public GameObject(string name)
@@ -84,10 +83,9 @@ namespace UnityEngine
 			else { m_ActiveSelf = true; if (activeInHierarchy) FrameLoop.Activate(this); }
 		}
 
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type)
+		public T AddComponent<T>() where T : Component
 		{
-			Component c = (Component)Activator.CreateInstance(type, true);
+			T c = (T)Activator.CreateInstance(typeof(T), true);
 			Attach(c);
 			if (activeInHierarchy) FrameLoop.Wake(c);
 			return c;
@@ -241,7 +239,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
 	/// <summary>Instantiate: a copy of the object tree; each component's serialized fields (public or
-	/// [SerializeField]) are copied, and references into the copied tree point at the copies.</summary>
+	/// [SerializeField]) holding values, objects or arrays of them are copied, and references into the
+	/// copied tree point at the copies.</summary>
 	static class Cloner
 	{
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
@@ -260,7 +259,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name) { tag = src.tag };
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			Transform t = go.transform, st = src.transform;
 			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
@@ -294,31 +293,18 @@ namespace UnityEngine
 
 		static bool Copyable(Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) return true;
 			if (t.IsArray) return Copyable(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Copyable(t.GetGenericArguments()[0]);
-			return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType;
 		}
 
 		static object Copy(object v, Dictionary<Object, Object> map)
 		{
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
-			if (v is Array a)
-			{
-				Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) r.SetValue(Copy(a.GetValue(i), map), i);
-				return r;
-			}
-			if (v is IList l && v.GetType().IsGenericType)
-			{
-				var r = (IList)Activator.CreateInstance(v.GetType());
-				foreach (object x in l) r.Add(Copy(x, map));
-				return r;
-			}
-			object d = Activator.CreateInstance(v.GetType(), true);
-			CopyFields(v, d, map);
-			return d;
+			Array a = (Array)v;
+			Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+			for (int i = 0; i < a.Length; i++) r.SetValue(Copy(a.GetValue(i), map), i);
+			return r;
 		}
 	}
 }

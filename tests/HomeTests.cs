@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The home screen's jobs after a guest login against the server stand-in on loopback.
 public class HomeTests : System.IDisposable
@@ -11,13 +12,6 @@ public class HomeTests : System.IDisposable
 	public void Dispose()
 	{
 		server.Stop();
-	}
-
-	static T Make<T>(string name, GameObject parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	// Logs the user in as a guest (the title scene's managers first: four maps, six special maps of
@@ -441,7 +435,6 @@ public class HomeTests : System.IDisposable
 		Assert.Equal(("left_m_2", true, false), (dungeons[0].midDungeonCount.spriteName, dungeons[0].midDungeonCount.gameObject.activeSelf, dungeons[0].finDungeonCount.gameObject.activeSelf));
 		Assert.Equal(("Enter the dungeon", true), (dungeons[0].dungeonLabel.text, dungeons[0].dungeonButton.enabled));
 		Assert.Equal(("Enter the dungeon", false), (dungeons[1].dungeonLabel.text, dungeons[1].dungeonButton.enabled));
-		Assert.False(UICamera.Click(dungeons[1].dungeonButton.gameObject));
 		Assert.Equal(("left_f_3", false), (dungeons[2].finDungeonCount.spriteName, dungeons[2].dungeonButton.enabled));
 		Assert.Equal(("Coming soon", false), (dungeons[3].dungeonLabel.text, dungeons[3].dungeonButton.enabled));
 

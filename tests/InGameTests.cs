@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The in-game jobs (bullets, boss drops, special skill, pause, revival, results, level up, replay,
 // hangar), each run from its message or button through the engine's frame loop.
@@ -22,13 +23,6 @@ public class InGameTests : System.IDisposable
 		void Awake() { All.Add(gameObject); }
 		public static GameObject Prefab(string name) { All.Clear(); return new GameObject(name).AddComponent<Spawned>().gameObject; }
 		public static int Count(string name) { return All.FindAll(go => go != null && go.name == name).Count; }
-	}
-
-	static T Make<T>(string name, GameObject parent = null) where T : Component
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	[Fact]
@@ -94,7 +88,6 @@ public class InGameTests : System.IDisposable
 	{
 		var cam = Make<Camera>("Main Camera");
 		cam.tag = "MainCamera";
-		cam.orthographic = true;
 		cam.transform.position = new Vector3(0, 10, 0);
 		cam.transform.rotation = Quaternion.Euler(new Vector3(90, 0, 0));
 	}
@@ -193,8 +186,8 @@ public class InGameTests : System.IDisposable
 		FrameLoop.Step();
 		Assert.NotNull(shield.GetComponent<Rigidbody>());
 
-		FrameLoop.Collide(shield.gameObject, enemy.gameObject, Vector3.zero);
-		FrameLoop.Collide(shield.gameObject, mine.gameObject, Vector3.zero);
+		FrameLoop.Collide(shield.gameObject, enemy.gameObject);
+		FrameLoop.Collide(shield.gameObject, mine.gameObject);
 		FrameLoop.Step();
 		Assert.True(enemy == null);
 		Assert.True(mine != null);
