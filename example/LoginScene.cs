@@ -15,6 +15,8 @@ public sealed class LoginScene
 	{
 		LoginScene s = new LoginScene();
 		new GameObject("FacebookManager").AddComponent<FacebookManager>();
+		// The missions' manager lives from the title on: a new day's login resets its day counters.
+		new GameObject("MissionManager").AddComponent<MissionManager>();
 		GameObject root = new GameObject("LoginManager");
 		LoginManager m = s.Login = root.AddComponent<LoginManager>();
 		m.m_strServerHost = host;

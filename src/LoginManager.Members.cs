@@ -353,6 +353,7 @@ public partial class LoginManager : MonoBehaviour
 			PlayerPrefs.SetInt("GameCountForWAD", 0);
 			PlayerPrefs.SetInt("GameCountForRAD", 0);
 			PlayerPrefs.Save();
+			initDailyData();
 		}
 		if (MapManager.Instance != null)
 		{

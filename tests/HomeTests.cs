@@ -21,7 +21,6 @@ public class HomeTests : System.IDisposable
 		StartManager.InitFlag();
 		Make<GiftManager>("GiftManager");
 		Make<FriendManager>("FriendManager");
-		Make<MissionManager>("MissionManager");
 		MapManager maps = Make<MapManager>("MapManager");
 		maps.m_nLimitTanMap = 1;
 		for (int i = 0; i < 6; i++)
@@ -68,8 +67,13 @@ public class HomeTests : System.IDisposable
 	public void DailyRewardIsClaimedOnceADayFromTheStartUpBoard()
 	{
 		FrameLoop.Reset();
-		server.Record("daily0001").Day = "000101";   // the last login was on an earlier day
+		UserRecord u = server.Record("daily0001");
+		u.Day = "000101";   // the last login was on an earlier day, which used up special map 0
+		(u.ShmupMaps[0], u.Distance, u.Meteo, u.DayMissionStatus) = (3, 1500, 4, 1);
 		Home("daily0001");
+		DailyManager day = MissionManager.Instance._DailyManager;
+		Assert.Equal((3, 0, 0, 0), (MapManager.Instance.m_SpecialMaps[0].getRemainCount, day.Distance, day.Meteo, day.MissionStatus));
+		Assert.Equal((0, 0, 0, 0), (u.ShmupMaps[0], u.Distance, u.Meteo, u.DayMissionStatus));
 		DailyPopup daily = DailyBoard();
 		Make<StartManager>("StartManager").m_objDaily = daily.gameObject;
 		int wing = TicketCheck.getTicket;
@@ -95,10 +99,12 @@ public class HomeTests : System.IDisposable
 		Assert.Equal(1, server.Record("daily0001").AttendCount);
 		Assert.Empty(FrameLoop.Exceptions);
 
-		// The next login the same day brings no board.
+		// The next login the same day brings no board and keeps the day's plays.
+		(u.ShmupMaps[0], u.Distance) = (1, 700);
 		FrameLoop.Reset();
 		Home("daily0001");
 		Assert.False(PlayerPrefs.HasKey("checkDailyFlag"));
+		Assert.Equal((2, 700), (MapManager.Instance.m_SpecialMaps[0].getRemainCount, MissionManager.Instance._DailyManager.Distance));
 	}
 
 	[Fact]
@@ -405,6 +411,7 @@ public class HomeTests : System.IDisposable
 	{
 		FrameLoop.Reset();
 		server.Record("map000001").Maps[1] = 1;
+		server.Record("map000001").Day = System.DateTime.Now.ToString("yyMMdd");   // the plays are today's
 		new ushort[] { 1, 3, 3, 3 }.CopyTo(server.Record("map000001").ShmupMaps, 0);
 		LoginManager login = Home("map000001");
 		MapManager maps = MapManager.Instance;

@@ -618,7 +618,7 @@ public class InGameTests : System.IDisposable
 		FrameLoop.Reset();
 		server = GameServer.Start(0);
 		UserRecord record = server.Record("result-user");
-		(record.Enchant, record.Dice, record.ShmupMaps[3]) = (25, 7, 4);
+		(record.Enchant, record.Dice, record.ShmupMaps[3], record.Day) = (25, 7, 4, System.DateTime.Now.ToString("yyMMdd"));
 		var maps = Make<MapManager>("MapManager");
 		for (int i = 0; i < 4; i++)
 			maps.m_SpecialMaps.Add(new SpecialMapInfo { LimitCount = 9, EnchantCount = 2 });

@@ -184,7 +184,6 @@ public class LoginTests : IDisposable
 		UICamera.Click(scene.Guest);
 		Assert.True(Home());
 		LoginManager login = LoginManager.Instance;
-		new GameObject("MissionManager").AddComponent<MissionManager>();   // what the home scene holds
 
 		server.Record(login.m_strMyId).Day = "000101";
 		bool reconnected = false;

@@ -84,6 +84,8 @@ namespace GameServerStandIn
 			if (Day == today) return false;
 			Day = today;
 			DayGames = 0; DayWingSent = 0; DayCargoVisits = 0; DayShmup = 0; AdsToday = 0;
+			Distance = 0; Meteo = Enemy = Boss = Combo = DayMissionStatus = 0;
+			Array.Clear(ShmupMaps, 0, ShmupMaps.Length);
 			SentWing.Clear(); Visited.Clear();
 			return true;
 		}
