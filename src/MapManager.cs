@@ -20,6 +20,13 @@ public class MapManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
+	// The best scores SaveMapInfo kept on the device.
+	void Start()
+	{
+		for (int i = 0; i < m_SpecialMaps.Count; i++)
+			m_SpecialMaps[i].HighScore = PlayerPrefs.GetInt("MapHighScore_" + i, m_SpecialMaps[i].HighScore);
+	}
+
 	/// <summary>
 	/// The special maps open once the map m_nLimitTanMap is open (a negative value sets no limit).
 	/// </summary>

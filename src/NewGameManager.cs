@@ -34,13 +34,15 @@ public class NewGameManager : MonoBehaviour
 
 	public List<GameObject> Items { get; set; }
 
-	// The stage the dungeon popup started (TanMapInfoPopup.StartGame); the game scene plays it.
+	// The stage the dungeon popup started (TanMapInfoPopup.StartGame); the game scene plays it under
+	// the name the popup showed.
 	public static int g_nStageNum;
 
 	void Awake()
 	{
 		instance = this;
 		m_nStageNum = g_nStageNum;
+		m_strMapName = "TanMap_Title_" + g_nStageNum;
 		if (MapManager.Instance != null)
 			m_MapInfo = MapManager.Instance.GetSpecialMap(g_nStageNum);
 	}

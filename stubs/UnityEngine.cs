@@ -239,7 +239,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 
 	/// <summary>Instantiate: a copy of the object tree; each component's serialized fields (public or
-	/// [SerializeField]) holding values, objects or arrays of them are copied, and references into the
+	/// [SerializeField]) holding values, objects or arrays or lists of them are copied, and references into the
 	/// copied tree point at the copies.</summary>
 	static class Cloner
 	{
@@ -294,6 +294,7 @@ namespace UnityEngine
 		static bool Copyable(Type t)
 		{
 			if (t.IsArray) return Copyable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Copyable(t.GetGenericArguments()[0]);
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType;
 		}
 
@@ -301,6 +302,12 @@ namespace UnityEngine
 		{
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
+			if (v is IList l && !(v is Array))
+			{
+				var list = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object x in l) list.Add(Copy(x, map));
+				return list;
+			}
 			Array a = (Array)v;
 			Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 			for (int i = 0; i < a.Length; i++) r.SetValue(Copy(a.GetValue(i), map), i);

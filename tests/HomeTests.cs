@@ -256,7 +256,7 @@ public class HomeTests : System.IDisposable
 	}
 
 	// The options screen as the home scene holds it (hidden until opened).
-	static OptionManager Options()
+	internal static OptionManager Options()
 	{
 		OptionManager option = Hidden<OptionManager>("Option");
 		GameObject root = option.gameObject;

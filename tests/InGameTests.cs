@@ -67,6 +67,9 @@ public class InGameTests : System.IDisposable
 		flame.transform.parent = model.transform;
 		model.m_objSubMeshes = new[] { flame };
 		model.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
+		var skins = model.gameObject.AddComponent<MyChangeMesh>();
+		skins.m_meshFilter = model.gameObject.AddComponent<MeshFilter>();
+		skins.m_meshList = new List<Mesh> { new Mesh(), new Mesh() };
 
 		holder.SendMessage("Preview", model.gameObject);
 		FrameLoop.Step();
@@ -77,6 +80,8 @@ public class InGameTests : System.IDisposable
 		Assert.Equal(model.transform.rotation, shown.rotation);
 		Assert.False(shown.GetComponent<MeshSubHangar>().m_objSubMeshes[0].activeSelf);
 		Assert.True(flame.activeSelf);
+		shown.GetComponent<MyChangeMesh>().MeshIndex = 1;   // the second skin, on the shown copy only
+		Assert.Equal((skins.m_meshList[1], null), (shown.GetComponent<MeshFilter>().mesh, skins.m_meshFilter.mesh));
 
 		holder.HangarPreviewOFF();
 		Assert.True(airplane.activeSelf);
@@ -601,7 +606,6 @@ public class InGameTests : System.IDisposable
 	{
 		var stage = Make<NewGameManager>("NewGameManager");
 		stage.m_eStageType = type;
-		stage.m_strMapName = "MAP_" + stage.m_nStageNum;
 		stage.m_nScore = 12345; stage.m_nGold = 500; stage.m_nHeartBonus = 50;
 		stage.m_MapInfo ??= new MapInfo { HighScore = 1000, EnchantCount = 2, PlayCount = 4 };
 		var heart = new GameObject("Heart");
@@ -619,6 +623,8 @@ public class InGameTests : System.IDisposable
 		server = GameServer.Start(0);
 		UserRecord record = server.Record("result-user");
 		(record.Enchant, record.Dice, record.ShmupMaps[3], record.Day) = (25, 7, 4, System.DateTime.Now.ToString("yyMMdd"));
+		PlayerPrefs.SetInt("MapHighScore_0", 800);   // bests kept on the device
+		PlayerPrefs.SetInt("MapHighScore_3", 5000);
 		var maps = Make<MapManager>("MapManager");
 		for (int i = 0; i < 4; i++)
 			maps.m_SpecialMaps.Add(new SpecialMapInfo { LimitCount = 9, EnchantCount = 2 });
@@ -641,7 +647,7 @@ public class InGameTests : System.IDisposable
 		FrameLoop.Step();
 		Assert.False(result._ButtonRandItem.isEnabled || result._ButtonOK.isEnabled);
 		Assert.True(FrameLoop.RunUntil(() => result._ButtonRandItem.isEnabled, 60));
-		Assert.Equal(("MAP_3", "12,345", "500", "2"), (result._MapNameLabel.text, result._ScoreLabel.text, result._GoldLabel.text, result._DefaultRewardLabel.text));
+		Assert.Equal(("Frozen Canyon (pilot B)", "12,345", "500", "2"), (result._MapNameLabel.text, result._ScoreLabel.text, result._GoldLabel.text, result._DefaultRewardLabel.text));
 		Assert.Equal("Tan_stars_02", result._LevelSprite.spriteName);
 		Assert.True(result._objHighScore.activeSelf);
 		Assert.False(stage.m_objRevivalSprite[0].activeSelf);
@@ -662,6 +668,7 @@ public class InGameTests : System.IDisposable
 		Assert.Equal((27, 4), (CashManager.GameEnchant, maps.m_SpecialMaps[3].getRemainCount));
 		Assert.Equal(((uint)CashManager.GameCoin, 27, (ushort)7, (ushort)5, 1, (ushort)4), (record.Gold, record.Enchant, record.Dice, record.ShmupMaps[3], record.DayShmup, record.Items[4]));
 		Assert.Equal(2, PlayerPrefs.GetInt("GameCountForAD_Tan", 0));
+		Assert.Equal((800, 12345), (PlayerPrefs.GetInt("MapHighScore_0"), PlayerPrefs.GetInt("MapHighScore_3")));
 
 		var loaded = new List<string>();
 		FrameLoop.LevelLoaded += loaded.Add;

@@ -165,16 +165,32 @@ public class LoginTests : IDisposable
 	public void LogoutClearsTheLoginAndReturnsToTheTitle()
 	{
 		NewRun();
-		UICamera.Click(scene.Guest);
+		UICamera.Click(scene.Account);
+		(scene.Form.m_uiID.text, scene.Form.m_uiPassword.text) = ("carol", "secret");
+		scene.Form.SendMessage("Register");
 		Assert.True(Home());
 		string friendFile = Path.Combine(Application.persistentDataPath, FacebookManager.Instance._userId + "F.selrarex");
 		File.WriteAllText(friendFile, "");
-		LoginManager.Instance.LogoutComplete();
-		FrameLoop.Step();
+		OptionManager option = HomeTests.Options();
+		option.m_LogoutPop = new MyPopupInfo { TitleKey = "LOGOUT_TITLE", TextKey = "LOGOUT_TEXT" };
+		option.SendMessage("Logout");
+		MyPopupDialog pop = WaitPopup();
+		Assert.Equal(("Log out", "Log out of your account?"), (pop.m_uiTitle.text, pop.m_uiText.text));
+		ClickOK(pop);
 		Assert.False(LoginManager.isLogin);
 		Assert.False(PlayerPrefs.HasKey("MyAgree"));
 		Assert.False(File.Exists(friendFile));
 		Assert.Equal(0, Application.loadedLevel);
+
+		// The reloaded title: the account logs in again.
+		scene = TestScene.Title(server.Port);
+		FrameLoop.Step();
+		UICamera.Click(scene.Account);
+		(scene.Form.m_uiID.text, scene.Form.m_uiPassword.text) = ("carol", "secret");
+		scene.Form.SendMessage("Login");
+		Assert.True(Home());
+		Assert.Equal("carol", LoginManager.Instance.m_strMyId);
+		Assert.Empty(FrameLoop.Exceptions);
 	}
 
 	[Fact]
