@@ -282,6 +282,7 @@ public class HomeTests : System.IDisposable
 		option.m_objCoupon = coupon.gameObject;
 		option.m_objCredit = Make<Transform>("Credit", root).gameObject;
 		option.m_UnregisterPop = new MyPopupInfo { TitleKey = "UNREGISTER_TITLE", TextKey = "UNREGISTER_TEXT" };
+		option.m_LogoutPop = new MyPopupInfo { TitleKey = "LOGOUT_TITLE", TextKey = "LOGOUT_TEXT" };
 		Make<SoundManager>("SoundManager");
 		root.SetActive(true);
 		return option;

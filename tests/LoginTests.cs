@@ -172,7 +172,6 @@ public class LoginTests : IDisposable
 		string friendFile = Path.Combine(Application.persistentDataPath, FacebookManager.Instance._userId + "F.selrarex");
 		File.WriteAllText(friendFile, "");
 		OptionManager option = HomeTests.Options();
-		option.m_LogoutPop = new MyPopupInfo { TitleKey = "LOGOUT_TITLE", TextKey = "LOGOUT_TEXT" };
 		option.SendMessage("Logout");
 		MyPopupDialog pop = WaitPopup();
 		Assert.Equal(("Log out", "Log out of your account?"), (pop.m_uiTitle.text, pop.m_uiText.text));
