@@ -246,11 +246,11 @@ public partial class LoginManager : MonoBehaviour
 
 	void Awake()
 	{
-		// The first manager stays across scene loads; one a reloaded scene brings is dropped.
+		// The manager a title scene brings runs that title: one kept from an earlier scene is closed and dropped.
 		if (instance != null && instance != this)
 		{
-			Destroy(gameObject);
-			return;
+			instance.Close();
+			Destroy(instance.gameObject);
 		}
 		instance = this;
 		DontDestroyOnLoad(gameObject);

@@ -189,6 +189,8 @@ public class LoginTests : IDisposable
 		scene.Form.SendMessage("Login");
 		Assert.True(Home());
 		Assert.Equal("carol", LoginManager.Instance.m_strMyId);
+		Assert.Same(scene.Login, LoginManager.Instance);
+		Assert.Equal(Localization.instance.Get(scene.Login.m_strLoginMessage[4]), scene.Login.m_uiLoginInfo.text);
 		Assert.Empty(FrameLoop.Exceptions);
 	}
 
