@@ -198,6 +198,21 @@ public partial class LoginManager : MonoBehaviour
             m_objLoading.SetActive(false);
     }
 
+    // A new day (reply 2793, or the connect reply's first game of the day): the daily board shows
+    // again, the ad counters and coupon popup flag are reset, and initDailyData runs.
+    void StartDailyData()
+    {
+        PlayerPrefs.SetInt("checkDailyFlag", 1);
+        PlayerPrefs.SetInt("CouponPopup", 0);
+        PlayerPrefs.SetInt("GameCountForAD", 0);
+        PlayerPrefs.Save();
+        PlayerPrefs.SetInt("GameCountForWAD", 0);
+        PlayerPrefs.Save();
+        PlayerPrefs.SetInt("GameCountForRAD", 0);
+        PlayerPrefs.Save();
+        initDailyData();
+    }
+
     public void initDailyData()
     {
         Debug.LogError("Init Daily Data");

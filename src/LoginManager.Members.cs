@@ -346,15 +346,7 @@ public partial class LoginManager : MonoBehaviour
 		InviteManager.m_nInviteCount = _connectACK.m_sInviteCount;
 		isFirst = isDaily = _connectACK.m_sFirstGameofDay == 1;
 		if (isDaily)
-		{
-			PlayerPrefs.SetInt("checkDailyFlag", 1);
-			PlayerPrefs.SetInt("CouponPopup", 0);
-			PlayerPrefs.SetInt("GameCountForAD", 0);
-			PlayerPrefs.SetInt("GameCountForWAD", 0);
-			PlayerPrefs.SetInt("GameCountForRAD", 0);
-			PlayerPrefs.Save();
-			initDailyData();
-		}
+			StartDailyData();
 		if (MapManager.Instance != null)
 		{
 			List<MapInfo> maps = MapManager.Instance.m_Maps;

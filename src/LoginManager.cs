@@ -1570,15 +1570,7 @@ public partial class LoginManager : MonoBehaviour {
                         isDaily = dailyFlag == 1;
                         if (isDaily)
                         {
-                            PlayerPrefs.SetInt("checkDailyFlag", 1);
-                            PlayerPrefs.SetInt("CouponPopup", 0);
-                            PlayerPrefs.SetInt("GameCountForAD", 0);
-                            PlayerPrefs.Save();
-                            PlayerPrefs.SetInt("GameCountForWAD", 0);
-                            PlayerPrefs.Save();
-                            PlayerPrefs.SetInt("GameCountForRAD", 0);
-                            PlayerPrefs.Save();
-                            initDailyData();
+                            StartDailyData();
                         }
                     }
 
