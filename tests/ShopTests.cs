@@ -3,18 +3,12 @@ using GameServerStandIn;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
+using static TestScene;
 
 // The shop screens, each run from its button against the server, billing and ad stand-ins.
 public class ShopTests
 {
 	const string UID = "shop0001";
-
-	static T Add<T>(string name, GameObject parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
 
 	// A guest logged in to the server stand-in, which holds the given balances (the scene set up first, if asked);
 	// the home scene is loaded.
@@ -28,21 +22,21 @@ public class ShopTests
 	// The home scene's CashManager with its balance labels, and the cash shop window as a prefab.
 	static CashManager MakeCash()
 	{
-		CashManager cash = Add<CashManager>("CashManager");
-		cash.m_uiDiamondLabel = Add<UILabel>("Diamond");
-		cash.m_uiCoinLabel = Add<UILabel>("Coin");
-		cash.m_uiEnchantLabel = Add<UILabel>("Enchant");
+		CashManager cash = Make<CashManager>("CashManager");
+		cash.m_uiDiamondLabel = Make<UILabel>("Diamond");
+		cash.m_uiCoinLabel = Make<UILabel>("Coin");
+		cash.m_uiEnchantLabel = Make<UILabel>("Enchant");
 		cash.m_objPopupRoot = new GameObject("PopupRoot");
 		GameObject root = new GameObject("CashPopup");
 		root.SetActive(false);
 		CashPopup pop = root.AddComponent<CashPopup>();
 		pop.m_objRootWindow = root;
-		pop.m_uiDragPanel = Add<UIPanel>("Panel", root);
+		pop.m_uiDragPanel = Make<UIPanel>("Panel", root);
 		pop.uiPackageButton = new GameObject("Package");
 		pop.uiPackageButton.transform.parent = root.transform;
 		pop.ui20RubyButton = new GameObject("Ruby20");
 		pop.ui20RubyButton.transform.parent = root.transform;
-		DiaButton noAD = Add<DiaButton>("NoAD", root);
+		DiaButton noAD = Make<DiaButton>("NoAD", root);
 		noAD.m_bNoADItemType = true;
 		noAD.buttonNoAD = noAD.gameObject.AddComponent<UIButton>();
 		pop.uiNoADButton = noAD.gameObject;
@@ -56,14 +50,14 @@ public class ShopTests
 
 	static GameObject FreeCard(GameObject shop, int n)
 	{
-		CardButton card = Add<CardButton>("FreeCard" + n, shop);
+		CardButton card = Make<CardButton>("FreeCard" + n, shop);
 		card.m_nFreeAD = n;
 		card.m_eType = (CardButton.eCardType)(n - 1);
 		card.m_objCashShop = shop;
 		card.buttonFree = card.gameObject.AddComponent<UIButton>();
-		card.freeImage = Add<UISprite>("Free", card.gameObject);
-		card.cardImage = Add<UISprite>("Card", card.gameObject);
-		card.checktimeLabel = Add<UILabel>("Time", card.gameObject);
+		card.freeImage = Make<UISprite>("Free", card.gameObject);
+		card.cardImage = Make<UISprite>("Card", card.gameObject);
+		card.checktimeLabel = Make<UILabel>("Time", card.gameObject);
 		return card.gameObject;
 	}
 
@@ -108,7 +102,7 @@ public class ShopTests
 		CashPopup first = null;
 		foreach (var (type, x) in tabs)
 		{
-			CashShopButton tab = Add<CashShopButton>("Tab" + type);
+			CashShopButton tab = Make<CashShopButton>("Tab" + type);
 			tab.m_eType = type;
 			Assert.True(UICamera.Click(tab.gameObject));
 			FrameLoop.Step();
@@ -128,7 +122,7 @@ public class ShopTests
 		{
 			LogIn(server, 7, 100);
 			CashManager cash = MakeCash();
-			CoinButton coin = Add<CoinButton>("Coin");
+			CoinButton coin = Make<CoinButton>("Coin");
 			coin.m_nPrice = 5;
 			coin.m_nCoins = 1000;
 
@@ -155,7 +149,7 @@ public class ShopTests
 		{
 			LogIn(server, 10, 2147483000);
 			CashManager cash = MakeCash();
-			CoinButton coin = Add<CoinButton>("Coin");
+			CoinButton coin = Make<CoinButton>("Coin");
 			coin.m_nPrice = 5;
 			coin.m_nCoins = 1000;
 			UICamera.Click(coin.gameObject);
@@ -179,11 +173,11 @@ public class ShopTests
 			server.Record(UID).Enchant = 25;
 			LogIn(server, 10, 1000);
 			CashManager cash = MakeCash();
-			EnchantPurchase byRuby = Add<EnchantPurchase>("ByRuby");
+			EnchantPurchase byRuby = Make<EnchantPurchase>("ByRuby");
 			byRuby.m_ePayType = EnchantPurchase.ePayType.Ruby;
 			byRuby.m_nPrice = 4;
 			byRuby.m_nEnchants = 10;
-			EnchantPurchase byGold = Add<EnchantPurchase>("ByGold");
+			EnchantPurchase byGold = Make<EnchantPurchase>("ByGold");
 			byGold.m_nPrice = 300;
 			byGold.m_nEnchants = 5;
 
@@ -210,10 +204,10 @@ public class ShopTests
 			server.Record(UID).Cards[1] = 2;
 			LogIn(server, 20, 0);
 			CashManager cash = MakeCash();
-			CardButton card = Add<CardButton>("BodyCard");
+			CardButton card = Make<CardButton>("BodyCard");
 			card.m_eType = CardButton.eCardType.Body;
 			card.m_strName = "CARD_BODY";
-			card.priceLabel = Add<UILabel>("Price", card.gameObject);
+			card.priceLabel = Make<UILabel>("Price", card.gameObject);
 			FrameLoop.Step();
 			Assert.Equal("7", card.priceLabel.text);
 
@@ -264,9 +258,9 @@ public class ShopTests
 				m.m_strFBIABkey = GoogleIAB.StorePublicKey;
 			});
 			CashManager cash = MakeCash();
-			DiaButton pack = Add<DiaButton>("Ruby100");
+			DiaButton pack = Make<DiaButton>("Ruby100");
 			pack._Code = eItemCode.InApp_Ruby_02;
-			pack.m_uiPriceLabel = Add<UILabel>("Price", pack.gameObject);
+			pack.m_uiPriceLabel = Make<UILabel>("Price", pack.gameObject);
 			FrameLoop.Step();
 			Assert.Equal("$1.99", pack.m_uiPriceLabel.text);
 
@@ -296,13 +290,13 @@ public class ShopTests
 		go.SetActive(false);
 		MyItemShopInfo slot = go.AddComponent<MyItemShopInfo>();
 		slot._ID = id;
-		slot.ItemIcon = Add<UISprite>("Icon", go);
-		slot.CountLabel = Add<UILabel>("Count", go);
-		slot.PriceLabel = Add<UILabel>("Price", go);
-		slot.m_objPurchase = Add<UIButton>("Buy", go);
-		slot.m_objPurchaseAD = Add<UIButton>("BuyAD", go);
-		slot.m_objUse = Add<UIButton>("Use", go);
-		slot.m_objEquiped = Add<UIButton>("Equipped", go);
+		slot.ItemIcon = Make<UISprite>("Icon", go);
+		slot.CountLabel = Make<UILabel>("Count", go);
+		slot.PriceLabel = Make<UILabel>("Price", go);
+		slot.m_objPurchase = Make<UIButton>("Buy", go);
+		slot.m_objPurchaseAD = Make<UIButton>("BuyAD", go);
+		slot.m_objUse = Make<UIButton>("Use", go);
+		slot.m_objEquiped = Make<UIButton>("Equipped", go);
 		go.SetActive(true);
 		return slot;
 	}
@@ -314,7 +308,7 @@ public class ShopTests
 		{
 			LogIn(server, 0, 1000);
 			MakeCash();
-			ItemManager items = Add<ItemManager>("ItemManager");
+			ItemManager items = Make<ItemManager>("ItemManager");
 			items.items = new[] {
 				new EffectItem { _type = 0, _price = 100 },
 				new EffectItem { _type = (eItemType)1, _price = 200 },
@@ -369,7 +363,7 @@ public class ShopTests
 			server.Settings.CardPrices[1] = 9;
 			LogIn(server, 20, 0);
 			CashManager cash = MakeCash();
-			myLotteryMenu menu = Add<myLotteryMenu>("LotteryMenu");
+			myLotteryMenu menu = Make<myLotteryMenu>("LotteryMenu");
 			menu.m_objPopupCover = new GameObject("Cover");
 			menu.m_objPopupCover.SetActive(false);
 			GameObject go = new GameObject("BodyLottery");
@@ -378,13 +372,13 @@ public class ShopTests
 			MyLotteryButton button = go.AddComponent<MyLotteryButton>();
 			button.eType = MyLotteryButton.eCardType.BodyCard;
 			button.m_strCardName = "CARD_BODY";
-			button.uiCountLabel = Add<UILabel>("Count", go);
-			button.uiSprite = Add<UISprite>("Sprite", go);
-			button.uiButtonLabel = Add<UILabel>("Text", go);
+			button.uiCountLabel = Make<UILabel>("Count", go);
+			button.uiSprite = Make<UISprite>("Sprite", go);
+			button.uiButtonLabel = Make<UILabel>("Text", go);
 			button.NormalSprite = "btn_draw";
 			button.ButtonSprite = "btn_buy";
-			button.uiPurchaseButton = Add<UIButton>("Buy", go);
-			button.uiLotteryButton = Add<UIButton>("Draw", go);
+			button.uiPurchaseButton = Make<UIButton>("Buy", go);
+			button.uiLotteryButton = Make<UIButton>("Draw", go);
 			go.SetActive(true);
 			FrameLoop.Step();
 			Assert.Equal(("9", "btn_buy", true, false), (button.uiCountLabel.text, button.uiSprite.spriteName, button.uiPurchaseButton.isEnabled, button.uiLotteryButton.isEnabled));
@@ -409,7 +403,7 @@ public class ShopTests
 			GameObject prefab = new GameObject("LotteryMenu");
 			prefab.SetActive(false);
 			myLotteryMenu menu = prefab.AddComponent<myLotteryMenu>();
-			MyLotteryButton draw = Add<MyLotteryButton>("Draw", prefab);
+			MyLotteryButton draw = Make<MyLotteryButton>("Draw", prefab);
 			CardButton free = FreeCard(prefab, 6).GetComponent<CardButton>();
 			free.m_bShop = true;
 			free.m_objMyLotteryMenu = prefab;
@@ -448,14 +442,14 @@ public class ShopTests
 		{
 			// The day's first login; the server holds a body and an option part, which the parts table has.
 			server.Record(UID).Inven = new[] { "1", "", "1", "" };
-			DataManager data = Add<DataManager>("DataManager");
+			DataManager data = Make<DataManager>("DataManager");
 			for (int i = 0; i < 5; i++)
 			{
 				data.AllEquipments.Add(new BaseEquipCategory { Equipments = { new BaseEquipment { _ITEMCODE = 1 } } });
 				data.MyEquipInventory.Add(new BaseEquipCategory());
 			}
 			LogIn(server, 0, 0);
-			Add<StartManager>("StartManager");
+			Make<StartManager>("StartManager");
 			GameObject go = new GameObject("LotteryList");
 			go.SetActive(false);
 			MyLotteryList list = go.AddComponent<MyLotteryList>();
@@ -464,7 +458,7 @@ public class ShopTests
 			list.m_Lottery = new MyLottery[3];
 			for (int i = 0; i < 3; i++)
 			{
-				list.m_Lottery[i] = Add<MyLottery>("Lottery" + i);
+				list.m_Lottery[i] = Make<MyLottery>("Lottery" + i);
 				FrameLoop.Prefab(list.m_Lottery[i].gameObject);
 			}
 			go.SetActive(true);
@@ -505,14 +499,14 @@ public class ShopTests
 
 			LogIn(server, 10, 0);
 			cash = MakeCash();
-			Add<MainMenu>("MainMenu");
+			Make<MainMenu>("MainMenu");
 			cash.ShowEnchantShop(-780f);
 			FrameLoop.Step();
 			shop = Shop(cash);
 			Assert.True(shop.uiPackageButton.activeSelf);
 
 			// Escape does nothing while a purchase popup is up; after Cancel it closes the shop.
-			EnchantPurchase byRuby = Add<EnchantPurchase>("ByRuby");
+			EnchantPurchase byRuby = Make<EnchantPurchase>("ByRuby");
 			byRuby.m_ePayType = EnchantPurchase.ePayType.Ruby;
 			UICamera.Click(byRuby.gameObject);
 			Input.PressKey(KeyCode.Escape);
