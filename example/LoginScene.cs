@@ -29,6 +29,8 @@ public sealed class LoginScene
 		m.m_objLoading = new GameObject("Loading");
 		m.m_objLoading.transform.parent = root.transform;
 		m.m_objLoading.SetActive(false);
+		m.m_objError = new GameObject("Error");
+		m.m_objError.SetActive(false);
 		m.m_objCenter = new GameObject("Center");
 		m.m_objCenter.transform.parent = root.transform;
 		m.m_MessagePop = FrameLoop.Prefab(MyPopupDialog.Create(null).gameObject).GetComponent<MyPopupDialog>();

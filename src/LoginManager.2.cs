@@ -383,13 +383,18 @@ public partial class LoginManager : MonoBehaviour
 					{
 						Debug.Log("Link failed facebook.");
 						// 3 asks the server for a new UID. m_strMyId changes only when that
-						// callback runs, so the log below shows the value at call time.
+						// callback runs, so the log below shows the value at call time, and the
+						// login goes on from the callback.
 						GetNewUID(m_strMyId, FacebookManager.Instance._userId, (_newstrInfo) =>
 						{
 							m_strMyId = _newstrInfo;
+							isLocalUser = true;
 						});
 						Debug.LogError("GetNewUID: " + m_strMyId);
-					isLocalUser = true;
+					}
+					else
+					{
+						LocalUserFailed();
 					}
 					});
 					}
@@ -399,6 +404,7 @@ public partial class LoginManager : MonoBehaviour
 			{
 				Debug.LogError("CallAPI_failed:" + isSuccess);
 				// 오류 처리
+				LocalUserFailed();
 			}
 
 		});
@@ -409,6 +415,14 @@ public partial class LoginManager : MonoBehaviour
 		}
 		
 		Debug.Log("MyId : " + m_strMyId);
+	}
+
+	// With no UID to play under, the login stops with the error shown, and the wait above ends.
+	void LocalUserFailed()
+	{
+		ShowError();
+		StopCoroutine("StartLogin");
+		isLocalUser = true;
 	}
 	#endregion // End Regist or Getting UID
 

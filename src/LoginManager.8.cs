@@ -574,11 +574,11 @@ public partial class LoginManager : MonoBehaviour
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
 			writer.Write(sIDSize);
-			writer.Write(_sPayType);
-			writer.Write(_nPayValue);
 			byte[] invenIDs = new byte[sIDSize];
 			System.Text.Encoding.UTF8.GetBytes(_invenIDs, 0, sIDSize, invenIDs, 0);
 			writer.Write(invenIDs);
+			writer.Write(_sPayType);
+			writer.Write(_nPayValue);
 			
 			Send(bteLogin);						
 		}	

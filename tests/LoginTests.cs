@@ -95,6 +95,37 @@ public class LoginTests : IDisposable
 	}
 
 	[Fact]
+	public void ASecondSnsUserOnThePhoneGetsANewUidAndAFailedProfileCallStopsTheLoginWithTheError()
+	{
+		NewRun(new FBUser("200000000000003", "First"));
+		UICamera.Click(scene.Sns);
+		Assert.True(Home());
+		string deviceUid = scene.Login.GetMyUID();
+
+		// The phone's UID is linked to the first user already: the server hands out a new one.
+		Application.LoadLevel(0);
+		FrameLoop.Step();
+		FB.TestUser = new FBUser("200000000000004", "Second");
+		scene = TestScene.Title(server.Port);
+		FrameLoop.Step();
+		UICamera.Click(scene.Sns);
+		Assert.True(Home());
+		Assert.NotEqual(deviceUid, LoginManager.Instance.m_strMyId);
+
+		// The session ends before the profile call.
+		Application.LoadLevel(0);
+		FrameLoop.Step();
+		scene = TestScene.Title(server.Port);
+		FrameLoop.Step();
+		UICamera.Click(scene.Sns);
+		FB.Logout();
+		Assert.True(FrameLoop.RunUntil(() => scene.Login.m_objError.activeSelf));
+		FrameLoop.Run(100);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Empty(FrameLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AccountFormStaysForAnEmptyIdOrAWrongPasswordAndGoesHomeWithTheRightOne()
 	{
 		NewRun();

@@ -105,22 +105,13 @@ namespace GameServerStandIn
 			w.Bool(true);
 		}
 
-		/// <summary>MYINVEN2 comes in two layouts: type, length, i16 pay type, u32 gold, ids; or type, length, ids, i16 pay type, u16 ruby.</summary>
+		/// <summary>MYINVEN2: type, length, ids, i16 pay type and the new total (u32 gold or u16 ruby).</summary>
 		void PaidInven(Session s, Req q, Reply w)
 		{
-			UserRecord u = User(s);
-			ushort type = q.U16(), n = q.U16();
-			if (q.Size == 10 + n)
-			{
-				q.I16();
-				uint gold = q.U32();
-				u.Inven[type] = q.Text(n);
-				Set(s, w, null, gold, null, null);
-				return;
-			}
-			u.Inven[type] = q.Text(n);
+			ushort type = q.U16();
+			User(s).Inven[type] = q.Str();
 			q.I16();
-			Set(s, w, q.U16(), null, null, null);
+			Pay(s, w, q, 4);
 		}
 
 		/// <summary>type, current part, inventory; CURRENT2 adds an i16 pay type and the new total (u32 gold or u16 ruby).</summary>
