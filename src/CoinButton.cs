@@ -42,7 +42,7 @@ public class CoinButton : MonoBehaviour
 		if (LoginManager.Instance != null)
 		{
 			ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT((int)CashManager.GameDiamond - this.m_nPrice));
-			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin + this.m_nCoins));
+			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin + System.Math.Min(this.m_nCoins, 2147483647 - CashManager.GameCoin)));
 			LoginManager.Instance.SetRG(r, g, new LoginManager.ReceiveCallback(this.Result));
 		}
 	}
@@ -57,7 +57,7 @@ public class CoinButton : MonoBehaviour
 		CashPopup.isPurchasing = false;
 		if (CashManager.Instance.SpendDiamond(this.m_nPrice))
 		{
-			CashManager.Instance.EarnCoin(this.m_nCoins);
+			CashManager.Instance.EarnCoin(System.Math.Min(this.m_nCoins, 2147483647 - CashManager.GameCoin));
 		}
 	}
 }

@@ -217,6 +217,10 @@ public class DailyPopup : MonoBehaviour
 							}
 						});
 					}
+					else if (StartManager.Instance != null)
+					{
+						StartManager.Instance.CheckPopup("Daily");
+					}
 				}
 				else
 				{
@@ -308,7 +312,7 @@ public class DailyPopup : MonoBehaviour
 		this._nDailyCount = (int)_sDaily;
 		string strMyId = LoginManager.Instance.m_strMyId;
 		PlayerPrefs.SetInt("AttendDay_" + strMyId, this._nDailyCount);
-		PlayerPrefs.SetString("AttendToday_" + strMyId, DateTime.Today.ToString("yyyy/MM/dd hh:mm:ss"));
+		PlayerPrefs.SetString("AttendToday_" + strMyId, DateTime.Today.ToString("yyyy/MM/dd HH:mm:ss"));
 		PlayerPrefs.Save();
 		string text = string.Empty;
 		this._isMail = false;

@@ -164,6 +164,7 @@ public class MyWebView : MonoBehaviour
 		PlayerPrefs.SetInt("OnlyDay",1);
 		PlayerPrefs.Save();
 
+		m_bOnlyDay = true;
 		CloseWebView();
 	}
 

@@ -33,6 +33,8 @@ public class ShowHelpWindowButton : MonoBehaviour
 				{
 					_Window.uiDescription.text = Localization.instance.Get( strDescription );
 				}
+				// Hidden first, so a close still playing stops and OnEnable plays the tweens again.
+				_Window.gameObject.SetActive( false );
 				_Window.gameObject.SetActive( true );
 			}
 			else

@@ -112,8 +112,8 @@ public class TanMapButton : MonoBehaviour
                 // Index 4 as 3 with no suffix.
                 uiMainSprite.spriteName = string.Format(strStageSpriteFormat, Index / 2 + 1, (Index % 2 == 0) ? string.Empty : "_2");
 
-                // In test mode the index is not range-checked before m_SpecialMaps[Index] is read.
-                if (MapManager.Instance.m_SpecialMaps[Index].LimitCount - MapManager.Instance.m_SpecialMaps[Index].PlayCount > 0)
+                // A stage beyond the special-map list has no plays left, as its info popup shows.
+                if (Index < MapManager.Instance.m_SpecialMaps.Count && MapManager.Instance.m_SpecialMaps[Index].LimitCount - MapManager.Instance.m_SpecialMaps[Index].PlayCount > 0)
                 {
                     uiMainSprite.color = Color.white;
                 }
@@ -139,7 +139,7 @@ public class TanMapButton : MonoBehaviour
                     // is negative outside test mode.
                     uiMainSprite.spriteName = string.Format(strStageSpriteFormat, Index / 2 + 1, (Index % 2 == 0) ? string.Empty : "_2");
 
-                    if (MapManager.Instance.m_SpecialMaps[Index].LimitCount - MapManager.Instance.m_SpecialMaps[Index].PlayCount > 0)
+                    if (Index < MapManager.Instance.m_SpecialMaps.Count && MapManager.Instance.m_SpecialMaps[Index].LimitCount - MapManager.Instance.m_SpecialMaps[Index].PlayCount > 0)
                     {
                         uiMainSprite.color = Color.white;
                     }

@@ -96,6 +96,10 @@ public class HomeTests : System.IDisposable
 		Assert.True(daily.m_objCheck[0].activeSelf);
 		daily.SendMessage("DailyAction");
 		Assert.False(daily.gameObject.activeSelf);
+		// Shown again, not from the menu, with no ad due: Close closes it too.
+		daily.gameObject.SetActive(true);
+		daily.SendMessage("DailyAction");
+		Assert.False(daily.gameObject.activeSelf);
 		Assert.Equal(1, server.Record("daily0001").AttendCount);
 		Assert.Empty(FrameLoop.Exceptions);
 
@@ -473,6 +477,10 @@ public class HomeTests : System.IDisposable
 		maps.m_nLimitTanMap = 2;
 		female.SendMessage("ShowPopup");
 		Assert.Equal("Clear more maps to open the special maps.", lockPopup.m_uiText.text);
+		// With no limit map the stages of a map not there yet show open, with no plays left.
+		maps.m_nLimitTanMap = -1;
+		select.ShowWithInit(3, null);
+		Assert.Equal(("stage_4", Color.gray), (male.uiMainSprite.spriteName, male.uiMainSprite.color));
 		maps.m_nLimitTanMap = 1;
 
 		int wing = TicketCheck.getTicket;

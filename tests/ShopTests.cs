@@ -154,9 +154,8 @@ public class ShopTests
 			coin.m_nCoins = 1000;
 			UICamera.Click(coin.gameObject);
 			Answer(cash.m_objPopupRoot, "LIMIT_COUNT", false, "647");
-			coin.m_nCoins = 647;
 			UICamera.Click(coin.gameObject);
-			Answer(cash.m_objPopupRoot, "PURCHASE_COIN", true, "5", "647");
+			Answer(cash.m_objPopupRoot, "LIMIT_COUNT", true, "647");
 			Assert.True(FrameLoop.RunUntil(() => CashManager.GameDiamond == 5));
 			Assert.Equal(((uint)int.MaxValue, int.MaxValue), (server.Record(UID).Gold, CashManager.GameCoin));
 			UICamera.Click(coin.gameObject);
