@@ -351,7 +351,7 @@ public class NewResultManager : MonoBehaviour {
 		}
 		if (_ButtonRandItem != null) {
 			_ButtonRandItem.isEnabled = false;
-			_ButtonRandItem.UpdateColor (_ButtonOK.isEnabled, !_ButtonOK.isEnabled);
+			_ButtonRandItem.UpdateColor (_ButtonRandItem.isEnabled, !_ButtonRandItem.isEnabled);
 		}
 
 		int _table = (NewGameManager.Instance.m_nStageNum < 28 ? 0 : 2) + (isFinal ? 1 : 0);
@@ -701,7 +701,7 @@ public class NewResultManager : MonoBehaviour {
 					if(DataManager.Instance != null && DataManager.Instance.AllEquipments.Count > 4)
 					{
 						_RandomResultLabel.text = string.Format (Localization.instance.Get (_RewardInfo.ResultFormat), 
-						                                         Localization.instance.Get (DataManager.Instance.AllEquipments [4].Equipments [_RewardInfo.getDetailValue]._Name));
+						                                         Localization.instance.Get (DataManager.Instance.AllEquipments [4].Equipments.Find (a => a._ITEMCODE == 900 + _RewardInfo.getDetailValue)._Name));
 					}
 				}
 				else if(_RewardInfo.RewardType == eResultReward.LegendCard)
@@ -774,7 +774,7 @@ public class NewResultManager : MonoBehaviour {
 			} else if (_RewardInfo.RewardType == eResultReward.SpecialParts) {
 				if (DataManager.Instance != null && DataManager.Instance.AllEquipments.Count > 4) {
 					_RewardResultLabel.text = string.Format (Localization.instance.Get (_RewardInfo.ResultFormat), 
-					                                         Localization.instance.Get (DataManager.Instance.AllEquipments [4].Equipments [_RewardInfo.getDetailValue]._Name));
+					                                         Localization.instance.Get (DataManager.Instance.AllEquipments [4].Equipments.Find (a => a._ITEMCODE == 900 + _RewardInfo.getDetailValue)._Name));
 				}
 			}
 			else if(_RewardInfo.RewardType == eResultReward.LegendCard)

@@ -737,8 +737,8 @@ public class InGameTests : System.IDisposable
 		CashManager.RandomCardA = CashManager.BodyCardA = CashManager.WingCardA = CashManager.OptionCardA = 0;
 		var data = Make<DataManager>("DataManager");
 		for (int i = 0; i < 5; i++) { data.AllEquipments.Add(new BaseEquipCategory()); data.MyEquipInventory.Add(new BaseEquipCategory()); }
-		for (int n = 0; n < 4; n++)
-			data.AllEquipments[4].Equipments.Add(new BaseEquipment { _ID = "SPART0" + n + "A", _ITEMCODE = 900 + n, _Name = "PART_" + n, _SpecialFlag = n == 2 ? 0 : 1 });
+		for (int n = 0; n < 4; n++)   // parts 01..04 at list positions 0..3
+			data.AllEquipments[4].Equipments.Add(new BaseEquipment { _ID = "SPART0" + (n + 1) + "A", _ITEMCODE = 901 + n, _Name = "PART_" + n, _SpecialFlag = n == 2 ? 0 : 1 });
 		var part = Reward(NewResultManager.eResultReward.SpecialParts, 100, 1, 2, 1);
 		part.SpriteName = "part_{0:00}";
 		part.ResultFormat = "{0}";
@@ -759,10 +759,10 @@ public class InGameTests : System.IDisposable
 			return result;
 		}
 		NewResultManager first = Play(eTanStageType.StageType_Default);
-		Assert.Equal("part_02", first._RewardSprite.spriteName);
-		Assert.Equal("PART_2", first._RewardResultLabel.text);
-		Assert.Equal(new[] { "902" }, data.MyEquipInventory[4].Equipments.ConvertAll(e => e.GetItemCode()));
-		Assert.Equal("902", server.Record("parts-user").Inven[3]);
+		Assert.Equal("part_03", first._RewardSprite.spriteName);
+		Assert.Equal(("PART_2", "PART_2"), (first._RandomResultLabel.text, first._RewardResultLabel.text));
+		Assert.Equal(new[] { "903" }, data.MyEquipInventory[4].Equipments.ConvertAll(e => e.GetItemCode()));
+		Assert.Equal("903", server.Record("parts-user").Inven[3]);
 		Object.Destroy(first.gameObject);
 		Object.Destroy(NewGameManager.Instance.gameObject);
 		FrameLoop.Step();
