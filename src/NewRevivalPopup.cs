@@ -103,7 +103,7 @@ public class NewRevivalPopup : MonoBehaviour {
 	{
 		while (TimerSprite.fillAmount > 0) {
 			TimerSprite.fillAmount -= Time.deltaTime / WaitTime;
-			yield return new WaitForSeconds(Time.deltaTime);
+			yield return null;
 		}
 
 		HidePopup ();

@@ -126,9 +126,9 @@ public class PauseButton : MonoBehaviour {
 	}
 
 	private void GoMainMenu() {
-		// m_bHome blocks repeat taps, but it is set only after the ad or give-up step begins, so
-		// taps before that can still run.
+		// m_bHome makes repeated taps count, show the ad and give up only once.
 		if( !m_bHome ) {
+			m_bHome = true;
 			int nGameCount = 0;
 			bool bAdPlayFlag = false;
 			

@@ -22,6 +22,7 @@ public class SpecialSkillUI : MonoBehaviour {
 		}
 		
 		m_bEvent = true;
+		CancelInvoke("HideSprite");
 		Invoke("HideSprite", m_dwHideDelay);
 	}
 	

@@ -324,6 +324,11 @@ namespace UnityEngine
 			s_Invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + delay });
 		}
 
+		internal static void CancelInvokes(MonoBehaviour mb, string name)
+		{
+			s_Invokes.RemoveAll(i => i.mb == mb && i.name == name);
+		}
+
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry i in s_Invokes.ToArray())

@@ -173,6 +173,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { FrameLoop.StopCoroutines(this, c => c.m_Routine == routine); }
 
 		public void Invoke(string methodName, float time) { FrameLoop.AddInvoke(this, methodName, time); }
+		public void CancelInvoke(string methodName) { FrameLoop.CancelInvokes(this, methodName); }
 	}
 
 	public class Transform : Component
