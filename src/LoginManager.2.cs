@@ -24,29 +24,28 @@ public partial class LoginManager : MonoBehaviour
 		bw.Write(_req.m_sCurLogNum);
 		bw.Write(_req.m_sCurEventNum);
 
+		// The ID always takes exactly USER_ID_SIZE bytes, and any unused tail stays zero. If
+		// the ID is missing or its encoding is longer, GetBytes throws and the field stays all
+		// zero.
+		byte[] strUserID = new byte[USER_ID_SIZE];
 		try{
 			Debug.Log(_req.m_strMyID);
-			// The ID always takes exactly USER_ID_SIZE bytes, and any unused tail stays zero. If
-			// the encoded ID is longer, GetBytes throws and the ID bytes are left out of the
-			// packet.
-			byte[] strUserID = new byte[USER_ID_SIZE];
 			// Only the log sees the exception, so the rest of the packet is still written after a
 			// failed ID.
 			Encoding.UTF8.GetBytes(_req.m_strMyID, 0, _req.m_strMyID.Length, strUserID, 0);
-			bw.Write(strUserID);
 		}
 		catch(System.Exception e)
 		{
 			MyDebug (e.ToString());
 		}
+		bw.Write(strUserID);
 		
 		// The declared content size is written separately from the string, so the two can
 		// disagree.
 		bw.Write(_req.m_sFriendContentSize);
 		try{
-			// The buffer is sized by character count. It fits only if every character encodes to
-			// one UTF-8 byte; otherwise GetBytes throws and the list is skipped.
-			byte[] FriendList = new byte[_req.m_strFriendList.Length];
+			// The buffer is sized by the declared content size, the list's UTF-8 byte count.
+			byte[] FriendList = new byte[_req.m_sFriendContentSize];
 			Encoding.UTF8.GetBytes(_req.m_strFriendList, 0, _req.m_strFriendList.Length, FriendList, 0);
 			bw.Write(FriendList);
 		}
@@ -60,7 +59,7 @@ public partial class LoginManager : MonoBehaviour
 			bw.Write(_req.m_sFriendContentSize2);
 		
 			try{
-				byte[] FriendList2 = new byte[_req.m_strFriendList2.Length];
+				byte[] FriendList2 = new byte[_req.m_sFriendContentSize2];
 				Encoding.UTF8.GetBytes(_req.m_strFriendList2, 0, _req.m_strFriendList2.Length, FriendList2, 0);
 			
 				bw.Write(FriendList2);

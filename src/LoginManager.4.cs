@@ -589,13 +589,13 @@ public partial class LoginManager : MonoBehaviour
 				// 1448 carries both lists. The header then also counts the second length field and
 				// the second list.
 				req._header.protocol = 1448;
-				// The length fields are ushort, so each joined list must stay under 65536
-				// characters.
-				req.m_sFriendContentSize = (ushort)_AddFriends.Length;
+				// The length fields are ushort, so each joined list must stay under 65536 UTF-8
+				// bytes.
+				req.m_sFriendContentSize = (ushort)System.Text.Encoding.UTF8.GetByteCount( _AddFriends );
 				req.m_strFriendList = _AddFriends;
 				
 				_RemoveFriends = _RemoveFriends.Remove( _RemoveFriends.Length - 1, 1 );
-				req.m_sFriendContentSize2 = (ushort)_RemoveFriends.Length;
+				req.m_sFriendContentSize2 = (ushort)System.Text.Encoding.UTF8.GetByteCount( _RemoveFriends );
 				req.m_strFriendList2 = _RemoveFriends;
 				
 				MyDebug( "Protocol : " + req._header.protocol
@@ -607,7 +607,7 @@ public partial class LoginManager : MonoBehaviour
 				_AddFriends = _AddFriends.Remove( _AddFriends.Length - 1, 1 );
 				
 				req._header.protocol = 1442;
-				req.m_sFriendContentSize = (ushort)_AddFriends.Length;
+				req.m_sFriendContentSize = (ushort)System.Text.Encoding.UTF8.GetByteCount( _AddFriends );
 				req.m_strFriendList = _AddFriends;
 				
 				MyDebug( "Protocol : " + req._header.protocol + ", Added Count : " + req.m_sFriendContentSize + ", Added Friends : " + req.m_strFriendList );
@@ -615,7 +615,7 @@ public partial class LoginManager : MonoBehaviour
 				_RemoveFriends = _RemoveFriends.Remove( _RemoveFriends.Length - 1, 1 );
 				
 				req._header.protocol = 1444;
-				req.m_sFriendContentSize = (ushort)_RemoveFriends.Length;
+				req.m_sFriendContentSize = (ushort)System.Text.Encoding.UTF8.GetByteCount( _RemoveFriends );
 				req.m_strFriendList = _RemoveFriends;
 				
 				Log.log( string.Format( "Remove Friends List : {0}, Data Size : {1}", req.m_strFriendList, req.m_sFriendContentSize ), "L" );
@@ -632,13 +632,13 @@ public partial class LoginManager : MonoBehaviour
 			}
 		}
 		
-		// Size is 8 plus USER_ID_SIZE plus a 2-byte length plus the list text. Adding "111;222" (7
-		// characters) gives 17 + USER_ID_SIZE. With 1448, another 2 plus the removal list length
+		// Size is 8 plus USER_ID_SIZE plus a 2-byte length plus the list's bytes. Adding "111;222"
+		// (7 bytes) gives 17 + USER_ID_SIZE. With 1448, another 2 plus the removal list's bytes
 		// is added.
 		if( req._header.protocol == 1448 ) {
-			req._header.size = (uint)( 8 + USER_ID_SIZE + 2 + req.m_strFriendList.Length + 2 + req.m_strFriendList2.Length );
+			req._header.size = (uint)( 8 + USER_ID_SIZE + 2 + req.m_sFriendContentSize + 2 + req.m_sFriendContentSize2 );
 		} else {
-			req._header.size = (uint)( 8 + USER_ID_SIZE + 2 + req.m_strFriendList.Length );
+			req._header.size = (uint)( 8 + USER_ID_SIZE + 2 + req.m_sFriendContentSize );
 		}
 		
 		SendConnectReq( req );

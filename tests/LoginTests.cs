@@ -82,6 +82,9 @@ public class LoginTests : IDisposable
 
 		NewRun(new FBUser("200000000000001", "Player") { Friends = { friend } });
 		scene.Login.SetLocalUserInfo();   // offline play left a guest save
+		// The last login's friend list still holds a friend (a Korean account ID) who no longer plays.
+		server.Record(scene.Login.GetMyUID()).Friends.Add("친구");
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "200000000000001F.selrarex"), Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("친구")));
 		Assert.True(scene.Login.CheckGuest());
 		UICamera.Click(scene.Sns);
 		MyPopupDialog pop = WaitPopup();
