@@ -296,6 +296,7 @@ public partial class LoginManager : MonoBehaviour
 				MyDebug( _www.error );
 			}
 		}
+		_www.Dispose();
 		
 		yield return null;
 	}

@@ -34,7 +34,7 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (!(dulData.HasRows))
+            if (dulData != null && !(dulData.HasRows))
             {
                 Debug.Log("Item info is empty. -> insert default data.");
                 dulData = DBManager.InsertInto(DB_ITEM_INFO_TABLE, itemTableData);
@@ -73,7 +73,7 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (!(dulData.HasRows))
+            if (dulData != null && !(dulData.HasRows))
             {
                 Debug.Log("Map info is empty. -> insert default data.");
                 dulData = DBManager.InsertInto(DB_MAP_INFO_TABLE, mapTableData);
@@ -157,7 +157,7 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (!(dulData.HasRows))
+            if (dulData != null && !(dulData.HasRows))
             {
                 Debug.Log("Map info is empty. -> insert default data.");
                 dulData = DBManager.InsertInto(DB_SHMUP_INFO_TABLE, mapShmupTableData);

@@ -588,7 +588,8 @@ public partial class LoginManager : MonoBehaviour
 				achieveId = "CgkI1d-28LwLEAIQEg";		// 5
 			}
 			
-			if (Social.localUser.authenticated) {
+			// Below level 5 there is no achievement to report.
+			if (achieveId != string.Empty && Social.localUser.authenticated) {
 				Social.ReportProgress (achieveId, 100.0, callback);
 				return ;
 			}

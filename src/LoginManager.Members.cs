@@ -33,7 +33,7 @@ public partial class LoginManager : MonoBehaviour
 	public string m_strNotifyURL = "http://203.0.113.10:7001/Register";
 	public string m_strNotifyIndoURL = "http://203.0.113.10:8001/Register";
 	// The report mail's password address and mail server (SendMail): settings.
-	public string m_strReportPasswordURL = "http://www.game-server.example/game/cs/pw";
+	public string m_strReportPasswordURL = "https://www.game-server.example/game/cs/pw";
 	public string m_strReportSmtpHost = "smtp.gmail.com";
 	public int m_nReportSmtpPort = 587;
 	private Network.ClientSocket ClientSocket;

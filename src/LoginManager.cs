@@ -1913,9 +1913,10 @@ public partial class LoginManager : MonoBehaviour {
                 bool isComplete = br.ReadBoolean();
                 if (isComplete)
                 {
+                    short gameFriendCount = br.ReadInt16();
                     if (FriendManager.Instance != null)
                     {
-                        FriendManager.Instance.m_sGameFriendCount = br.ReadInt16();
+                        FriendManager.Instance.m_sGameFriendCount = gameFriendCount;
                     }
                     short deleteStatus = br.ReadInt16();
                     Debug.Log("Delete Friend Status : " + deleteStatus);
