@@ -37,7 +37,7 @@ public class ManagersTests
 		CashManager.RandomCardA = 0;
 		TicketCheck.getTicket = 1;
 
-		LoginManager.AddItem((ushort)IPACKET_ITEM_ORGIN_TYPE.RUBY, (ushort)10);
+		LoginManager.AddItem((int)IPACKET_ITEM_ORGIN_TYPE.RUBY, 10);
 		LoginManager.AddItem((int)REWARD_ITEM.RIT_GOLD, 500);
 		LoginManager.AddItem((int)REWARD_ITEM.RIT_RANDOMCARD, 3);
 		LoginManager.AddItem((int)CARDITEM.ICT_RANDOMCARD_A, 2);
