@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 using static TestScene;
 
-// The first files in the build (in-game UI pieces), driven through the engine's frame loop.
+// In-game UI pieces (skill banner, timed item counters, panels, help window, mesh switch), driven
+// through the engine's frame loop.
 public class EngineFilesTests
 {
 	static T Tween<T>(GameObject go, Vector3 from, Vector3 to, float duration) where T : UITweener
