@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GameServerStandIn;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 using static TestScene;
 
@@ -548,13 +549,13 @@ public class InGameTests : System.IDisposable
 		Assert.Equal(1f, Time.timeScale);
 
 		// A pending rewarded ad is shown before leaving, and only once.
-		UnityEngine.Advertisements.Advertisement.Initialize("test", true);
-		UnityEngine.Advertisements.Advertisement.TestAdReady = true;
-		UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Finished;
+		Advertisement.Initialize("test", true);
+		Advertisement.TestAdReady = true;
+		Advertisement.TestAdResult = ShowResult.Finished;
 		PlayerPrefs.SetInt("ShowRAD", 1);
 		Quit();
 		Quit();
-		Assert.Single(UnityEngine.Advertisements.Advertisement.Shown);
+		Assert.Single(Advertisement.Shown);
 		Assert.Equal(0, PlayerPrefs.GetInt("ShowRAD", -1));
 		Assert.Equal(3, server.Record("pause-user").Items[4]);
 		Assert.Empty(FrameLoop.Exceptions);

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using GameServerStandIn;
 using Mono.Data.Sqlite;
 using ProtocolBufferData;
 using UnityEngine;
+using UnityEngine.Advertisements;
+using VoxelBusters.NativePlugins;
 using Xunit;
 
 // LoginManager's server and service calls, each group through LoginManager against the stand-ins:
@@ -132,18 +135,18 @@ public class ServicesTests : IDisposable
 		Assert.Equal(("GamePlayer", (short)0, (ushort)5), (asked.Nick, asked.Character, asked.Level));
 
 		// The requests the player got, both forms; accepting one makes a game friend.
-		_FRIENDSHIP_INFO got = Assert.Single(Reply<System.Collections.Generic.List<_FRIENDSHIP_INFO>>(cb => login.GetMyFriendshipList(l => cb(l))));
+		_FRIENDSHIP_INFO got = Assert.Single(Reply<List<_FRIENDSHIP_INFO>>(cb => login.GetMyFriendshipList(l => cb(l))));
 		Assert.Equal((Padded("friendbb"), "Bee"), (got.strFriendID, got.strNick));
-		_FRIENDSHIP_INFO_2 got2 = Assert.Single(Reply<System.Collections.Generic.List<_FRIENDSHIP_INFO_2>>(cb => login.GetMyFriendshipList2(l => cb(l))));
+		_FRIENDSHIP_INFO_2 got2 = Assert.Single(Reply<List<_FRIENDSHIP_INFO_2>>(cb => login.GetMyFriendshipList2(l => cb(l))));
 		Assert.Equal(((short)2, (ushort)9), (got2.sCurChar, got2.sCharLevel));
 		Assert.Equal((short)1, friends.m_sRequestFriendCount);
 		Assert.Equal(1, Reply<short>(cb => login.AcceptFriend(got.strFriendID, 1, v => cb(v))));
-		FriendInfo friend = Assert.Single(Reply<System.Collections.Generic.List<FriendInfo>>(cb => login.GetGameFriends(l => cb(l))));
+		FriendInfo friend = Assert.Single(Reply<List<FriendInfo>>(cb => login.GetGameFriends(l => cb(l))));
 		Assert.Equal((Padded("friendbb"), 700), (friend._strID, friend.score));
 		Assert.Equal(1, friends.m_sGameFriendCount);
 
 		// Recommended: players neither friends nor asked.
-		_GAME_GT_INFO pick = Assert.Single(Reply<System.Collections.Generic.List<_GAME_GT_INFO>>(cb => login.GetRecommentFriends(l => cb(l))));
+		_GAME_GT_INFO pick = Assert.Single(Reply<List<_GAME_GT_INFO>>(cb => login.GetRecommentFriends(l => cb(l))));
 		Assert.Equal((Padded("friendee"), "Ee"), (pick.strFriendID, pick.strNick));
 
 		// Gifts on or off, and a hangar visit: the flag, the count, then the friends scene.
@@ -450,7 +453,7 @@ public class ServicesTests : IDisposable
 		login.UpdateFreeGift();
 		Assert.False(login.CheckFreeGift());
 		Assert.StartsWith("05:59:", login.RemainFreeGift()[0]);
-		Assert.Equal(6 * 3600000, Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LocalNotifications).DelayMilliseconds);
+		Assert.Equal(6 * 3600000, Assert.Single(NativePlugins.LocalNotifications).DelayMilliseconds);
 	}
 
 	// A paid order from the billing stand-in (the game not listening); its receipt as the client sends it.
@@ -507,19 +510,19 @@ public class ServicesTests : IDisposable
 		PromotionInfo installed = new PromotionInfo { Index = 1, Name = "A", PackageName = "com.a" };
 		PromotionInfo other = new PromotionInfo { Index = 2, Name = "B", PackageName = "com.b" };
 		login.m_Promotions.AddRange(new[] { installed, other, new PromotionInfo { Index = 3, PackageName = "com.c", isAvailible = true } });
-		VoxelBusters.NativePlugins.NativePlugins.InstalledPackages.Add("com.a");
+		NativePlugins.InstalledPackages.Add("com.a");
 
 		// The one to show is neither rewarded nor installed; an installed one is launched.
 		Assert.Same(other, login.RandomPromotion());
 		Assert.Equal((true, false), (login.CheckCrossPromotion(installed), login.CheckCrossPromotion(other)));
 		login.StartPromotion(installed);
-		Assert.Equal("com.a", Assert.Single(VoxelBusters.NativePlugins.NativePlugins.LaunchedPackages));
+		Assert.Equal("com.a", Assert.Single(NativePlugins.LaunchedPackages));
 		login.StartPromotion(other);
 		Assert.Equal("market://details?id=com.b", Assert.Single(Application.OpenedURLs));
 
 		// Back in the game with the app installed: the reward popup, then the rubies on the server.
 		CashManager.GameDiamond = 10;
-		VoxelBusters.NativePlugins.NativePlugins.InstalledPackages.Add("com.b");
+		NativePlugins.InstalledPackages.Add("com.b");
 		login.SendMessage("OnApplicationPause", false);
 		MyPopupDialog popup = login.m_objCenter.GetComponentInChildren<MyPopupDialog>();
 		Assert.Equal(Localization.instance.Get("CROSS_PROMOTION_REWARD_TEXT"), popup.m_uiText.text);
@@ -582,19 +585,19 @@ public class ServicesTests : IDisposable
 
 		// Interstitials: none on a low-memory device; otherwise shown, then the hide callback.
 		int hidden = 0;
-		VoxelBusters.NativePlugins.NativePlugins.LowMemory = true;
+		NativePlugins.LowMemory = true;
 		login.ShowAD(1, () => hidden++);
-		VoxelBusters.NativePlugins.NativePlugins.LowMemory = false;
-		UnityEngine.Advertisements.Advertisement.TestAdReady = true;
+		NativePlugins.LowMemory = false;
+		Advertisement.TestAdReady = true;
 		login.ShowAD(1, () => hidden++);
-		Assert.Equal((2, 1), (hidden, UnityEngine.Advertisements.Advertisement.Shown.Count));
+		Assert.Equal((2, 1), (hidden, Advertisement.Shown.Count));
 
 		// Rewarded video: skipped (1) gives no reward, finished (2) does; each goes to analytics.
 		login.InitUnityAD();
-		Assert.Equal("UNITY_ADS_GAME_ID_ANDROID", UnityEngine.Advertisements.Advertisement.gameId);
-		UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Skipped;
+		Assert.Equal("UNITY_ADS_GAME_ID_ANDROID", Advertisement.gameId);
+		Advertisement.TestAdResult = ShowResult.Skipped;
 		Assert.Equal(1, Reply<int>(cb => login.ShowADwithReward(callback: cb)));
-		UnityEngine.Advertisements.Advertisement.TestAdResult = UnityEngine.Advertisements.ShowResult.Finished;
+		Advertisement.TestAdResult = ShowResult.Finished;
 		Assert.Equal(2, Reply<int>(cb => login.ShowADwithReward(callback: cb)));
 		Assert.Equal(2, GoogleAnalytics.Events.Count);
 		Assert.False(login.m_objLoading.activeSelf);
@@ -609,17 +612,17 @@ public class ServicesTests : IDisposable
 		login.gcmSenderIDs = new[] { "sender1" };
 		login.m_strMyId = "push01";
 		login.InitNotification();
-		Assert.Equal((true, "sender1", true), (VoxelBusters.NativePlugins.NativePlugins.PushEnabled, VoxelBusters.NativePlugins.NativePlugins.PushSenderIds[0], login.GetNotificationState()));
+		Assert.Equal((true, "sender1", true), (NativePlugins.PushEnabled, NativePlugins.PushSenderIds[0], login.GetNotificationState()));
 		login.SetNotification(false);
 		login.InitNotification();
-		Assert.Equal((false, -1), (VoxelBusters.NativePlugins.NativePlugins.PushEnabled, PlayerPrefs.GetInt("Notify")));
+		Assert.Equal((false, -1), (NativePlugins.PushEnabled, PlayerPrefs.GetInt("Notify")));
 
 		login.m_strNotifyURL = push.Url;
 		login.SetNotifyToken("token-1");
 		login.StartCoroutine(login.RegisterDevice(""));
 		login.StartCoroutine(login.RegisterDevice("token-1"));
 		Assert.True(FrameLoop.RunUntil(() => PlayerPrefs.HasKey("RegistNotify")));
-		System.Collections.Generic.Dictionary<string, string> form = Assert.Single(push.Forms);
+		Dictionary<string, string> form = Assert.Single(push.Forms);
 		Assert.Equal(("push01", "token-1", "2", "1"), (form["phone"], form["token"], form["os_type"], form["recv_on"]));
 	}
 
@@ -655,8 +658,8 @@ public class ServicesTests : IDisposable
 		Assert.False(login.CheckTools());
 		Assert.Equal(0, Reply<short>(cb => login.CheckRootProtocol(v => cb(v))));
 
-		VoxelBusters.NativePlugins.NativePlugins.HackToolName = "SpeedTool";
-		VoxelBusters.NativePlugins.NativePlugins.Rooted = true;
+		NativePlugins.HackToolName = "SpeedTool";
+		NativePlugins.Rooted = true;
 		Assert.Equal(3, Reply<short>(cb => login.CheckRootProtocol(v => cb(v))));
 
 		// Locally: the root popup first (the login test shows each popup quitting the game).

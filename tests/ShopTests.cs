@@ -12,7 +12,7 @@ public class ShopTests
 
 	// A guest logged in to the server stand-in, which holds the given balances (the scene set up first, if asked);
 	// the home scene is loaded.
-	static LoginManager LogIn(GameServer server, int ruby, uint gold, System.Action<LoginManager> setUp = null)
+	static LoginManager LogIn(GameServer server, int ruby, uint gold, Action<LoginManager> setUp = null)
 	{
 		server.Record(UID).Ruby = ruby;
 		server.Record(UID).Gold = gold;
