@@ -35,7 +35,7 @@ namespace GameServerStandIn
 			q.U16();
 			ushort version = q.U16();
 			q.Skip(4);
-			string id = q.Id_();
+			string id = q.UserId();
 			string list = q.Str();
 			if (Settings.ConnectRefusal != null) throw new Refused(Settings.ConnectRefusal);
 			if (id.Length == 0) throw new Refused("ER_8");
@@ -74,7 +74,7 @@ namespace GameServerStandIn
 		void Reconnect(Session s, Req q, Reply w)
 		{
 			q.U16();
-			UserRecord u = Find(q.Id_());
+			UserRecord u = Find(q.UserId());
 			if (u == null) { w.Bool(false); return; }
 			s.User = u;
 			bool newDay = u.Rollover();

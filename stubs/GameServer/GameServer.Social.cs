@@ -35,8 +35,8 @@ namespace GameServerStandIn
 
 			On(Visit, (ushort)eProtocol.ePROTOCOL_BEE_VISIT_REQ);
 			On((s, q, w) => { UserRecord u = User(s); u.DayCargoVisits++; u.WeekCargoVisits++; w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_ALLOWCNT_REQ);
-			On((s, q, w) => { User(s).Visited.Add(q.Id_()); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_ALLOWSET_REQ);
-			On((s, q, w) => { User(s).Visited.Remove(q.Id_()); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_ALLOWRESET_REQ);
+			On((s, q, w) => { User(s).Visited.Add(q.UserId()); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_ALLOWSET_REQ);
+			On((s, q, w) => { User(s).Visited.Remove(q.UserId()); w.Bool(true); }, (ushort)eProtocol.ePROTOCOL_ALLOWRESET_REQ);
 
 			On(Invite, 2215);
 			On(InviteList, 2212);
@@ -48,19 +48,19 @@ namespace GameServerStandIn
 			List<UserRecord> friends = new[] { u }.Concat(u.Friends.Select(Find).Where(f => f != null)).ToList();
 			w.U16(friends.Count);
 			foreach (UserRecord f in friends)
-				w.Id_(f.Id).U32(Wire.ScoreTo(f.MaxScore)).Bool(f.ReceiveOn).Bool(u.SentWing.Contains(f.Id)).U16(f.CurMap).Bool(u.Visited.Contains(f.Id));
+				w.UserId(f.Id).U32(Wire.ScoreTo(f.MaxScore)).Bool(f.ReceiveOn).Bool(u.SentWing.Contains(f.Id)).U16(f.CurMap).Bool(u.Visited.Contains(f.Id));
 		}
 
 		static void GiftRows(Reply w, UserRecord u)
 		{
 			w.U16(u.Gifts.Count);
-			foreach (Gift g in u.Gifts) w.Id_(g.From).U16(g.Type).U16(g.Count).Date(g.Date);
+			foreach (Gift g in u.Gifts) w.UserId(g.From).U16(g.Type).U16(g.Count).Date(g.Date);
 		}
 
 		/// <summary>Refused when the receiver is unknown or has gifts turned off.</summary>
 		void SendGift(Session s, Req q, Reply w)
 		{
-			UserRecord u = User(s), to = Find(q.Id_());
+			UserRecord u = User(s), to = Find(q.UserId());
 			ushort type = q.U16(), count = q.U16();
 			if (to == null || !to.ReceiveOn) { w.Bool(false); return; }
 			to.Gifts.Add(new Gift { From = u.Id, Type = type, Count = count, Date = Stamp() });
@@ -74,7 +74,7 @@ namespace GameServerStandIn
 		void ReceiveGift(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
-			string from = q.Id_();
+			string from = q.UserId();
 			ushort type = q.U16(), count = q.U16();
 			string date = q.Text(Wire.DateSize);
 			Gift g = u.Gifts.Find(x => x.From == from && x.Type == type && x.Count == count && x.Date == date);
@@ -107,7 +107,7 @@ namespace GameServerStandIn
 			w.Bool(true).I16(friends.Count);
 			foreach (UserRecord f in friends)
 			{
-				w.Id_(f.Id).U32(Wire.ScoreTo(f.MaxScore)).Bool(!f.ReceiveOn).Bool(u.SentWing.Contains(f.Id)).U16(f.CurMap).Bool(u.Visited.Contains(f.Id));
+				w.UserId(f.Id).U32(Wire.ScoreTo(f.MaxScore)).Bool(!f.ReceiveOn).Bool(u.SentWing.Contains(f.Id)).U16(f.CurMap).Bool(u.Visited.Contains(f.Id));
 				w.Str(f.Nick).Str(f.Image).I16(f.ShowProfile ? 1 : 0);
 			}
 		}
@@ -117,7 +117,7 @@ namespace GameServerStandIn
 		{
 			UserRecord u = User(s);
 			bool second = q.Id == (ushort)eProtocol.PID_SEND_FRIEND2_REQ;
-			UserRecord to = Find(second ? q.Text(q.I16()) : q.Id_());
+			UserRecord to = Find(second ? q.Text(q.I16()) : q.UserId());
 			var r = new FriendRequest { From = u.Id, Nick = u.Nick, Image = u.Image, Character = (short)u.CurCharacter, Level = u.CharacterExp[u.CurCharacter] };
 			if (second)
 			{
@@ -136,7 +136,7 @@ namespace GameServerStandIn
 		{
 			UserRecord u = User(s);
 			w.Bool(true).I16(u.Requests.Count);
-			foreach (FriendRequest r in u.Requests) w.Id_(r.From).Str(r.Nick).Str(r.Image).I16(r.State);
+			foreach (FriendRequest r in u.Requests) w.UserId(r.From).Str(r.Nick).Str(r.Image).I16(r.State);
 			FriendCounts(w, u);
 		}
 
@@ -144,7 +144,7 @@ namespace GameServerStandIn
 		{
 			UserRecord u = User(s);
 			w.Bool(true).I16(u.Requests.Count);
-			foreach (FriendRequest r in u.Requests) w.Id_(r.From).Str(r.Nick).I16(r.Character).U16(r.Level);
+			foreach (FriendRequest r in u.Requests) w.UserId(r.From).Str(r.Nick).I16(r.Character).U16(r.Level);
 			FriendCounts(w, u);
 		}
 
@@ -157,7 +157,7 @@ namespace GameServerStandIn
 		void AcceptFriend(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
-			string from = q.Id_();
+			string from = q.UserId();
 			short state = q.I16();
 			FriendRequest r = u.Requests.Find(x => x.From == from);
 			UserRecord other = Find(from);
@@ -193,7 +193,7 @@ namespace GameServerStandIn
 			List<UserRecord> picks = users.Values.Where(o => o != u && !u.GameFriends.Contains(o.Id) && !u.Friends.Contains(o.Id)
 				&& !o.Requests.Exists(r => r.From == u.Id)).Take(10).ToList();
 			w.Bool(true).I16(picks.Count);
-			foreach (UserRecord o in picks) w.Id_(o.Id).Str(o.Nick).I16(o.CurCharacter).U16(o.CharacterExp[o.CurCharacter]);
+			foreach (UserRecord o in picks) w.UserId(o.Id).Str(o.Nick).I16(o.CurCharacter).U16(o.CharacterExp[o.CurCharacter]);
 		}
 
 		List<UserRecord> Ranked()
@@ -209,7 +209,7 @@ namespace GameServerStandIn
 			foreach (UserRecord u in top)
 			{
 				string info = Convert.ToBase64String(Encoding.UTF8.GetBytes(u.Nick.Replace(';', ' ') + ";" + u.Image + ";" + (u.ShowProfile ? 1 : 0)));
-				w.Id_(u.Id).U32(Wire.ScoreTo(u.MaxScore)).I16(info.Length).Bytes(Encoding.ASCII.GetBytes(info));
+				w.UserId(u.Id).U32(Wire.ScoreTo(u.MaxScore)).I16(info.Length).Bytes(Encoding.ASCII.GetBytes(info));
 			}
 		}
 
@@ -239,7 +239,7 @@ namespace GameServerStandIn
 		void Visit(Session s, Req q, Reply w)
 		{
 			User(s);
-			UserRecord f = Find(q.Id_());
+			UserRecord f = Find(q.UserId());
 			if (f == null) { w.Bool(false); return; }
 			w.Bool(true).U32(f.MaxDistance).U32(f.MaxScore).U16s(f.Cargo);
 			foreach (string p in f.CurParts) w.Str(p);
@@ -249,7 +249,7 @@ namespace GameServerStandIn
 		void Invite(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);
-			string id = q.Id_();
+			string id = q.UserId();
 			if (!u.Invites.Contains(id)) u.Invites.Add(id);
 			w.Bool(true);
 		}
@@ -258,7 +258,7 @@ namespace GameServerStandIn
 		{
 			UserRecord u = User(s);
 			w.Bool(true).U16(u.Invites.Count);
-			foreach (string id in u.Invites) w.Id_(id);
+			foreach (string id in u.Invites) w.UserId(id);
 			w.Bool(Settings.InviteEvent).U16(u.Invites.Count);
 		}
 	}

@@ -57,7 +57,7 @@ namespace GameServerStandIn
 		public void Skip(int n) { r.BaseStream.Position += n; }
 		public string Text(int n) { return Encoding.UTF8.GetString(r.ReadBytes(n)).TrimEnd('\0'); }
 		/// <summary>A fixed-size id field, NUL padding dropped.</summary>
-		public string Id_() { return Text(Wire.IdSize); }
+		public string UserId() { return Text(Wire.IdSize); }
 		/// <summary>A ushort byte length, then the text.</summary>
 		public string Str() { return Text(U16()); }
 	}
@@ -88,7 +88,7 @@ namespace GameServerStandIn
 			w.Write(b);
 			return this;
 		}
-		public Reply Id_(string id) { return Fixed(id, Wire.IdSize); }
+		public Reply UserId(string id) { return Fixed(id, Wire.IdSize); }
 		public Reply Date(string date) { return Fixed(date, Wire.DateSize); }
 		/// <summary>A ushort (or short) byte length, then the text.</summary>
 		public Reply Str(string v) { byte[] b = Encoding.UTF8.GetBytes(v ?? ""); w.Write((ushort)b.Length); w.Write(b); return this; }
