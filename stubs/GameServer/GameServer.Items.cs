@@ -41,7 +41,7 @@ namespace GameServerStandIn
 			// ExpandInventory: i16 part type, i16 slots added, ruby.
 			On((s, q, w) => { User(s).InvenSlots[q.I16()] += q.I16(); Set(s, w, q.U16(), null, null, null); }, 2795);
 
-			On((s, q, w) => { User(s).Mission = q.Bytes(15); w.Bool(true); }, (ushort)PGAMEPRO.PRO_MISSIONINFO_SET);
+			On((s, q, w) => { User(s).Mission = q.Bytes(MissionManager.TOTAL_MISSION_SIZE); w.Bool(true); }, (ushort)PGAMEPRO.PRO_MISSIONINFO_SET);
 			On((s, q, w) => w.Bool(true).Bytes(User(s).Mission), (ushort)PGAMEPRO.PRO_MISSIONINFO_GET);
 		}
 

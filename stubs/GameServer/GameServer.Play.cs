@@ -55,7 +55,7 @@ namespace GameServerStandIn
 			Array.Copy(maps, u.Maps, Math.Min(maps.Length, u.Maps.Length));
 			u.CurMap = q.U16();
 			byte[] mission = q.Bytes(q.Left - 29);   // declared 30 bytes; the record keeps 15
-			Array.Copy(mission, u.Mission, Math.Min(15, mission.Length));
+			Array.Copy(mission, u.Mission, Math.Min(MissionManager.TOTAL_MISSION_SIZE, mission.Length));
 			u.Distance = q.I32();
 			u.MaxDistance = Math.Max(u.MaxDistance, (uint)Math.Max(0, u.Distance));
 			u.Meteo = q.I16(); u.Enemy = q.I16(); u.Boss = q.I16(); u.Combo = q.I16();

@@ -43,7 +43,7 @@ namespace GameServerStandIn
 		public ushort CurMap;
 		public ushort[] Maps = new ushort[Wire.MapCount];      // 0 locked, 1 open, 2 boss cleared
 		public ushort[] ShmupMaps = new ushort[60];
-		public byte[] Mission = new byte[15];
+		public byte[] Mission = new byte[MissionManager.TOTAL_MISSION_SIZE];
 		public short DayMissionStatus;
 
 		// Play records.
