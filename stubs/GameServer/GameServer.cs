@@ -108,11 +108,11 @@ namespace GameServerStandIn
 			try
 			{
 				NetworkStream stream = c.GetStream();
-				byte[] head = new byte[6];
+				byte[] head = new byte[LoginManager.HEADER_SIZE + LoginManager.HEADER_LENGTH];
 				while (!stopped && Read(stream, head))
 				{
 					uint size = BitConverter.ToUInt32(head, 0);
-					ushort id = BitConverter.ToUInt16(head, 4);
+					ushort id = BitConverter.ToUInt16(head, LoginManager.HEADER_SIZE);
 					if (size > 1 << 20) { Log("request " + id + " claims " + size + " bytes; connection closed"); break; }
 					byte[] body = new byte[size];
 					if (!Read(stream, body)) { Log("request " + id + " cut short (" + size + " bytes announced); connection closed"); break; }
