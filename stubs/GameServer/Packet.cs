@@ -23,8 +23,8 @@ namespace GameServerStandIn
 		public static uint ScoreFrom(uint v) { return v == 0 ? 0 : v ^ ScoreKey; }
 
 		// Server to client: the get* helpers read wire 0 as "none", so a real 0 goes out as the key.
-		public static ushort RubyTo(int v) { return (ushort)((ushort)v ^ RubyOut); }
-		public static ushort WingTo(int v) { return (ushort)((ushort)v ^ WingKey); }
+		public static ushort RubyTo(int v) { return (ushort)(v ^ RubyOut); }
+		public static ushort WingTo(int v) { return (ushort)(v ^ WingKey); }
 		public static uint GoldTo(uint v) { return v ^ GoldKey; }
 		public static uint ScoreTo(uint v) { return v ^ ScoreKey; }
 	}
