@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine's player loop: the frame loop that tests and the start program drive
-// (Awake/OnEnable/Start/Update messages, coroutines, Invoke, deferred Destroy, level loads),
-// and Instantiate's copy of an object tree.
+// (Awake/OnEnable/Start/Update messages, coroutines, Invoke, deferred Destroy, level loads).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using static TestScene;
 
 // In-game UI pieces (skill banner, timed item counters, panels, help window, mesh switch), driven
 // through the engine's frame loop.
-public class EngineFilesTests
+public class InGameUiTests
 {
 	static T Tween<T>(GameObject go, Vector3 from, Vector3 to, float duration) where T : UITweener
 	{
