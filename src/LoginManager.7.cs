@@ -140,9 +140,9 @@ public partial class LoginManager : MonoBehaviour
 		
 		Log.log("Send End Data (Race mode) - Success send data", "L");
 		
-		if(ResultManager.Instatnce != null)
+		if(ResultManager.Instance != null)
 		{
-			ResultManager.Instatnce.NextStep();
+			ResultManager.Instance.NextStep();
 		}
 	}
 
@@ -158,9 +158,9 @@ public partial class LoginManager : MonoBehaviour
 		}
 		TicketCheck.g_nSecond = _nChargingTime;
 		
-		if(ResultManager.Instatnce != null)
+		if(ResultManager.Instance != null)
 		{
-			ResultManager.Instatnce.NextStep();
+			ResultManager.Instance.NextStep();
 		}
 	}
 

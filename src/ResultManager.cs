@@ -6,7 +6,7 @@ using UnityEngine;
 public class ResultManager : MonoBehaviour
 {
 	private static ResultManager instance;
-	public static ResultManager Instatnce { get { return instance; } }
+	public static ResultManager Instance { get { return instance; } }
 
 	public int m_nStep;
 
