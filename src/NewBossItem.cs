@@ -120,21 +120,21 @@ public class NewBossItem : MonoBehaviour {
             if (nRandMax > 0)
             {
                 int[] nDropItems = new int[nRandMax];
-                int nSelecIndex = 0;
+                int nSelectIndex = 0;
 
-                while (nSelecIndex < nRandMax)
+                while (nSelectIndex < nRandMax)
                 {
                     nSelect = Random.Range(0, Items.Count);
                     nSelectRand = Random.Range(0, nMaxRand);
                     if (nSelectRand < Items[nSelect].DropRate)
                     {
-                        nDropItems[nSelecIndex] = nSelect;
+                        nDropItems[nSelectIndex] = nSelect;
                     }
                     else
                     {
                         continue;
                     }
-                    nSelecIndex++;
+                    nSelectIndex++;
                 }
 
                 return nDropItems;

@@ -213,11 +213,11 @@ public class NewBullet : BaseBullet
         yield return null;
     }
 
-    public void SetBullet(bool _isEnemy, Vector3 _posiotion, Vector3 _rotation, float _angleRate, float _Speed, float _speedRate, float _power)
+    public void SetBullet(bool _isEnemy, Vector3 _position, Vector3 _rotation, float _angleRate, float _Speed, float _speedRate, float _power)
     {
         m_eType = eBulletType.Tan;
         isEnemy = _isEnemy;
-        position = _posiotion;
+        position = _position;
         angleRate = _angleRate;
         Speed = _Speed;
         speedRate = _speedRate;

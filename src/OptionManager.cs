@@ -127,7 +127,7 @@ public class OptionManager : MonoBehaviour
 
 	private bool isLoginFacebook;
 
-	private string m_strLangauge = string.Empty;
+	private string m_strLanguage = string.Empty;
 
 	/// <summary>
 	/// Runs each time the panel is re-activated, so the labels and login state are rebuilt from the
@@ -391,11 +391,11 @@ public class OptionManager : MonoBehaviour
 		// Every language other than Korean gets the "_en" suffix.
 		if (Application.systemLanguage == SystemLanguage.Korean)
 		{
-			m_strLangauge = string.Empty;
+			m_strLanguage = string.Empty;
 		}
 		else
 		{
-			m_strLangauge = "_en";
+			m_strLanguage = "_en";
 		}
 		if (m_uiUnregister != null)
 		{
