@@ -341,10 +341,10 @@ public class OptionManager : MonoBehaviour
 	/// </summary>
 	public void SendQAwithURL(string isBugReport)
 	{
-		string text = "support@contact.example";
-		string data = EscapeURL("버그 리포트 / 기타 문의사항");
-		string data2 = EscapeURL("이 곳에 내용을 작성해주세요.\n\n\n\n________ID : " + LoginManager.Instance.m_strMyId + "\n\nServerVersion : " + LoginManager.Instance.getServerVersion + "\n\nm_strBuildVersion : " + LoginManager.Instance.m_strBuildVersion + "\n\n________Device Model : " + SystemInfo.deviceModel + "\n\nDevice OS : " + SystemInfo.operatingSystem + "\n\n________");
-		Application.OpenURL("mailto:" + text + "?subject=" + data + "&body=" + data2);
+		string address = "support@contact.example";
+		string subject = EscapeURL("버그 리포트 / 기타 문의사항");
+		string body = EscapeURL("이 곳에 내용을 작성해주세요.\n\n\n\n________ID : " + LoginManager.Instance.m_strMyId + "\n\nServerVersion : " + LoginManager.Instance.getServerVersion + "\n\nm_strBuildVersion : " + LoginManager.Instance.m_strBuildVersion + "\n\n________Device Model : " + SystemInfo.deviceModel + "\n\nDevice OS : " + SystemInfo.operatingSystem + "\n\n________");
+		Application.OpenURL("mailto:" + address + "?subject=" + subject + "&body=" + body);
 	}
 
 	/// <summary>

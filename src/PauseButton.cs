@@ -170,8 +170,8 @@ public class PauseButton : MonoBehaviour {
 			
 			// A pending ShowRAD flag takes priority over the interstitial and is cleared before
 			// the ad so it plays once.
-			int aaa = PlayerPrefs.GetInt("ShowRAD", 0);	//r AD
-			if(aaa == 1) {
+			int nShowRAD = PlayerPrefs.GetInt("ShowRAD", 0);	//r AD
+			if(nShowRAD == 1) {
 				PlayerPrefs.SetInt("ShowRAD", 0);
 				PlayerPrefs.Save();
 				

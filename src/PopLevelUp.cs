@@ -71,38 +71,38 @@ public class PopLevelUp : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
-		int num2 = 0;
+		int nRewardLevel = 0;
+		int nPrefabIndex = 0;
 		if (level < MyCharacterManager.Instance.m_LevelReward.Length)
 		{
-			num = level;
+			nRewardLevel = level;
 		}
 		else
 		{
-			num = MyCharacterManager.Instance.m_LevelReward.Length - 1;
+			nRewardLevel = MyCharacterManager.Instance.m_LevelReward.Length - 1;
 		}
-		for (int i = 0; i < MyCharacterManager.Instance.m_LevelReward[num]._rewards.Length; i++)
+		for (int i = 0; i < MyCharacterManager.Instance.m_LevelReward[nRewardLevel]._rewards.Length; i++)
 		{
 			// Prefab slots: 0 coin, 1 enchant, 2 every other type. A slot missing from the array
 			// is skipped.
-			switch (MyCharacterManager.Instance.m_LevelReward[num]._rewards[i]._type)
+			switch (MyCharacterManager.Instance.m_LevelReward[nRewardLevel]._rewards[i]._type)
 			{
 			case RewardType.Coin:
-				num2 = 0;
+				nPrefabIndex = 0;
 				break;
 			case RewardType.Enchant:
-				num2 = 1;
+				nPrefabIndex = 1;
 				break;
 			default:
-				num2 = 2;
+				nPrefabIndex = 2;
 				break;
 			}
-			if (m_objRewardPrefabs.Length > num2 && m_objRewardPrefabs[num2] != null)
+			if (m_objRewardPrefabs.Length > nPrefabIndex && m_objRewardPrefabs[nPrefabIndex] != null)
 			{
-				GameObject gameObject = NGUITools.AddChild(m_objRewardParent, m_objRewardPrefabs[num2]);
+				GameObject objReward = NGUITools.AddChild(m_objRewardParent, m_objRewardPrefabs[nPrefabIndex]);
 				// The prefab must contain a UILabel, which shows the reward amount.
-				gameObject.GetComponentInChildren<UILabel>().text = MyCharacterManager.Instance.m_LevelReward[num]._rewards[i]._value.ToString();
-				gameObject = null;
+				objReward.GetComponentInChildren<UILabel>().text = MyCharacterManager.Instance.m_LevelReward[nRewardLevel]._rewards[i]._value.ToString();
+				objReward = null;
 			}
 		}
 	}
