@@ -99,33 +99,33 @@ public class NewBossItem : MonoBehaviour {
     public int[] SelectRandomItem()
     {
         int nSelect;
-        int nMaxRand;
-        int nRandMax;
+        int nMaxRate;
+        int nTotalRate;
 
         if (Items != null && Items.Count > 0)
         {
             int nSelectRand;
             nSelect = -1;
-            nMaxRand = -1;
-            nRandMax = 0;
+            nMaxRate = -1;
+            nTotalRate = 0;
             for (int i = 0; i < Items.Count; i++)
             {
-                if (Items[i].DropRate > nMaxRand)
+                if (Items[i].DropRate > nMaxRate)
                 {
-                    nMaxRand = Items[i].DropRate;
+                    nMaxRate = Items[i].DropRate;
                 }
-                nRandMax += Items[i].DropRate;
+                nTotalRate += Items[i].DropRate;
             }
 
-            if (nRandMax > 0)
+            if (nTotalRate > 0)
             {
-                int[] nDropItems = new int[nRandMax];
+                int[] nDropItems = new int[nTotalRate];
                 int nSelectIndex = 0;
 
-                while (nSelectIndex < nRandMax)
+                while (nSelectIndex < nTotalRate)
                 {
                     nSelect = Random.Range(0, Items.Count);
-                    nSelectRand = Random.Range(0, nMaxRand);
+                    nSelectRand = Random.Range(0, nMaxRate);
                     if (nSelectRand < Items[nSelect].DropRate)
                     {
                         nDropItems[nSelectIndex] = nSelect;

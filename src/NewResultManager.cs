@@ -539,11 +539,11 @@ public class NewResultManager : MonoBehaviour {
 			
 			if (ItemManager.Instance != null)
 			{
-				EffectItem m_SpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a=>a._type == eItemType.SpecialSkill);
+				EffectItem _specialSkillItem = ItemManager.Instance.SelectedItem.Find(a=>a._type == eItemType.SpecialSkill);
 	
-				if(m_SpecialSkillItem != null)
+				if(_specialSkillItem != null)
 				{
-					_data.m_sSkillCount = (ushort)m_SpecialSkillItem.value;
+					_data.m_sSkillCount = (ushort)_specialSkillItem.value;
 				}
 			}
 

@@ -198,17 +198,17 @@ public class PauseButton : MonoBehaviour {
 						LoginManager.Instance.GiveUpGame(MoveScene);
 					}
 					else {
-						ushort strShootMode = 0;
+						ushort sShootMode = 0;
 						if(ItemManager.Instance != null) {
 							// The special-skill item's value is sent to the server as the shoot
 							// mode; 0 when no such item is selected.
 							EffectItem sSpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
 							if(sSpecialSkillItem != null) {
-								strShootMode = (ushort)sSpecialSkillItem.value;
+								sShootMode = (ushort)sSpecialSkillItem.value;
 							}
 						}
 						
-						LoginManager.Instance.ShmupGameGiveUp(strShootMode, () => MoveScene());	
+						LoginManager.Instance.ShmupGameGiveUp(sShootMode, () => MoveScene());	
 					}
 				});
 			}
@@ -249,15 +249,15 @@ public class PauseButton : MonoBehaviour {
 						LoginManager.Instance.GiveUpGame(MoveScene);
 					}
 					else {
-						ushort strShootMode = 0;
+						ushort sShootMode = 0;
 						if(ItemManager.Instance != null) {
 							EffectItem sSpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
 							if(sSpecialSkillItem != null) {
-								strShootMode = (ushort)sSpecialSkillItem.value;
+								sShootMode = (ushort)sSpecialSkillItem.value;
 							}
 						}
 						
-						LoginManager.Instance.ShmupGameGiveUp(strShootMode, () => MoveScene());
+						LoginManager.Instance.ShmupGameGiveUp(sShootMode, () => MoveScene());
 					}
 				});
 			}
@@ -275,15 +275,15 @@ public class PauseButton : MonoBehaviour {
 					LoginManager.Instance.GiveUpGame(MoveScene);
 				}
 				else {
-						ushort strShootMode = 0;
+						ushort sShootMode = 0;
 						if(ItemManager.Instance != null) {
 							EffectItem sSpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
 							if(sSpecialSkillItem != null) {
-								strShootMode = (ushort)sSpecialSkillItem.value;
+								sShootMode = (ushort)sSpecialSkillItem.value;
 							}
 						}
 						
-						LoginManager.Instance.ShmupGameGiveUp(strShootMode, () => MoveScene());
+						LoginManager.Instance.ShmupGameGiveUp(sShootMode, () => MoveScene());
 				}
 			}
 		}
