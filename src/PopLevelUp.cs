@@ -67,7 +67,7 @@ public class PopLevelUp : MonoBehaviour
 	/// </summary>
 	public void ShowReward(int level)
 	{
-		if (!(MyCharacterManager.Instance != null) || !(m_objRewardParent != null))
+		if (MyCharacterManager.Instance == null || m_objRewardParent == null)
 		{
 			return;
 		}
