@@ -309,11 +309,11 @@ public class PauseButton : MonoBehaviour {
 
 	private void ShowCount() {
 		m_objCounter.SetActive(true);
-		TweenAlpha[] objTemp = m_objCounter.GetComponentsInChildren<TweenAlpha>();
+		TweenAlpha[] objAlpha = m_objCounter.GetComponentsInChildren<TweenAlpha>();
 		TweenScale[] objScale = m_objCounter.GetComponentsInChildren<TweenScale>();
 		
-		for(int i=0; i<objTemp.Length; i++) {
-			objTemp[i].Play(true);
+		for(int i=0; i<objAlpha.Length; i++) {
+			objAlpha[i].Play(true);
 		}
 		for(int i=0; i<objScale.Length; i++) {
 			objScale[i].Play(true);
@@ -322,11 +322,11 @@ public class PauseButton : MonoBehaviour {
 
 	private void ShowCountwithComment() {
 		m_objCounter.SetActive(true);
-		TweenAlpha[] objTemp = m_objCounter.GetComponentsInChildren<TweenAlpha>();
+		TweenAlpha[] objAlpha = m_objCounter.GetComponentsInChildren<TweenAlpha>();
 		TweenScale[] objScale = m_objCounter.GetComponentsInChildren<TweenScale>();
 		
-		for(int i=0; i<objTemp.Length; i++) {
-			objTemp[i].Play(true);
+		for(int i=0; i<objAlpha.Length; i++) {
+			objAlpha[i].Play(true);
 		}
 		for(int i=0; i<objScale.Length; i++) {
 			objScale[i].Play(true);
@@ -354,17 +354,17 @@ public class PauseButton : MonoBehaviour {
 			Time.timeScale = 1.0f;	
 		}
 		
-		TweenAlpha[] objTemp = m_objCounter.GetComponentsInChildren<TweenAlpha>();
+		TweenAlpha[] objAlpha = m_objCounter.GetComponentsInChildren<TweenAlpha>();
 		
-		for(int i=0; i<objTemp.Length; i++) { // <- 사용하지 않는 트윈 리셋
-			objTemp[i].enabled = false;
-			objTemp[i].Reset();
+		for(int i=0; i<objAlpha.Length; i++) { // <- 사용하지 않는 트윈 리셋
+			objAlpha[i].enabled = false;
+			objAlpha[i].Reset();
 			
-			if(objTemp[i].GetComponent<UILabel>() != null) {
-				objTemp[i].GetComponent<UILabel>().alpha = 0.0f;
+			if(objAlpha[i].GetComponent<UILabel>() != null) {
+				objAlpha[i].GetComponent<UILabel>().alpha = 0.0f;
 			}
-			if(objTemp[i].GetComponent<UISprite>() != null) {
-				objTemp[i].GetComponent<UISprite>().alpha = 0.0f;
+			if(objAlpha[i].GetComponent<UISprite>() != null) {
+				objAlpha[i].GetComponent<UISprite>().alpha = 0.0f;
 			}
 		}
 		TweenScale[] objScale = m_objCounter.GetComponentsInChildren<TweenScale>();

@@ -21,7 +21,7 @@ public class SpecialSkillButton : MonoBehaviour {
 
 	private bool m_bCoolTime;
 	private int m_nCoolTime = 21;
-	private float m_dwTempTime;
+	private float m_dwRemainTime;
 	
 	public int skillCount;
 
@@ -34,7 +34,7 @@ public class SpecialSkillButton : MonoBehaviour {
 		// m_nCoolTime tracks the last whole second shown so the label bounce plays once per
 		// second, e.g. 10.0 counting down bounces at 9, 8 and so on.
 		m_nCoolTime = (int)m_dwCoolTime;
-		m_dwTempTime = m_dwCoolTime;
+		m_dwRemainTime = m_dwCoolTime;
 		
 		if(ItemManager.Instance != null) {
 			m_SpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
@@ -165,7 +165,7 @@ public class SpecialSkillButton : MonoBehaviour {
 	{
 		m_bCoolTime = false;
 		GetComponent<UIButton>().isEnabled = true;
-		m_dwTempTime = m_dwCoolTime;
+		m_dwRemainTime = m_dwCoolTime;
 		NGUITools.SetActive(gameObject, false);
 	}
 	
@@ -195,21 +195,21 @@ public class SpecialSkillButton : MonoBehaviour {
 	{
 		if(m_bCoolTime) {		
 			m_uiTriSprite.gameObject.SetActive(false);
-			m_dwTempTime -= Time.deltaTime;
+			m_dwRemainTime -= Time.deltaTime;
 			
-			m_uiCoolTimeSlider.sliderValue = m_dwTempTime / m_dwCoolTime;
+			m_uiCoolTimeSlider.sliderValue = m_dwRemainTime / m_dwCoolTime;
 			
 			// Truncation makes the bounce fire when the remaining time crosses each whole second.
-			if(m_nCoolTime > (int)m_dwTempTime) {
-				m_nCoolTime = (int)m_dwTempTime;
+			if(m_nCoolTime > (int)m_dwRemainTime) {
+				m_nCoolTime = (int)m_dwRemainTime;
 				StartCoroutine("CoolTimeScale");
 			}
 			
-			if(m_dwTempTime <= 0.0f) {
+			if(m_dwRemainTime <= 0.0f) {
 				m_bCoolTime = false;
 				m_uiTriSprite.gameObject.SetActive(true);
 				GetComponent<UIButton>().isEnabled = true;
-				m_dwTempTime = m_dwCoolTime;
+				m_dwRemainTime = m_dwCoolTime;
 				m_nCoolTime = (int)m_dwCoolTime;
 				
 				if(m_uiCoolTimeLabel != null) {
@@ -225,7 +225,7 @@ public class SpecialSkillButton : MonoBehaviour {
 			}
 			else {
 				if(m_uiCoolTimeLabel != null) {
-					m_uiCoolTimeLabel.text = Mathf.CeilToInt(m_dwTempTime).ToString();
+					m_uiCoolTimeLabel.text = Mathf.CeilToInt(m_dwRemainTime).ToString();
 				}
 			}
 		}
@@ -237,7 +237,7 @@ public class SpecialSkillButton : MonoBehaviour {
 		{
 			// Setting the remaining time to 0 lets the next Update finish the cooldown and
 			// re-enable the button.
-			m_dwTempTime = 0;
+			m_dwRemainTime = 0;
 		}
 	}
 }
