@@ -170,8 +170,8 @@ public class PauseButton : MonoBehaviour {
 			
 			// A pending ShowRAD flag takes priority over the interstitial and is cleared before
 			// the ad so it plays once.
-			int aaa = PlayerPrefs.GetInt("ShowRAD", 0);	//r AD
-			if(aaa == 1) {
+			int nShowRAD = PlayerPrefs.GetInt("ShowRAD", 0);	//r AD
+			if(nShowRAD == 1) {
 				PlayerPrefs.SetInt("ShowRAD", 0);
 				PlayerPrefs.Save();
 				
@@ -198,17 +198,17 @@ public class PauseButton : MonoBehaviour {
 						LoginManager.Instance.GiveUpGame(MoveScene);
 					}
 					else {
-						ushort strShootMode = 0;
+						ushort sShootMode = 0;
 						if(ItemManager.Instance != null) {
 							// The special-skill item's value is sent to the server as the shoot
 							// mode; 0 when no such item is selected.
 							EffectItem sSpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
 							if(sSpecialSkillItem != null) {
-								strShootMode = (ushort)sSpecialSkillItem.value;
+								sShootMode = (ushort)sSpecialSkillItem.value;
 							}
 						}
 						
-						LoginManager.Instance.ShmupGameGiveUp(strShootMode, () => MoveScene());	
+						LoginManager.Instance.ShmupGameGiveUp(sShootMode, () => MoveScene());	
 					}
 				});
 			}
@@ -249,15 +249,15 @@ public class PauseButton : MonoBehaviour {
 						LoginManager.Instance.GiveUpGame(MoveScene);
 					}
 					else {
-						ushort strShootMode = 0;
+						ushort sShootMode = 0;
 						if(ItemManager.Instance != null) {
 							EffectItem sSpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
 							if(sSpecialSkillItem != null) {
-								strShootMode = (ushort)sSpecialSkillItem.value;
+								sShootMode = (ushort)sSpecialSkillItem.value;
 							}
 						}
 						
-						LoginManager.Instance.ShmupGameGiveUp(strShootMode, () => MoveScene());
+						LoginManager.Instance.ShmupGameGiveUp(sShootMode, () => MoveScene());
 					}
 				});
 			}
@@ -275,15 +275,15 @@ public class PauseButton : MonoBehaviour {
 					LoginManager.Instance.GiveUpGame(MoveScene);
 				}
 				else {
-						ushort strShootMode = 0;
+						ushort sShootMode = 0;
 						if(ItemManager.Instance != null) {
 							EffectItem sSpecialSkillItem = ItemManager.Instance.SelectedItem.Find(a => a._type == eItemType.SpecialSkill);
 							if(sSpecialSkillItem != null) {
-								strShootMode = (ushort)sSpecialSkillItem.value;
+								sShootMode = (ushort)sSpecialSkillItem.value;
 							}
 						}
 						
-						LoginManager.Instance.ShmupGameGiveUp(strShootMode, () => MoveScene());
+						LoginManager.Instance.ShmupGameGiveUp(sShootMode, () => MoveScene());
 				}
 			}
 		}
@@ -309,11 +309,11 @@ public class PauseButton : MonoBehaviour {
 
 	private void ShowCount() {
 		m_objCounter.SetActive(true);
-		TweenAlpha[] objTemp = m_objCounter.GetComponentsInChildren<TweenAlpha>();
+		TweenAlpha[] objAlpha = m_objCounter.GetComponentsInChildren<TweenAlpha>();
 		TweenScale[] objScale = m_objCounter.GetComponentsInChildren<TweenScale>();
 		
-		for(int i=0; i<objTemp.Length; i++) {
-			objTemp[i].Play(true);
+		for(int i=0; i<objAlpha.Length; i++) {
+			objAlpha[i].Play(true);
 		}
 		for(int i=0; i<objScale.Length; i++) {
 			objScale[i].Play(true);
@@ -322,11 +322,11 @@ public class PauseButton : MonoBehaviour {
 
 	private void ShowCountwithComment() {
 		m_objCounter.SetActive(true);
-		TweenAlpha[] objTemp = m_objCounter.GetComponentsInChildren<TweenAlpha>();
+		TweenAlpha[] objAlpha = m_objCounter.GetComponentsInChildren<TweenAlpha>();
 		TweenScale[] objScale = m_objCounter.GetComponentsInChildren<TweenScale>();
 		
-		for(int i=0; i<objTemp.Length; i++) {
-			objTemp[i].Play(true);
+		for(int i=0; i<objAlpha.Length; i++) {
+			objAlpha[i].Play(true);
 		}
 		for(int i=0; i<objScale.Length; i++) {
 			objScale[i].Play(true);
@@ -354,17 +354,17 @@ public class PauseButton : MonoBehaviour {
 			Time.timeScale = 1.0f;	
 		}
 		
-		TweenAlpha[] objTemp = m_objCounter.GetComponentsInChildren<TweenAlpha>();
+		TweenAlpha[] objAlpha = m_objCounter.GetComponentsInChildren<TweenAlpha>();
 		
-		for(int i=0; i<objTemp.Length; i++) { // <- 사용하지 않는 트윈 리셋
-			objTemp[i].enabled = false;
-			objTemp[i].Reset();
+		for(int i=0; i<objAlpha.Length; i++) { // <- 사용하지 않는 트윈 리셋
+			objAlpha[i].enabled = false;
+			objAlpha[i].Reset();
 			
-			if(objTemp[i].GetComponent<UILabel>() != null) {
-				objTemp[i].GetComponent<UILabel>().alpha = 0.0f;
+			if(objAlpha[i].GetComponent<UILabel>() != null) {
+				objAlpha[i].GetComponent<UILabel>().alpha = 0.0f;
 			}
-			if(objTemp[i].GetComponent<UISprite>() != null) {
-				objTemp[i].GetComponent<UISprite>().alpha = 0.0f;
+			if(objAlpha[i].GetComponent<UISprite>() != null) {
+				objAlpha[i].GetComponent<UISprite>().alpha = 0.0f;
 			}
 		}
 		TweenScale[] objScale = m_objCounter.GetComponentsInChildren<TweenScale>();
