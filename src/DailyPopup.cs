@@ -69,8 +69,8 @@ public class DailyPopup : MonoBehaviour
 
 	private void CheckState()
 	{
-		bool flag = PlayerPrefs.HasKey("checkDailyFlag");
-		if (!flag)
+		bool hasDailyFlag = PlayerPrefs.HasKey("checkDailyFlag");
+		if (!hasDailyFlag)
 		{
 			DailyPopup.isGetReward = true;
 		}
@@ -79,7 +79,7 @@ public class DailyPopup : MonoBehaviour
 			DailyPopup.isGetReward = false;
 		}
 		string strMyId = LoginManager.Instance.m_strMyId;
-		if (!flag && PlayerPrefs.HasKey("AttendToday_" + strMyId) && PlayerPrefs.HasKey("AttendDay_" + strMyId))
+		if (!hasDailyFlag && PlayerPrefs.HasKey("AttendToday_" + strMyId) && PlayerPrefs.HasKey("AttendDay_" + strMyId))
 		{
 			this._strDate = PlayerPrefs.GetString("AttendToday_" + strMyId, this._strDate);
 			this._nDailyCount = PlayerPrefs.GetInt("AttendDay_" + strMyId, 0);
@@ -89,10 +89,10 @@ public class DailyPopup : MonoBehaviour
 		else
 		{
 			this._bAction = true;
-			LoginManager.Instance.GetDaily(delegate(ushort _sDaily2, string _strDate2)
+			LoginManager.Instance.GetDaily(delegate(ushort _sDaily, string _strServerDate)
 			{
-				Debug.Log("Server Date : " + _strDate2);
-				if (_strDate2 == "0" || string.IsNullOrEmpty(_strDate2))
+				Debug.Log("Server Date : " + _strServerDate);
+				if (_strServerDate == "0" || string.IsNullOrEmpty(_strServerDate))
 				{
 					if (!DailyPopup.isGetReward)
 					{
@@ -100,21 +100,21 @@ public class DailyPopup : MonoBehaviour
 					}
 					else
 					{
-						this._nDailyCount = (int)_sDaily2;
+						this._nDailyCount = (int)_sDaily;
 					}
 				}
 				else
 				{
 					this._strDate = string.Format("20{0}/{1}/{2} 00:00:00", new object[]
 					{
-						_strDate2.Substring(0, 2),
-						_strDate2.Substring(2, 2),
-						_strDate2.Substring(4, 2)
+						_strServerDate.Substring(0, 2),
+						_strServerDate.Substring(2, 2),
+						_strServerDate.Substring(4, 2)
 					});
-					this._nDailyCount = (int)_sDaily2;
+					this._nDailyCount = (int)_sDaily;
 					Debug.Log(string.Concat(new object[]
 					{
-						_strDate2,
+						_strServerDate,
 						", Date : ",
 						this._strDate,
 						", Count : ",
@@ -195,8 +195,8 @@ public class DailyPopup : MonoBehaviour
 			{
 				if (!this._bCheck)
 				{
-					int @int = PlayerPrefs.GetInt("ShowAdMob_Attend", 0);
-					if (@int == 1)
+					int nShowAdMob = PlayerPrefs.GetInt("ShowAdMob_Attend", 0);
+					if (nShowAdMob == 1)
 					{
 						if (LoginManager.Instance.m_objLoading != null)
 						{
@@ -224,8 +224,8 @@ public class DailyPopup : MonoBehaviour
 				}
 				else
 				{
-					int int2 = PlayerPrefs.GetInt("ShowAdMob_Attend", 0);
-					if (int2 == 1)
+					int nShowAdMob = PlayerPrefs.GetInt("ShowAdMob_Attend", 0);
+					if (nShowAdMob == 1)
 					{
 						if (LoginManager.Instance.m_objLoading != null)
 						{
@@ -408,8 +408,8 @@ public class DailyPopup : MonoBehaviour
 		}
 		else if (PlayerPrefs.HasKey("ReviewEvent"))
 		{
-			int @int = PlayerPrefs.GetInt("ReviewEvent");
-			if (@int >= 0)
+			int nReviewEvent = PlayerPrefs.GetInt("ReviewEvent");
+			if (nReviewEvent >= 0)
 			{
 				if (this._nDailyCount == 3 || this._nDailyCount == 7)
 				{
@@ -427,8 +427,8 @@ public class DailyPopup : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("ReviewEvent", 0);
 			PlayerPrefs.Save();
-			int int2 = PlayerPrefs.GetInt("ReviewEvent");
-			if (int2 >= 0)
+			int nReviewEvent = PlayerPrefs.GetInt("ReviewEvent");
+			if (nReviewEvent >= 0)
 			{
 				if (this._nDailyCount == 3 || this._nDailyCount == 7)
 				{

@@ -73,9 +73,9 @@ public class DiaButton : MonoBehaviour
 	{
 		if (this.m_bNoADItemType)
 		{
-			int @int = PlayerPrefs.GetInt("isShowBanner");
-			Debug.LogError("nShowBanner:" + @int);
-			if (@int >= 1)
+			int nShowBanner = PlayerPrefs.GetInt("isShowBanner");
+			Debug.LogError("nShowBanner:" + nShowBanner);
+			if (nShowBanner >= 1)
 			{
 				this.isAvailable = true;
 			}

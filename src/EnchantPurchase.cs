@@ -55,10 +55,10 @@ public class EnchantPurchase : MonoBehaviour
 				}
 				else if (CashManager.GameEnchant + this.m_nEnchants > 32767)
 				{
-					string text2 = (32767 - (int)CashManager.GameEnchant).ToString();
+					string text = (32767 - (int)CashManager.GameEnchant).ToString();
 					CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 					{
-						text2
+						text
 					}, new MyPopupDialog.delegateDialogResult(this.OnPurchaseOk), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 				}
 				else
@@ -86,8 +86,8 @@ public class EnchantPurchase : MonoBehaviour
 			else if (this.m_ePayType == EnchantPurchase.ePayType.Gold)
 			{
 				uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin - this.m_nPrice));
-				ushort enchant2 = MyUtils.ChangeSHORT((int)(CashManager.GameEnchant + this.m_nEnchants));
-				LoginManager.Instance.SetGB(g, enchant2, new LoginManager.ReceiveCallback(this.Result));
+				ushort enchant = MyUtils.ChangeSHORT((int)(CashManager.GameEnchant + this.m_nEnchants));
+				LoginManager.Instance.SetGB(g, enchant, new LoginManager.ReceiveCallback(this.Result));
 			}
 		}
 	}

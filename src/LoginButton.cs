@@ -16,16 +16,16 @@ public class LoginButton : MonoBehaviour
 	{
 		if (!this.m_bGuest && Application.internetReachability == NetworkReachability.NotReachable)
 		{
-			UIButton component = base.GetComponent<UIButton>();
-			if (component != null)
+			UIButton button = base.GetComponent<UIButton>();
+			if (button != null)
 			{
-				component.isEnabled = false;
-				component.UpdateColor(false, true);
+				button.isEnabled = false;
+				button.UpdateColor(false, true);
 			}
-			UITweener component2 = base.GetComponent<UITweener>();
-			if (component2 != null)
+			UITweener tweener = base.GetComponent<UITweener>();
+			if (tweener != null)
 			{
-				component2.enabled = false;
+				tweener.enabled = false;
 			}
 		}
 	}
