@@ -17,7 +17,7 @@ public class CoinButton : MonoBehaviour
 				{
 					CashManager.Instance.ShowPopup("MAX_COUNT", null, new MyPopupDialog.delegateDialogResult(this.PurchaseCancel), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 				}
-				else if (this.m_nCoins > 1 && (long)CashManager.GameCoin + (long)((ulong)this.m_nCoins) > 2147483647L)
+				else if (this.m_nCoins > 1 && (long)CashManager.GameCoin + this.m_nCoins > 2147483647L)
 				{
 					string text = (2147483647 - CashManager.GameCoin).ToString();
 					CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
@@ -41,7 +41,7 @@ public class CoinButton : MonoBehaviour
 	{
 		if (LoginManager.Instance != null)
 		{
-			ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT((int)CashManager.GameDiamond - this.m_nPrice));
+			ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT(CashManager.GameDiamond - this.m_nPrice));
 			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin + System.Math.Min(this.m_nCoins, 2147483647 - CashManager.GameCoin)));
 			LoginManager.Instance.SetRG(r, g, new LoginManager.ReceiveCallback(this.Result));
 		}

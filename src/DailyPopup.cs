@@ -100,7 +100,7 @@ public class DailyPopup : MonoBehaviour
 					}
 					else
 					{
-						this._nDailyCount = (int)_sDaily;
+						this._nDailyCount = _sDaily;
 					}
 				}
 				else
@@ -111,7 +111,7 @@ public class DailyPopup : MonoBehaviour
 						_strServerDate.Substring(2, 2),
 						_strServerDate.Substring(4, 2)
 					});
-					this._nDailyCount = (int)_sDaily;
+					this._nDailyCount = _sDaily;
 					Debug.Log(string.Concat(new object[]
 					{
 						_strServerDate,
@@ -309,7 +309,7 @@ public class DailyPopup : MonoBehaviour
 	{
 		PlayerPrefs.SetInt("ShowAdMob_Attend", 1);
 		PlayerPrefs.Save();
-		this._nDailyCount = (int)_sDaily;
+		this._nDailyCount = _sDaily;
 		string strMyId = LoginManager.Instance.m_strMyId;
 		PlayerPrefs.SetInt("AttendDay_" + strMyId, this._nDailyCount);
 		PlayerPrefs.SetString("AttendToday_" + strMyId, DateTime.Today.ToString("yyyy/MM/dd HH:mm:ss"));
@@ -318,11 +318,11 @@ public class DailyPopup : MonoBehaviour
 		this._isMail = false;
 		if (CashManager.Instance != null)
 		{
-			CashManager.Instance.EarnDiamond((int)_sRuby);
+			CashManager.Instance.EarnDiamond(_sRuby);
 		}
 		if (_sRewardType != 1014)
 		{
-			LoginManager.AddItem((int)_sRewardType, (int)_nCount);
+			LoginManager.AddItem(_sRewardType, (int)_nCount);
 			text = this.RewardOK_Normal;
 			this._isMail = false;
 		}

@@ -31,7 +31,7 @@ public class DiaButton : MonoBehaviour
 	{
 		if (LoginManager.Instance != null)
 		{
-			this._info = LoginManager.Instance.m_InAppList.Find((InAppInfo a) => ((int)a._ItemCode).Equals((int)this._Code));
+			this._info = LoginManager.Instance.m_InAppList.Find((InAppInfo a) => a._ItemCode == this._Code);
 			if (this._info != null)
 			{
 				this._strPrice = LoginManager.Instance.GetPriceWithItem(this._info);

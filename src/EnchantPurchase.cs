@@ -31,7 +31,7 @@ public class EnchantPurchase : MonoBehaviour
 					}
 					else if (this.m_nEnchants > 1 && CashManager.GameEnchant + this.m_nEnchants > 32767)
 					{
-						string text = (32767 - (int)CashManager.GameEnchant).ToString();
+						string text = (32767 - CashManager.GameEnchant).ToString();
 						CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 						{
 							text
@@ -55,7 +55,7 @@ public class EnchantPurchase : MonoBehaviour
 				}
 				else if (CashManager.GameEnchant + this.m_nEnchants > 32767)
 				{
-					string text = (32767 - (int)CashManager.GameEnchant).ToString();
+					string text = (32767 - CashManager.GameEnchant).ToString();
 					CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 					{
 						text
@@ -79,14 +79,14 @@ public class EnchantPurchase : MonoBehaviour
 		{
 			if (this.m_ePayType == EnchantPurchase.ePayType.Ruby)
 			{
-				ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT((int)(CashManager.GameDiamond - this.m_nPrice)));
-				ushort enchant = MyUtils.ChangeSHORT((int)(CashManager.GameEnchant + this.m_nEnchants));
+				ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT(CashManager.GameDiamond - this.m_nPrice));
+				ushort enchant = MyUtils.ChangeSHORT(CashManager.GameEnchant + this.m_nEnchants);
 				LoginManager.Instance.SetRB(r, enchant, new LoginManager.ReceiveCallback(this.Result));
 			}
 			else if (this.m_ePayType == EnchantPurchase.ePayType.Gold)
 			{
 				uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin - this.m_nPrice));
-				ushort enchant = MyUtils.ChangeSHORT((int)(CashManager.GameEnchant + this.m_nEnchants));
+				ushort enchant = MyUtils.ChangeSHORT(CashManager.GameEnchant + this.m_nEnchants);
 				LoginManager.Instance.SetGB(g, enchant, new LoginManager.ReceiveCallback(this.Result));
 			}
 		}
