@@ -13,13 +13,13 @@ public class CoinButton : MonoBehaviour
 			CashPopup.isPurchasing = true;
 			if (CashManager.Instance.CheckDiamond(this.m_nPrice))
 			{
-				if (CashManager.GameCoin >= 2147483647)
+				if (CashManager.GameCoin >= int.MaxValue)
 				{
 					CashManager.Instance.ShowPopup("MAX_COUNT", null, new MyPopupDialog.delegateDialogResult(this.PurchaseCancel), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 				}
-				else if (this.m_nCoins > 1 && (long)CashManager.GameCoin + this.m_nCoins > 2147483647L)
+				else if (this.m_nCoins > 1 && (long)CashManager.GameCoin + this.m_nCoins > int.MaxValue)
 				{
-					string text = (2147483647 - CashManager.GameCoin).ToString();
+					string text = (int.MaxValue - CashManager.GameCoin).ToString();
 					CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 					{
 						text
@@ -42,7 +42,7 @@ public class CoinButton : MonoBehaviour
 		if (LoginManager.Instance != null)
 		{
 			ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT(CashManager.GameDiamond - this.m_nPrice));
-			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin + System.Math.Min(this.m_nCoins, 2147483647 - CashManager.GameCoin)));
+			uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin + System.Math.Min(this.m_nCoins, int.MaxValue - CashManager.GameCoin)));
 			LoginManager.Instance.SetRG(r, g, new LoginManager.ReceiveCallback(this.Result));
 		}
 	}
@@ -57,7 +57,7 @@ public class CoinButton : MonoBehaviour
 		CashPopup.isPurchasing = false;
 		if (CashManager.Instance.SpendDiamond(this.m_nPrice))
 		{
-			CashManager.Instance.EarnCoin(System.Math.Min(this.m_nCoins, 2147483647 - CashManager.GameCoin));
+			CashManager.Instance.EarnCoin(System.Math.Min(this.m_nCoins, int.MaxValue - CashManager.GameCoin));
 		}
 	}
 }

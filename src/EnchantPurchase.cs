@@ -25,13 +25,13 @@ public class EnchantPurchase : MonoBehaviour
 			{
 				if (CashManager.Instance.CheckDiamond(this.m_nPrice))
 				{
-					if (CashManager.GameEnchant >= 32767)
+					if (CashManager.GameEnchant >= short.MaxValue)
 					{
 						CashManager.Instance.ShowPopup("MAX_COUNT", null, new MyPopupDialog.delegateDialogResult(this.PurchaseCancel), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 					}
-					else if (this.m_nEnchants > 1 && CashManager.GameEnchant + this.m_nEnchants > 32767)
+					else if (this.m_nEnchants > 1 && CashManager.GameEnchant + this.m_nEnchants > short.MaxValue)
 					{
-						string text = (32767 - CashManager.GameEnchant).ToString();
+						string text = (short.MaxValue - CashManager.GameEnchant).ToString();
 						CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 						{
 							text
@@ -49,13 +49,13 @@ public class EnchantPurchase : MonoBehaviour
 			}
 			else if (this.m_ePayType == EnchantPurchase.ePayType.Gold && CashManager.Instance.CheckCoin(this.m_nPrice))
 			{
-				if (CashManager.GameEnchant >= 32767)
+				if (CashManager.GameEnchant >= short.MaxValue)
 				{
 					CashManager.Instance.ShowPopup("MAX_COUNT", null, new MyPopupDialog.delegateDialogResult(this.PurchaseCancel), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 				}
-				else if (CashManager.GameEnchant + this.m_nEnchants > 32767)
+				else if (CashManager.GameEnchant + this.m_nEnchants > short.MaxValue)
 				{
-					string text = (32767 - CashManager.GameEnchant).ToString();
+					string text = (short.MaxValue - CashManager.GameEnchant).ToString();
 					CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 					{
 						text
