@@ -105,21 +105,9 @@ public class DailyPopup : MonoBehaviour
 				}
 				else
 				{
-					this._strDate = string.Format("20{0}/{1}/{2} 00:00:00", new object[]
-					{
-						_strServerDate.Substring(0, 2),
-						_strServerDate.Substring(2, 2),
-						_strServerDate.Substring(4, 2)
-					});
+					this._strDate = string.Format("20{0}/{1}/{2} 00:00:00", _strServerDate.Substring(0, 2), _strServerDate.Substring(2, 2), _strServerDate.Substring(4, 2));
 					this._nDailyCount = _sDaily;
-					Debug.Log(string.Concat(new object[]
-					{
-						_strServerDate,
-						", Date : ",
-						this._strDate,
-						", Count : ",
-						this._nDailyCount
-					}));
+					Debug.Log(_strServerDate + ", Date : " + this._strDate + ", Count : " + this._nDailyCount);
 				}
 				this.RewardCheck();
 				this.CheckButton();
