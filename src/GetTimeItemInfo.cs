@@ -12,7 +12,7 @@ public class GetTimeItemInfo : MonoBehaviour {
 	private int m_nItemCount;
 
 	private float m_dwDuration;
-	private float m_dwSetDutation;
+	private float m_dwSetDuration;
 
 	private bool m_bUsed;
 
@@ -52,9 +52,9 @@ public class GetTimeItemInfo : MonoBehaviour {
 				m_dwDuration = 0.0f;
 				m_bUsed = false;
 			}
-			// m_dwSetDutation is zero after ResetCount, so fillAmount must not be computed until
+			// m_dwSetDuration is zero after ResetCount, so fillAmount must not be computed until
 			// AddItemCount sets it again.
-			m_RoundSprite.fillAmount = m_dwDuration / m_dwSetDutation;
+			m_RoundSprite.fillAmount = m_dwDuration / m_dwSetDuration;
 		}
 	}
 	
@@ -64,8 +64,8 @@ public class GetTimeItemInfo : MonoBehaviour {
 		// the timer.
 		if(m_nItemCount == 0) {
 			m_nItemCount++;
-			m_dwSetDutation = _duration;
-			m_dwDuration = m_dwSetDutation;
+			m_dwSetDuration = _duration;
+			m_dwDuration = m_dwSetDuration;
 			if( m_objItemList == null)
 				gameObject.SetActive(true);
 			m_bUsed = true;
@@ -96,7 +96,7 @@ public class GetTimeItemInfo : MonoBehaviour {
 			m_bUsed = true;
 			// Using one item while others remain restarts the full duration, e.g. 3 items with 5 s
 			// each show a fresh 5 s drain after each use.
-			m_dwDuration = m_dwSetDutation;
+			m_dwDuration = m_dwSetDuration;
 		}
 		
 		return m_nItemCount;
@@ -107,7 +107,7 @@ public class GetTimeItemInfo : MonoBehaviour {
 		m_bUsed = false;
 		m_nItemCount = 0;
 		m_dwDuration = 0.0f;
-		m_dwSetDutation = 0.0f;
+		m_dwSetDuration = 0.0f;
 		
 		if( m_objItemList == null)
 			gameObject.SetActive(false);
