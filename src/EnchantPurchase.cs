@@ -25,13 +25,13 @@ public class EnchantPurchase : MonoBehaviour
 			{
 				if (CashManager.Instance.CheckDiamond(this.m_nPrice))
 				{
-					if (CashManager.GameEnchant >= 32767)
+					if (CashManager.GameEnchant >= short.MaxValue)
 					{
 						CashManager.Instance.ShowPopup("MAX_COUNT", null, new MyPopupDialog.delegateDialogResult(this.PurchaseCancel), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 					}
-					else if (this.m_nEnchants > 1 && CashManager.GameEnchant + this.m_nEnchants > 32767)
+					else if (this.m_nEnchants > 1 && CashManager.GameEnchant + this.m_nEnchants > short.MaxValue)
 					{
-						string text = (32767 - (int)CashManager.GameEnchant).ToString();
+						string text = (short.MaxValue - CashManager.GameEnchant).ToString();
 						CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 						{
 							text
@@ -49,16 +49,16 @@ public class EnchantPurchase : MonoBehaviour
 			}
 			else if (this.m_ePayType == EnchantPurchase.ePayType.Gold && CashManager.Instance.CheckCoin(this.m_nPrice))
 			{
-				if (CashManager.GameEnchant >= 32767)
+				if (CashManager.GameEnchant >= short.MaxValue)
 				{
 					CashManager.Instance.ShowPopup("MAX_COUNT", null, new MyPopupDialog.delegateDialogResult(this.PurchaseCancel), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 				}
-				else if (CashManager.GameEnchant + this.m_nEnchants > 32767)
+				else if (CashManager.GameEnchant + this.m_nEnchants > short.MaxValue)
 				{
-					string text2 = (32767 - (int)CashManager.GameEnchant).ToString();
+					string text = (short.MaxValue - CashManager.GameEnchant).ToString();
 					CashManager.Instance.ShowPopup("LIMIT_COUNT", new string[]
 					{
-						text2
+						text
 					}, new MyPopupDialog.delegateDialogResult(this.OnPurchaseOk), new MyPopupDialog.delegateDialogResult(this.PurchaseCancel));
 				}
 				else
@@ -79,15 +79,15 @@ public class EnchantPurchase : MonoBehaviour
 		{
 			if (this.m_ePayType == EnchantPurchase.ePayType.Ruby)
 			{
-				ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT((int)(CashManager.GameDiamond - this.m_nPrice)));
-				ushort enchant = MyUtils.ChangeSHORT((int)(CashManager.GameEnchant + this.m_nEnchants));
+				ushort r = LoginManager.Instance.setRubyCount(MyUtils.ChangeSHORT(CashManager.GameDiamond - this.m_nPrice));
+				ushort enchant = MyUtils.ChangeSHORT(CashManager.GameEnchant + this.m_nEnchants);
 				LoginManager.Instance.SetRB(r, enchant, new LoginManager.ReceiveCallback(this.Result));
 			}
 			else if (this.m_ePayType == EnchantPurchase.ePayType.Gold)
 			{
 				uint g = LoginManager.Instance.setGoldCount(MyUtils.ChangeINT(CashManager.GameCoin - this.m_nPrice));
-				ushort enchant2 = MyUtils.ChangeSHORT((int)(CashManager.GameEnchant + this.m_nEnchants));
-				LoginManager.Instance.SetGB(g, enchant2, new LoginManager.ReceiveCallback(this.Result));
+				ushort enchant = MyUtils.ChangeSHORT(CashManager.GameEnchant + this.m_nEnchants);
+				LoginManager.Instance.SetGB(g, enchant, new LoginManager.ReceiveCallback(this.Result));
 			}
 		}
 	}
