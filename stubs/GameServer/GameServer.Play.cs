@@ -31,7 +31,7 @@ namespace GameServerStandIn
 			w.Bool(true).U16(Wire.WingTo(u.Wing)).U16(u.ChargingTime);
 		}
 
-		/// <summary>The race result in _GAMEEND_REQ's order (LoginManager.6.cs GameEnd); the reply lists friends, gifts, wing.</summary>
+		/// <summary>The race result in _GAMEEND_REQ's order (LoginManager.CurrencyAndGame.cs GameEnd); the reply lists friends, gifts, wing.</summary>
 		void GameEnd(Session s, Req q, Reply w)
 		{
 			UserRecord u = User(s);

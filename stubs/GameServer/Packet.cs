@@ -1,6 +1,6 @@
 // Stand-in of the game's server: wire helpers. Requests and replies are a little-endian header
 // (uint body size, header not counted; ushort protocol id) and a body; text is UTF-8, ids and dates
-// are fixed-size NUL-padded fields. Currency values are XOR-coded as LoginManager.7.cs codes them.
+// are fixed-size NUL-padded fields. Currency values are XOR-coded as LoginManager.GameEndAndGifts.cs codes them.
 using System;
 using System.IO;
 using System.Text;
