@@ -464,7 +464,7 @@ public partial class LoginManager : MonoBehaviour
         // The buffer is the 4-byte size, the 2-byte protocol, then header.size payload bytes. It
         // sits over a fixed MemoryStream, so writing past header.size + 6 bytes throws instead of
         // growing the buffer. Every request below follows this layout.
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -503,7 +503,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_uid.Length + (uint)_facebookID.Length + 6;
         header.protocol = (ushort)eProtocol.PID_REGIST_FACEBOOK2_REQ;
         
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -535,7 +535,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_uid.Length + 2;
         header.protocol = (ushort)eProtocol.PID_FIND_FACEBOOK_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -560,7 +560,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_facebookID.Length + 2;
         header.protocol = (ushort)eProtocol.PID_FIND_FACEBOOK2UID_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -593,7 +593,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_uid.Length + (uint)_facebookID.Length + 6;
         header.protocol = (ushort)eProtocol.PID_NEW_UID;
         
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -635,7 +635,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)cIDBytes.Length + (uint)pwdBytes.Length + 6;
         header.protocol = (ushort)eProtocol.PID_FIND_CHINA_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -672,7 +672,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)uidBytes.Length + (uint)cIDBytes.Length + (uint)pwdBytes.Length + 8;
         header.protocol = (ushort)eProtocol.PID_REGISTER_CID2_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -712,7 +712,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_USER_PROFILE_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -737,7 +737,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_ALL_RANK_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -759,7 +759,7 @@ public partial class LoginManager : MonoBehaviour
         }
         else
             header.protocol = (ushort)eProtocol.PID_PART_RANK_REQ;
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -783,7 +783,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = 0;
         header.protocol = (ushort)eProtocol.PID_MY_RANK_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -800,7 +800,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)USER_ID_SIZE;
         header.protocol = (ushort)eProtocol.PID_SEND_FRIEND_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -832,7 +832,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)(10 + friendIDSize + nichengSize);
         header.protocol = (ushort)eProtocol.PID_SEND_FRIEND2_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -860,7 +860,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = 0;
         header.protocol = (ushort)eProtocol.PID_FRIEND_REQ_LIST_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -881,7 +881,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_FRIEND_REQ_LIST2_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -898,7 +898,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)USER_ID_SIZE + 2;
         header.protocol = (ushort)eProtocol.PID_ACCEPT_FRIEND_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -922,7 +922,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = 2 + (uint)_sSize;
         header.protocol = (ushort)eProtocol.PID_DELETE_FRIEND_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
         bw.Write(header.size);
@@ -947,7 +947,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_GAME_FRIEND_LIST_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -969,7 +969,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_GT_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -1019,7 +1019,7 @@ public partial class LoginManager : MonoBehaviour
             header.size = 4;
             header.protocol = (ushort)eProtocol.PID_SET_GOLD_REQ;
 
-            byte[] packetData = new byte[header.size + 4 + 2];
+            byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
             MemoryStream stream = new MemoryStream(packetData, true);
             BinaryWriter bw = new BinaryWriter(stream);
 

@@ -19,7 +19,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2 * 2);
             req.protocol = 2160;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -59,7 +59,7 @@ public partial class LoginManager : MonoBehaviour
             rgw.m_nGoldCount = _nGold;
             rgw.m_sWingCount = _sWing;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -87,7 +87,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 0;
             req.protocol = 2062;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -115,7 +115,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2);
             req.protocol = 2100;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -145,7 +145,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2 + 4);
             req.protocol = 2140;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -176,7 +176,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2 + 2);
             req.protocol = 2152;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -210,7 +210,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2 + 2);
             req.protocol = 2110;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -243,7 +243,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(4 + 2);
             req.protocol = 2115;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -278,7 +278,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2 + 4 + 2 + 2);
             req.protocol = 2120;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -316,7 +316,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 10;
             req.protocol = 2130;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -350,7 +350,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 10;
             req.protocol = 2130;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -382,7 +382,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 10;
             req.protocol = 2470;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -413,7 +413,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(4);
             req.protocol = 2474;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -444,7 +444,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(4);
             req.protocol = 2510;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -476,7 +476,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 20;
             req.protocol = 2480;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -513,7 +513,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2 + 4);
             req.protocol = 2485;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -546,7 +546,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(2);
             req.protocol = 2660;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -579,7 +579,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 8;
             req.protocol = 2650;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -612,7 +612,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = 6;
             req.protocol = 2650;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -648,7 +648,7 @@ public partial class LoginManager : MonoBehaviour
             req.size = (uint)(4 + 2);
             req.protocol = 2795;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -706,7 +706,7 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 2017;
 
             MyDebug("Game Start Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -769,7 +769,7 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 2754;
 
             MyDebug("Shmup Start Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -807,7 +807,7 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 2754;
 
             MyDebug("Shmup Start Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -871,7 +871,7 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 1980;
 
             MyDebug("Game End Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);
@@ -973,7 +973,7 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 1910;
 
             MyDebug("Game End Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
             BinaryWriter br = new BinaryWriter(ms);

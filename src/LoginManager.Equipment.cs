@@ -17,7 +17,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 + 4 + 2 + 2 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_BUY;
 			
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -49,7 +49,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + 2 + (2));
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_BUY1;
 			
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -80,7 +80,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_ENCHANT;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
             Debug.Log("Size : " + bteLogin.Length + ", data : " + (sIDSize + stLen) + ", header : " + proheader.size);
 
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
@@ -128,7 +128,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_COLOR;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			Debug.Log ("Size : " + bteLogin.Length + ", data : " + (sIDSize + stLen) + ", header : " + proheader.size);
 
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
@@ -172,7 +172,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 * _cardCount.Length + 2 + 2 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_LOTTERY;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -205,7 +205,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 * _cardCount.Length + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_LOTTERY1;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -272,7 +272,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -314,7 +314,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2 + 4);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT2;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -360,7 +360,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT2;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -416,7 +416,7 @@ public partial class LoginManager : MonoBehaviour
 			cInfo.m_Option.m_sIDSize = (ushort)_optionId.Length;
 			cInfo.m_Option.m_strPartsID = _optionId;
 
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -454,7 +454,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT1;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -498,7 +498,7 @@ public partial class LoginManager : MonoBehaviour
 			cInfo.m_Option.m_sIDSize = (ushort)_optionIds.Length;
 			cInfo.m_Option.m_strPartsID = _optionIds;
 			
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -535,7 +535,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_MYINVEN1;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -567,7 +567,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + 4);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_MYINVEN2;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -605,7 +605,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_MYINVEN2;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 			writer.Write(proheader.size);
@@ -644,7 +644,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 * _cargoInfo.Length);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_HANGARINFO_SET;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
@@ -674,7 +674,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(10);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_HANGARINFO_BUY;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
@@ -707,7 +707,7 @@ public partial class LoginManager : MonoBehaviour
             proheader.size = (uint)0;
             proheader.protocol = (ushort)PGAMEPRO.PRO_BANNERINFO_REQ;
             
-            byte [] bteLogin = new byte[proheader.size + 4 + 2];
+            byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
             MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
 
@@ -725,7 +725,7 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)(1);
 		proheader.protocol = (ushort)PGAMEPRO.PRO_BANNERINFO_SET;
 		
-		byte [] bteLogin = new byte[proheader.size + 4 + 2];
+		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 		
 		MemoryStream ms1 = new MemoryStream (bteLogin, true);
 		BinaryWriter writer = new BinaryWriter (ms1);
@@ -745,7 +745,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(0);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_PENALTY_GETCOUPON;
             
-			byte [] bteLogin = new byte[proheader.size + 4 + 2 ];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
@@ -766,7 +766,7 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)(2 + id.Length);
 		proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_SENDCOUPON;
             
-		byte [] bteLogin = new byte[proheader.size + 4 + 2 ];
+		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 
 		MemoryStream ms1 = new MemoryStream (bteLogin, true);
 		BinaryWriter writer = new BinaryWriter (ms1);
@@ -791,7 +791,7 @@ public partial class LoginManager : MonoBehaviour
 		else
 			proheader.protocol = (ushort)PGAMEPRO.PRO_OPTIONDATA_GET1;
 
-		byte [] bteLogin = new byte[proheader.size + 4 + 2 ];
+		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 
 		MemoryStream ms1 = new MemoryStream (bteLogin, true);
 		BinaryWriter writer = new BinaryWriter (ms1);
@@ -809,7 +809,7 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)(0);
 		proheader.protocol = (ushort)PGAMEPRO.PRO_OPTIONDATA_SEND;
 
-		byte [] bteLogin = new byte[proheader.size + 4 + 2 ];
+		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 
 		MemoryStream ms1 = new MemoryStream (bteLogin, true);
 		BinaryWriter writer = new BinaryWriter (ms1);
@@ -828,7 +828,7 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)15;
 			proheader.protocol = (ushort)PGAMEPRO.PRO_MISSIONINFO_SET;
 			
-			byte [] bteLogin = new byte[proheader.size + 4 + 2];
+			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
 			MemoryStream ms1 = new MemoryStream (bteLogin, true);
             BinaryWriter writer = new BinaryWriter (ms1);
@@ -848,7 +848,7 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)0;
 		proheader.protocol = (ushort)PGAMEPRO.PRO_MISSIONINFO_GET;
 		
-		byte [] bteLogin = new byte[proheader.size + 4 + 2];
+		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 		
 		MemoryStream ms1 = new MemoryStream (bteLogin, true);
         BinaryWriter writer = new BinaryWriter (ms1);

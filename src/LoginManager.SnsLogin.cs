@@ -11,7 +11,7 @@ public partial class LoginManager : MonoBehaviour
 		// The buffer holds the 4-byte size field, the 2-byte protocol field and then the payload,
 		// so header.size must count only the payload. For example, a size of 0 gives a 6-byte
 		// packet.
-		byte[] ret = new byte[_req._header.size + 4 + 2];
+		byte[] ret = new byte[_req._header.size + HEADER_SIZE + HEADER_LENGTH];
 		// The stream wraps the fixed array and cannot grow, so every field written below must fit
 		// within header.size.
 		MemoryStream ms = new MemoryStream(ret, true);
@@ -493,7 +493,7 @@ public partial class LoginManager : MonoBehaviour
 		req.size = 0;
 		req.protocol = 2020;	// 2020
 		
-		byte[] ret = new byte[req.size + 4 + 2];
+		byte[] ret = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 		MemoryStream ms = new MemoryStream(ret, true);
 		BinaryWriter bw = new BinaryWriter(ms);
 		
@@ -680,7 +680,7 @@ public partial class LoginManager : MonoBehaviour
 		req.size = (uint)(USER_ID_SIZE);
 		req.protocol = 2215;	// 2215
 		
-		byte[] ret = new byte[req.size + 4 + 2];
+		byte[] ret = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 		MemoryStream ms = new MemoryStream(ret, true);
 		BinaryWriter bw = new BinaryWriter(ms);
 		
@@ -704,7 +704,7 @@ public partial class LoginManager : MonoBehaviour
 		// Protocol 2212 has no payload; the reply goes to InviteListCallback.
 		req.protocol = 2212;
 		
-		byte[] ret = new byte[req.size + 4 + 2];
+		byte[] ret = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 		MemoryStream ms = new MemoryStream(ret, true);
 		BinaryWriter bw = new BinaryWriter(ms);
 		
