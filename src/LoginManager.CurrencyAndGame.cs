@@ -22,12 +22,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sType);
-            br.Write(_count);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sType);
+            bw.Write(_count);
 
             Send(buf);
         }
@@ -62,13 +62,13 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(rgw.m_sRubyCount);
-            br.Write(rgw.m_nGoldCount);
-            br.Write(rgw.m_sWingCount);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(rgw.m_sRubyCount);
+            bw.Write(rgw.m_nGoldCount);
+            bw.Write(rgw.m_sWingCount);
             Send(buf);
         }
         else
@@ -90,10 +90,10 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
             Send(buf);
         }
@@ -118,11 +118,11 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -148,12 +148,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_nGold);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_nGold);
 
             Send(buf);
         }
@@ -179,12 +179,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_sWing);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_sWing);
 
             Send(buf);
         }
@@ -213,12 +213,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -246,12 +246,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_nGold);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_nGold);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -281,14 +281,14 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_nGold);
-            br.Write(_sWing);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_nGold);
+            bw.Write(_sWing);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -319,12 +319,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sType);
-            br.Write(MyUtils.ChangeINT(_nCount));
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sType);
+            bw.Write(MyUtils.ChangeINT(_nCount));
 
             Send(buf);
         }
@@ -353,12 +353,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sType);
-            br.Write(MyUtils.ChangeSHORT(_nCount));
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sType);
+            bw.Write(MyUtils.ChangeSHORT(_nCount));
 
             Send(buf);
         }
@@ -385,13 +385,13 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
             for (int i = 0; i < _cardCount.Length; i++)
-                br.Write(_cardCount[i]);
-            br.Write(_sRuby);
+                bw.Write(_cardCount[i]);
+            bw.Write(_sRuby);
 
             Send(buf);
         }
@@ -416,12 +416,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_cardType);
-            br.Write(_sRuby);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_cardType);
+            bw.Write(_sRuby);
 
             Send(buf);
         }
@@ -447,12 +447,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_cardType);
-            br.Write(_sRuby);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_cardType);
+            bw.Write(_sRuby);
 
             Send(buf);
         }
@@ -479,17 +479,17 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_diceCount);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_diceCount);
             for (int i = 0; i < _itemsCount.Length; i++)
-                br.Write(_itemsCount[i]);
+                bw.Write(_itemsCount[i]);
 
-            br.Write(_sRuby);
-            br.Write(_nGold);
-            br.Write(_sEnchant);
+            bw.Write(_sRuby);
+            bw.Write(_nGold);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -516,13 +516,13 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_diceCount);
-            br.Write(_sCardType);
-            br.Write(_sCardCount);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_diceCount);
+            bw.Write(_sCardType);
+            bw.Write(_sCardCount);
 
             Send(buf);
         }
@@ -549,12 +549,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_diceCount);
+            bw.Write(_diceCount);
             Debug.LogError("_diceCount: " + _diceCount);
 
             Send(buf);
@@ -582,14 +582,14 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_missionStatus);
-            br.Write(_rewardType);            
-            br.Write(_valueTotal);
+            bw.Write(_missionStatus);
+            bw.Write(_rewardType);            
+            bw.Write(_valueTotal);
 
             Send(buf);
         }
@@ -615,14 +615,14 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_missionStatus);
-            br.Write(_rewardType);
-            br.Write(_valueTotal);
+            bw.Write(_missionStatus);
+            bw.Write(_rewardType);
+            bw.Write(_valueTotal);
 
             Send(buf);
         }
@@ -651,14 +651,14 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_sType);
-            br.Write(sCount);
-            br.Write(sRuby);
+            bw.Write(_sType);
+            bw.Write(sCount);
+            bw.Write(sRuby);
 
             Send(buf);
         }
@@ -709,13 +709,13 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
             for (int i = 0; i < itemCount.Length; i++)
-                br.Write(itemCount[i]);
+                bw.Write(itemCount[i]);
 
             Send(buf);
         }
@@ -772,12 +772,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(iPlayMode);
-            br.Write(sNeedWing);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(iPlayMode);
+            bw.Write(sNeedWing);
             Send(buf);
         }
         else
@@ -810,13 +810,13 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(iPlayMode);
-            br.Write(sNeedWing);
-            br.Write(nGold);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(iPlayMode);
+            bw.Write(sNeedWing);
+            bw.Write(nGold);
             Send(buf);
         }
         else
@@ -874,59 +874,59 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);             // Order Matters! Do NOT change order.
-            br.Write(req.protocol);
-            br.Write(setMyScore(_req.m_nScore));
-            br.Write(setRubyCount(_req.m_sRubyCount));
-            br.Write(setGoldCount(_req.m_nGoldCount));
-            br.Write(setWingCount(_req.m_sWingCount));
-            br.Write(_req.m_nWeekKillCnt);
-            br.Write(_req.m_sEnchantCount);
-            br.Write(_req.m_sDiceCount);
-            br.Write(_req.m_sStoneCount);
-            br.Write(_req.m_sKillCount);
-            br.Write(_req.m_sTDiceCount);
-            br.Write(_req.m_sTDeathCount);
-            br.Write(_req.m_sTMagnetCount);
-            br.Write(_req.m_sTNitroCount);
-            br.Write(_req.m_sTLaserCount);
-            br.Write(_req.m_sTBossCount);
-            br.Write(_req.m_sTSkillCount);
+            bw.Write(req.size);             // Order Matters! Do NOT change order.
+            bw.Write(req.protocol);
+            bw.Write(setMyScore(_req.m_nScore));
+            bw.Write(setRubyCount(_req.m_sRubyCount));
+            bw.Write(setGoldCount(_req.m_nGoldCount));
+            bw.Write(setWingCount(_req.m_sWingCount));
+            bw.Write(_req.m_nWeekKillCnt);
+            bw.Write(_req.m_sEnchantCount);
+            bw.Write(_req.m_sDiceCount);
+            bw.Write(_req.m_sStoneCount);
+            bw.Write(_req.m_sKillCount);
+            bw.Write(_req.m_sTDiceCount);
+            bw.Write(_req.m_sTDeathCount);
+            bw.Write(_req.m_sTMagnetCount);
+            bw.Write(_req.m_sTNitroCount);
+            bw.Write(_req.m_sTLaserCount);
+            bw.Write(_req.m_sTBossCount);
+            bw.Write(_req.m_sTSkillCount);
 
-            br.Write(_req.m_nTotalDistance);
-            br.Write(_req.m_nTotalGameCount);
+            bw.Write(_req.m_nTotalDistance);
+            bw.Write(_req.m_nTotalGameCount);
 
             for (int i = 0; i < _req.m_sItemCount.Length; i++)
-                br.Write(_req.m_sItemCount[i]);
+                bw.Write(_req.m_sItemCount[i]);
 
-            br.Write(_req.m_sCurCharacter);
-            br.Write(_req.m_sCharacterEXP);
-            br.Write(_req.m_sStartMap);
+            bw.Write(_req.m_sCurCharacter);
+            bw.Write(_req.m_sCharacterEXP);
+            bw.Write(_req.m_sStartMap);
 
-            br.Write(_req.m_sMapCount);
+            bw.Write(_req.m_sMapCount);
             if (_req.m_sMapCount > 0)
             {
                 Debug.Log("[Socket] Game End : Map Count -> " + _req.m_sMapCount + ", Map Info Count : " + _req.m_sMapInfo.Length);
                 for (int i = 0; i < _req.m_sMapCount; i++)
-                    br.Write(_req.m_sMapInfo[i].m_sOpenStatus);
+                    bw.Write(_req.m_sMapInfo[i].m_sOpenStatus);
             }
-            br.Write(_req.m_sMapCurrent);
+            bw.Write(_req.m_sMapCurrent);
             Debug.LogError("Send Mission Info : " + _req.m_szMission.Length);
             for (int i = 0; i < _req.m_szMission.Length; i++)
             {
                 Debug.LogError("Send : " + Convert.ToByte(_req.m_szMission[i]));
             }
-            br.Write(_req.m_szMission);
-            br.Write(_req.m_nDistance);
-            br.Write(_req.m_sMeteo);
-            br.Write(_req.m_sEnemy);
-            br.Write(_req.m_sBoss);
-            br.Write(_req.m_sCombo);
-            br.Write(_req.m_bChangeCard);
+            bw.Write(_req.m_szMission);
+            bw.Write(_req.m_nDistance);
+            bw.Write(_req.m_sMeteo);
+            bw.Write(_req.m_sEnemy);
+            bw.Write(_req.m_sBoss);
+            bw.Write(_req.m_sCombo);
+            bw.Write(_req.m_bChangeCard);
             for (int i = 0; i < _req.m_sCardCount.Length; i++)
-                br.Write(_req.m_sCardCount[i]);
+                bw.Write(_req.m_sCardCount[i]);
             Log.log("Send End Data : " + ((eProtocol)req.protocol).ToString(), "L");
             Send(buf);
         }
@@ -976,12 +976,12 @@ public partial class LoginManager : MonoBehaviour
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
             for (int i = 0; i < itemCount.Length; i++)
-                br.Write(itemCount[i]);
+                bw.Write(itemCount[i]);
 
             Send(buf);
         }
