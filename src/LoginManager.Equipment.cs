@@ -17,9 +17,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 + 4 + 2 + 2 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_BUY;
 			
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sRuby);
@@ -29,7 +29,7 @@ public partial class LoginManager : MonoBehaviour
 			byte[] partsID = new byte[sIDSize];
 			System.Text.Encoding.UTF8.GetBytes(_partsID, 0, sIDSize, partsID, 0);
 			writer.Write(partsID);
-			Send(bteLogin);		
+			Send(packetData);		
 		}
 		else
 		{
@@ -49,16 +49,16 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + 2 + (2));
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_BUY1;
 			
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sRuby);
 			writer.Write(_nGold);
 			writer.Write(_sItemCode);
 
-			Send(bteLogin);		
+			Send(packetData);		
 		}
 		else
 		{
@@ -80,11 +80,11 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_ENCHANT;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-            Debug.Log("Size : " + bteLogin.Length + ", data : " + (sIDSize + stLen) + ", header : " + proheader.size);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+            Debug.Log("Size : " + packetData.Length + ", data : " + (sIDSize + stLen) + ", header : " + proheader.size);
 
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_nType);
@@ -99,9 +99,9 @@ public partial class LoginManager : MonoBehaviour
 
 			writer.Write(CashManager.GameEnchant);
 
-            Debug.Log("Size : " + ms1.Capacity);
+            Debug.Log("Size : " + ms.Capacity);
 
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -128,11 +128,11 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_COLOR;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			Debug.Log ("Size : " + bteLogin.Length + ", data : " + (sIDSize + stLen) + ", header : " + proheader.size);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			Debug.Log ("Size : " + packetData.Length + ", data : " + (sIDSize + stLen) + ", header : " + proheader.size);
 
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_nType);
@@ -147,8 +147,8 @@ public partial class LoginManager : MonoBehaviour
 
             writer.Write(setRubyCount((ushort)(CashManager.GameDiamond - _cost)));
 			
-			Debug.Log ("Size : " + ms1.Capacity);
-			Send(bteLogin);						
+			Debug.Log ("Size : " + ms.Capacity);
+			Send(packetData);						
 		}	
 		else
 		{
@@ -172,9 +172,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 * _cardCount.Length + 2 + 2 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_LOTTERY;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			for (int i = 0; i < _cardCount.Length; i++)
@@ -186,7 +186,7 @@ public partial class LoginManager : MonoBehaviour
 			byte[] partsID = new byte[sIDSize];
 			System.Text.Encoding.UTF8.GetBytes(_partsID, 0, sIDSize, partsID, 0);
 			writer.Write(partsID);
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -205,9 +205,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 * _cardCount.Length + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_LOTTERY1;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			for (int i = 0; i < _cardCount.Length; i++)
@@ -216,7 +216,7 @@ public partial class LoginManager : MonoBehaviour
 			}
 			writer.Write(_sItemCode);
 
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -272,9 +272,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -286,7 +286,7 @@ public partial class LoginManager : MonoBehaviour
 			byte[] invenIDs = new byte[stLen];
 			System.Text.Encoding.UTF8.GetBytes(_invenIDs, 0, stLen, invenIDs, 0);
 			writer.Write(invenIDs);
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -314,9 +314,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2 + 4);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT2;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -332,7 +332,7 @@ public partial class LoginManager : MonoBehaviour
 			writer.Write(_sPayType);
 			writer.Write(_nPayValue);
 
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -360,9 +360,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + stLen + 2 + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT2;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -378,7 +378,7 @@ public partial class LoginManager : MonoBehaviour
 			writer.Write(_sPayType);
 			writer.Write(_nPayValue);
 
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -416,9 +416,9 @@ public partial class LoginManager : MonoBehaviour
 			cInfo.m_Option.m_sIDSize = (ushort)_optionId.Length;
 			cInfo.m_Option.m_strPartsID = _optionId;
 
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(cInfo.m_Body.m_sIDSize);
@@ -434,7 +434,7 @@ public partial class LoginManager : MonoBehaviour
 			System.Text.Encoding.UTF8.GetBytes(cInfo.m_Option.m_strPartsID, 0, cInfo.m_Option.m_sIDSize, option, 0);
 			writer.Write(option);
 			
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -454,9 +454,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_CURRENT1;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -465,7 +465,7 @@ public partial class LoginManager : MonoBehaviour
 			System.Text.Encoding.UTF8.GetBytes(_partsID, 0, sIDSize, partsID, 0);
 			writer.Write(partsID);
 
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -498,9 +498,9 @@ public partial class LoginManager : MonoBehaviour
 			cInfo.m_Option.m_sIDSize = (ushort)_optionIds.Length;
 			cInfo.m_Option.m_strPartsID = _optionIds;
 			
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(cInfo.m_Body.m_sIDSize);
@@ -516,7 +516,7 @@ public partial class LoginManager : MonoBehaviour
 			System.Text.Encoding.UTF8.GetBytes(cInfo.m_Option.m_strPartsID, 0, cInfo.m_Option.m_sIDSize, option, 0);
 			writer.Write(option);
 			
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -535,9 +535,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_MYINVEN1;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -546,7 +546,7 @@ public partial class LoginManager : MonoBehaviour
 			System.Text.Encoding.UTF8.GetBytes(_invenIDs, 0, sIDSize, invenIDs, 0);
 			writer.Write(invenIDs);
 			
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -567,9 +567,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + 4);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_MYINVEN2;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -580,7 +580,7 @@ public partial class LoginManager : MonoBehaviour
 			writer.Write(_sPayType);
 			writer.Write(_nPayValue);
 			
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -605,9 +605,9 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(4 + sIDSize + 2 + 2);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_MYINVEN2;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(_sType);
@@ -618,7 +618,7 @@ public partial class LoginManager : MonoBehaviour
 			writer.Write(_sPayType);
 			writer.Write(_nPayValue);
 			
-			Send(bteLogin);						
+			Send(packetData);						
 		}	
 		else
 		{
@@ -644,10 +644,10 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(2 * _cargoInfo.Length);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_HANGARINFO_SET;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
@@ -656,7 +656,7 @@ public partial class LoginManager : MonoBehaviour
 				writer.Write(_cargoInfo[i]);
 			}
 			
-			Send(bteLogin);					
+			Send(packetData);					
 		}	
 		else
 		{
@@ -674,10 +674,10 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(10);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_HANGARINFO_BUY;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
@@ -686,7 +686,7 @@ public partial class LoginManager : MonoBehaviour
 			writer.Write(_sRuby);
 			writer.Write(_nGold);
 			
-			Send(bteLogin);		
+			Send(packetData);		
 		}	
 		else
 		{
@@ -707,14 +707,14 @@ public partial class LoginManager : MonoBehaviour
             proheader.size = (uint)0;
             proheader.protocol = (ushort)PGAMEPRO.PRO_BANNERINFO_REQ;
             
-            byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
-            MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+            byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+            MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 
             writer.Write(proheader.size);
             writer.Write(proheader.protocol);
 
-            Send(bteLogin);		
+            Send(packetData);		
 	}
 
 	public void SetBannerInfo(bool isShow, ReceiveBoolean _callback = null)
@@ -725,16 +725,16 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)(1);
 		proheader.protocol = (ushort)PGAMEPRO.PRO_BANNERINFO_SET;
 		
-		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 		
-		MemoryStream ms1 = new MemoryStream (bteLogin, true);
-		BinaryWriter writer = new BinaryWriter (ms1);
+		MemoryStream ms = new MemoryStream (packetData, true);
+		BinaryWriter writer = new BinaryWriter (ms);
 		
 		writer.Write(proheader.size);
 		writer.Write(proheader.protocol);
 		writer.Write(isShow);
 		
-		Send(bteLogin);		
+		Send(packetData);		
 	}
 
 
@@ -745,15 +745,15 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)(0);
 			proheader.protocol = (ushort)PGAMEPRO.PRO_PENALTY_GETCOUPON;
             
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 
-			Send(bteLogin);		
+			Send(packetData);		
 	}
 
 	public void SendCoupon(string coupon, ReceiveCouponItems callback = null)
@@ -766,10 +766,10 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)(2 + id.Length);
 		proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_SENDCOUPON;
             
-		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 
-		MemoryStream ms1 = new MemoryStream (bteLogin, true);
-		BinaryWriter writer = new BinaryWriter (ms1);
+		MemoryStream ms = new MemoryStream (packetData, true);
+		BinaryWriter writer = new BinaryWriter (ms);
 
 		writer.Write(proheader.size);
 		writer.Write(proheader.protocol);
@@ -777,7 +777,7 @@ public partial class LoginManager : MonoBehaviour
 		writer.Write((short)id.Length);
 		writer.Write(id);
 
-		Send(bteLogin);		
+		Send(packetData);		
 	}
 
 	public void GetOptionSetting(ReceiveBoolean callback = null)
@@ -791,14 +791,14 @@ public partial class LoginManager : MonoBehaviour
 		else
 			proheader.protocol = (ushort)PGAMEPRO.PRO_OPTIONDATA_GET1;
 
-		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 
-		MemoryStream ms1 = new MemoryStream (bteLogin, true);
-		BinaryWriter writer = new BinaryWriter (ms1);
+		MemoryStream ms = new MemoryStream (packetData, true);
+		BinaryWriter writer = new BinaryWriter (ms);
 
 		writer.Write(proheader.size);
 		writer.Write(proheader.protocol);
-		Send(bteLogin);		
+		Send(packetData);		
 	}
 
 	public void RewardADsSend(ReceiveBoolean callback = null)
@@ -809,14 +809,14 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)(0);
 		proheader.protocol = (ushort)PGAMEPRO.PRO_OPTIONDATA_SEND;
 
-		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 
-		MemoryStream ms1 = new MemoryStream (bteLogin, true);
-		BinaryWriter writer = new BinaryWriter (ms1);
+		MemoryStream ms = new MemoryStream (packetData, true);
+		BinaryWriter writer = new BinaryWriter (ms);
 
 		writer.Write(proheader.size);
 		writer.Write(proheader.protocol);
-		Send(bteLogin);		
+		Send(packetData);		
 	}
 // MissionInfo //
 	public void SetMissionInfo()
@@ -828,16 +828,16 @@ public partial class LoginManager : MonoBehaviour
 			proheader.size = (uint)15;
 			proheader.protocol = (ushort)PGAMEPRO.PRO_MISSIONINFO_SET;
 			
-			byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 			
-			MemoryStream ms1 = new MemoryStream (bteLogin, true);
-            BinaryWriter writer = new BinaryWriter (ms1);
+			MemoryStream ms = new MemoryStream (packetData, true);
+            BinaryWriter writer = new BinaryWriter (ms);
 			
 			writer.Write(proheader.size);
 			writer.Write(proheader.protocol);
 			writer.Write(MissionManager.Instance.GetTotalMissionInfo());
 
-			Send(bteLogin);
+			Send(packetData);
 		}
 	}
 
@@ -848,15 +848,15 @@ public partial class LoginManager : MonoBehaviour
 		proheader.size = (uint)0;
 		proheader.protocol = (ushort)PGAMEPRO.PRO_MISSIONINFO_GET;
 		
-		byte [] bteLogin = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
+		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
 		
-		MemoryStream ms1 = new MemoryStream (bteLogin, true);
-        BinaryWriter writer = new BinaryWriter (ms1);
+		MemoryStream ms = new MemoryStream (packetData, true);
+        BinaryWriter writer = new BinaryWriter (ms);
 		
 		writer.Write(proheader.size);
 		writer.Write(proheader.protocol);
 
-		Send(bteLogin);		
+		Send(packetData);		
 	}
 
 ////////REWARD ITEM /////////////
