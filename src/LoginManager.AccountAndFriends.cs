@@ -458,7 +458,7 @@ public partial class LoginManager : MonoBehaviour
         ushort OSCode = GetOSCode();
         
         // Payload is the 2-byte OS code plus the user id padded to USER_ID_SIZE bytes.
-        header.size = (uint)USER_ID_SIZE + 2;
+        header.size = USER_ID_SIZE + 2;
         header.protocol = (ushort)eProtocol.PID_RECONNECT_REQ;
 
         // The buffer is the 4-byte size, the 2-byte protocol, then header.size payload bytes. It
@@ -797,7 +797,7 @@ public partial class LoginManager : MonoBehaviour
     {
         SendFriendReqCallback = _callback;
         _PROTOCOL_HEADER header = new _PROTOCOL_HEADER();
-        header.size = (uint)USER_ID_SIZE;
+        header.size = USER_ID_SIZE;
         header.protocol = (ushort)eProtocol.PID_SEND_FRIEND_REQ;
 
         byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
@@ -895,7 +895,7 @@ public partial class LoginManager : MonoBehaviour
         AcceptFriendCallback = _callback;
         _PROTOCOL_HEADER header = new _PROTOCOL_HEADER();
         // The fixed-size friend id is followed by the 2-byte state.
-        header.size = (uint)USER_ID_SIZE + 2;
+        header.size = USER_ID_SIZE + 2;
         header.protocol = (ushort)eProtocol.PID_ACCEPT_FRIEND_REQ;
 
         byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];

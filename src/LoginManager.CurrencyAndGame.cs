@@ -16,7 +16,7 @@ public partial class LoginManager : MonoBehaviour
             SetCoinCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 * 2);
+            req.size = 2 * 2;
             req.protocol = 2160;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -47,7 +47,7 @@ public partial class LoginManager : MonoBehaviour
             SetRGWCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)
+            req.size =
                 (2 +
                 4 +
                 2 );
@@ -112,7 +112,7 @@ public partial class LoginManager : MonoBehaviour
             SetEnchantCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2);
+            req.size = 2;
             req.protocol = 2100;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -142,7 +142,7 @@ public partial class LoginManager : MonoBehaviour
             SetRGCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 4);
+            req.size = 2 + 4;
             req.protocol = 2140;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -173,7 +173,7 @@ public partial class LoginManager : MonoBehaviour
             SetRWCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 2);
+            req.size = 2 + 2;
             req.protocol = 2152;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -207,7 +207,7 @@ public partial class LoginManager : MonoBehaviour
             SetRBCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 2);
+            req.size = 2 + 2;
             req.protocol = 2110;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -240,7 +240,7 @@ public partial class LoginManager : MonoBehaviour
             SetGBCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4 + 2);
+            req.size = 4 + 2;
             req.protocol = 2115;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -275,7 +275,7 @@ public partial class LoginManager : MonoBehaviour
             SetRGWBCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 4 + 2 + 2);
+            req.size = 2 + 4 + 2 + 2;
             req.protocol = 2120;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -410,7 +410,7 @@ public partial class LoginManager : MonoBehaviour
             BuyCardCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4);
+            req.size = 4;
             req.protocol = 2474;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -441,7 +441,7 @@ public partial class LoginManager : MonoBehaviour
             AttendCardCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4);
+            req.size = 4;
             req.protocol = 2510;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -510,7 +510,7 @@ public partial class LoginManager : MonoBehaviour
             SaveDiceCardCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 4);
+            req.size = 2 + 4;
             req.protocol = 2485;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -543,7 +543,7 @@ public partial class LoginManager : MonoBehaviour
             SaveDayDiceCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2);
+            req.size = 2;
             req.protocol = 2660;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -645,7 +645,7 @@ public partial class LoginManager : MonoBehaviour
             ExpandInvenCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4 + 2);
+            req.size = 4 + 2;
             req.protocol = 2795;
 
             byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
@@ -765,7 +765,7 @@ public partial class LoginManager : MonoBehaviour
 
             StartShmupGameCallback = _callback;
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4);
+            req.size = 4;
             req.protocol = 2754;
 
             MyDebug("Shmup Start Protocol : " + req.protocol + ", Data Size : " + req.size);
@@ -803,7 +803,7 @@ public partial class LoginManager : MonoBehaviour
 
             StartShmupGameCallback = _callback;
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(8);
+            req.size = 8;
             req.protocol = 2754;
 
             MyDebug("Shmup Start Protocol : " + req.protocol + ", Data Size : " + req.size);

@@ -46,7 +46,7 @@ public partial class LoginManager : MonoBehaviour
 		{
             _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 
-			proheader.size = (uint)(4 + 2 + (2));
+			proheader.size = 4 + 2 + 2;
 			proheader.protocol = (ushort)PGAMEPRO.PRO_EQUIP_BUY1;
 			
 			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -671,7 +671,7 @@ public partial class LoginManager : MonoBehaviour
 			BuyCargoCallback = _callback;
 			 _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 			
-			proheader.size = (uint)(10);
+			proheader.size = 10;
 			proheader.protocol = (ushort)PGAMEPRO.PRO_HANGARINFO_BUY;
             
 			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -704,7 +704,7 @@ public partial class LoginManager : MonoBehaviour
             BannerInfoCallback = _callback;
             _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
             
-            proheader.size = (uint)0;
+            proheader.size = 0;
             proheader.protocol = (ushort)PGAMEPRO.PRO_BANNERINFO_REQ;
             
             byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -722,7 +722,7 @@ public partial class LoginManager : MonoBehaviour
 		BannerInfoCallback = _callback;
 		_PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 		
-		proheader.size = (uint)(1);
+		proheader.size = 1;
 		proheader.protocol = (ushort)PGAMEPRO.PRO_BANNERINFO_SET;
 		
 		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -742,7 +742,7 @@ public partial class LoginManager : MonoBehaviour
 	{
 			 _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 
-			proheader.size = (uint)(0);
+			proheader.size = 0;
 			proheader.protocol = (ushort)PGAMEPRO.PRO_PENALTY_GETCOUPON;
             
 			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -785,7 +785,7 @@ public partial class LoginManager : MonoBehaviour
 		GetOptionCallback = callback;
 		 _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 
-		proheader.size = (uint)(0);
+		proheader.size = 0;
 		if(m_sVersion <= (ushort)PGAMECONFIG.VERSION)
 			proheader.protocol = (ushort)PGAMEPRO.PRO_OPTIONDATA_GET;
 		else
@@ -806,7 +806,7 @@ public partial class LoginManager : MonoBehaviour
 		RewardADsCallback = callback;
 		 _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 
-		proheader.size = (uint)(0);
+		proheader.size = 0;
 		proheader.protocol = (ushort)PGAMEPRO.PRO_OPTIONDATA_SEND;
 
 		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -825,7 +825,7 @@ public partial class LoginManager : MonoBehaviour
 		{
 			 _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 			
-			proheader.size = (uint)15;
+			proheader.size = 15;
 			proheader.protocol = (ushort)PGAMEPRO.PRO_MISSIONINFO_SET;
 			
 			byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];
@@ -845,7 +845,7 @@ public partial class LoginManager : MonoBehaviour
 	{
 		 _PROTOCOL_HEADER proheader = new _PROTOCOL_HEADER();
 		
-		proheader.size = (uint)0;
+		proheader.size = 0;
 		proheader.protocol = (ushort)PGAMEPRO.PRO_MISSIONINFO_GET;
 		
 		byte [] packetData = new byte[proheader.size + HEADER_SIZE + HEADER_LENGTH];

@@ -343,7 +343,7 @@ public partial class LoginManager : MonoBehaviour
 		if(sData == 0)
 			return 888888888;
 
-		return (uint)sData ^ m_nGoldKey;
+		return sData ^ m_nGoldKey;
 	}
 
 	public ushort getWingCount(ushort sData)
@@ -359,7 +359,7 @@ public partial class LoginManager : MonoBehaviour
 		if(sData == 0)
 			return 0;
 
-		return (uint)sData ^ m_nScoreKey;
+		return sData ^ m_nScoreKey;
 	}
 
 	public ushort setRubyCount(ushort sData)			// 루비
@@ -375,7 +375,7 @@ public partial class LoginManager : MonoBehaviour
 		if(sData == 0)
 			return 0;
 		
-		return (uint)sData ^ m_nGoldKey;
+		return sData ^ m_nGoldKey;
 	}
 
 	public ushort setWingCount(ushort sData)
@@ -391,7 +391,7 @@ public partial class LoginManager : MonoBehaviour
 		if(sData == 0)
 			return 0;
 
-		return (uint)sData ^ m_nScoreKey;
+		return sData ^ m_nScoreKey;
 	}
 	
 	#endregion
@@ -547,7 +547,7 @@ public partial class LoginManager : MonoBehaviour
 		GiftListCallback = _callback;
 		
 		_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
-		ph.size = (ushort)USER_ID_SIZE;
+		ph.size = USER_ID_SIZE;
 		ph.protocol = (ushort)eProtocol.ePROTOCOL_GIFT_GET_REQ;
 		
 		byte[] byteBuffer = new byte[ph.size + HEADER_SIZE + HEADER_LENGTH];
@@ -576,7 +576,7 @@ public partial class LoginManager : MonoBehaviour
 		_SEND_GIFT_REQ sgr = new _SEND_GIFT_REQ();
 		sgr._header = new _PROTOCOL_HEADER();
 		sgr._header.protocol = (ushort)eProtocol.ePROTOCOL_GIFT_SEND_REQ;
-		sgr._header.size = (uint)(USER_ID_SIZE + sizeof(ushort) + sizeof(ushort));
+		sgr._header.size = USER_ID_SIZE + sizeof(ushort) + sizeof(ushort);
 		sgr.m_strFriendID = _receiver;
 		sgr.m_sGiftType = (ushort)_giftType;
 		sgr.m_sGiftCount = (ushort)_giftCount;
@@ -643,7 +643,7 @@ public partial class LoginManager : MonoBehaviour
 		ReceiveItemCallback = _callback;
 		
 		_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
-		ph.size = (uint)(USER_ID_SIZE + sizeof(ushort)*2 + DATE_SIZE);
+		ph.size = USER_ID_SIZE + sizeof(ushort)*2 + DATE_SIZE;
 		ph.protocol = (ushort)eProtocol.ePROTOCOL_GIFT_RECV_REQ;
 		
 		byte[] byteBuffer = new byte[ph.size + HEADER_SIZE + HEADER_LENGTH];
@@ -707,7 +707,7 @@ public partial class LoginManager : MonoBehaviour
 		Debug.Log("Visit Friend : " + _friendID);
 		
 		_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
-		ph.size = (uint)USER_ID_SIZE;
+		ph.size = USER_ID_SIZE;
 		ph.protocol = (ushort)eProtocol.ePROTOCOL_BEE_VISIT_REQ;
 		
 		byte[] byteBuffer = new byte[ph.size + HEADER_SIZE + HEADER_LENGTH];
@@ -765,7 +765,7 @@ public partial class LoginManager : MonoBehaviour
 	{
 		SetVisitCallback = _callback;
 		_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
-		ph.size = (uint)USER_ID_SIZE;
+		ph.size = USER_ID_SIZE;
 		if(_isVisit)
 			ph.protocol = (ushort)eProtocol.ePROTOCOL_ALLOWSET_REQ;
 		else

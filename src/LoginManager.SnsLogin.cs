@@ -677,7 +677,7 @@ public partial class LoginManager : MonoBehaviour
 		_PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
 		// The payload is always USER_ID_SIZE bytes. A shorter friend ID leaves zero padding, and a
 		// longer one overflows the fixed buffer.
-		req.size = (uint)(USER_ID_SIZE);
+		req.size = USER_ID_SIZE;
 		req.protocol = 2215;	// 2215
 		
 		byte[] ret = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
