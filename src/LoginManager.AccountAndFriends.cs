@@ -19,13 +19,13 @@ public partial class LoginManager : MonoBehaviour
     {
         // A 'localUser' row must exist before the UPDATE below, because an UPDATE that matches no
         // row changes nothing and reports no error.
-        SqliteDataReader dulData = DBManager.ExecuteQuery("SELECT * FROM _itemInfo");
+        SqliteDataReader reader = DBManager.ExecuteQuery("SELECT * FROM _itemInfo");
 
-        if (dulData == null)
+        if (reader == null)
         {
             try
             {
-                dulData = DBManager.ReadFullTable(LoginManager.DB_ITEM_INFO_TABLE);
+                reader = DBManager.ReadFullTable(LoginManager.DB_ITEM_INFO_TABLE);
                 Debug.Log("Read table : _itemInfo");
             }
             catch (Exception ex)
@@ -34,15 +34,15 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (dulData != null && !(dulData.HasRows))
+            if (reader != null && !(reader.HasRows))
             {
                 Debug.Log("Item info is empty. -> insert default data.");
-                dulData = DBManager.InsertInto(DB_ITEM_INFO_TABLE, itemTableData);
+                reader = DBManager.InsertInto(DB_ITEM_INFO_TABLE, itemTableData);
             }
         }
 
 
-        if (dulData != null)
+        if (reader != null)
         {
             // The column number is one more than the index, zero-padded. For example, _index 4
             // updates _item_05.
@@ -58,13 +58,13 @@ public partial class LoginManager : MonoBehaviour
     /// </summary>
     public void SetLocalMapInfo()
     {
-        SqliteDataReader dulData = DBManager.ExecuteQuery("SELECT * FROM _mapInfo");
+        SqliteDataReader reader = DBManager.ExecuteQuery("SELECT * FROM _mapInfo");
 
-        if (dulData == null)
+        if (reader == null)
         {
             try
             {
-                dulData = DBManager.ReadFullTable(LoginManager.DB_MAP_INFO_TABLE);
+                reader = DBManager.ReadFullTable(LoginManager.DB_MAP_INFO_TABLE);
                 Debug.Log("Read table : _mapInfo");
             }
             catch (Exception ex)
@@ -73,14 +73,14 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (dulData != null && !(dulData.HasRows))
+            if (reader != null && !(reader.HasRows))
             {
                 Debug.Log("Map info is empty. -> insert default data.");
-                dulData = DBManager.InsertInto(DB_MAP_INFO_TABLE, mapTableData);
+                reader = DBManager.InsertInto(DB_MAP_INFO_TABLE, mapTableData);
             }
         }
 
-        if (dulData != null)
+        if (reader != null)
         {
             string strQuery = string.Empty;
 
@@ -103,7 +103,7 @@ public partial class LoginManager : MonoBehaviour
 
             // Each column i gets parameter @_map_{i:00}, which must match the name built from
             // mapTable[i]. Column i stores map i-1.
-            for (int i = 1; i < dulData.FieldCount; i++)
+            for (int i = 1; i < reader.FieldCount; i++)
             {
                 // Stored values are 2 for a cleared boss, 1 for open, and 0 for locked. Columns
                 // beyond the loaded maps are written as 0, so every parameter in the SET list gets
@@ -142,13 +142,13 @@ public partial class LoginManager : MonoBehaviour
     /// </summary>
     public void SetLocalShmupInfo(int _index, int Count)
     {
-        SqliteDataReader dulData = DBManager.ExecuteQuery("SELECT * FROM _mapShmupInfo");
+        SqliteDataReader reader = DBManager.ExecuteQuery("SELECT * FROM _mapShmupInfo");
 
-        if (dulData == null)
+        if (reader == null)
         {
             try
             {
-                dulData = DBManager.ReadFullTable(LoginManager.DB_SHMUP_INFO_TABLE);
+                reader = DBManager.ReadFullTable(LoginManager.DB_SHMUP_INFO_TABLE);
                 Debug.Log("Read table : _mapShmupInfo");
             }
             catch (Exception ex)
@@ -157,18 +157,18 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (dulData != null && !(dulData.HasRows))
+            if (reader != null && !(reader.HasRows))
             {
                 Debug.Log("Map info is empty. -> insert default data.");
-                dulData = DBManager.InsertInto(DB_SHMUP_INFO_TABLE, mapShmupTableData);
+                reader = DBManager.InsertInto(DB_SHMUP_INFO_TABLE, mapShmupTableData);
             }
         }
 
-        if (dulData != null)
+        if (reader != null)
         {
             // The column name is looked up one past _index, the same offset used for items and
             // maps.
-            dulData = DBManager.ExecuteQuery(string.Format("UPDATE {0} set {1}={2} where _id='localUser'", DB_SHMUP_INFO_TABLE, mapShmupTable[_index + 1], Count));
+            reader = DBManager.ExecuteQuery(string.Format("UPDATE {0} set {1}={2} where _id='localUser'", DB_SHMUP_INFO_TABLE, mapShmupTable[_index + 1], Count));
 
             Debug.Log("Saved Shmup data in 'LocalDB.db'. -> Count : " + Count);
         }
@@ -807,11 +807,11 @@ public partial class LoginManager : MonoBehaviour
         bw.Write(header.size);
         bw.Write(header.protocol);
 
-        byte[] testName = new byte[USER_ID_SIZE];
+        byte[] friendIDData = new byte[USER_ID_SIZE];
         // GetBytes reads exactly USER_ID_SIZE characters, so the friend id must be at least that
         // long. A shorter string throws ArgumentOutOfRangeException.
-        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, testName, 0);
-        bw.Write(testName);
+        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, friendIDData, 0);
+        bw.Write(friendIDData);
         Send(packetData, null);
     }
 
@@ -905,10 +905,10 @@ public partial class LoginManager : MonoBehaviour
         bw.Write(header.size);
         bw.Write(header.protocol);
 
-        byte[] testName = new byte[USER_ID_SIZE];
+        byte[] friendIDData = new byte[USER_ID_SIZE];
         // As in SendFriendRequest, exactly USER_ID_SIZE characters are read from the id.
-        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, testName, 0);
-        bw.Write(testName);
+        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, friendIDData, 0);
+        bw.Write(friendIDData);
         bw.Write(_sState);
 
         Send(packetData, null);

@@ -699,16 +699,16 @@ public partial class LoginManager : MonoBehaviour {
         StreamReader reader = new StreamReader(filePath);
         string data = string.Empty;
         Debug.Log("-------------- Load Friend --------------");
-        string sss = string.Empty;
+        string friendID = string.Empty;
         while (!reader.EndOfStream)
         {
             data = reader.ReadLine();
             Debug.Log("Data : " + data);
             byte[] encodedStr = System.Convert.FromBase64String(data);
-            sss = System.Text.Encoding.UTF8.GetString(encodedStr).Trim('\0');
-            if (!sss.Contains(m_strMyId))
+            friendID = System.Text.Encoding.UTF8.GetString(encodedStr).Trim('\0');
+            if (!friendID.Contains(m_strMyId))
             {
-                friendIDs.Add(sss);
+                friendIDs.Add(friendID);
             }
         }
         Debug.Log("--------------------------------------------");
