@@ -606,10 +606,10 @@ public partial class LoginManager : MonoBehaviour
 	{
 		CheckReceiveStateCallback = _callback;
 
-		int nIDSise = _strID.Length;
+		int nIDSize = _strID.Length;
 		
 		_PROTOCOL_HEADER ph = new _PROTOCOL_HEADER();
-		ph.size = (uint)(nIDSise + sizeof(ushort));
+		ph.size = (uint)(nIDSize + sizeof(ushort));
 		ph.protocol = (ushort)eProtocol.ePROTOCOL_CHECK_RECEIVE_STATE_REQ;
 		
 		byte[] byteBuffer = new byte[ph.size + HEADER_SIZE + HEADER_LENGTH];
@@ -618,9 +618,9 @@ public partial class LoginManager : MonoBehaviour
 		
 		bw.Write(ph.size);
 		bw.Write(ph.protocol);
-		bw.Write((ushort)nIDSise);
-		byte[] strBuffer = new byte[nIDSise];
-		Encoding.UTF8.GetBytes(_strID, 0, nIDSise, strBuffer, 0);
+		bw.Write((ushort)nIDSize);
+		byte[] strBuffer = new byte[nIDSize];
+		Encoding.UTF8.GetBytes(_strID, 0, nIDSize, strBuffer, 0);
 		bw.Write(strBuffer);
 		
 		Send(byteBuffer);

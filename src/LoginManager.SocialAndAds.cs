@@ -328,7 +328,7 @@ public partial class LoginManager : MonoBehaviour
 		string _password	= "SMTP_PASSWORD";
 		string _smtpHost	= m_strReportSmtpHost;
 
-		bool _isProccess	= false;
+		bool _isProcess	= false;
 		int  _resultCode	= -1;
 
 		WWW getPass = new WWW (m_strReportPasswordURL);
@@ -383,7 +383,7 @@ public partial class LoginManager : MonoBehaviour
 				_resultCode = 1;
 			}
 
-			_isProccess = true;
+			_isProcess = true;
 		};
 		
 		_smtp.SendCompleted += _handler;
@@ -394,7 +394,7 @@ public partial class LoginManager : MonoBehaviour
 
 		string userState = "bug report";
 		_smtp.SendAsync (_message, userState);
-		while (!_isProccess) {
+		while (!_isProcess) {
 			yield return null;
 		}
 
