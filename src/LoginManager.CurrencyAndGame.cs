@@ -700,7 +700,7 @@ public partial class LoginManager : MonoBehaviour
 
         if (isLogin)
         {
-            Log.log(string.Format("Send Data - Game Start Protocol : {0}({1}) -", eProtocol.PID_GAMESTARTA2_REQ.ToString(), (ushort)2015),"L");
+            Log.log(string.Format("Send Data - Game Start Protocol : {0}({1}) -", eProtocol.PID_GAMESTARTA2_REQ.ToString(), (ushort)eProtocol.PID_GAMESTARTA2_REQ),"L");
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
             req.size = (uint)(itemCount.Length * 2);
             req.protocol = 2017;
