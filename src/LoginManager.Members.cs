@@ -20,7 +20,7 @@ public partial class LoginManager : MonoBehaviour
 	public const int USER_ID_SIZE = 20;
 	public const int DATE_SIZE = 14;
 	// The number of map entries in the connect reply.
-	public const int USER_ID_SIZE_FACEBOOK = 30;
+	public const int MAP_INFO_COUNT = 30;
 
 	// Gold and score amounts travel XOR-ed with these keys (the server stand-in uses the same).
 	public const uint m_nGoldKey = 0x5A3C9E17;
@@ -220,10 +220,10 @@ public partial class LoginManager : MonoBehaviour
 	public const string DB_SHMUP_INFO_TABLE = "_mapShmupInfo";
 	private DBManager DBManager = new DBManager();
 	private static readonly string[] itemTable = TableColumns("_item_", 5);
-	private static readonly string[] mapTable = TableColumns("_map_", USER_ID_SIZE_FACEBOOK);
+	private static readonly string[] mapTable = TableColumns("_map_", MAP_INFO_COUNT);
 	private static readonly string[] mapShmupTable = TableColumns("_shmup_", 60);
 	private static readonly object[] itemTableData = DefaultRow(5);
-	private static readonly object[] mapTableData = DefaultRow(USER_ID_SIZE_FACEBOOK);
+	private static readonly object[] mapTableData = DefaultRow(MAP_INFO_COUNT);
 	private static readonly object[] mapShmupTableData = DefaultRow(60);
 
 	static string[] TableColumns(string _prefix, int _count)

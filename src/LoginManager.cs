@@ -427,10 +427,10 @@ public partial class LoginManager : MonoBehaviour {
                 _connectACK.m_sCurMap = br.ReadUInt16();
                 Log.log("[Socket : Receive] Current Map : " + _connectACK.m_sCurMap, "L");
 
-                // The number of map entries is the value of USER_ID_SIZE_FACEBOOK. Changing that
+                // The number of map entries is the value of MAP_INFO_COUNT. Changing that
                 // constant changes how many bytes this block consumes.
-                _connectACK.m_sMapInfo = new _MAP_INFO[USER_ID_SIZE_FACEBOOK];
-                for (int i = 0; i < USER_ID_SIZE_FACEBOOK; i++)
+                _connectACK.m_sMapInfo = new _MAP_INFO[MAP_INFO_COUNT];
+                for (int i = 0; i < MAP_INFO_COUNT; i++)
                 {
                     _connectACK.m_sMapInfo[i] = new _MAP_INFO();
                     _connectACK.m_sMapInfo[i].m_sOpenStatus = br.ReadUInt16();

@@ -12,7 +12,7 @@ namespace GameServerStandIn
 	{
 		public const int IdSize = LoginManager.USER_ID_SIZE;
 		public const int DateSize = LoginManager.DATE_SIZE;          // also the hangar slot count
-		public const int MapCount = LoginManager.USER_ID_SIZE_FACEBOOK;  // map entries
+		public const int MapCount = LoginManager.MAP_INFO_COUNT;  // map entries
 		public const uint GoldKey = LoginManager.m_nGoldKey, ScoreKey = LoginManager.m_nScoreKey;
 		const ushort RubyIn = 0x1881, RubyOut = 0xD7BE, WingKey = 0x227D;
 
