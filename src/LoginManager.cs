@@ -427,10 +427,10 @@ public partial class LoginManager : MonoBehaviour {
                 _connectACK.m_sCurMap = br.ReadUInt16();
                 Log.log("[Socket : Receive] Current Map : " + _connectACK.m_sCurMap, "L");
 
-                // The number of map entries is the value of USER_ID_SIZE_FACEBOOK. Changing that
+                // The number of map entries is the value of MAP_INFO_COUNT. Changing that
                 // constant changes how many bytes this block consumes.
-                _connectACK.m_sMapInfo = new _MAP_INFO[USER_ID_SIZE_FACEBOOK];
-                for (int i = 0; i < USER_ID_SIZE_FACEBOOK; i++)
+                _connectACK.m_sMapInfo = new _MAP_INFO[MAP_INFO_COUNT];
+                for (int i = 0; i < MAP_INFO_COUNT; i++)
                 {
                     _connectACK.m_sMapInfo[i] = new _MAP_INFO();
                     _connectACK.m_sMapInfo[i].m_sOpenStatus = br.ReadUInt16();
@@ -573,7 +573,7 @@ public partial class LoginManager : MonoBehaviour {
 
             // 2011, 2016 and 2018 share one layout: a flag, then the wing count and charging time
             // on success.
-            if (header.protocol == 2011 || header.protocol == 2016 || header.protocol == 2018)
+            if (header.protocol == 2011 || header.protocol == (ushort)eProtocol.PID_GAMESTARTA2_ACK || header.protocol == 2018)
             {
                 _GAMESTART_ACK startAck = new _GAMESTART_ACK();
                 startAck.m_bSuccess = br.ReadBoolean();

@@ -1,6 +1,6 @@
 // Stand-in of the game's server: wire helpers. Requests and replies are a little-endian header
 // (uint body size, header not counted; ushort protocol id) and a body; text is UTF-8, ids and dates
-// are fixed-size NUL-padded fields. Currency values are XOR-coded as LoginManager.7.cs codes them.
+// are fixed-size NUL-padded fields. Currency values are XOR-coded as LoginManager.GameEndAndGifts.cs codes them.
 using System;
 using System.IO;
 using System.Text;
@@ -12,7 +12,7 @@ namespace GameServerStandIn
 	{
 		public const int IdSize = LoginManager.USER_ID_SIZE;
 		public const int DateSize = LoginManager.DATE_SIZE;          // also the hangar slot count
-		public const int MapCount = LoginManager.USER_ID_SIZE_FACEBOOK;  // map entries
+		public const int MapCount = LoginManager.MAP_INFO_COUNT;  // map entries
 		public const uint GoldKey = LoginManager.m_nGoldKey, ScoreKey = LoginManager.m_nScoreKey;
 		const ushort RubyIn = 0x1881, RubyOut = 0xD7BE, WingKey = 0x227D;
 

@@ -19,13 +19,13 @@ public partial class LoginManager : MonoBehaviour
     {
         // A 'localUser' row must exist before the UPDATE below, because an UPDATE that matches no
         // row changes nothing and reports no error.
-        SqliteDataReader dulData = DBManager.ExecuteQuery("SELECT * FROM _itemInfo");
+        SqliteDataReader reader = DBManager.ExecuteQuery("SELECT * FROM _itemInfo");
 
-        if (dulData == null)
+        if (reader == null)
         {
             try
             {
-                dulData = DBManager.ReadFullTable(LoginManager.DB_ITEM_INFO_TABLE);
+                reader = DBManager.ReadFullTable(LoginManager.DB_ITEM_INFO_TABLE);
                 Debug.Log("Read table : _itemInfo");
             }
             catch (Exception ex)
@@ -34,15 +34,15 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (dulData != null && !(dulData.HasRows))
+            if (reader != null && !(reader.HasRows))
             {
                 Debug.Log("Item info is empty. -> insert default data.");
-                dulData = DBManager.InsertInto(DB_ITEM_INFO_TABLE, itemTableData);
+                reader = DBManager.InsertInto(DB_ITEM_INFO_TABLE, itemTableData);
             }
         }
 
 
-        if (dulData != null)
+        if (reader != null)
         {
             // The column number is one more than the index, zero-padded. For example, _index 4
             // updates _item_05.
@@ -58,13 +58,13 @@ public partial class LoginManager : MonoBehaviour
     /// </summary>
     public void SetLocalMapInfo()
     {
-        SqliteDataReader dulData = DBManager.ExecuteQuery("SELECT * FROM _mapInfo");
+        SqliteDataReader reader = DBManager.ExecuteQuery("SELECT * FROM _mapInfo");
 
-        if (dulData == null)
+        if (reader == null)
         {
             try
             {
-                dulData = DBManager.ReadFullTable(LoginManager.DB_MAP_INFO_TABLE);
+                reader = DBManager.ReadFullTable(LoginManager.DB_MAP_INFO_TABLE);
                 Debug.Log("Read table : _mapInfo");
             }
             catch (Exception ex)
@@ -73,14 +73,14 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (dulData != null && !(dulData.HasRows))
+            if (reader != null && !(reader.HasRows))
             {
                 Debug.Log("Map info is empty. -> insert default data.");
-                dulData = DBManager.InsertInto(DB_MAP_INFO_TABLE, mapTableData);
+                reader = DBManager.InsertInto(DB_MAP_INFO_TABLE, mapTableData);
             }
         }
 
-        if (dulData != null)
+        if (reader != null)
         {
             string strQuery = string.Empty;
 
@@ -103,7 +103,7 @@ public partial class LoginManager : MonoBehaviour
 
             // Each column i gets parameter @_map_{i:00}, which must match the name built from
             // mapTable[i]. Column i stores map i-1.
-            for (int i = 1; i < dulData.FieldCount; i++)
+            for (int i = 1; i < reader.FieldCount; i++)
             {
                 // Stored values are 2 for a cleared boss, 1 for open, and 0 for locked. Columns
                 // beyond the loaded maps are written as 0, so every parameter in the SET list gets
@@ -142,13 +142,13 @@ public partial class LoginManager : MonoBehaviour
     /// </summary>
     public void SetLocalShmupInfo(int _index, int Count)
     {
-        SqliteDataReader dulData = DBManager.ExecuteQuery("SELECT * FROM _mapShmupInfo");
+        SqliteDataReader reader = DBManager.ExecuteQuery("SELECT * FROM _mapShmupInfo");
 
-        if (dulData == null)
+        if (reader == null)
         {
             try
             {
-                dulData = DBManager.ReadFullTable(LoginManager.DB_SHMUP_INFO_TABLE);
+                reader = DBManager.ReadFullTable(LoginManager.DB_SHMUP_INFO_TABLE);
                 Debug.Log("Read table : _mapShmupInfo");
             }
             catch (Exception ex)
@@ -157,18 +157,18 @@ public partial class LoginManager : MonoBehaviour
             }
 
             // An empty table gets the default row inserted, so the UPDATE has a row to change.
-            if (dulData != null && !(dulData.HasRows))
+            if (reader != null && !(reader.HasRows))
             {
                 Debug.Log("Map info is empty. -> insert default data.");
-                dulData = DBManager.InsertInto(DB_SHMUP_INFO_TABLE, mapShmupTableData);
+                reader = DBManager.InsertInto(DB_SHMUP_INFO_TABLE, mapShmupTableData);
             }
         }
 
-        if (dulData != null)
+        if (reader != null)
         {
             // The column name is looked up one past _index, the same offset used for items and
             // maps.
-            dulData = DBManager.ExecuteQuery(string.Format("UPDATE {0} set {1}={2} where _id='localUser'", DB_SHMUP_INFO_TABLE, mapShmupTable[_index + 1], Count));
+            reader = DBManager.ExecuteQuery(string.Format("UPDATE {0} set {1}={2} where _id='localUser'", DB_SHMUP_INFO_TABLE, mapShmupTable[_index + 1], Count));
 
             Debug.Log("Saved Shmup data in 'LocalDB.db'. -> Count : " + Count);
         }
@@ -458,13 +458,13 @@ public partial class LoginManager : MonoBehaviour
         ushort OSCode = GetOSCode();
         
         // Payload is the 2-byte OS code plus the user id padded to USER_ID_SIZE bytes.
-        header.size = (uint)USER_ID_SIZE + 2;
+        header.size = USER_ID_SIZE + 2;
         header.protocol = (ushort)eProtocol.PID_RECONNECT_REQ;
 
         // The buffer is the 4-byte size, the 2-byte protocol, then header.size payload bytes. It
         // sits over a fixed MemoryStream, so writing past header.size + 6 bytes throws instead of
         // growing the buffer. Every request below follows this layout.
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -503,7 +503,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_uid.Length + (uint)_facebookID.Length + 6;
         header.protocol = (ushort)eProtocol.PID_REGIST_FACEBOOK2_REQ;
         
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -535,7 +535,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_uid.Length + 2;
         header.protocol = (ushort)eProtocol.PID_FIND_FACEBOOK_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -560,7 +560,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_facebookID.Length + 2;
         header.protocol = (ushort)eProtocol.PID_FIND_FACEBOOK2UID_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -593,7 +593,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)_uid.Length + (uint)_facebookID.Length + 6;
         header.protocol = (ushort)eProtocol.PID_NEW_UID;
         
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -635,7 +635,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)cIDBytes.Length + (uint)pwdBytes.Length + 6;
         header.protocol = (ushort)eProtocol.PID_FIND_CHINA_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -672,7 +672,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)uidBytes.Length + (uint)cIDBytes.Length + (uint)pwdBytes.Length + 8;
         header.protocol = (ushort)eProtocol.PID_REGISTER_CID2_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -712,7 +712,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_USER_PROFILE_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -737,7 +737,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_ALL_RANK_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -759,7 +759,7 @@ public partial class LoginManager : MonoBehaviour
         }
         else
             header.protocol = (ushort)eProtocol.PID_PART_RANK_REQ;
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
 
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
@@ -783,7 +783,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = 0;
         header.protocol = (ushort)eProtocol.PID_MY_RANK_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -797,21 +797,21 @@ public partial class LoginManager : MonoBehaviour
     {
         SendFriendReqCallback = _callback;
         _PROTOCOL_HEADER header = new _PROTOCOL_HEADER();
-        header.size = (uint)USER_ID_SIZE;
+        header.size = USER_ID_SIZE;
         header.protocol = (ushort)eProtocol.PID_SEND_FRIEND_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
         bw.Write(header.size);
         bw.Write(header.protocol);
 
-        byte[] testName = new byte[USER_ID_SIZE];
+        byte[] friendIDData = new byte[USER_ID_SIZE];
         // GetBytes reads exactly USER_ID_SIZE characters, so the friend id must be at least that
         // long. A shorter string throws ArgumentOutOfRangeException.
-        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, testName, 0);
-        bw.Write(testName);
+        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, friendIDData, 0);
+        bw.Write(friendIDData);
         Send(packetData, null);
     }
 
@@ -832,7 +832,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = (uint)(10 + friendIDSize + nichengSize);
         header.protocol = (ushort)eProtocol.PID_SEND_FRIEND2_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -860,7 +860,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = 0;
         header.protocol = (ushort)eProtocol.PID_FRIEND_REQ_LIST_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -881,7 +881,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_FRIEND_REQ_LIST2_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -895,20 +895,20 @@ public partial class LoginManager : MonoBehaviour
         AcceptFriendCallback = _callback;
         _PROTOCOL_HEADER header = new _PROTOCOL_HEADER();
         // The fixed-size friend id is followed by the 2-byte state.
-        header.size = (uint)USER_ID_SIZE + 2;
+        header.size = USER_ID_SIZE + 2;
         header.protocol = (ushort)eProtocol.PID_ACCEPT_FRIEND_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
         bw.Write(header.size);
         bw.Write(header.protocol);
 
-        byte[] testName = new byte[USER_ID_SIZE];
+        byte[] friendIDData = new byte[USER_ID_SIZE];
         // As in SendFriendRequest, exactly USER_ID_SIZE characters are read from the id.
-        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, testName, 0);
-        bw.Write(testName);
+        Encoding.UTF8.GetBytes(_strFriendID, 0, USER_ID_SIZE, friendIDData, 0);
+        bw.Write(friendIDData);
         bw.Write(_sState);
 
         Send(packetData, null);
@@ -922,7 +922,7 @@ public partial class LoginManager : MonoBehaviour
         header.size = 2 + (uint)_sSize;
         header.protocol = (ushort)eProtocol.PID_DELETE_FRIEND_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
         bw.Write(header.size);
@@ -947,7 +947,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_GAME_FRIEND_LIST_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -969,7 +969,7 @@ public partial class LoginManager : MonoBehaviour
         else
             header.protocol = (ushort)eProtocol.PID_GT_REQ;
 
-        byte[] packetData = new byte[header.size + 4 + 2];
+        byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
         MemoryStream stream = new MemoryStream(packetData, true);
         BinaryWriter bw = new BinaryWriter(stream);
 
@@ -1019,7 +1019,7 @@ public partial class LoginManager : MonoBehaviour
             header.size = 4;
             header.protocol = (ushort)eProtocol.PID_SET_GOLD_REQ;
 
-            byte[] packetData = new byte[header.size + 4 + 2];
+            byte[] packetData = new byte[header.size + HEADER_SIZE + HEADER_LENGTH];
             MemoryStream stream = new MemoryStream(packetData, true);
             BinaryWriter bw = new BinaryWriter(stream);
 

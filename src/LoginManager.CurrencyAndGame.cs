@@ -16,18 +16,18 @@ public partial class LoginManager : MonoBehaviour
             SetCoinCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 * 2);
+            req.size = 2 * 2;
             req.protocol = 2160;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sType);
-            br.Write(_count);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sType);
+            bw.Write(_count);
 
             Send(buf);
         }
@@ -47,7 +47,7 @@ public partial class LoginManager : MonoBehaviour
             SetRGWCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)
+            req.size =
                 (2 +
                 4 +
                 2 );
@@ -59,16 +59,16 @@ public partial class LoginManager : MonoBehaviour
             rgw.m_nGoldCount = _nGold;
             rgw.m_sWingCount = _sWing;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(rgw.m_sRubyCount);
-            br.Write(rgw.m_nGoldCount);
-            br.Write(rgw.m_sWingCount);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(rgw.m_sRubyCount);
+            bw.Write(rgw.m_nGoldCount);
+            bw.Write(rgw.m_sWingCount);
             Send(buf);
         }
         else
@@ -87,13 +87,13 @@ public partial class LoginManager : MonoBehaviour
             req.size = 0;
             req.protocol = 2062;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
             Send(buf);
         }
@@ -112,17 +112,17 @@ public partial class LoginManager : MonoBehaviour
             SetEnchantCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2);
+            req.size = 2;
             req.protocol = 2100;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -142,18 +142,18 @@ public partial class LoginManager : MonoBehaviour
             SetRGCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 4);
+            req.size = 2 + 4;
             req.protocol = 2140;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_nGold);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_nGold);
 
             Send(buf);
         }
@@ -173,18 +173,18 @@ public partial class LoginManager : MonoBehaviour
             SetRWCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 2);
+            req.size = 2 + 2;
             req.protocol = 2152;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_sWing);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_sWing);
 
             Send(buf);
         }
@@ -207,18 +207,18 @@ public partial class LoginManager : MonoBehaviour
             SetRBCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 2);
+            req.size = 2 + 2;
             req.protocol = 2110;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -240,18 +240,18 @@ public partial class LoginManager : MonoBehaviour
             SetGBCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4 + 2);
+            req.size = 4 + 2;
             req.protocol = 2115;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_nGold);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_nGold);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -275,20 +275,20 @@ public partial class LoginManager : MonoBehaviour
             SetRGWBCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 4 + 2 + 2);
+            req.size = 2 + 4 + 2 + 2;
             req.protocol = 2120;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sRuby);
-            br.Write(_nGold);
-            br.Write(_sWing);
-            br.Write(_sEnchant);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sRuby);
+            bw.Write(_nGold);
+            bw.Write(_sWing);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -316,15 +316,15 @@ public partial class LoginManager : MonoBehaviour
             req.size = 10;
             req.protocol = 2130;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sType);
-            br.Write(MyUtils.ChangeINT(_nCount));
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sType);
+            bw.Write(MyUtils.ChangeINT(_nCount));
 
             Send(buf);
         }
@@ -350,15 +350,15 @@ public partial class LoginManager : MonoBehaviour
             req.size = 10;
             req.protocol = 2130;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_sType);
-            br.Write(MyUtils.ChangeSHORT(_nCount));
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_sType);
+            bw.Write(MyUtils.ChangeSHORT(_nCount));
 
             Send(buf);
         }
@@ -382,16 +382,16 @@ public partial class LoginManager : MonoBehaviour
             req.size = 10;
             req.protocol = 2470;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
             for (int i = 0; i < _cardCount.Length; i++)
-                br.Write(_cardCount[i]);
-            br.Write(_sRuby);
+                bw.Write(_cardCount[i]);
+            bw.Write(_sRuby);
 
             Send(buf);
         }
@@ -410,18 +410,18 @@ public partial class LoginManager : MonoBehaviour
             BuyCardCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4);
+            req.size = 4;
             req.protocol = 2474;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_cardType);
-            br.Write(_sRuby);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_cardType);
+            bw.Write(_sRuby);
 
             Send(buf);
         }
@@ -441,18 +441,18 @@ public partial class LoginManager : MonoBehaviour
             AttendCardCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4);
+            req.size = 4;
             req.protocol = 2510;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_cardType);
-            br.Write(_sRuby);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_cardType);
+            bw.Write(_sRuby);
 
             Send(buf);
         }
@@ -476,20 +476,20 @@ public partial class LoginManager : MonoBehaviour
             req.size = 20;
             req.protocol = 2480;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_diceCount);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_diceCount);
             for (int i = 0; i < _itemsCount.Length; i++)
-                br.Write(_itemsCount[i]);
+                bw.Write(_itemsCount[i]);
 
-            br.Write(_sRuby);
-            br.Write(_nGold);
-            br.Write(_sEnchant);
+            bw.Write(_sRuby);
+            bw.Write(_nGold);
+            bw.Write(_sEnchant);
 
             Send(buf);
         }
@@ -510,19 +510,19 @@ public partial class LoginManager : MonoBehaviour
             SaveDiceCardCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2 + 4);
+            req.size = 2 + 4;
             req.protocol = 2485;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(_diceCount);
-            br.Write(_sCardType);
-            br.Write(_sCardCount);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(_diceCount);
+            bw.Write(_sCardType);
+            bw.Write(_sCardCount);
 
             Send(buf);
         }
@@ -543,18 +543,18 @@ public partial class LoginManager : MonoBehaviour
             SaveDayDiceCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(2);
+            req.size = 2;
             req.protocol = 2660;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_diceCount);
+            bw.Write(_diceCount);
             Debug.LogError("_diceCount: " + _diceCount);
 
             Send(buf);
@@ -579,17 +579,17 @@ public partial class LoginManager : MonoBehaviour
             req.size = 8;
             req.protocol = 2650;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_missionStatus);
-            br.Write(_rewardType);            
-            br.Write(_valueTotal);
+            bw.Write(_missionStatus);
+            bw.Write(_rewardType);            
+            bw.Write(_valueTotal);
 
             Send(buf);
         }
@@ -612,17 +612,17 @@ public partial class LoginManager : MonoBehaviour
             req.size = 6;
             req.protocol = 2650;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_missionStatus);
-            br.Write(_rewardType);
-            br.Write(_valueTotal);
+            bw.Write(_missionStatus);
+            bw.Write(_rewardType);
+            bw.Write(_valueTotal);
 
             Send(buf);
         }
@@ -645,20 +645,20 @@ public partial class LoginManager : MonoBehaviour
             ExpandInvenCallback = _callback;
 
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4 + 2);
+            req.size = 4 + 2;
             req.protocol = 2795;
 
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
-            br.Write(_sType);
-            br.Write(sCount);
-            br.Write(sRuby);
+            bw.Write(_sType);
+            bw.Write(sCount);
+            bw.Write(sRuby);
 
             Send(buf);
         }
@@ -700,22 +700,22 @@ public partial class LoginManager : MonoBehaviour
 
         if (isLogin)
         {
-            Log.log(string.Format("Send Data - Game Start Protocol : {0}({1}) -", eProtocol.PID_GAMESTARTA2_REQ.ToString(), (ushort)2015),"L");
+            Log.log(string.Format("Send Data - Game Start Protocol : {0}({1}) -", eProtocol.PID_GAMESTARTA2_REQ.ToString(), (ushort)eProtocol.PID_GAMESTARTA2_REQ),"L");
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
             req.size = (uint)(itemCount.Length * 2);
             req.protocol = 2017;
 
             MyDebug("Game Start Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
 
             for (int i = 0; i < itemCount.Length; i++)
-                br.Write(itemCount[i]);
+                bw.Write(itemCount[i]);
 
             Send(buf);
         }
@@ -765,19 +765,19 @@ public partial class LoginManager : MonoBehaviour
 
             StartShmupGameCallback = _callback;
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(4);
+            req.size = 4;
             req.protocol = 2754;
 
             MyDebug("Shmup Start Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(iPlayMode);
-            br.Write(sNeedWing);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(iPlayMode);
+            bw.Write(sNeedWing);
             Send(buf);
         }
         else
@@ -803,20 +803,20 @@ public partial class LoginManager : MonoBehaviour
 
             StartShmupGameCallback = _callback;
             _PROTOCOL_HEADER req = new _PROTOCOL_HEADER();
-            req.size = (uint)(8);
+            req.size = 8;
             req.protocol = 2754;
 
             MyDebug("Shmup Start Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
-            br.Write(iPlayMode);
-            br.Write(sNeedWing);
-            br.Write(nGold);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
+            bw.Write(iPlayMode);
+            bw.Write(sNeedWing);
+            bw.Write(nGold);
             Send(buf);
         }
         else
@@ -871,62 +871,62 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 1980;
 
             MyDebug("Game End Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);             // Order Matters! Do NOT change order.
-            br.Write(req.protocol);
-            br.Write(setMyScore(_req.m_nScore));
-            br.Write(setRubyCount(_req.m_sRubyCount));
-            br.Write(setGoldCount(_req.m_nGoldCount));
-            br.Write(setWingCount(_req.m_sWingCount));
-            br.Write(_req.m_nWeekKillCnt);
-            br.Write(_req.m_sEnchantCount);
-            br.Write(_req.m_sDiceCount);
-            br.Write(_req.m_sStoneCount);
-            br.Write(_req.m_sKillCount);
-            br.Write(_req.m_sTDiceCount);
-            br.Write(_req.m_sTDeathCount);
-            br.Write(_req.m_sTMagnetCount);
-            br.Write(_req.m_sTNitroCount);
-            br.Write(_req.m_sTLaserCount);
-            br.Write(_req.m_sTBossCount);
-            br.Write(_req.m_sTSkillCount);
+            bw.Write(req.size);             // Order Matters! Do NOT change order.
+            bw.Write(req.protocol);
+            bw.Write(setMyScore(_req.m_nScore));
+            bw.Write(setRubyCount(_req.m_sRubyCount));
+            bw.Write(setGoldCount(_req.m_nGoldCount));
+            bw.Write(setWingCount(_req.m_sWingCount));
+            bw.Write(_req.m_nWeekKillCnt);
+            bw.Write(_req.m_sEnchantCount);
+            bw.Write(_req.m_sDiceCount);
+            bw.Write(_req.m_sStoneCount);
+            bw.Write(_req.m_sKillCount);
+            bw.Write(_req.m_sTDiceCount);
+            bw.Write(_req.m_sTDeathCount);
+            bw.Write(_req.m_sTMagnetCount);
+            bw.Write(_req.m_sTNitroCount);
+            bw.Write(_req.m_sTLaserCount);
+            bw.Write(_req.m_sTBossCount);
+            bw.Write(_req.m_sTSkillCount);
 
-            br.Write(_req.m_nTotalDistance);
-            br.Write(_req.m_nTotalGameCount);
+            bw.Write(_req.m_nTotalDistance);
+            bw.Write(_req.m_nTotalGameCount);
 
             for (int i = 0; i < _req.m_sItemCount.Length; i++)
-                br.Write(_req.m_sItemCount[i]);
+                bw.Write(_req.m_sItemCount[i]);
 
-            br.Write(_req.m_sCurCharacter);
-            br.Write(_req.m_sCharacterEXP);
-            br.Write(_req.m_sStartMap);
+            bw.Write(_req.m_sCurCharacter);
+            bw.Write(_req.m_sCharacterEXP);
+            bw.Write(_req.m_sStartMap);
 
-            br.Write(_req.m_sMapCount);
+            bw.Write(_req.m_sMapCount);
             if (_req.m_sMapCount > 0)
             {
                 Debug.Log("[Socket] Game End : Map Count -> " + _req.m_sMapCount + ", Map Info Count : " + _req.m_sMapInfo.Length);
                 for (int i = 0; i < _req.m_sMapCount; i++)
-                    br.Write(_req.m_sMapInfo[i].m_sOpenStatus);
+                    bw.Write(_req.m_sMapInfo[i].m_sOpenStatus);
             }
-            br.Write(_req.m_sMapCurrent);
+            bw.Write(_req.m_sMapCurrent);
             Debug.LogError("Send Mission Info : " + _req.m_szMission.Length);
             for (int i = 0; i < _req.m_szMission.Length; i++)
             {
                 Debug.LogError("Send : " + Convert.ToByte(_req.m_szMission[i]));
             }
-            br.Write(_req.m_szMission);
-            br.Write(_req.m_nDistance);
-            br.Write(_req.m_sMeteo);
-            br.Write(_req.m_sEnemy);
-            br.Write(_req.m_sBoss);
-            br.Write(_req.m_sCombo);
-            br.Write(_req.m_bChangeCard);
+            bw.Write(_req.m_szMission);
+            bw.Write(_req.m_nDistance);
+            bw.Write(_req.m_sMeteo);
+            bw.Write(_req.m_sEnemy);
+            bw.Write(_req.m_sBoss);
+            bw.Write(_req.m_sCombo);
+            bw.Write(_req.m_bChangeCard);
             for (int i = 0; i < _req.m_sCardCount.Length; i++)
-                br.Write(_req.m_sCardCount[i]);
+                bw.Write(_req.m_sCardCount[i]);
             Log.log("Send End Data : " + ((eProtocol)req.protocol).ToString(), "L");
             Send(buf);
         }
@@ -973,15 +973,15 @@ public partial class LoginManager : MonoBehaviour
             req.protocol = 1910;
 
             MyDebug("Game End Protocol : " + req.protocol + ", Data Size : " + req.size);
-            byte[] buf = new byte[req.size + 4 + 2];
+            byte[] buf = new byte[req.size + HEADER_SIZE + HEADER_LENGTH];
 
             MemoryStream ms = new MemoryStream(buf, true);
-            BinaryWriter br = new BinaryWriter(ms);
+            BinaryWriter bw = new BinaryWriter(ms);
 
-            br.Write(req.size);
-            br.Write(req.protocol);
+            bw.Write(req.size);
+            bw.Write(req.protocol);
             for (int i = 0; i < itemCount.Length; i++)
-                br.Write(itemCount[i]);
+                bw.Write(itemCount[i]);
 
             Send(buf);
         }
