@@ -573,7 +573,7 @@ public partial class LoginManager : MonoBehaviour {
 
             // 2011, 2016 and 2018 share one layout: a flag, then the wing count and charging time
             // on success.
-            if (header.protocol == 2011 || header.protocol == (ushort)eProtocol.PID_GAMESTARTA2_ACK || header.protocol == 2018)
+            if (header.protocol == 2011 || header.protocol == 2016 || header.protocol == 2018)
             {
                 _GAMESTART_ACK startAck = new _GAMESTART_ACK();
                 startAck.m_bSuccess = br.ReadBoolean();
