@@ -205,9 +205,7 @@ public partial class LoginManager : MonoBehaviour
         PlayerPrefs.SetInt("checkDailyFlag", 1);
         PlayerPrefs.SetInt("CouponPopup", 0);
         PlayerPrefs.SetInt("GameCountForAD", 0);
-        PlayerPrefs.Save();
         PlayerPrefs.SetInt("GameCountForWAD", 0);
-        PlayerPrefs.Save();
         PlayerPrefs.SetInt("GameCountForRAD", 0);
         PlayerPrefs.Save();
         initDailyData();
